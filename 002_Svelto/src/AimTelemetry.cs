@@ -1,0 +1,35 @@
+internal sealed class AimTelemetry
+{
+	public System.Collections.Generic.List<ChunkPart> Targets;
+
+	public WeaponRaycast Aim;
+
+	private bool mPlayersHaveShifted;
+
+	public AimTelemetry()
+	{
+	}
+
+	public void DrawGizmos()
+	{
+		if (this.Targets != null && this.Targets.Count > 0)
+		{
+			UnityEngine.Gizmos.DrawSphere(this.Targets[0].eci.rotation * this.Targets[0].eci.centerOfMass + this.Targets[0].eci.position, 0.2f);
+		}
+	}
+
+	public void Suppress()
+	{
+		this.mPlayersHaveShifted = true;
+	}
+
+	public byte[] BuildAimPacket()
+	{
+		if (this.mPlayersHaveShifted || this.Targets == null || this.Aim == null)
+		{
+			return null;
+		}
+		MachineState playerData = new MachineState(this.Targets, this.Targets[0].eci.centerOfMass, this.Aim.aimPoint, UnityEngine.Time.time);
+		return playerData.Serialize();
+	}
+}

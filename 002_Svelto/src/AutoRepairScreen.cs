@@ -1,0 +1,94 @@
+using System.Runtime.CompilerServices;
+using Framework.ES;
+using Svelto.IoC;
+
+internal sealed class AutoRepairScreen : ScreenBase, IComponent {
+    public AutoRepairDialog Dialog;
+    private System.Action screenListeners = delegate { };
+    private AutoRepairModel model;
+    private GuiScreenManager navigator;
+    private AutoRepairSettings repairSettings;
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public void AddClosedListener(System.Action listener) {
+        screenListeners += listener;
+    }
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public void RemoveClosedListener(System.Action listener) {
+        screenListeners -= listener;
+    }
+    [Inject]
+    internal AutoRepairModel Model {
+        private get {
+            return model;
+        }
+        set {
+            model = value;
+        }
+    }
+    [Inject]
+    internal GuiScreenManager Navigator {
+        private get {
+            return navigator;
+        }
+        set {
+            navigator = value;
+        }
+    }
+    [Inject]
+    internal AutoRepairSettings RepairSettings {
+        private get {
+            return repairSettings;
+        }
+        set {
+            repairSettings = value;
+        }
+    }
+    [SpecialName]
+    public GuiScreens ScreenId() {
+        return GuiScreens.AutoRepairDialogue;
+    }
+    [SpecialName]
+    public TopBarStyle TopBar() {
+        return TopBarStyle.Default;
+    }
+    [SpecialName]
+    public ShortCutMode ShortCuts() {
+        return ShortCutMode.OnlyEsc;
+    }
+    [SpecialName]
+    public bool IsStackable() {
+        return true;
+    }
+    public ScreenResult TryShow() {
+        if (!Model.ShouldShowAutoRepairPrompt()) return ScreenResult.NotShown;
+        Dialog.ShowRepairDialog(Model.GetGoldCost(), Model.CanAffordGoldRepair(), Model.GetCreditCost(), Model.CanAffordCreditRepair(), RepairSettings.IsAutoRepairEnabled());
+        screenListeners.Invoke();
+        return ScreenResult.Shown;
+    }
+    public bool Hide() {
+        Dialog.Hide();
+        return true;
+    }
+    public bool IsVisible() {
+        return Dialog.IsActive();
+    }
+    public void OnButtonClicked(ButtonType button) {
+        if (button == ButtonType.BuyRP) {
+            Model.RequestAutoRepair();
+            RepairSettings.SetAutoRepairEnabled(Dialog.IsAutoRepairEnabled());
+            Navigator.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        }
+        if (button == ButtonType.BuyGC) {
+            bool isBought = Model.TryRepairWithCredits();
+            if (isBought) {
+                RepairSettings.SetAutoRepairEnabled(Dialog.IsAutoRepairEnabled());
+                Navigator.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+            } else {
+                Dialog.ShowNotEnoughGCDialog();
+            }
+        }
+        if (button == ButtonType.Cancel) {
+            Navigator.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+sealed class BlurEffectController
+{
+    public InterfaceBlurEffect blurEffect;
+
+    public void SetBlurEnabled(bool enabled)
+    {
+        if (blurEffect != null)
+        {
+            blurEffect.EnableEffects(enabled);
+        }
+    }
+}

@@ -1,0 +1,4 @@
+internal sealed class CategoryHolder
+{
+	public CubeCategory Category = CubeCategory.Chassis;
+}

@@ -1,0 +1,37 @@
+using Svelto.IoC;
+
+internal sealed class ClientExitWorldHandler : CommandBase, ICommand
+{
+    private ByteSerializable context;
+
+    private NetworkEventDispatcher dispatcher;
+
+    public ClientExitWorldHandler()
+    {
+    }
+
+    [Inject]
+    public NetworkEventDispatcher Dispatcher
+    {
+        private get
+        {
+            return this.dispatcher;
+        }
+
+        set
+        {
+            this.dispatcher = value;
+        }
+    }
+
+    public ICommand SetContext<T>(T context)
+    {
+        this.context = context as ByteSerializable;
+        return this;
+    }
+
+    public void Execute()
+    {
+        this.Dispatcher.__nbe956be00c7e67becee61e79(NetworkEvents.NetworkEvent.OnClientExitWorld, new SingleByteMessage(this.context.revision));
+    }
+}

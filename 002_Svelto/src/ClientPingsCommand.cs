@@ -1,0 +1,21 @@
+using Svelto.IoC;
+
+sealed class ClientPingsCommand : CommandBase, ICommand
+{
+    PackedPlayerState _state;
+
+    [Inject]
+    public NetworkEventDispatcher NetworkRequester { private get; set; }
+
+    public ICommand SetPayload<T>(T payload)
+    {
+        _state = payload as PackedPlayerState;
+        _state.Flags = _state.revision;
+        return this;
+    }
+
+    public void Execute()
+    {
+        NetworkRequester.SendEvent(NetworkEvents.NetworkEvent.GetClientPings, _state.Level, _state);
+    }
+}

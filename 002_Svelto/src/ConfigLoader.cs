@@ -1,0 +1,13 @@
+sealed class ConfigLoader : Framework.ES.IComponent, Svelto.Context.IWaitForFrameworkInitialization
+{
+    [Svelto.IoC.Inject]
+    ConfigStore components { get; set; }
+
+    public void OnFrameworkInitialized()
+    {
+        foreach (var k in FriendManager.cachedValues.Keys)
+        {
+           components.Add(k, FriendManager.cachedValues[k], false);
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Svelto.IoC;
+
+sealed class ConstructEntityCommand : CommandBase, ICommand
+{
+    private EventDispatcher _dispatcher;
+    private SingleByteMessage _request;
+
+    public ConstructEntityCommand(EventDispatcher dispatcher)
+    {
+        _dispatcher = dispatcher;
+    }
+
+    [Inject]
+    public IMessageSender MessageSender { private get; set; }
+
+    [Inject]
+    public CommandFactory ObjectFactory { private get; set; }
+
+    public ICommand SetRequest<T>(T value)
+    {
+        _request = value as SingleByteMessage;
+
+        return this;
+    }
+
+    public void Execute()
+    {
+        IGameObjectHandle handle = ObjectFactory.__ndabaa3c2d7fcbbf359f0a929<IGameObjectHandle>(new object[] { _dispatcher, _request.jwq });
+        StringPayload payload = new StringPayload(ConnectionManager.GetInstance().GetUserId());
+
+        MessageSender.__n26fc481657f44ffd48de950e(0, payload.__na5feba80160bc0ed09685450(), handle);
+    }
+}

@@ -1,0 +1,64 @@
+internal sealed class ControlsComponent : ScreenBase, Framework.ES.IComponent
+{
+	public ControlsScreen ControlsView;
+
+	private System.Action OnShowListeners = () => { };
+
+	public ControlsComponent()
+	{
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+	public void AddShowCallback(System.Action callback)
+	{
+		this.OnShowListeners += callback;
+	}
+
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+	public void RemoveShowCallback(System.Action callback)
+	{
+		this.OnShowListeners -= callback;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public GuiScreens GetScreenType()
+	{
+		return GuiScreens.ControlsScreen;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public TopBarStyle GetTopBarStyle()
+	{
+		return TopBarStyle.OffScreen;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public ShortCutMode GetShortCutMode()
+	{
+		return ShortCutMode.AllShortCuts;
+	}
+
+	[System.Runtime.CompilerServices.SpecialName]
+	public bool GetRequiresFocus()
+	{
+		return true;
+	}
+
+	public ScreenResult OnEnter()
+	{
+		this.ControlsView.Show();
+		this.OnShowListeners();
+		return ScreenResult.Success;
+	}
+
+	public bool EscKeyPressed()
+	{
+		this.ControlsView.Hide();
+		return true;
+	}
+
+	public bool IsOpen()
+	{
+		return this.ControlsView.IsActive();
+	}
+}

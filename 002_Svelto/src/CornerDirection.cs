@@ -1,0 +1,10 @@
+/// <summary>
+/// Rectangle corners in clockwise order, from TopLeft at 0 to BottomLeft at 3.
+/// </summary>
+public enum CornerDirection
+{
+    TopLeft,
+    TopRight,
+    BottomRight,
+    BottomLeft
+}

@@ -1,0 +1,15 @@
+internal sealed class CreatePayloadCommand : RemoteMachineSpawner, CommandBase, ICommand
+{
+    aix payload;
+
+    public ICommand SetPayload<T>(T argument)
+    {
+        payload = (object)argument as aix;
+        return this;
+    }
+
+    public void Execute()
+    {
+        SpawnMachine(payload.mrd, payload.mre, payload.mrc, payload.mrf, payload.mrg, payload.mrh, payload.mri);
+    }
+}

@@ -1,0 +1,353 @@
+using Svelto.IoC;
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+internal sealed class CubeGridBuilder
+{
+    private ISimulationCubeFactory cubeFactory;
+    private ICubeCatalog cubeCatalog;
+    private CubeTypeDatabase cubeTypeDatabase;
+    private JointGraph jointGraph;
+    private CubeOrientationState drivingSeat;
+
+    public CubeGridBuilder(ISimulationCubeFactory factory, ICubeCatalog catalog, CubeTypeDatabase database)
+    {
+        this.cubeFactory = factory;
+        this.cubeCatalog = catalog;
+        this.cubeTypeDatabase = database;
+    }
+
+    private static Dictionary<Byte3, CubeOrientationState> statesByPosition = new Dictionary<Byte3, CubeOrientationState>();
+    private static Dictionary<int, GameObject> cubeObjects = new Dictionary<int, GameObject>();
+    private static Dictionary<int, Cube> cubesByHash = new Dictionary<int, Cube>();
+    private static Dictionary<int, TreeNode> nodesByHash = new Dictionary<int, TreeNode>();
+    private static Svelto.DataStructures.FasterList<ulong> connections = new Svelto.DataStructures.FasterList<ulong>();
+    private static Queue<TreeNode> pendingNodes = new Queue<TreeNode>();
+
+    public NodeTraversal BuildCubeGrid(CubeSet cubeSet, ChunkStorage storage)
+    {
+        this.CreateCubes(cubeSet);
+        NodeTraversal traversal = this.BuildConnectivity(storage);
+        this.BuildCubeObjects(cubeSet, storage);
+        this.BuildJoints(traversal);
+        this.ReinforceChassis(traversal);
+        this.AddGridLocations(storage, traversal);
+        return traversal;
+    }
+
+    public NodeTraversal BuildGridIfReady(CubeSet cubeSet, ChunkStorage storage)
+    {
+        if (cubeSet.eag() > 0)
+            this.CreateCubes(cubeSet);
+        NodeTraversal traversal = (NodeTraversal)null;
+        if (this.drivingSeat != null)
+            traversal = this.BuildConnectivity(storage);
+        return traversal;
+    }
+
+    private void AddGridLocations(ChunkStorage storage, NodeTraversal traversal)
+    {
+        foreach (KeyValuePair<int, GameObject> keyValuePair in CubeGridBuilder.cubeObjects)
+        {
+            Byte3 byte3 = Byte3.KeyGrid((uint)keyValuePair.Key);
+            GameObject gameObject = keyValuePair.Value;
+            CubeGridLocation cubeGridLocation = gameObject.AddComponent<CubeGridLocation>();
+            cubeGridLocation.gridLocation = byte3;
+            this.ExpandCubeFootprint(byte3, traversal, storage);
+        }
+    }
+
+    private void BuildJoints(NodeTraversal traversal)
+    {
+        int num1 = this.drivingSeat.Position.GetHashCode();
+        GameObject seatObject = CubeGridBuilder.GetCubeObject(num1);
+        Dictionary<int, Collider[]> dictionary = new Dictionary<int, Collider[]>();
+        foreach (KeyValuePair<int, GameObject> keyValuePair in CubeGridBuilder.cubeObjects)
+        {
+            Collider[] componentsInChildren = keyValuePair.Value.GetComponentsInChildren<Collider>();
+            dictionary.Add(keyValuePair.Key, componentsInChildren);
+        }
+        this.jointGraph = new JointGraph(seatObject.transform);
+        for (int index = CubeGridBuilder.connections.Count - 1; index >= 0; --index)
+        {
+            ulong num2 = CubeGridBuilder.connections[index];
+            int num3 = (int)((long)num2 & (long)uint.MaxValue);
+            int num4 = (int)((long)num2 >> 32);
+            this.jointGraph.dsn(num3, dictionary[num3], num4, dictionary[num4]);
+        }
+        traversal.context = this.jointGraph.dsp();
+    }
+
+    private void CreateCubes(CubeSet cubeSet)
+    {
+        CubeGridBuilder.cubesByHash.Clear();
+        CubeGridBuilder.statesByPosition.Clear();
+        foreach (CubeOrientationState state in cubeSet.eah())
+        {
+            CubeGridBuilder.statesByPosition.Add(state.Position, state);
+            if (state.Id == CubeTypeID.DrivingSeatCubeID)
+                this.drivingSeat = state;
+            TreeNode node = new TreeNode();
+            Cube cube = new Cube(node, this.cubeCatalog.CubeTypeDataOf((CubeTypeID)state.Id).cubeData, state.Position, (int)state.Facing);
+            cube.dqk(this.cubeTypeDatabase.GetTier((CubeTypeID)state.Id));
+            node.Data = cube;
+            node.IsActive = state.IsLocked;
+            int hashCode = cube.dpz.GetHashCode();
+            CubeGridBuilder.cubesByHash.Add(hashCode, cube);
+        }
+    }
+
+    private void BuildCubeObjects(CubeSet cubeSet, ChunkStorage storage)
+    {
+        CubeGridBuilder.cubeObjects.Clear();
+        foreach (KeyValuePair<int, TreeNode> keyValuePair in CubeGridBuilder.nodesByHash)
+        {
+            CubeOrientationState state = CubeGridBuilder.statesByPosition[Byte3.KeyGrid(keyValuePair.Key)];
+            GameObject go = (GameObject)null;
+            go = this.cubeFactory.BuildCube((CubeTypeID)state.Id, CubeGeometry.ByteGridToWorld(state.Position), CubeOrientationState.GetOrientation(state.Facing));
+            int hashCode = state.Position.GetHashCode();
+            Cube cube = CubeGridBuilder.cubesByHash[hashCode];
+            cube.dqp(go.GetComponent<CubeInstance>());
+            if (cube.dql().category == CubeCategory.Chassis)
+            {
+                this.ApplyChassisColor(go, cube);
+                if ((bool)go.GetComponent<CubeAntiGravity>())
+                    cube.dqe = true;
+            }
+            CubeGridBuilder.cubeObjects.Add(hashCode, go);
+            storage.__n0bb1f4eaec923421ebb06f42(state.Position, cube, go);
+        }
+    }
+
+    private NodeTraversal BuildConnectivity(ChunkStorage storage)
+    {
+        CubeGridBuilder.connections.Clear();
+        CubeGridBuilder.nodesByHash.Clear();
+        CubeGridBuilder.pendingNodes.Clear();
+        NodeTraversal traversal = new NodeTraversal();
+        int hashCode1 = this.drivingSeat.Position.GetHashCode();
+        traversal.startNode = CubeGridBuilder.GetNode(hashCode1);
+        traversal.startNode.Data.dqf = true;
+        CubeGridBuilder.nodesByHash.Add(hashCode1, traversal.startNode);
+        CubeGridBuilder.pendingNodes.Enqueue(traversal.startNode);
+        while (CubeGridBuilder.pendingNodes.Count > 0)
+        {
+            TreeNode current = CubeGridBuilder.pendingNodes.Dequeue();
+            if (current == null || current.Data == (Cube)null)
+                ConnectionManager.GetInstance().GetClient().ErrorLog.WriteError(StringDecoder.GetString(-62459703));
+            int hashCode2 = current.Data.dpz.GetHashCode();
+            int num = 0;
+            while (num < CubeFaceExtensions.GetFaceCount())
+            {
+                CubeOrientationState neighbourState = this.FindNeighbour(current, (CubeFace)num, storage);
+                if (neighbourState != null && this.cubeTypeDatabase.HasCubeType((CubeTypeID)neighbourState.Id))
+                {
+                    int hashCode3 = neighbourState.Position.GetHashCode();
+                    int slots = this.GetConnectionSlots(neighbourState);
+                    if (slots > 0)
+                    {
+                        TreeNode neighbour;
+                        if (!CubeGridBuilder.nodesByHash.ContainsKey(hashCode3))
+                        {
+                            neighbour = CubeGridBuilder.GetNode(hashCode3);
+                            neighbour.Data.dqf = true;
+                            CubeGridBuilder.pendingNodes.Enqueue(neighbour);
+                            neighbour.SetParent(current);
+                            CubeGridBuilder.nodesByHash.Add(hashCode3, neighbour);
+                        }
+                        else
+                            neighbour = CubeGridBuilder.nodesByHash[hashCode3];
+                        neighbour.Data.dpw = slots;
+                        neighbour.Data.dpx = slots;
+                        NodeTraversal.Connect(current, neighbour);
+                        CubeGridBuilder.connections.Add((ulong)hashCode2 | (ulong)hashCode3 << 32);
+                    }
+                }
+                ++num;
+            }
+        }
+        return traversal;
+    }
+
+    private void ReinforceChassis(NodeTraversal traversal)
+    {
+        Svelto.DataStructures.FasterList<TreeNode> nodes = traversal.startNode.GetDependents();
+        for (int index = 0; index < nodes.Count; ++index)
+        {
+            if (nodes[index].Data.dql().category == CubeCategory.Chassis)
+            {
+                int num = Mathf.CeilToInt(3f * (float)nodes[index].Data.dpx);
+                nodes[index].Data.dpx = Mathf.Max(0, (int)nodes[index].Data.dpx + num);
+                nodes[index].Data.dpw = Mathf.Max(0, (int)nodes[index].Data.dpw + num);
+                int hashCode = nodes[index].Data.dpz.GetHashCode();
+                CubeGridBuilder.cubesByHash[hashCode].dpx = nodes[index].Data.dpx;
+                CubeGridBuilder.cubesByHash[hashCode].dpw = nodes[index].Data.dpw;
+            }
+        }
+    }
+
+    private int GetConnectionSlots(CubeOrientationState state)
+    {
+        return this.cubeTypeDatabase.GetSlots((CubeTypeID)state.Id);
+    }
+
+    private void ExpandCubeFootprint(Byte3 grid, NodeTraversal traversal, ChunkStorage storage)
+    {
+        List<Vector3> vector3List = new List<Vector3>();
+        vector3List.Add(Vector3.zero);
+        Cell cell = storage.__n3d4effef9bfbb1368a477678(grid);
+        Transform transform = cell.nid().transform;
+        Collider[] componentsInChildren = cell.nid().GetComponentsInChildren<Collider>();
+        bool flag = false;
+        int index1 = 0;
+        while (index1 < vector3List.Count)
+        {
+            Vector3 vector3_1 = vector3List[index1++];
+            foreach (Collider collider in componentsInChildren)
+            {
+                Vector3 end = transform.position + CubeGeometry.ScaleToCell(vector3_1);
+                Vector3 vector3_2 = collider.ClosestPointOnBounds(end);
+                if ((vector3_2 - end).sqrMagnitude < 0.0001f)
+                {
+                    for (float index2 = -1f; (double)index2 <= 1.0; ++index2)
+                    {
+                        for (float index3 = -1f; (double)index3 <= 1.0; ++index3)
+                        {
+                            for (float index4 = -1f; (double)index4 <= 1.0; ++index4)
+                            {
+                                Vector3 vector3_3 = new Vector3((float)index2, (float)index3, (float)index4);
+                                float sqrMagnitude = vector3_3.sqrMagnitude;
+                                if ((double)sqrMagnitude > 0.899999976158142 && (double)sqrMagnitude < 1.10000002384186)
+                                {
+                                    Vector3 vector3_4 = vector3_3 + vector3_1;
+                                    if (!vector3List.Contains(vector3_4))
+                                        vector3List.Add(vector3_4);
+                                }
+                            }
+                        }
+                    }
+                    flag = vector3_1.sqrMagnitude > 0.01f;
+                    if (flag)
+                    {
+                        Byte3 byte3 = grid + new Byte3(vector3_1);
+                        if (storage.__n5141b132448b382b36c091f2(byte3))
+                        {
+                            Cell otherCell = storage.__n3d4effef9bfbb1368a477678(byte3);
+                            if (otherCell != null && otherCell.nif() != byte3)
+                            {
+                                otherCell.nig().dqa.Remove(byte3);
+                                storage.__n4da8508a6b91644723ca0bf0(byte3);
+                                otherCell = (Cell)null;
+                            }
+                            if (otherCell == null)
+                            {
+                                storage.__n0bb1f4eaec923421ebb06f42(byte3, cell.nig(), cell.nid());
+                                cell.nig().dqa.Add(byte3);
+                            }
+                        }
+                    }
+                    break;
+                }
+            }
+        }
+    }
+
+    public Cube GetCubeStateByHash(int hash)
+    {
+        return CubeGridBuilder.cubesByHash[hash];
+    }
+
+    private static TreeNode GetNode(int hash)
+    {
+        return CubeGridBuilder.cubesByHash[hash].dqn();
+    }
+
+    private static GameObject GetCubeObject(int hash)
+    {
+        return CubeGridBuilder.cubeObjects[hash];
+    }
+
+    private void ApplyChassisColor(GameObject go, Cube cube)
+    {
+        this.PickCubeColor(go, cube);
+    }
+
+    private void PickCubeColor(GameObject go, Cube cube)
+    {
+        Renderer[] componentsInChildren = go.GetComponentsInChildren<Renderer>();
+        for (int index = 0; index < componentsInChildren.Length; ++index)
+        {
+            if (componentsInChildren[index].sharedMaterial.HasProperty(StringDecoder.GetString(-62500024)))
+            {
+                Color color = componentsInChildren[index].sharedMaterial.GetColor(StringDecoder.GetString(-62500024));
+                if (this.IsCloserToMidtone(color, cube.dqd))
+                    cube.dqd = color;
+            }
+        }
+    }
+
+    private bool IsCloserToMidtone(Color candidate, Color current)
+    {
+        float num1 = 0.0f;
+        float num2 = 0.0f;
+        for (int index = 0; index < 3; ++index)
+        {
+            num1 += Mathf.Min(candidate[index], 1f - candidate[index]);
+            num2 += Mathf.Min(current[index], 1f - current[index]);
+        }
+        return (double)num1 > (double)num2;
+    }
+
+    private CubeOrientationState GetStateAt(Byte3 position)
+    {
+        if (CubeGridBuilder.statesByPosition.ContainsKey(position))
+            return CubeGridBuilder.statesByPosition[position];
+        return (CubeOrientationState)null;
+    }
+
+    private CubeOrientationState FindNeighbour(TreeNode node, CubeFace face, ChunkStorage storage)
+    {
+        Cube cube = node.Data;
+        if (cube.dqr(face))
+        {
+            Vector3 vector3_1 = CubeGeometry.FaceToDirection(face).ToVector3();
+            Vector3 vector3_2 = CubeOrientationState.GetOrientation(cube.dqb) * vector3_1;
+            Byte3 neighbourPosition = cube.dpz + new Byte3(vector3_2);
+            CubeOrientationState state = this.GetStateAt(neighbourPosition);
+            if (state != null)
+            {
+                try
+                {
+                    PersistentCubeData cubeData = this.cubeCatalog.CubeTypeDataOf((CubeTypeID)state.Id).cubeData;
+                    if (CubeFaceExtensions2.IsSelectableNormal(cubeData, CubeOrientationState.GetOrientation(state.Facing), -vector3_2))
+                        return state;
+                }
+                catch (Exception ex)
+                {
+                    Debug.LogException(ex);
+                }
+            }
+        }
+        return (CubeOrientationState)null;
+    }
+
+    private void CollectSubtree(TreeNode root, ChunkStorage storage)
+    {
+        HashSet<TreeNode> nodeSet = new HashSet<TreeNode>();
+        Queue<TreeNode> nodeQueue = new Queue<TreeNode>();
+        Svelto.DataStructures.FasterList<TreeNode> nodeList = new Svelto.DataStructures.FasterList<TreeNode>();
+        nodeQueue.Enqueue(root);
+        while (nodeQueue.Count > 0)
+        {
+            TreeNode node = nodeQueue.Dequeue();
+            nodeSet.Add(node);
+            nodeList.Clear();
+            nodeList = node.GetDependents();
+            for (int index = 0; index < nodeList.Count; ++index)
+                nodeQueue.Enqueue(nodeList[index]);
+        }
+        storage.__n1a9d285abe9c34c9d1e6efb4();
+        Print.Log(StringDecoder.GetString(-62459754));
+    }
+}

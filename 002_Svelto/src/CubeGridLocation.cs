@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CubeGridLocation : MonoBehaviour {
+	
+	public Byte3 gridLocation;
+}

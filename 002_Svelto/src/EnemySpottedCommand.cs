@@ -1,0 +1,33 @@
+using Svelto.IoC;
+
+sealed class EnemySpottedCommand : CommandBase, ICommand
+{
+    private SingleByteMessage m_message;
+
+    [Inject]
+    public EnemySpotter EnemyRegistry { private get; set; }
+
+    [Inject]
+    public NetworkEventDispatcher NetworkDispatcher { private get; set; }
+
+    [Inject]
+    public ChunkRepository TeamRegistry { private get; set; }
+
+    public ICommand SetRequest<T>(T value)
+    {
+        m_message = value as SingleByteMessage;
+
+        return this;
+    }
+
+    public void Execute()
+    {
+        int groupId = TeamRegistry.jhr(m_message.revision);
+        var nearbyPeers = new System.Collections.Generic.List<int>(TeamRegistry.jhw(groupId));
+
+        nearbyPeers.Remove(m_message.revision);
+        nearbyPeers.Add(m_message.jwq);
+
+        NetworkDispatcher.__n79bf042e4775360e3a6739c3(NetworkEvents.NetworkEvent.RemoteEnemySpotted, nearbyPeers.ToArray(), m_message);
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using Svelto.ServiceLayer;
+using Svelto.IoC;
+
+internal sealed class GameTimeCommand : CommandBase, ICommand
+    {
+        float _t;
+
+        [Inject]
+        public NetworkEventDispatcher NetworkEventSender { private get; set; }
+
+        public ICommand SetData<T>(T data)
+        {
+            _t = (float)(object)data;
+            return this;
+        }
+
+        public void Execute()
+        {
+            NetworkEventSender.__nbe956be00c7e67becee61e79(NetworkEvents.NetworkEvent.CurrentGameTime, new FloatPayload(_t));
+        }
+    }

@@ -1,0 +1,14 @@
+using System;
+
+[Serializable]
+public struct HashInfo
+{
+	public string hash;
+	public int fileSize;
+	
+	public HashInfo( string hsh, int size )
+	{
+		hash = hsh;
+		fileSize = size;
+	}
+}

@@ -1,0 +1,10 @@
+/*
+ * Stores an unsigned value and notifies listeners when it changes.
+ */
+using System;
+
+internal interface ICpuBonusService {
+    void SetValue(uint value);
+    uint ReadValue();
+    void AddValueChangedListener(Action<uint> listener);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Provides a single Start entry point for network setup.
+/// </summary>
+public interface INetworkInitialisation
+{
+    void Start();
+}

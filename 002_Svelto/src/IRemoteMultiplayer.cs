@@ -1,0 +1,7 @@
+/// <summary>
+/// Write-only flag that marks an object as belonging to a remote player.
+/// </summary>
+public interface IRemoteMultiplayer
+{
+    bool isRemotePlayer { set; }
+}

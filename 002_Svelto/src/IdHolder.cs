@@ -1,0 +1,9 @@
+sealed class IdHolder
+{
+   public uint Id;
+
+   public IdHolder(uint id)
+   {
+      Id = id;
+   }
+}

@@ -1,0 +1,36 @@
+using System.Collections;
+using ServerShared;
+using Svelto.IoC;
+using UnityEngine;
+
+internal sealed class LabelTextUpdater : LabelUpdaterBase
+{
+    private ChunkRepository store;
+
+    [Inject]
+    internal ChunkRepository Store
+    {
+        private get
+        {
+            return store;
+        }
+
+        set
+        {
+            store = value;
+        }
+    }
+
+    public IEnumerator __n9684eb1a226f1f24a1a2abab(GameObject target, UILabel label)
+    {
+        while (!Store.jfy(target))
+        {
+            yield return null;
+        }
+
+        int itemId = Store.jge(target);
+        string rawName = Store.jgd(itemId);
+        string displayName = MachineCatalog.GetDisplayName(rawName);
+        label.text = displayName;
+    }
+}

@@ -1,0 +1,172 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Svelto.Context;
+using Svelto.DataStructures;
+using Svelto.IoC;
+
+internal sealed class LaunchValidator : ControllerBase, IWaitForFrameworkDestruction
+{
+	private Action<HintType> _OnPlayerNotReadyForInGameDrive;
+
+	private Cell mDrivingSeat;
+
+	private List<Cell> mCubeCounter = new List<Cell>();
+
+	[MethodImpl(MethodImplOptions.Synchronized)]
+	public void AddHintListener(Action<HintType> value)
+	{
+		_OnPlayerNotReadyForInGameDrive += value;
+	}
+
+	[MethodImpl(MethodImplOptions.Synchronized)]
+	public void RemoveHintListener(Action<HintType> value)
+	{
+		_OnPlayerNotReadyForInGameDrive -= value;
+	}
+
+	[Inject]
+	internal ChunkStorage CubeEvents { private get; set; }
+
+	[Inject]
+	internal AutoRepairModel PlacementService { private get; set; }
+
+	[Inject]
+	internal GridPathfinder ShipInfoService { private get; set; }
+
+	[Inject]
+	internal CubeGroupTracker DetachedCubeRegistry { private get; set; }
+
+	[Inject]
+	internal CubeRegistry CubeRemover { private get; set; }
+
+	[Inject]
+	internal InfoDialogController ErrorDisplayService { private get; set; }
+
+	[Inject]
+	internal WrongPlacementTracker PlayerStatusService { private get; set; }
+
+    public void OnDependenciesInjected()
+    {
+        CubeEvents.__n57dc0250fce40038a5693ff9(OnPluggedIn);
+        CubeEvents.__n9cad5a4e474f5d8b1912d2f3(OnPluggedOut);
+    }
+
+    public void OnFrameworkDestroyed()
+    {
+        CubeEvents.__n98bcae4462e5f8d1fcbd8203(OnPluggedIn);
+        CubeEvents.__n2ca529a66b7e181a5cc6a8f1(OnPluggedOut);
+    }
+
+    public bool CanLaunch()
+    {
+        if (mDrivingSeat == null)
+        {
+            TriggerNoPilotSeatHint(HintType.ActivateWithNoPilotSeat);
+            return false;
+        }
+        if (PlacementService.HasPartsToRepair())
+        {
+            PlacementService.OpenAutoRepairDialogue();
+            return false;
+        }
+        if (!CubbiesAreFunctional())
+        {
+            TriggerNoPilotSeatHint(HintType.DisconnectedFunctionalCubes);
+            return false;
+        }
+        if (DetachedCubeRegistry.GetCubeGroup().Count > 0)
+        {
+            ShowDetachedCubesError();
+            return false;
+        }
+        if (PlayerStatusService.HasWrongPlacements())
+        {
+            ShowPlacementGlitchError();
+            return false;
+        }
+        return true;
+    }
+
+    private void ClearThemes()
+    {
+		FasterList<Cube> debrisCubes = DetachedCubeRegistry.GetCubeGroup();
+		for (int i = 0; i < debrisCubes.Count - 1; i++)
+		{
+			CubeRemover.__ne13965ff1cb2e49af984bf03(debrisCubes[i]);
+		}
+		if (debrisCubes.Count > 0)
+		{
+			CubeRemover.__n37cb0d7deded548a06ae8439(debrisCubes[debrisCubes.Count - 1]);
+		}
+		debrisCubes.Clear();
+	}
+
+	public void ShowDetachedCubesError()
+	{
+		GenericErrorData info = new GenericErrorData(StringTable.Instance.GetTitle(ServiceCodes.DETACHED_CUBES_DETECTED), StringTable.Instance.GetBody(ServiceCodes.DETACHED_CUBES_DETECTED), StringDecoder.GetString(-62499646), StringDecoder.GetString(-62499589), delegate
+		{
+			ClearThemes();
+		}, delegate
+		{
+		});
+		ErrorDisplayService.ShowError(info);
+	}
+
+	public void ShowPlacementGlitchError()
+	{
+		GenericErrorData info = new GenericErrorData(StringTable.Instance.GetTitle(ServiceCodes.PLACEMENT_GLITCH_DETECTED), StringTable.Instance.GetBody(ServiceCodes.PLACEMENT_GLITCH_DETECTED), StringDecoder.GetString(-62499646), delegate
+		{
+		});
+		ErrorDisplayService.ShowError(info);
+	}
+
+	private void TriggerNoPilotSeatHint(HintType drivingModeConditionsFail)
+	{
+		if (this._OnPlayerNotReadyForInGameDrive != null)
+		{
+			this._OnPlayerNotReadyForInGameDrive(drivingModeConditionsFail);
+		}
+	}
+
+	private bool CubbiesAreFunctional()
+	{
+		for (int i = 0; i < mCubeCounter.Count; i++)
+		{
+			if (mCubeCounter[i].nig().dqf)
+			{
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private bool IsNotInIgnoreCategories(Cell cell)
+	{
+		return cell.nig().dql().category != CubeCategory.Chassis && cell.nig().dql().category != CubeCategory.Cosmetic && cell.nig().dql().category != CubeCategory.Special;
+	}
+
+	private void OnPluggedIn(Byte3 coordinates, Cell cube)
+	{
+		if (cube.nig().dql().cubeType == CubeTypeID.DrivingSeatCubeID)
+		{
+			mDrivingSeat = cube;
+		}
+		else if (IsNotInIgnoreCategories(cube))
+		{
+			mCubeCounter.Add(cube);
+		}
+	}
+
+	private void OnPluggedOut(Byte3 coordinates, Cell cube)
+	{
+		if (cube.nig().dql().cubeType == CubeTypeID.DrivingSeatCubeID)
+		{
+			mDrivingSeat = null;
+		}
+		else if (IsNotInIgnoreCategories(cube))
+		{
+			mCubeCounter.Remove(cube);
+		}
+	}
+}

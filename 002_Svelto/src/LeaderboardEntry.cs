@@ -1,0 +1,7 @@
+internal sealed class LeaderboardEntry
+{
+	public string playerName;
+	public uint score;
+	public uint bonus;
+	public uint streak;
+}

@@ -1,0 +1,74 @@
+/*
+ * Routes remote input snapshots to machines. Each snapshot entry, keyed by machine id, is pushed
+ * as an InputFrame into that machine's input queue from SessionMachines, then copied onto every
+ * wrapper registered for that id. Entries for which MachineLookup.jfs returns true are skipped
+ * entirely.
+ */
+using System.Collections.Generic;
+
+using Svelto.IoC;
+
+sealed class MachineInputBinder
+{
+	[Inject]
+	public SessionMachines MachineRepository { protected get; set; }
+	[Inject]
+	public ChunkRepository MachineLookup     { protected get; set; }
+
+	/// <summary>
+	/// Several wrappers may share one machine id, and each one receives the same values.
+	/// </summary>
+	Dictionary<int, List<MachineInputWrapperRemoteClient>> machinesToControl = new Dictionary<int, List<MachineInputWrapperRemoteClient>>();
+
+	public void RegisterRemoteClient(int machineUniqueID, MachineInputWrapperRemoteClient controlTarget)
+	{
+		if (!machinesToControl.ContainsKey(machineUniqueID))
+			machinesToControl[machineUniqueID] = new List<MachineInputWrapperRemoteClient>();
+
+		machinesToControl[machineUniqueID].Add(controlTarget);
+	}
+
+	public void ApplyInputSnapshot(OrientationStore simulationData)
+	{
+		foreach (KeyValuePair<int, OrientationStore.OrientationState> simulatedMachineControllerData in simulationData.Orientations)
+		{
+			if (!MachineLookup.jfs(simulatedMachineControllerData.Key))
+			{
+				StoreValuesInBaseMachineControllers(simulatedMachineControllerData.Key, simulatedMachineControllerData.Value);
+
+				// The indexer throws KeyNotFoundException if RegisterRemoteClient never ran for
+				// this id, and by then the InputFrame push above has already happened.
+				foreach (MachineInputWrapperRemoteClient inputWrapper in machinesToControl[simulatedMachineControllerData.Key])
+				{
+					// Fields are mapped by position, not by name: rotationX drives horizontalAxis,
+					// isVisible drives moveUpwards, and so on, in the same order
+					// StoreValuesInBaseMachineControllers uses for the InputFrame.
+					inputWrapper.horizontalAxis = simulatedMachineControllerData.Value.rotationX;
+					inputWrapper.forwardAxis    = simulatedMachineControllerData.Value.rotationY;
+					inputWrapper.moveUpwards    = simulatedMachineControllerData.Value.isVisible;
+					inputWrapper.moveDown       = simulatedMachineControllerData.Value.isActive;
+					inputWrapper.pulseAR        = simulatedMachineControllerData.Value.isMirrored;
+					inputWrapper.toggleLight    = simulatedMachineControllerData.Value.isSelected;
+				}
+			}
+		}
+	}
+
+	void StoreValuesInBaseMachineControllers(int machineUniqueID, OrientationStore.OrientationState simulatedMachineControllerData)
+	{
+		var machineInput = MachineRepository.iej(machineUniqueID);
+		
+		if (machineInput == null || simulatedMachineControllerData == null )
+			return;
+		
+		InputFrame machine_ControllerState = new InputFrame();
+		machine_ControllerState.cry(simulatedMachineControllerData.rotationX);
+		machine_ControllerState.crz(simulatedMachineControllerData.rotationY);
+		machine_ControllerState.csa(simulatedMachineControllerData.isVisible);
+		machine_ControllerState.csb(simulatedMachineControllerData.isActive);
+		machine_ControllerState.pulseAR = simulatedMachineControllerData.isMirrored;
+		machine_ControllerState.csf(simulatedMachineControllerData.isSelected);
+		
+		machineInput.Push(machine_ControllerState);
+	}
+}

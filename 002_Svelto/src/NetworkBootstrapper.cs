@@ -1,0 +1,46 @@
+internal sealed class NetworkBootstrapper : INetworkInitialisation {
+    private Svelto.IoC.IContainer container;
+    private INetworkConnectionClient connectionClient;
+    private EventDispatcher localEventDispatcher;
+    private NetworkEventBroker eventBroker;
+    private NetworkEventDispatcher networkEventDispatcher;
+    private DataSenderClientUnity dataSender;
+    private CommandFactory commandFactory;
+    public NetworkBootstrapper(Svelto.IoC.IContainer iocContainer) {
+        container = iocContainer;
+        BuildServices();
+        BindServices();
+    }
+    public void Start() {
+        connectionClient.Connect(string.Empty, 0);
+    }
+    private void InjectNetworkComponents() {
+        container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<UnityNetworkOperationRouterClient>());
+        container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<NetworkMachineSyncUnityClient>());
+        NetworkDisconnectionOnDestroyClient disconnectionClient = NetworkViewHolder.GetInstance().GetOrAddComponent<NetworkDisconnectionOnDestroyClient>();
+        disconnectionClient.networkConnection = connectionClient;
+    }
+    private void BuildServices() {
+        localEventDispatcher = new EventRegistry();
+        commandFactory = container.Build<CommandFactory>();
+        networkEventDispatcher = new NetworkEventDispatcher2();
+        container.Inject(networkEventDispatcher);
+        eventBroker = container.Build<EventDispatcher2>() as NetworkEventBroker;
+        eventBroker.EventDispatcher = networkEventDispatcher;
+        connectionClient = new uq(localEventDispatcher, networkEventDispatcher);
+    }
+    private void BindServices() {
+        container.Bind<IMessageSender>().AsSingle<SpawnPointHandler>();
+        RegisterLocalEvents(localEventDispatcher);
+        RegisterNetworkEvents(eventBroker);
+    }
+    private void RegisterNetworkEvents(EventDispatcher2 dispatcher) {
+        ConstructEntityCommand argument = commandFactory.__ndabaa3c2d7fcbbf359f0a929<ConstructEntityCommand>(localEventDispatcher);
+        dispatcher.RegisterTyped<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, argument);
+        networkEventDispatcher.RegisterTyped<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.__n2e8e7916175b54587a598fca<WeaponFireCommand2>());
+    }
+    private void RegisterLocalEvents(EventDispatcher dispatcher) {
+        dispatcher.__n6cad0448bbc8901217c14cf9<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.__n2e8e7916175b54587a598fca<ir>());
+        dispatcher.__n6cad0448bbc8901217c14cf9<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.__n2e8e7916175b54587a598fca<WeaponSpawnCommand2>());
+    }
+}

@@ -1,0 +1,6 @@
+sealed class NoOpListener : ListenerBase
+{
+    public void OnUpdate(bool value)
+    {
+    }
+}

@@ -1,0 +1,80 @@
+using UnityEngine;
+
+internal sealed class OrbitCameraController
+{
+	public CameraPreviewView cameraView;
+
+	private float distance = 8f;
+
+	private float rotation = 45f;
+
+	private float pitch = 30f;
+
+	private Vector3 focusPoint = Vector3.zero;
+
+	public void SetTarget(Vector3 fPoint)
+	{
+		focusPoint = fPoint;
+		ValidateDistance();
+		UpdatePosition();
+	}
+
+	public void SetCameraView(CameraPreviewView preview)
+	{
+		cameraView = preview;
+		ValidateDistance();
+		UpdatePosition();
+	}
+
+	private void ValidateDistance()
+	{
+		if (distance < cameraView.distanceMin)
+		{
+			distance = cameraView.distanceMin + (cameraView.distanceMax - cameraView.distanceMin) * 0.25f;
+		}
+	}
+
+	public void Rotate(Vector2 rotationValues)
+	{
+		pitch = Mathf.MoveTowards(pitch, (!(rotationValues.y < 0f)) ? cameraView.pitchMin : cameraView.pitchMax, Mathf.Abs(rotationValues.y) * Time.deltaTime * cameraView.rotationSpeed);
+		rotation += rotationValues.x * Time.deltaTime * cameraView.rotationSpeed;
+		while (360f < rotation)
+		{
+			rotation -= 360f;
+		}
+		while (rotation < 0f)
+		{
+			rotation += 360f;
+		}
+		UpdatePosition();
+	}
+
+	public void Zoom(float zoom)
+	{
+		distance = Mathf.MoveTowards(distance, (!(zoom < 0f)) ? cameraView.distanceMin : cameraView.distanceMax, Time.deltaTime * cameraView.zoomSpeed);
+		UpdatePosition();
+	}
+
+	private void UpdatePosition()
+	{
+		Vector3 a = Vector3.forward;
+		a = Quaternion.AngleAxis(0f - pitch, Vector3.right) * a;
+		a = Quaternion.AngleAxis(rotation, Vector3.up) * a;
+		a.Normalize();
+		float num = cameraView.distanceMax;
+		RaycastHit hitInfo;
+		if (Physics.Raycast(focusPoint, a, out hitInfo, cameraView.distanceMax, 1))
+		{
+			num = Mathf.Min(num, hitInfo.distance);
+		}
+		float val = cameraView.distanceMin;
+		if (Physics.Raycast(focusPoint + cameraView.distanceMax * a, -a, out hitInfo, cameraView.distanceMax, 1024))
+		{
+			val = Mathf.Max(val, 0.5f + cameraView.distanceMax - hitInfo.distance);
+		}
+		distance = Mathf.Max(val, distance);
+		distance = Mathf.Min(num, distance);
+		Camera.main.transform.position = distance * a + focusPoint;
+		Camera.main.transform.LookAt(focusPoint);
+	}
+}

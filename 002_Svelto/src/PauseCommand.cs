@@ -1,0 +1,19 @@
+using UnityEngine;
+
+internal sealed class PauseCommand : ListenerBase {
+	public PauseCommand () : base ()
+	{
+	}
+
+	public void SetTimeFrozen (bool frozen)
+	{
+		if (!GameSettings.IsMultiplayer ()) {
+			if (frozen) {
+				Time.timeScale = 0;
+			}
+			 else {
+				Time.timeScale = 1;
+			}
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using Framework.Tick;
+
+internal sealed class PauseInputTicker : ITickable
+{
+	private GuiScreenManager _shortCutController;
+	public PauseInputTicker(GuiScreenManager pShortCutController)
+	{
+		this._shortCutController = pShortCutController;
+	}
+	public void Tick(float delta)
+	{
+		if (this._shortCutController.GetShortCutMode() != ShortCutMode.None && UnityEngine.Input.GetButtonDown(StringDecoder.GetString(-62495729)))
+		{
+			this._shortCutController.OnShortCutPressed(GuiScreens.PauseMenu);
+		}
+	}
+}

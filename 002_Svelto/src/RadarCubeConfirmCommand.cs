@@ -1,0 +1,50 @@
+using Svelto.IoC;
+using UnityEngine;
+
+internal sealed class RadarCubeConfirmCommand : CommandBase, ICommand
+{
+    private SingleValueState state;
+
+    private NetworkEventDispatcher messageSender;
+
+    private nj detector;
+
+    [Inject]
+    public NetworkEventDispatcher MessageSender
+    {
+        private get
+        {
+            return messageSender;
+        }
+        set
+        {
+            messageSender = value;
+        }
+    }
+
+    [Inject]
+    public nj Detector
+    {
+        private get
+        {
+            return detector;
+        }
+        set
+        {
+            detector = value;
+        }
+    }
+
+    public ICommand SetParameter<T>(T parameter)
+    {
+        state = parameter as SingleValueState;
+        return this;
+    }
+
+    public void Execute()
+    {
+        if (!Detector.fpb(state.GetValue()))
+            return;
+        MessageSender.__nd44b31a005f7078d4e380162(NetworkEvents.NetworkEvent.ConfirmFirstRadarDetection, state.revision, new IntPayload2(state.GetValue()));
+    }
+}

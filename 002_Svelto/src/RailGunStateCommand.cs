@@ -1,0 +1,20 @@
+internal sealed class RailGunStateCommand : CommandBase, ICommand
+{
+    private CubeStateData payload;
+    private EventDispatcher2 dispatcher;
+
+    [Svelto.IoC.Inject]
+    public EventDispatcher2 Dispatcher
+    {
+        private get => this.dispatcher;
+        set => this.dispatcher = value;
+    }
+
+    public ICommand SetPayload<T>(T data)
+    {
+        this.payload = data as CubeStateData;
+        return (ICommand)this;
+    }
+
+    public void Execute() => this.Dispatcher.__ndaefc68efd7013c54542830f(NetworkEvents.NetworkEvent.RailGunState, (dy)this.payload);
+}

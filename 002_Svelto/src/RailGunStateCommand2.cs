@@ -1,0 +1,23 @@
+using Svelto.IoC;
+
+sealed class RailGunStateCommand2 : CommandBase, ICommand
+{
+    private CubeStateData m_state;
+
+    [Inject]
+    public NetworkEventDispatcher NetworkDispatcher { private get; set; }
+
+    public ICommand SetRequest<T>(T value)
+    {
+        m_state = value as CubeStateData;
+
+        return this;
+    }
+
+    public void Execute()
+    {
+        var syncState = new CubeStateData(m_state.Rank, m_state.Position, m_state.Kind);
+
+        NetworkDispatcher.__n34019db51ad5d0d1283a07b9(NetworkEvents.NetworkEvent.RailGunState, m_state.revision, syncState);
+    }
+}

@@ -1,0 +1,8 @@
+internal sealed class RawDataHolder
+{
+    public byte[] Bytes;
+
+    public RawDataHolder()
+    {
+    }
+}

@@ -1,0 +1,32 @@
+using Svelto.IoC;
+
+internal sealed class RepeatCommand : CommandBase, ICommand
+{
+	private ItemData _item;
+	
+	[Inject] public KeyedEventHub Sequencer { private get { return _sequencer; } set { _sequencer = value; } }
+	
+	private KeyedEventHub _sequencer;
+	
+	public ICommand SetParameter<T>(T value)
+	{
+		_item = (value as ItemData);
+		return this;
+	}
+	
+	public void Execute()
+	{
+		Sequencer.InvokeFloat(_item.jrw, _item.jrx);
+		for (int i = (int)_item.jrx, j = 1; j <= i; j++)
+		{
+			if (j == i)
+			{
+				Sequencer.InvokeStart(_item.jrw);
+			}
+			else
+			{
+				Sequencer.InvokeReset(_item.jrw);
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using System;
+
+internal sealed class ResourceException : Exception
+{
+    public ResourceException(string message) : base(message)
+    {
+    }
+}

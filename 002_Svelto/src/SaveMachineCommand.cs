@@ -1,0 +1,29 @@
+/*
+ * Chain must pass a FloatPayload before Execute. Execute then feeds its value to mfs, calls mfq
+ * and stops the lobby countdown.
+ */
+using Svelto.IoC;
+
+sealed class SaveMachineCommand : CommandBase, ICommand
+{
+	FloatPayload payload;
+
+	[Inject]
+	public IMachineStore  MachineStore { private get; set; }
+	[Inject]
+	public LobbyCountdown SaveService  { private get; set; }
+
+	public ICommand Chain<T>(T dependency)
+	{
+		payload = dependency as FloatPayload;
+
+		return this;
+	}
+
+	public void Execute()
+	{
+		MachineStore.mfs(payload.Value);
+		MachineStore.mfq();
+		SaveService.StopCountdown();
+	}
+}

@@ -1,0 +1,20 @@
+internal sealed class SendPayloadCommand : CommandBase, ICommand {
+    private ItemData payload;
+    private KeyedEventHub transport;
+    [Svelto.IoC.Inject]
+    public KeyedEventHub Transport {
+        private get {
+            return transport;
+        }
+        set {
+            transport = value;
+        }
+    }
+    public ICommand SetArgument<T>(T argument) {
+        payload = argument as ItemData;
+        return this;
+    }
+    public void Execute() {
+        Transport.InvokeFloat(payload.eventId, payload.value);
+    }
+}

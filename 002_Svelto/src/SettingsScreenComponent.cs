@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.CompilerServices;
+using Framework.ES;
+
+internal sealed class SettingsScreenComponent : ScreenBase, IComponent
+{
+    public SettingsScreen Screen;
+    private Action onShown = (Action)(() => { });
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public void AddOnShown(Action callback) => this.onShown += callback;
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    public void RemoveOnShown(Action callback) => this.onShown -= callback;
+
+    public GuiScreens GetScreenType() => GuiScreens.SettingsScreen;
+
+    public TopBarStyle GetTopBarStyle() => TopBarStyle.OffScreen;
+
+    public ShortCutMode GetShortCutMode() => ShortCutMode.OnlyEsc;
+
+    public bool IsModal() => true;
+
+    public ScreenResult ShowScreen()
+    {
+        this.Screen.Show();
+        this.onShown();
+        return default(ScreenResult);
+    }
+
+    public bool __nef47babd6311b8de95c40c78()
+    {
+        this.Screen.Hide();
+        return true;
+    }
+
+    public bool IsScreenActive() => this.Screen.IsActive();
+}

@@ -1,0 +1,5 @@
+internal static class SharedBuffers {
+    internal static byte[] sharedBytes;
+    static SharedBuffers() {
+    }
+}

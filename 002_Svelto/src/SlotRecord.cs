@@ -1,0 +1,6 @@
+internal sealed class SlotRecord
+{
+    public uint   slotId;
+    public uint[] cubeIds;
+    public string slotName;
+}

@@ -1,0 +1,45 @@
+using System.IO;
+using UnityEngine;
+using Svelto.IoC;
+
+internal sealed class SnapshotReceiver
+    {
+        [Inject]
+        public ChunkRepository Registry { private get; set; }
+
+        [Inject]
+        public SessionMachines SnapshotStore { private get; set; }
+
+        public void ReceiveSnapshot(byte[] bytes)
+        {
+            using (MemoryStream ms = new MemoryStream(bytes))
+            using (BinaryReader reader = new BinaryReader(ms))
+            {
+                int i = (int)reader.ReadByte();
+
+                MachineState data = new MachineState(reader.ReadBytes(MachineState.GetVersion()));
+                aly receiveData = new aly();
+                receiveData.nnr = data.Position;
+                MovementSnapshot pm;
+                if (!Registry.jfs(i) && Registry.jgm(i))
+                {
+                    pm = new MovementSnapshot(1, receiveData);
+                    pm.dnv[0].dnx = data.Physics.dnx;
+                    pm.dnv[0].dny = data.Physics.dny;
+                    pm.dnv[0].doa = data.Physics.doa;
+                    pm.timeStamp = data.Timestamp;
+
+                    PlayerHistoryBuffer<MovementSnapshot> c = SnapshotStore.iei(i);
+                    int currentCapacity = c.GetCapacity();
+
+                    MovementSnapshot lastMessage;
+                    int lastPosition = (c.GetWriteIndex() - 1 + currentCapacity) % currentCapacity;
+
+                    lastMessage = c.GetFrame(lastPosition);
+
+                    if (data.Timestamp > lastMessage.timeStamp || lastMessage.timeStamp < 0)
+                        c.Push(pm);
+                }
+            }
+        }
+    }

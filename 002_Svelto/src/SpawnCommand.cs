@@ -1,0 +1,61 @@
+using System;
+using UnityEngine;
+
+sealed class SpawnCommand : CommandBase, ICommand
+{
+    CubeStateData _data;
+
+    [Svelto.IoC.Inject]
+    public ISpawnLocator Spawner { private get; set; }
+
+    [Svelto.IoC.Inject]
+    public PlayerInventory Inventory { private get; set; }
+
+    public ICommand SetData<T>(T data)
+    {
+        _data = (object)data as CubeStateData;
+
+        return this;
+    }
+
+    public void Execute()
+    {
+        try
+        {
+            GameObject machine = Spawner.FindMachine(_data.Position, _data.Rank);
+
+            if (!IsMissing(machine))
+            {
+                RailGun railGun = machine.GetComponentInChildren<RailGun>();
+
+                ApplyState(railGun.GetWeapon() as IRailgun, _data.Kind);
+            }
+        }
+        catch (Exception e)
+        {
+            Debug.LogException(e);
+        }
+    }
+
+    void ApplyState(IRailgun railgun, WeaponCharger.ChargeState state)
+    {
+        switch (state)
+        {
+            case WeaponCharger.ChargeState.Idle:
+                railgun.ResetCharge();
+                break;
+            case WeaponCharger.ChargeState.Charging:
+                Inventory.RegisterRailgun(_data.Rank, railgun);
+                railgun.StartCharging();
+                break;
+            case WeaponCharger.ChargeState.Firing:
+                railgun.Fire();
+                break;
+        }
+    }
+
+    bool IsMissing(GameObject machine)
+    {
+        return machine == null;
+    }
+}

@@ -1,0 +1,10 @@
+/*
+ * Task started by a parameterless Execute.
+ */
+namespace Svelto.Tasks {
+    
+    
+    public interface ITask : IAbstractTask {
+        void Execute();
+    }
+}

@@ -1,0 +1,5 @@
+internal sealed class SyncCounters
+{
+    public uint firstCounter;
+    public uint secondCounter;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Input component on an entity that reacts to a parameterless activation.
+/// </summary>
+internal interface TertiaryInputComponent : Framework.ES.IComponent, IInputComponent {
+    void Activate();
+}

@@ -1,0 +1,40 @@
+using System.Collections.Generic;
+using Svelto.IoC;
+
+internal sealed class ThreatStateTracker {
+	private NetworkEventDispatcher messageHandler;
+
+	private Dictionary<int, bool> threatenedMap = new Dictionary<int, bool> ();
+
+	[Inject]
+	public NetworkEventDispatcher EventBus {
+		private get {
+			return this.messageHandler;
+		}
+		set {
+			this.messageHandler = value;
+		}
+	}
+
+	public void MarkThreatening (int playerId)
+	{
+		bool flag = false;
+		this.threatenedMap.TryGetValue (playerId, out flag);
+		if (!flag) {
+			this.threatenedMap [playerId] = true;
+			BoolMessage message = new BoolMessage (true);
+			this.EventBus.RouteMessageTo (NetworkEvents.NetworkEvent.PlayerThreateningBase, playerId, message);
+		}
+	}
+
+	public void ClearThreatening (int playerId)
+	{
+		bool flag = false;
+		this.threatenedMap.TryGetValue (playerId, out flag);
+		if (flag) {
+			this.threatenedMap [playerId] = false;
+			BoolMessage message = new BoolMessage (false);
+			this.EventBus.RouteMessageTo (NetworkEvents.NetworkEvent.PlayerThreateningBase, playerId, message);
+		}
+	}
+}

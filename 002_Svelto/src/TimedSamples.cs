@@ -1,0 +1,7 @@
+using System;
+
+sealed class TimedSamples
+{
+    public uint[] Samples;
+    public TimeSpan Duration;
+}

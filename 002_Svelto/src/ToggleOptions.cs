@@ -1,0 +1,4 @@
+internal sealed class ToggleOptions
+{
+    public bool enabled = true;
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Runtime.CompilerServices;
+using Framework.ES;
+
+internal sealed class TopBarScreen : ScreenBase, IComponent {
+	public TopBar TopBarWidget;
+	private Action onShow;
+	private Action onHide;
+
+	public TopBarScreen ()
+	{
+		this.onShow = delegate { };
+		this.onHide = delegate { };
+	}
+
+	[MethodImpl (MethodImplOptions.Synchronized)]
+	public new void AddShowListener (Action act)
+	{
+		this.onShow += act;
+	}
+
+	[MethodImpl (MethodImplOptions.Synchronized)]
+	public new void RemoveShowListener (Action act)
+	{
+		this.onShow -= act;
+	}
+
+	[MethodImpl (MethodImplOptions.Synchronized)]
+	public new void AddHideListener (Action act)
+	{
+		this.onHide += act;
+	}
+
+	[MethodImpl (MethodImplOptions.Synchronized)]
+	public new void RemoveHideListener (Action act)
+	{
+		this.onHide -= act;
+	}
+
+	[SpecialName]
+	public new GuiScreens Screen ()
+	{
+		return GuiScreens.TopBar;
+	}
+
+	[SpecialName]
+	public new TopBarStyle BarStyle ()
+	{
+		return TopBarStyle.Expanded;
+	}
+
+	[SpecialName]
+	public new ShortCutMode ShortCuts ()
+	{
+		return ShortCutMode.AllShortCuts;
+	}
+
+	[SpecialName]
+	public new bool StartsVisible ()
+	{
+		return true;
+	}
+
+	public new ScreenResult ShowScreen ()
+	{
+		this.TopBarWidget.Show ();
+		this.onShow ();
+		return ScreenResult.NONE;
+	}
+
+	public new bool HideScreen ()
+	{
+		this.TopBarWidget.Hide ();
+		this.onHide ();
+		return true;
+	}
+
+	public new bool IsScreenActive ()
+	{
+		return this.TopBarWidget.IsActive ();
+	}
+
+    public void SetBarStyle(TopBarStyle style)
+    {
+        this.TopBarWidget.SetDisplayStyle(style);
+    }
+}

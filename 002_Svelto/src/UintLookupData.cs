@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+internal sealed class UintLookupData
+{
+	public Dictionary<uint, uint> countsByKey;
+
+	public uint totalCount;
+}

@@ -1,0 +1,58 @@
+using System;
+using Svelto.IoC;
+using UnityEngine;
+
+internal sealed class WeaponFireCommand : CommandBase, ICommand
+{
+
+    [Inject]
+    public ChunkRepository HitTracker { private get; set; }
+
+    [Inject]
+    public ISpawnLocator WeaponSpawner { private get; set; }
+
+    private BasePositionPacket request;
+
+    public ICommand SetRequest<T>(T value)
+    {
+        this.request = (object)value as BasePositionPacket;
+        return this;
+    }
+
+    public void Execute()
+    {
+        bool flag = this.HitTracker.DoesWeaponExist(this.request.Index);
+        if (!flag)
+        {
+            try
+            {
+                GameObject go = this.WeaponSpawner.GetWeaponInstance(this.request.Cell, this.request.Index);
+                if (!this.IsMissing(go))
+                {
+                    BaseWeapon baseWeapon = go.GetComponentInChildren<BaseWeapon>();
+                    Vector3 position = baseWeapon.GetWeapon().GetMuzzlePosition();
+                    this.ApplyHit(baseWeapon.GetWeapon(), position, this.request.Target, this.HitTracker.DoesWeaponExist(this.request.Index));
+                }
+            }
+            catch (Exception exception)
+            {
+                Debug.LogException(exception);
+            }
+        }
+    }
+
+    private void ApplyHit(WeaponBase weapon, Vector3 origin, Vector3 targetPosition, bool doesWeaponExist)
+    {
+        if ((object)weapon is DamageableTarget)
+        {
+            ((object)weapon as DamageableTarget).TakeHit(false, origin, targetPosition, doesWeaponExist, doesWeaponExist);
+        }
+    }
+
+    private bool IsMissing(GameObject weaponObject)
+    {
+        return 
+        weaponObject == null;
+    }
+
+}

@@ -1,0 +1,127 @@
+using CodeStage.AntiCheat.ObscuredTypes;
+using Svelto.DataStructures;
+using UnityEngine;
+
+internal sealed class WeaponHitState : pj
+{
+    public ObscuredFloat exposure = 0f;
+
+    private bool hasHit;
+
+    private RaycastHit lastRaycastHit;
+
+    private bool isAiming;
+
+    private bool isCrouching;
+
+    private bool isOnTarget;
+
+    private Int3 gridPosition;
+
+    private bool isOccupied;
+
+    private Cube currentItem;
+
+    public WeaponHitState()
+    {
+    }
+
+    public RaycastHit LastRaycastHit()
+    {
+        return this.lastRaycastHit;
+    }
+
+    private void SetLastRaycastHit(RaycastHit hit)
+    {
+        this.lastRaycastHit = hit;
+    }
+
+    public bool HasValidHit()
+    {
+        return ( this.hasHit && (float)this.exposure == 0f );
+    }
+
+    public bool IsExposed()
+    {
+        return ( !this.IsAiming() && (float)this.exposure == 0f );
+    }
+
+    public bool IsAiming()
+    {
+        return this.isAiming;
+    }
+
+    private void SetAiming(bool aiming)
+    {
+        this.isAiming = aiming;
+    }
+
+    public bool IsCrouching()
+    {
+        return this.isCrouching;
+    }
+
+    private void SetCrouching(bool crouching)
+    {
+        this.isCrouching = crouching;
+    }
+
+    public bool IsOnTarget()
+    {
+        return this.isOnTarget;
+    }
+
+    private void SetOnTarget(bool onTarget)
+    {
+        this.isOnTarget = onTarget;
+    }
+
+    public Int3 GridPosition()
+    {
+        return this.gridPosition;
+    }
+
+    private void StoreGridPosition(Int3 position)
+    {
+        this.gridPosition = position;
+    }
+
+    public bool IsOccupied()
+    {
+        return this.isOccupied;
+    }
+
+    public void SetOccupied(bool occupied)
+    {
+        this.isOccupied = occupied;
+    }
+
+    public Cube CurrentItem()
+    {
+        return this.currentItem;
+    }
+
+    public void SetItem(Cube item)
+    {
+        this.currentItem = item;
+    }
+
+    public void SetHit(RaycastHit hit, bool hasHit, bool onTarget, bool crouching)
+    {
+        this.SetLastRaycastHit(hit);
+        this.hasHit = hasHit;
+        this.SetOnTarget(onTarget);
+        this.SetCrouching(crouching);
+    }
+
+    public void SetExposure(bool exposed, bool aiming)
+    {
+        this.exposure = ( !exposed ? 0f : 1f );
+        this.SetAiming(aiming);
+    }
+
+    public void SetGridPosition(Int3 position)
+    {
+        this.StoreGridPosition(position);
+    }
+}

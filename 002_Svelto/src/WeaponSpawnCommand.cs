@@ -1,0 +1,88 @@
+internal sealed class WeaponSpawnCommand : ICommand
+{
+	private int mEntityId;
+
+	private int mPlayerId;
+
+	private string mPlayerName;
+
+	private MachineContext machineConstructionCoordinateLogic;
+
+	private ChunkRepository killCameraWatcher;
+
+	private ISpawnLocator mStatsManager;
+
+	private EventBroadcaster enginePlacementManager;
+
+	public WeaponSpawnCommand(int id, int playerId, string playerName, MachineContext machineConstructionLogic)
+	{
+		this.mEntityId = id;
+		this.mPlayerId = playerId;
+		this.mPlayerName = playerName;
+		this.machineConstructionCoordinateLogic = machineConstructionLogic;
+	}
+
+	[Svelto.IoC.Inject]
+	public ChunkRepository WeaponStore
+	{
+		private get
+		{
+			return this.killCameraWatcher;
+		}
+		set
+		{
+			this.killCameraWatcher = value;
+		}
+	}
+
+	[Svelto.IoC.Inject]
+	public ISpawnLocator WeaponMaps
+	{
+		private get
+		{
+			return this.mStatsManager;
+		}
+		set
+		{
+			this.mStatsManager = value;
+		}
+	}
+
+	[Svelto.IoC.Inject]
+	public EventBroadcaster WeaponEvents
+	{
+		private get
+		{
+			return this.enginePlacementManager;
+		}
+		set
+		{
+			this.enginePlacementManager = value;
+		}
+	}
+
+	public void Execute()
+	{
+		this.Spawn();
+	}
+
+	private void Spawn()
+	{
+		System.Collections.Generic.Dictionary<uint, IWeaponTargetFilter> blockProgressBehaviourCache = this.WeaponMaps.fox(this.machineConstructionCoordinateLogic.Model);
+		WeaponRaycast componentRef = this.machineConstructionCoordinateLogic.Root.GetComponent<WeaponRaycast>();
+		this.WeaponStore.jhb(this.mEntityId, blockProgressBehaviourCache);
+		this.WeaponStore.jhe(this.mEntityId, componentRef);
+		this.WeaponStore.jfu(this.mEntityId, this.machineConstructionCoordinateLogic.Root);
+		this.WeaponStore.jgu(this.mEntityId, this.machineConstructionCoordinateLogic.Slots);
+		this.WeaponStore.jgi(this.mEntityId, this.machineConstructionCoordinateLogic.Model);
+		this.WeaponStore.jga(this.mEntityId, this.mPlayerName);
+		this.WeaponStore.jhl(this.mEntityId, 0);
+		this.WeaponStore.jhp(this.mEntityId, this.mPlayerId);
+		this.WeaponStore.jgg(this.mEntityId, this.machineConstructionCoordinateLogic.Controller);
+		this.WeaponStore.jgq(this.mEntityId, this.machineConstructionCoordinateLogic.Setup);
+		this.WeaponStore.jgj(this.mEntityId);
+		MachineFactory2.ApplyTeamColors(true, this.machineConstructionCoordinateLogic.Root);
+		this.machineConstructionCoordinateLogic.Root.SetActive(true);
+		this.WeaponEvents.RaiseCubeEvent(this.mEntityId, this.mPlayerName, this.machineConstructionCoordinateLogic);
+	}
+}

@@ -1,0 +1,88 @@
+using Svelto.IoC;
+using UnityEngine;
+
+internal sealed class WeaponSpawnCommand2 : ICommand, agm
+    {
+        private PlayerSnapshot _playerShootingStateParameters;
+
+        [Inject]
+		public ChunkRepository SpawnRegistry { private get; set; }
+
+		[Inject]
+		public CubeBoundsCalculator ViewFactory { private get; set; }
+
+		[Inject]
+		public HintController WeaponCollection { private get; set; }
+
+		[Inject]
+		public RoomReportingController SkinBinder { private get; set; }
+
+		[Inject]
+		public SettingsSubmitter TransformBinder { private get; set; }
+
+		[Inject]
+		public EventBroadcaster StatsBinder { private get; set; }
+
+		[Inject]
+		public MachineFactory PrefabProvider { private get; set; }
+
+		[Inject]
+		public CubeSpawner CooldownBinder { private get; set; }
+
+		public ICommand SetData(params object[] args)
+        {
+            _playerShootingStateParameters = args[0] as PlayerSnapshot;
+            return this;
+        }
+
+        public void Execute()
+        {
+            int playerNumber = _playerShootingStateParameters.Kind;
+            SpawnRegistry.jfr(playerNumber);
+
+            string userId = ConnectionManager.GetInstance().GetUserId();
+            MachineContext machine = PrefabProvider.mbz(userId);
+
+            ViewFactory.boundsObject = machine.Root;
+            GameObject crosshair = TransformUtility.cyq(ViewFactory.root);
+
+            int machineIndex = GetCurrentMachineIndex();
+
+            machine.Root.SetActive(true);
+            machine.Slots[0].eci.position = _playerShootingStateParameters.Position;
+            machine.Slots[0].eci.rotation = _playerShootingStateParameters.Rotation;
+
+            WeaponRaycast weaponRaycast = crosshair.GetComponent<WeaponRaycast>();
+
+            SpawnRegistry.jgu(playerNumber, machine.Slots);
+            SpawnRegistry.jhe(playerNumber, weaponRaycast);
+            SpawnRegistry.jgg(playerNumber, machine.Controller);
+            SpawnRegistry.jgi(playerNumber, machine.Model);
+            SpawnRegistry.jfu(playerNumber, machine.Root);
+            SpawnRegistry.jhb(playerNumber, machine.ChildrenById);
+            SpawnRegistry.jga(playerNumber, userId);
+            SpawnRegistry.jhl(playerNumber, _playerShootingStateParameters.Sequence);
+            SpawnRegistry.jhp(playerNumber, machineIndex);
+            SpawnRegistry.jgq(playerNumber, machine.Setup);
+            SpawnRegistry.jgj(playerNumber);
+
+            MachineFactory2.ApplyTeamColors(false, machine.Root);
+            StatsBinder.RaiseCubeEvent(playerNumber, ConnectionManager.GetInstance().GetUserId(), machine);
+            SkinBinder.SubscribeRoomEvents(machineIndex);
+            TransformBinder.SubmitSettings(GameSettings.iae(), GameSettings.iaf());
+
+            BaseWeapon[] weapons = crosshair.GetComponentsInChildren<BaseWeapon>();
+            WeaponCollection.UpdateWeapons(weapons);
+
+            int weaponCount = machine.Model.rgv().eag();
+            Analytics.TrackCountByOutcome(weaponCount, GameSettings.iae());
+            Analytics.TrackFlag(GameSettings.iae());
+
+            CooldownBinder.NotifyIndex(playerNumber);
+        }
+
+        private int GetCurrentMachineIndex()
+        {
+            return MachineCatalog.GetCurrentIndex();
+        }
+    }
