@@ -75,7 +75,7 @@ internal sealed class AIMindManager
         {
             _minds.Remove(mind);
 
-            RemoveAICommand command = acp2.BuildWithArguments<RemoveAICommand>(mind.aiIndex);
+            RemoveAICommand command = acp2.CreateWithArgs<RemoveAICommand>(mind.aiIndex);
             command.Execute();
         }
     }

@@ -13,9 +13,9 @@ sealed class AutoCollectTrigger : ControllerBase, Framework.Tick.ITickable
 
     public void OnDependenciesInjected()
     {
-        _quitCommand = Locator.Build<QuitAfterDelayServerCommand>();
-        _gameWonCommand = Locator.Build<GameWonCommand>();
-        _gameLostCommand = Locator.Build<GameLostCommand>();
+        _quitCommand = Locator.Create<QuitAfterDelayServerCommand>();
+        _gameWonCommand = Locator.Create<GameWonCommand>();
+        _gameLostCommand = Locator.Create<GameLostCommand>();
 
         Rounds.AddCompletedListener(OnTeamCompleted);
         Scene.AddFinishedListener(() =>

@@ -51,7 +51,7 @@ sealed class ClientUpdateHandler
 
 	private void AbortAllTasksWithWarningAndDisconnect(ServiceCodes arg)
 	{
-		ClientKickCommand command = SeatEjector.CreateDependency<ClientKickCommand>();
+		ClientKickCommand command = SeatEjector.Create<ClientKickCommand>();
 		command.SetData(new DisconnectClientWithWarningDependnecy(BoardId, arg));
 		command.Execute();	
 	}

@@ -7,5 +7,5 @@ using System;
 internal interface CommandFactory {
     TCommand Create<TCommand>() where TCommand : ICommand, new();
     TCommand CreateWith<TCommand>(Func<ICommand> factory) where TCommand : ICommand;
-    TCommand CreateWithArgs<TCommand>(object[] args) where TCommand : ICommand;
+    TCommand CreateWithArgs<TCommand>(params object[] args) where TCommand : ICommand;
 }

@@ -10,14 +10,14 @@ internal sealed class CommandFactory2 : CommandFactory
 		set;
 	}
 
-	public TCommand CreateCommand<TCommand>() where TCommand : ICommand, new()
+	public TCommand Create<TCommand>() where TCommand : ICommand, new()
 	{
 		TCommand val = new TCommand();
 		Container.Inject(val);
 		return val;
 	}
 
-	public TCommand CreateCommandWithArgs<TCommand>(params object[] list) where TCommand : ICommand
+	public TCommand CreateWithArgs<TCommand>(params object[] list) where TCommand : ICommand
 	{
 		Type typeFromHandle = typeof(TCommand);
 		TCommand val = (TCommand)Activator.CreateInstance(typeFromHandle, list);
@@ -25,7 +25,7 @@ internal sealed class CommandFactory2 : CommandFactory
 		return val;
 	}
 
-	public TCommand CreateCommandFrom<TCommand>(Func<ICommand> instantiator) where TCommand : ICommand
+	public TCommand CreateWith<TCommand>(Func<ICommand> instantiator) where TCommand : ICommand
 	{
 		TCommand val = (TCommand)instantiator();
 		Container.Inject(val);

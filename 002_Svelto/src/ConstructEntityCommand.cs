@@ -25,7 +25,7 @@ sealed class ConstructEntityCommand : CommandBase, ICommand
 
     public void Execute()
     {
-        IGameObjectHandle handle = ObjectFactory.__ndabaa3c2d7fcbbf359f0a929<IGameObjectHandle>(new object[] { _dispatcher, _request.jwq });
+        IGameObjectHandle handle = ObjectFactory.CreateWithArgs<IGameObjectHandle>(new object[] { _dispatcher, _request.jwq });
         StringPayload payload = new StringPayload(ConnectionManager.GetInstance().GetUserId());
 
         MessageSender.__n26fc481657f44ffd48de950e(0, payload.__na5feba80160bc0ed09685450(), handle);

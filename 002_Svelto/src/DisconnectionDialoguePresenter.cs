@@ -50,7 +50,7 @@ internal sealed class DisconnectionDialoguePresenter : ICommand
 	{
 		if (!mExitHappened)
 		{
-			DismissErrorCommand dismissErrorCommand = Container.__n2e8e7916175b54587a598fca<DismissErrorCommand>();
+			DismissErrorCommand dismissErrorCommand = Container.Create<DismissErrorCommand>();
 			dismissErrorCommand.Execute();
 			mExitHappened = true;
 		}

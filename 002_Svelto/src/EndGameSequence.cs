@@ -24,7 +24,7 @@ internal sealed class EndGameSequence : ICommand
 		ArenaLoader.PauseTimer();
 		GameState.SendEvent(NetworkEvents.NetworkEvent.EndGame, new SingleByteMessage(-1));
 
-		var quitCommand = CommandFactory.Build<QuitAfterDelayServerCommand>();
+		var quitCommand = CommandFactory.Create<QuitAfterDelayServerCommand>();
 		quitCommand.Execute();
 	}
 }

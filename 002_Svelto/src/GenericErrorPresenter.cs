@@ -63,7 +63,7 @@ internal sealed class GenericErrorPresenter : CommandBase, ICommand {
     }
     private void DismissError() {
         if (!isDismissed) {
-            DismissErrorCommand task = Locator.__n2e8e7916175b54587a598fca<DismissErrorCommand>();
+            DismissErrorCommand task = Locator.Create<DismissErrorCommand>();
             task.Execute();
             isDismissed = true;
         }

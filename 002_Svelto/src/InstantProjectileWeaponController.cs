@@ -174,7 +174,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
                 List<DamageEntry> damageEntries = new List<DamageEntry>();
                 CollectDamageResults(volume, bodyData, ref damageEntries, Inventory);
                 WeaponData weaponData = new WeaponData(fireOrigin, destination, hitOffset, locationCode, GetSavedPosition(), damageEntries, MachineCatalog.GetElapsedSeconds());
-                FireWeaponCommand fireCommand = commandFactory.__n2e8e7916175b54587a598fca<FireWeaponCommand>();
+                FireWeaponCommand fireCommand = commandFactory.Create<FireWeaponCommand>();
                 fireCommand.SetArgument<WeaponData>(weaponData);
                 fireCommand.Execute();
                 damageSent = true;
@@ -183,7 +183,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
         if (!damageSent)
         {
-            hz missCommand = commandFactory.__ndabaa3c2d7fcbbf359f0a929<hz>(new object[] { destination, didHit, this, locationCode, playerHit });
+            hz missCommand = commandFactory.CreateWithArgs<hz>(new object[] { destination, didHit, this, locationCode, playerHit });
             missCommand.Execute();
         }
 
@@ -372,7 +372,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
             if (Holder != null && Holder.__n516d1488f94fe430174f5b1f(this))
             {
                 IsArmed = false;
-                InvokeActionCommand command = commandFactory.__ndabaa3c2d7fcbbf359f0a929<InvokeActionCommand>(new object[] { this });
+                InvokeActionCommand command = commandFactory.CreateWithArgs<InvokeActionCommand>(new object[] { this });
                 command.Execute();
             }
         }

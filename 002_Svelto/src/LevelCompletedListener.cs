@@ -38,7 +38,7 @@ internal sealed class LevelCompletedListener : ControllerBase, IWaitForFramework
 	{
 		if (GameStateService.IsEmployee(teamID))
 		{
-			DismissErrorCommand dismissErrorCommand = CommandFactory.CreateCommand<DismissErrorCommand>();
+			DismissErrorCommand dismissErrorCommand = CommandFactory.Create<DismissErrorCommand>();
 			dismissErrorCommand.Execute();
 		}
 	}

@@ -12,11 +12,11 @@ internal sealed class LoseSequenceCommand : ICommand
 	
 	public void Execute()
 	{
-		LoseGameCommand loseGameCommand = CommandFactory.__ndabaa3c2d7fcbbf359f0a929<LoseGameCommand>(new object[] { LoseType.TeleportOut });
+		LoseGameCommand loseGameCommand = CommandFactory.CreateWithArgs<LoseGameCommand>(new object[] { LoseType.TeleportOut });
 		loseGameCommand.Execute();
-		ExplodeMachineCommand explodeMachineCommand = CommandFactory.__ndabaa3c2d7fcbbf359f0a929<ExplodeMachineCommand>(new object[] { PlayerData.jfp() });
+		ExplodeMachineCommand explodeMachineCommand = CommandFactory.CreateWithArgs<ExplodeMachineCommand>(new object[] { PlayerData.jfp() });
 		explodeMachineCommand.Execute();
-		DismissErrorCommand dismissErrorCommand = CommandFactory.__n2e8e7916175b54587a598fca<DismissErrorCommand>();
+		DismissErrorCommand dismissErrorCommand = CommandFactory.Create<DismissErrorCommand>();
 		dismissErrorCommand.Execute();
 	}
 }

@@ -211,13 +211,13 @@ sealed class MachineEventDispatcher
 
     void ReportMachineDestroyed()
     {
-        MachineDestroyedCommand command = SpawnCommandFactory.Build<MachineDestroyedCommand>();
+        MachineDestroyedCommand command = SpawnCommandFactory.Create<MachineDestroyedCommand>();
         command.Execute();
     }
 
     void LoseGame()
     {
-        LoseGameCommand command = SpawnCommandFactory.BuildWith<LoseGameCommand>(new object[] { LoseType.RobotDestroyed });
+        LoseGameCommand command = SpawnCommandFactory.CreateWithArgs<LoseGameCommand>(new object[] { LoseType.RobotDestroyed });
         command.Execute();
     }
 

@@ -28,8 +28,8 @@ internal sealed class MatchTimer : ControllerBase, Framework.Tick.ITickable {
         }
     }
     public void OnDependenciesInjected() {
-        endGameCommand = Container.Build<EndGameSequence>();
-        timeCommand = Container.Build<GameTimeCommand>();
+        endGameCommand = Container.Create<EndGameSequence>();
+        timeCommand = Container.Create<GameTimeCommand>();
         EventBus.AddFinishedListener(new System.Action(StartTimer));
         SetTime(450f);
         ResetTime();

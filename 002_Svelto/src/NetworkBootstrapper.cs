@@ -35,12 +35,12 @@ internal sealed class NetworkBootstrapper : INetworkInitialisation {
         RegisterNetworkEvents(eventBroker);
     }
     private void RegisterNetworkEvents(EventDispatcher2 dispatcher) {
-        ConstructEntityCommand argument = commandFactory.__ndabaa3c2d7fcbbf359f0a929<ConstructEntityCommand>(localEventDispatcher);
+        ConstructEntityCommand argument = commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher);
         dispatcher.RegisterTyped<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, argument);
-        networkEventDispatcher.RegisterTyped<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.__n2e8e7916175b54587a598fca<WeaponFireCommand2>());
+        networkEventDispatcher.RegisterTyped<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
     }
     private void RegisterLocalEvents(EventDispatcher dispatcher) {
-        dispatcher.__n6cad0448bbc8901217c14cf9<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.__n2e8e7916175b54587a598fca<ir>());
-        dispatcher.__n6cad0448bbc8901217c14cf9<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.__n2e8e7916175b54587a598fca<WeaponSpawnCommand2>());
+        dispatcher.__n6cad0448bbc8901217c14cf9<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<ir>());
+        dispatcher.__n6cad0448bbc8901217c14cf9<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
     }
 }

@@ -44,7 +44,7 @@ internal sealed class PracticeModeScreen : ScreenBase, IComponent {
 	public new ScreenResult ShowScreen ()
 	{
 		if (this.Session.CanLaunch ()) {
-			RobotSaveController robotSaveController = this.Injector.Build<RobotSaveController> (new object[] {
+			RobotSaveController robotSaveController = this.Injector.CreateWithArgs<RobotSaveController> (new object[] {
 				this.Options
 			});
 			robotSaveController.Execute ();

@@ -10,7 +10,7 @@ internal sealed class RequestDispatcher
 
     public void RequestStartup()
     {
-        LoseSequenceCommand command = ServiceRequests.Build<LoseSequenceCommand>();
+        LoseSequenceCommand command = ServiceRequests.Create<LoseSequenceCommand>();
         command.Execute();
     }
 }

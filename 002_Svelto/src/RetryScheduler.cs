@@ -76,7 +76,7 @@ internal sealed class RetryScheduler : ControllerBase, IWaitForFrameworkDestruct
     }
 
     private void DismissError () {
-        DismissErrorCommand command = CommandFactory.Build<DismissErrorCommand> ();
+        DismissErrorCommand command = CommandFactory.Create<DismissErrorCommand> ();
         command.Execute ();
     }
 }

@@ -652,7 +652,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
         Gui.RequestScreen(GuiScreens.None, GuiInputType.Hide);
         Gui.SetShortCutMode(ShortCutMode.NoKeyboardInputAllowed);
 
-        RunTaskCommand command = Injector.__ndabaa3c2d7fcbbf359f0a929<RunTaskCommand>(new object[] { LobbyContextService, lastSelected, inMaintenance });
+        RunTaskCommand command = Injector.CreateWithArgs<RunTaskCommand>(new object[] { LobbyContextService, lastSelected, inMaintenance });
         command.Execute();
     }
 

@@ -25,7 +25,7 @@ internal sealed class TeleportInputComponent : ToggleInputComponent, IComponent,
 
             if (_teleportCooldown.TeleportIsAllowed() && _cursorMode.currentMode == Mode.Default)
             {
-                ExitDialogOpener command = _commandFactory.__n2e8e7916175b54587a598fca<ExitDialogOpener>();
+                ExitDialogOpener command = _commandFactory.Create<ExitDialogOpener>();
                 command.Execute();
             }
         }

@@ -31,7 +31,7 @@ internal sealed class VictoryScreenCommand : ICommand
 	{
 		if (!LevelStateService.HasClaimedMothership())
 		{
-			ServerCommand serverCommand = CommandFactory.CreateCommand<ServerCommand>();
+			ServerCommand serverCommand = CommandFactory.Create<ServerCommand>();
 			serverCommand.Execute();
 		}
 		PlayVictoryScreen();
@@ -51,7 +51,7 @@ internal sealed class VictoryScreenCommand : ICommand
 			yield return null;
 		}
 		yield return new WaitForSeconds(1f);
-		DismissErrorCommand nextCommand = CommandFactory.CreateCommand<DismissErrorCommand>();
+		DismissErrorCommand nextCommand = CommandFactory.Create<DismissErrorCommand>();
 		nextCommand.Execute();
 	}
 }

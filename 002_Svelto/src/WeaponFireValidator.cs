@@ -68,7 +68,7 @@ internal sealed class WeaponFireValidator
 
     void KickPlayer(int playerId, ServiceCodes reason)
     {
-        ClientKickCommand command = ServiceRequests.Build<ClientKickCommand>();
+        ClientKickCommand command = ServiceRequests.Create<ClientKickCommand>();
         command.SetData<DisconnectClientWithWarningDependnecy>(new DisconnectClientWithWarningDependnecy(playerId, reason));
         command.Execute();
     }

@@ -396,7 +396,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
             {
                 ChunkRepository.GetBuilder(machineId).Recycle(EffectPool);
 
-                ExplodeMachineCommand command = CommandFactory.Build<ExplodeMachineCommand>(new object[] { machineId });
+                ExplodeMachineCommand command = CommandFactory.CreateWithArgs<ExplodeMachineCommand>(new object[] { machineId });
                 command.Execute();
             }
 
