@@ -117,7 +117,7 @@ sealed class AutoCollectTrigger : ControllerBase, Framework.Tick.ITickable
         Print.Log(StringDecoder.GetString(-62456723));
 
         var winners = CubeSource.GetTeamMembers(team);
-        _gameWonCommand.SetTargets(winners);
+        _gameWonCommand.Chain(winners);
         _gameWonCommand.Execute();
     }
 
@@ -133,7 +133,7 @@ sealed class AutoCollectTrigger : ControllerBase, Framework.Tick.ITickable
             losers.Remove(winners[i]);
         }
 
-        _gameLostCommand.SetPayload(losers);
+        _gameLostCommand.Chain(losers);
         _gameLostCommand.Execute();
     }
 

@@ -24,7 +24,7 @@ internal sealed class ClientExitWorldHandler : CommandBase, ICommand
         }
     }
 
-    public ICommand SetContext<T>(T context)
+    public ICommand Chain<T>(T context)
     {
         this.context = context as ByteSerializable;
         return this;

@@ -15,7 +15,7 @@ internal sealed class ClientKickCommand : CommandBase, ICommand
 	[Svelto.IoC.Inject]
 	public IdPool PlayerRegistry { private get; set; }
 
-	public ICommand SetData<T>(T data)
+	public ICommand Chain<T>(T data)
 	{
 		dependency = data as DisconnectClientWithWarningDependnecy;
 		return this;

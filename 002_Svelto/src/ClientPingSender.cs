@@ -13,7 +13,7 @@ sealed class ClientPingSender : CommandBase, ICommand
         Network.PublishNetworkEvent(NetworkEvents.NetworkEvent.SetClientPing, this.setClientPing.Flags, this.setClientPing);
     }
 
-    public ICommand SetContext<T> (T context)
+    public ICommand Chain<T> (T context)
     {
         this.setClientPing = context as PackedPlayerState;
         return this;

@@ -7,7 +7,7 @@ sealed class ClientPingsCommand : CommandBase, ICommand
     [Inject]
     public NetworkEventDispatcher NetworkRequester { private get; set; }
 
-    public ICommand SetPayload<T>(T payload)
+    public ICommand Chain<T>(T payload)
     {
         _state = payload as PackedPlayerState;
         _state.Flags = _state.revision;

@@ -52,7 +52,7 @@ sealed class ClientUpdateHandler
 	private void AbortAllTasksWithWarningAndDisconnect(ServiceCodes arg)
 	{
 		ClientKickCommand command = SeatEjector.Create<ClientKickCommand>();
-		command.SetData(new DisconnectClientWithWarningDependnecy(BoardId, arg));
+		command.Chain(new DisconnectClientWithWarningDependnecy(BoardId, arg));
 		command.Execute();	
 	}
 

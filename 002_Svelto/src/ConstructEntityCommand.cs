@@ -16,7 +16,7 @@ sealed class ConstructEntityCommand : CommandBase, ICommand
     [Inject]
     public CommandFactory ObjectFactory { private get; set; }
 
-    public ICommand SetRequest<T>(T value)
+    public ICommand Chain<T>(T value)
     {
         _request = value as SingleByteMessage;
 

@@ -2,7 +2,7 @@ internal sealed class CreatePayloadCommand : RemoteMachineSpawner, CommandBase, 
 {
     aix payload;
 
-    public ICommand SetPayload<T>(T argument)
+    public ICommand Chain<T>(T argument)
     {
         payload = (object)argument as aix;
         return this;

@@ -7,7 +7,7 @@ internal sealed class CubeCommand : CommandBase, ICommand
 	[Inject]
 	public KeyedEventHub CubeEnsurer { private get; set; }
 
-	public ICommand WithPayload<T>(T payload)
+	public ICommand Chain<T>(T payload)
 	{
 		mItem = payload as ItemData;
 		return this;

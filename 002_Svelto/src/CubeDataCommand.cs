@@ -11,7 +11,7 @@ internal sealed class CubeDataCommand : CommandBase, ICommand
 		set;
 	}
 
-	public ICommand AddData<T>(T data)
+	public ICommand Chain<T>(T data)
 	{
 		commandData = data as ByteSerializable;
 		return this;

@@ -115,7 +115,7 @@ public sealed class DisconnectClientOnTimeoutServerUnity : MonoBehaviour, IDisco
 		// Each timeout creates a fresh command and hands it the player id and reason before
 		// running it.
 		ClientKickCommand disconnectCommand = GetContainer().Create<ClientKickCommand>();
-		disconnectCommand.SetData<DisconnectClientWithWarningDependnecy>(new DisconnectClientWithWarningDependnecy(playerId, halt));
+		disconnectCommand.Chain<DisconnectClientWithWarningDependnecy>(new DisconnectClientWithWarningDependnecy(playerId, halt));
 		disconnectCommand.Execute();
 	}
 

@@ -11,7 +11,7 @@ internal sealed class DispatchCommand : CommandBase, ICommand
         public void SetDispatcher(iy dispatcher) { _dispatcher = dispatcher; }
         iy GetDispatcher() { return _dispatcher; }
 
-        public ICommand SetPayload<T>(T payload)
+        public ICommand Chain<T>(T payload)
         {
             _packet = payload as InputStatePacket;
             return this;

@@ -13,7 +13,7 @@ sealed class EnemySpottedCommand : CommandBase, ICommand
     [Inject]
     public ChunkRepository TeamRegistry { private get; set; }
 
-    public ICommand SetRequest<T>(T value)
+    public ICommand Chain<T>(T value)
     {
         m_message = value as SingleByteMessage;
 

@@ -1,5 +1,4 @@
-internal sealed class FireWeaponCommand : CommandBase, ICommand {
-    private WeaponData weaponData;
+internal sealed partial class FireWeaponCommand : CommandBase, ICommand {
     private EventDispatcher2 eventDispatcher;
     private ChunkRepository gameConfig;
     [Svelto.IoC.Inject]
@@ -20,11 +19,7 @@ internal sealed class FireWeaponCommand : CommandBase, ICommand {
             gameConfig = value;
         }
     }
-    public ICommand SetArgument<T>(T argument) {
-        weaponData = argument as WeaponData;
-        return this;
-    }
-    public void Execute() {
-        EventDispatcher.Dispatch(NetworkEvents.NetworkEvent.FireWeapon, weaponData);
+    private void DispatchFireWeapon() {
+        EventDispatcher.Dispatch(NetworkEvents.NetworkEvent.FireWeapon, _weaponData);
     }
 }

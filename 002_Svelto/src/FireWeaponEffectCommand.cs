@@ -14,7 +14,7 @@ internal sealed class FireWeaponEffectCommand : CommandBase, ICommand {
             eventBus = value;
         }
     }
-    public ICommand SetRequest<T>(T value) {
+    public ICommand Chain<T>(T value) {
         packet = value as BasePositionPacket;
         return this;
     }

@@ -28,7 +28,7 @@ internal sealed class FireWeaponEffectCommand2 : CommandBase, ICommand
 		}
 	}
 
-	public ICommand SetEffectData<T>(T data)
+	public ICommand Chain<T>(T data)
 	{
 		this.effectData = (data as BasePositionPacket);
 		return this;

@@ -10,7 +10,7 @@ internal sealed class GameLostCommand : CommandBase, ICommand
     [Inject] public TeamBaseController     RoomService     { private get; set; }
     [Inject] public MatchTimer             ConnectionService { private get; set; }
 
-    public ICommand SetPayload<T>(T payload)
+    public ICommand Chain<T>(T payload)
     {
         players = (List<int>)(object)payload;
         return this;

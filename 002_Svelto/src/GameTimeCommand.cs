@@ -9,7 +9,7 @@ internal sealed class GameTimeCommand : CommandBase, ICommand
         [Inject]
         public NetworkEventDispatcher NetworkEventSender { private get; set; }
 
-        public ICommand SetData<T>(T data)
+        public ICommand Chain<T>(T data)
         {
             _t = (float)(object)data;
             return this;

@@ -16,7 +16,7 @@ sealed class GameWonCommand : CommandBase, ICommand
     [Inject]
     public MatchTimer MatchFinisher { private get; set; }
 
-    public ICommand SetTargets<T>(T value)
+    public ICommand Chain<T>(T value)
     {
         _authorIDs = new System.Collections.Generic.List<int>(value as System.Collections.Generic.ICollection<int>);
         return this;

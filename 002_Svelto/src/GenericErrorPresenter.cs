@@ -44,7 +44,7 @@ internal sealed class GenericErrorPresenter : CommandBase, ICommand {
             aimTelemetry = value;
         }
     }
-    public ICommand SetRequest<T>(T value) {
+    public ICommand Chain<T>(T value) {
         request = value as GenericErrorRequest;
         return this;
     }

@@ -175,7 +175,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
                 CollectDamageResults(volume, bodyData, ref damageEntries, Inventory);
                 WeaponData weaponData = new WeaponData(fireOrigin, destination, hitOffset, locationCode, GetSavedPosition(), damageEntries, MachineCatalog.GetElapsedSeconds());
                 FireWeaponCommand fireCommand = commandFactory.Create<FireWeaponCommand>();
-                fireCommand.SetArgument<WeaponData>(weaponData);
+                fireCommand.Chain<WeaponData>(weaponData);
                 fireCommand.Execute();
                 damageSent = true;
             }

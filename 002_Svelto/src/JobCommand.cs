@@ -19,7 +19,7 @@ sealed class JobCommand : CommandBase, ICommand
         set { _inputBinder = value; }
     }
 
-    public ICommand SetParameters<T>(T a)
+    public ICommand Chain<T>(T a)
     {
         _orientation = a as OrientationStore;
         return this;

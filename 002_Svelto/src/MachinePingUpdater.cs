@@ -17,7 +17,7 @@ sealed class MachinePingUpdater : CommandBase, ICommand
         }
     }
 
-    public ICommand SetContext<T> (T context)
+    public ICommand Chain<T> (T context)
     {
         this.machineUpdate = context as PackedPlayerState;
         return this;

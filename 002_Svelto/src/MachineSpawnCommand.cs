@@ -118,7 +118,7 @@ sealed class MachineSpawnCommand : CommandBase, ICommand
         set { _predictionBuilder = value; }
     }
     
-    public ICommand SetParameters<T>(T a)
+    public ICommand Chain<T>(T a)
     {
         _snapshot = a as PlayerSnapshot;
         return this;

@@ -8,7 +8,7 @@ internal sealed class MachineStateCommand : CommandBase, ICommand
 	
 	private LobbyCountdown _gateway;
 	
-	public ICommand SetParameter<T>(T value)
+	public ICommand Chain<T>(T value)
 	{
 		_payload = (value as FloatPayload);
 		return this;

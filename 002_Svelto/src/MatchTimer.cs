@@ -64,7 +64,7 @@ internal sealed class MatchTimer : ControllerBase, Framework.Tick.ITickable {
         broadcastCountdown -= deltaTime;
         if (broadcastCountdown <= 0f) {
             broadcastCountdown = broadcastInterval;
-            timeCommand.SetData<float>(timeLeft);
+            timeCommand.Chain<float>(timeLeft);
             timeCommand.Execute();
         }
         if (elapsed > 60f) {

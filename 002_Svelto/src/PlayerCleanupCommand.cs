@@ -96,7 +96,7 @@ internal sealed class PlayerCleanupCommand : CommandBase, ICommand
 		}
 	}
 
-	public ICommand SetPayload<T>(T padParams)
+	public ICommand Chain<T>(T padParams)
 	{
 		this.payload = padParams as ClientRequest;
 		return this;

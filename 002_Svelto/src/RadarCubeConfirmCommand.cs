@@ -35,7 +35,7 @@ internal sealed class RadarCubeConfirmCommand : CommandBase, ICommand
         }
     }
 
-    public ICommand SetParameter<T>(T parameter)
+    public ICommand Chain<T>(T parameter)
     {
         state = parameter as SingleValueState;
         return this;

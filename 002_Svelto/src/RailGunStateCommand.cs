@@ -10,7 +10,7 @@ internal sealed class RailGunStateCommand : CommandBase, ICommand
         set => this.dispatcher = value;
     }
 
-    public ICommand SetPayload<T>(T data)
+    public ICommand Chain<T>(T data)
     {
         this.payload = data as CubeStateData;
         return (ICommand)this;

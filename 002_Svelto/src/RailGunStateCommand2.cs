@@ -7,7 +7,7 @@ sealed class RailGunStateCommand2 : CommandBase, ICommand
     [Inject]
     public NetworkEventDispatcher NetworkDispatcher { private get; set; }
 
-    public ICommand SetRequest<T>(T value)
+    public ICommand Chain<T>(T value)
     {
         m_state = value as CubeStateData;
 

@@ -80,7 +80,7 @@ internal sealed class RemoveCubeCommand : CommandBase, ICommand
         }
     }
 
-    public ICommand SetParameter<T>(T parameter)
+    public ICommand Chain<T>(T parameter)
     {
         payload = parameter as IntPayload;
         return this;

@@ -8,7 +8,7 @@ internal sealed class RepeatCommand : CommandBase, ICommand
 	
 	private KeyedEventHub _sequencer;
 	
-	public ICommand SetParameter<T>(T value)
+	public ICommand Chain<T>(T value)
 	{
 		_item = (value as ItemData);
 		return this;

@@ -10,7 +10,7 @@ internal sealed class SendPayloadCommand : CommandBase, ICommand {
             transport = value;
         }
     }
-    public ICommand SetArgument<T>(T argument) {
+    public ICommand Chain<T>(T argument) {
         payload = argument as ItemData;
         return this;
     }

@@ -28,7 +28,7 @@ internal sealed class ServerHostCommand : CommandBase, ICommand
         [Inject]
         public CommandFactory NetworkBinder { private get; set; }
 
-        public ICommand SetData<T>(T data)
+        public ICommand Chain<T>(T data)
         {
             _mr = data as ur;
             return this;

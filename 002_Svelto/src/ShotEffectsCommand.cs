@@ -25,7 +25,7 @@ internal sealed class ShotEffectsCommand : CommandBase, ICommand
 		set { _factory = value; }
 	}
 
-	public ICommand SetData<T>(T data)
+	public ICommand Chain<T>(T data)
 	{
 		setFireRate = data as ShotSnapshot;
 		return this;

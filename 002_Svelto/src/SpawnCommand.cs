@@ -11,7 +11,7 @@ sealed class SpawnCommand : CommandBase, ICommand
     [Svelto.IoC.Inject]
     public PlayerInventory Inventory { private get; set; }
 
-    public ICommand SetData<T>(T data)
+    public ICommand Chain<T>(T data)
     {
         _data = (object)data as CubeStateData;
 

@@ -27,7 +27,7 @@ internal sealed class SpawnPointHandler : IMessageSender
 			SpawningPoint spawnPositionForPlayerInTeam = SpawnQueries.GetSpawnPoint(slot, matchIndex);
 			CommandBase dataCommand = commandAfterReceiving as CommandBase;
 			ByteSerializable data = new PositionRotationMessage(spawnPositionForPlayerInTeam.transform.position, spawnPositionForPlayerInTeam.transform.rotation);
-			dataCommand.AddData(data);
+			dataCommand.Chain(data);
 		}
 		commandAfterReceiving.Execute();
 	}

@@ -13,7 +13,7 @@ internal sealed class WeaponFireCommand : CommandBase, ICommand
 
     private BasePositionPacket request;
 
-    public ICommand SetRequest<T>(T value)
+    public ICommand Chain<T>(T value)
     {
         this.request = (object)value as BasePositionPacket;
         return this;

@@ -13,7 +13,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
     [Inject] public CommandFactory TargetDetector { private get; set; }
     [Inject] public ISpawnLocator SpawnLocator { private get; set; }
 
-    public ICommand SetPayload<T>(T payload)
+    public ICommand Chain<T>(T payload)
     {
         _snapshot = payload as PlayerStateSnapshot;
         return this;

@@ -69,7 +69,7 @@ internal sealed class WeaponFireValidator
     void KickPlayer(int playerId, ServiceCodes reason)
     {
         ClientKickCommand command = ServiceRequests.Create<ClientKickCommand>();
-        command.SetData<DisconnectClientWithWarningDependnecy>(new DisconnectClientWithWarningDependnecy(playerId, reason));
+        command.Chain<DisconnectClientWithWarningDependnecy>(new DisconnectClientWithWarningDependnecy(playerId, reason));
         command.Execute();
     }
 
