@@ -32,6 +32,6 @@ internal sealed class ClientExitWorldHandler : CommandBase, ICommand
 
     public void Execute()
     {
-        this.Dispatcher.__nbe956be00c7e67becee61e79(NetworkEvents.NetworkEvent.OnClientExitWorld, new SingleByteMessage(this.context.revision));
+        this.Dispatcher.SendPayload(NetworkEvents.NetworkEvent.OnClientExitWorld, new SingleByteMessage(this.context.revision));
     }
 }

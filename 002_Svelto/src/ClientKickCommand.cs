@@ -24,7 +24,7 @@ internal sealed class ClientKickCommand : CommandBase, ICommand
 	public void Execute()
 	{
 		SessionService.jgk(dependency.playerId);
-		NetworkDispatcher.__nd44b31a005f7078d4e380162(NetworkEvents.NetworkEvent.WarnPlayer, dependency.playerId, new GenericErrorRequest(dependency.pjg));
+		NetworkDispatcher.SendData(NetworkEvents.NetworkEvent.WarnPlayer, dependency.playerId, new GenericErrorRequest(dependency.pjg));
 		TaskRunner.Instance.Run(KickAfterDelay(1f, dependency.playerId));
 	}
 

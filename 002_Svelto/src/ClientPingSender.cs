@@ -10,7 +10,7 @@ sealed class ClientPingSender : CommandBase, ICommand
     
     public void Execute ()
     {
-        Network.PublishNetworkEvent(NetworkEvents.NetworkEvent.SetClientPing, this.setClientPing.Flags, this.setClientPing);
+        Network.SendData(NetworkEvents.NetworkEvent.SetClientPing, this.setClientPing.Flags, this.setClientPing);
     }
 
     public ICommand Chain<T> (T context)

@@ -16,6 +16,6 @@ sealed class ClientPingsCommand : CommandBase, ICommand
 
     public void Execute()
     {
-        NetworkRequester.SendEvent(NetworkEvents.NetworkEvent.GetClientPings, _state.Level, _state);
+        NetworkRequester.SendData(NetworkEvents.NetworkEvent.GetClientPings, _state.Level, _state);
     }
 }

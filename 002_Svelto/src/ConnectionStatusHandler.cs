@@ -10,7 +10,7 @@ internal sealed class ConnectionStatusHandler : IConnectionStatusHandlerClient {
 	{
 		Print.Log ("ConnectionStatus OnConnectionFailed: " + error + " IsConnected " + MachineCatalog.DefaultName + " IsConnected " + MachineCatalog.DefaultIndex);
 
-		this.eventDispatcher.Dispatch<NetworkEvents.NetworkEvent, string> (NetworkEvents.NetworkEvent.OnFailedToConnectToServer, error);
+		this.eventDispatcher.DispatchPair<NetworkEvents.NetworkEvent, string> (NetworkEvents.NetworkEvent.OnFailedToConnectToServer, error);
 	}
 
 	public void OnConnectionLost ()

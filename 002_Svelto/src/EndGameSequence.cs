@@ -22,7 +22,7 @@ internal sealed class EndGameSequence : ICommand
 		LobbyService.Suspend();
 		ScoreKeeper.Suspend();
 		ArenaLoader.PauseTimer();
-		GameState.SendEvent(NetworkEvents.NetworkEvent.EndGame, new SingleByteMessage(-1));
+		GameState.SendPayload(NetworkEvents.NetworkEvent.EndGame, new SingleByteMessage(-1));
 
 		var quitCommand = CommandFactory.Create<QuitAfterDelayServerCommand>();
 		quitCommand.Execute();

@@ -28,6 +28,6 @@ sealed class EnemySpottedCommand : CommandBase, ICommand
         nearbyPeers.Remove(m_message.revision);
         nearbyPeers.Add(m_message.jwq);
 
-        NetworkDispatcher.__n79bf042e4775360e3a6739c3(NetworkEvents.NetworkEvent.RemoteEnemySpotted, nearbyPeers.ToArray(), m_message);
+        NetworkDispatcher.SendDataArray(NetworkEvents.NetworkEvent.RemoteEnemySpotted, nearbyPeers.ToArray(), m_message);
     }
 }

@@ -54,7 +54,7 @@ internal sealed class EnemySpotter : CharacterInputComponent, ControllerBase, IC
 
 	void TargetEnemy(int entityId)
 	{
-		NetworkEventBus.SendEvent(NetworkEvents.NetworkEvent.EnemySpotted, new SingleByteMessage(entityId));
+		NetworkEventBus.HandlePayload(NetworkEvents.NetworkEvent.EnemySpotted, new SingleByteMessage(entityId));
 		RemoteTargetEnemy(entityId);
 	}
 

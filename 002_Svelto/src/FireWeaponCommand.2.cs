@@ -20,6 +20,6 @@ internal sealed partial class FireWeaponCommand : CommandBase, ICommand {
         }
     }
     private void DispatchFireWeapon() {
-        EventDispatcher.Dispatch(NetworkEvents.NetworkEvent.FireWeapon, _weaponData);
+        EventDispatcher.HandlePayload(NetworkEvents.NetworkEvent.FireWeapon, _weaponData);
     }
 }

@@ -36,7 +36,7 @@ internal sealed class FireWeaponEffectCommand2 : CommandBase, ICommand
 
 	public void Execute()
 	{
-		this.NetworkService.__ndaefc68efd7013c54542830f(NetworkEvents.NetworkEvent.FireWeaponEffect, this.effectData);
+		this.NetworkService.HandlePayload(NetworkEvents.NetworkEvent.FireWeaponEffect, this.effectData);
 	}
 
 	private BasePositionPacket effectData;

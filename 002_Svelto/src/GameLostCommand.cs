@@ -21,6 +21,6 @@ internal sealed class GameLostCommand : CommandBase, ICommand
         SessionService.Suspend();
         RoomService.Suspend();
         ConnectionService.PauseTimer();
-        EventDispatcher.SendToPlayers(NetworkEvents.NetworkEvent.GameLost, players.ToArray(), new SingleByteMessage(-1));
+        EventDispatcher.SendDataArray(NetworkEvents.NetworkEvent.GameLost, players.ToArray(), new SingleByteMessage(-1));
     }
 }

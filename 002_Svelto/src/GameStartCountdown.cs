@@ -54,7 +54,7 @@ internal sealed class GameStartCountdown : ITickable
         if(!_CanTick)
             setTime(PlayerCounter.MaxTargets);
 
-        TimeSource.SendEvent(NetworkEvents.NetworkEvent.TimeToGameStart, index, new FloatPayload(_FallBackTime));
+        TimeSource.SendData(NetworkEvents.NetworkEvent.TimeToGameStart, index, new FloatPayload(_FallBackTime));
     }
 
     void setTime(int time)

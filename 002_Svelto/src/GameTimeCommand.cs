@@ -17,6 +17,6 @@ internal sealed class GameTimeCommand : CommandBase, ICommand
 
         public void Execute()
         {
-            NetworkEventSender.__nbe956be00c7e67becee61e79(NetworkEvents.NetworkEvent.CurrentGameTime, new FloatPayload(_t));
+            NetworkEventSender.SendPayload(NetworkEvents.NetworkEvent.CurrentGameTime, new FloatPayload(_t));
         }
     }

@@ -27,6 +27,6 @@ sealed class GameWonCommand : CommandBase, ICommand
         RoundManager.Suspend();
         ScoreTracker.Suspend();
         MatchFinisher.PauseTimer();
-        NetworkDispatcher.__n79bf042e4775360e3a6739c3(NetworkEvents.NetworkEvent.GameWon, _authorIDs.ToArray(), new SingleByteMessage(-1));
+        NetworkDispatcher.SendDataArray(NetworkEvents.NetworkEvent.GameWon, _authorIDs.ToArray(), new SingleByteMessage(-1));
     }
 }

@@ -6,7 +6,7 @@ internal sealed class MachineDestroyedCommand : ICommand
 
 	public void Execute()
 	{
-		this.EventDispatcher.__ndaefc68efd7013c54542830f(NetworkEvents.NetworkEvent.MachineDestroyed, new ByteSerializable());
+		this.EventDispatcher.HandlePayload(NetworkEvents.NetworkEvent.MachineDestroyed, new ByteSerializable());
 	}
 
 	[Svelto.IoC.Inject]

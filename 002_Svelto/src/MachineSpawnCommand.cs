@@ -211,7 +211,7 @@ sealed class MachineSpawnCommand : CommandBase, ICommand
                     continue;
                 else
                 {
-                    EventDispatcher.Send(NetworkEvents.NetworkEvent.RegisterNewMachine, playerID, buildingInfo);
+                    EventDispatcher.SendData(NetworkEvents.NetworkEvent.RegisterNewMachine, playerID, buildingInfo);
 
                     Vector3 position = MachineRegistry.GetPosition(playerID);
                     Quaternion rotation = MachineRegistry.GetRotation(playerID);
@@ -223,7 +223,7 @@ sealed class MachineSpawnCommand : CommandBase, ICommand
                     ExistingMachineInfo constructionInfo =
                         new ExistingMachineInfo(predictionIds, playerID, score, position, rotation, machineString,
                             boardNumber);
-                    EventDispatcher.Send(NetworkEvents.NetworkEvent.RegisterExistingMachine, _networkPlayerID, constructionInfo);
+                    EventDispatcher.SendData(NetworkEvents.NetworkEvent.RegisterExistingMachine, _networkPlayerID, constructionInfo);
                 }
             }
         }

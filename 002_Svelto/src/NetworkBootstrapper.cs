@@ -36,11 +36,11 @@ internal sealed class NetworkBootstrapper : INetworkInitialisation {
     }
     private void RegisterNetworkEvents(EventDispatcher2 dispatcher) {
         ConstructEntityCommand argument = commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher);
-        dispatcher.RegisterTyped<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, argument);
-        networkEventDispatcher.RegisterTyped<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
+        dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, argument);
+        networkEventDispatcher.SendCommandOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
     }
     private void RegisterLocalEvents(EventDispatcher dispatcher) {
-        dispatcher.__n6cad0448bbc8901217c14cf9<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<ir>());
-        dispatcher.__n6cad0448bbc8901217c14cf9<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
+        dispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<ir>());
+        dispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
     }
 }

@@ -134,6 +134,6 @@ internal sealed class PlayerCleanupCommand : CommandBase, ICommand
 	public void NotifyClientUnregistered(int id)
 	{
 		IntPayload networkMachineEvent = new IntPayload(id);
-		this.EventDispatcher.__n34019db51ad5d0d1283a07b9(NetworkEvents.NetworkEvent.ClientUnregistered, id, networkMachineEvent);
+		this.EventDispatcher.SendData(NetworkEvents.NetworkEvent.ClientUnregistered, id, networkMachineEvent);
 	}
 }

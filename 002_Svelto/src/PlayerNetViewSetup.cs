@@ -18,7 +18,7 @@ internal sealed class PlayerNetViewSetup : ICommand
 		_dataSenderClientUnity.myNetView.viewID = Network.AllocateViewID();
 
 		InstantiatePlayerInputCommand instantiatePlayerInputCommand = new InstantiatePlayerInputCommand(_dataSenderClientUnity.myNetView.viewID);
-		EventBus.SendEvent(NetworkEvents.NetworkEvent.InstantiatePlayerInput, instantiatePlayerInputCommand);
+		EventBus.HandleRequest(NetworkEvents.NetworkEvent.InstantiatePlayerInput, instantiatePlayerInputCommand);
 		_dataSenderClientUnity.networkViewInitialised = true;
 	}
 }

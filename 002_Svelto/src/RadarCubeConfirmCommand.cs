@@ -45,6 +45,6 @@ internal sealed class RadarCubeConfirmCommand : CommandBase, ICommand
     {
         if (!Detector.fpb(state.GetValue()))
             return;
-        MessageSender.__nd44b31a005f7078d4e380162(NetworkEvents.NetworkEvent.ConfirmFirstRadarDetection, state.revision, new IntPayload2(state.GetValue()));
+        MessageSender.SendData(NetworkEvents.NetworkEvent.ConfirmFirstRadarDetection, state.revision, new IntPayload2(state.GetValue()));
     }
 }

@@ -18,6 +18,6 @@ sealed class RailGunStateCommand2 : CommandBase, ICommand
     {
         var syncState = new CubeStateData(m_state.Rank, m_state.Position, m_state.Kind);
 
-        NetworkDispatcher.__n34019db51ad5d0d1283a07b9(NetworkEvents.NetworkEvent.RailGunState, m_state.revision, syncState);
+        NetworkDispatcher.SendData(NetworkEvents.NetworkEvent.RailGunState, m_state.revision, syncState);
     }
 }

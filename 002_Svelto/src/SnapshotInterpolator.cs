@@ -75,7 +75,7 @@ internal sealed class SnapshotInterpolator : IMachineUpdater
         {
             Print.Log(string.Concat(new object[] { StringDecoder.GetString(-62457523), frame.horizontalAxis, StringDecoder.GetString(-62491294), frame.forwardAxis }));
 
-            _dispatcher.__n34019db51ad5d0d1283a07b9(NetworkEvents.NetworkEvent.OnPlayerInputChanged, _playerId,
+            _dispatcher.SendData(NetworkEvents.NetworkEvent.OnPlayerInputChanged, _playerId,
                 new InputStatePacket(_playerId,
                     new CubeOptions(frame.horizontalAxis, frame.forwardAxis, frame.moveUpwards, frame.moveDown, frame.toggleLight),
                     new FlagHolder(frame.pulseAR)));

@@ -198,7 +198,7 @@ internal sealed class TeamBaseController : ControllerBase, Framework.Tick.ITicka
                 int key = current.Key;
                 CaptureProgress value = current.Value;
                 ItemData data = new ItemData(key, value.GetProgress(), value.GetMaximum());
-                this.Network.SendEvent(NetworkEvents.NetworkEvent.TeamBaseInitialise, id, data);
+                this.Network.SendData(NetworkEvents.NetworkEvent.TeamBaseInitialise, id, data);
             }
         }
     }
@@ -340,35 +340,35 @@ internal sealed class TeamBaseController : ControllerBase, Framework.Tick.ITicka
     {
         CaptureProgress progress = this._progress[teamId];
         ItemData data = new ItemData(teamId, progress.GetProgress(), progress.GetMaximum());
-        this.Network.SendEvent(NetworkEvents.NetworkEvent.TeamBaseCaptureStart, data);
+        this.Network.SendPayload(NetworkEvents.NetworkEvent.TeamBaseCaptureStart, data);
     }
 
     private void SendCaptureReset(int teamId)
     {
         CaptureProgress progress = this._progress[teamId];
         ItemData data = new ItemData(teamId, progress.GetProgress(), progress.GetMaximum());
-        this.Network.SendEvent(NetworkEvents.NetworkEvent.TeamBaseCaptureReset, data);
+        this.Network.SendPayload(NetworkEvents.NetworkEvent.TeamBaseCaptureReset, data);
     }
 
     private void SendCaptureStop(int teamId)
     {
         CaptureProgress progress = this._progress[teamId];
         ItemData data = new ItemData(teamId, progress.GetProgress(), progress.GetMaximum());
-        this.Network.SendEvent(NetworkEvents.NetworkEvent.TeamBaseCaptureStop, data);
+        this.Network.SendPayload(NetworkEvents.NetworkEvent.TeamBaseCaptureStop, data);
     }
 
     private void SendSectionComplete(int teamId)
     {
         CaptureProgress progress = this._progress[teamId];
         ItemData data = new ItemData(teamId, progress.GetProgress(), progress.GetMaximum());
-        this.Network.SendEvent(NetworkEvents.NetworkEvent.TeamBaseSectionComplete, data);
+        this.Network.SendPayload(NetworkEvents.NetworkEvent.TeamBaseSectionComplete, data);
     }
 
     private void SendFinalSectionComplete(int teamId)
     {
         CaptureProgress progress = this._progress[teamId];
         ItemData data = new ItemData(teamId, progress.GetProgress(), progress.GetMaximum());
-        this.Network.SendEvent(NetworkEvents.NetworkEvent.TeamBaseFinalSectionComplete, data);
+        this.Network.SendPayload(NetworkEvents.NetworkEvent.TeamBaseFinalSectionComplete, data);
     }
 
     private void SendChangedStates()
@@ -392,7 +392,7 @@ internal sealed class TeamBaseController : ControllerBase, Framework.Tick.ITicka
     private void SendState(int teamId, CaptureProgress state)
     {
         ItemData data = new ItemData(teamId, state.GetProgress(), state.GetMaximum());
-        this.Network.SendEvent(NetworkEvents.NetworkEvent.TeamBaseState, data);
+        this.Network.SendPayload(NetworkEvents.NetworkEvent.TeamBaseState, data);
     }
 
     private float GetCaptureMultiplier(int numUsers)

@@ -23,7 +23,7 @@ internal sealed class ThreatStateTracker {
 		if (!flag) {
 			this.threatenedMap [playerId] = true;
 			BoolMessage message = new BoolMessage (true);
-			this.EventBus.RouteMessageTo (NetworkEvents.NetworkEvent.PlayerThreateningBase, playerId, message);
+			this.EventBus.SendData (NetworkEvents.NetworkEvent.PlayerThreateningBase, playerId, message);
 		}
 	}
 
@@ -34,7 +34,7 @@ internal sealed class ThreatStateTracker {
 		if (flag) {
 			this.threatenedMap [playerId] = false;
 			BoolMessage message = new BoolMessage (false);
-			this.EventBus.RouteMessageTo (NetworkEvents.NetworkEvent.PlayerThreateningBase, playerId, message);
+			this.EventBus.SendData (NetworkEvents.NetworkEvent.PlayerThreateningBase, playerId, message);
 		}
 	}
 }

@@ -13,8 +13,8 @@ internal sealed class UnityNetworkConnection : INetworkConnectionClient
 		{
 			return;
 		}
-		this._networkEventSendingService.__n7696c4f8dfb5d1c62e2bc3cc<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnConnectingToServer);
-		this._networkEventSendingService.__n7696c4f8dfb5d1c62e2bc3cc<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnConnectingToRoom);
+		this._networkEventSendingService.Dispatch<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnConnectingToServer);
+		this._networkEventSendingService.Dispatch<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnConnectingToRoom);
 		Print.Log(StringDecoder.GetString(-62463114));
 		UnityEngine.Network.Connect(ipAdress, port);
 	}
@@ -25,9 +25,9 @@ internal sealed class UnityNetworkConnection : INetworkConnectionClient
 		{
 			return;
 		}
-		this._networkEventSendingService.__n7696c4f8dfb5d1c62e2bc3cc<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnDisconnectingFromRoom);
-		this._networkEventSendingService.__n7696c4f8dfb5d1c62e2bc3cc<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnDisconnectedFromRoom);
-		this._networkEventSendingService.__n7696c4f8dfb5d1c62e2bc3cc<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnDisconnectingFromServer);
+		this._networkEventSendingService.Dispatch<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnDisconnectingFromRoom);
+		this._networkEventSendingService.Dispatch<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnDisconnectedFromRoom);
+		this._networkEventSendingService.Dispatch<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnDisconnectingFromServer);
 		Print.Log(StringDecoder.GetString(-62462983));
 		UnityEngine.Network.Disconnect();
 	}
