@@ -20,7 +20,7 @@ sealed class BoolMessage : ByteSerializable
         _deferred = deferred;
     }
 
-    public override byte[] Pack()
+    public override byte[] Serialize()
     {
         using (var memoryStream = new System.IO.MemoryStream())
         {

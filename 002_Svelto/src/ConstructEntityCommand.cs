@@ -28,6 +28,6 @@ sealed class ConstructEntityCommand : CommandBase, ICommand
         IGameObjectHandle handle = ObjectFactory.CreateWithArgs<IGameObjectHandle>(new object[] { _dispatcher, _request.jwq });
         StringPayload payload = new StringPayload(ConnectionManager.GetInstance().GetUserId());
 
-        MessageSender.__n26fc481657f44ffd48de950e(0, payload.__na5feba80160bc0ed09685450(), handle);
+        MessageSender.__n26fc481657f44ffd48de950e(0, payload.Serialize(), handle);
     }
 }

@@ -19,7 +19,7 @@ internal sealed class CubeStateData : ByteSerializable
     {
     }
 
-    public override byte[] __na5feba80160bc0ed09685450()
+    public override byte[] Serialize()
     {
         byte[] result;
         using (System.IO.MemoryStream memoryStream = new System.IO.MemoryStream())

@@ -11,7 +11,7 @@ internal sealed class IntPayload : ByteSerializable
 		this.Value = value;
 	}
 
-	public override byte[] __na5feba80160bc0ed09685450()
+	public override byte[] Serialize()
 	{
 		MemoryStream memoryStream = new MemoryStream();
 		byte[] result;

@@ -23,7 +23,7 @@ internal sealed class IntPayload2 : ByteSerializable
         this.value = value;
     }
 
-    public override byte[] __na5feba80160bc0ed09685450()
+    public override byte[] Serialize()
     {
         using (MemoryStream stream = new MemoryStream())
         {

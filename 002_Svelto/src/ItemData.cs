@@ -21,7 +21,7 @@ sealed class ItemData : ByteSerializable
 		Roll  = roll;
 	}
 
-	public override byte[] __na5feba80160bc0ed09685450()
+	public override byte[] Serialize()
 	{
 		using (var strm = new System.IO.MemoryStream())
 		{

@@ -28,7 +28,7 @@ sealed class MachineSpawnMessage : NetworkViewPacket
       ViewId = networkViewID;
    }
 
-   public override byte[] Pack()
+   public override byte[] Serialize()
    {
       byte[] finalBytes;
       using (MemoryStream ms = Machine.BuildBinaryStream())

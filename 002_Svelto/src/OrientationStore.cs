@@ -19,7 +19,7 @@ internal sealed class OrientationStore : ByteSerializable
         this.Orientations[packet.Mode] = new OrientationStore.OrientationState(packet.Inputs.kcl, packet.Inputs.kcm, packet.Inputs.kcn, packet.Inputs.kco, packet.Inputs.kcp, packet.Modifiers.iwh);
     }
 
-    public override byte[] __na5feba80160bc0ed09685450()
+    public override byte[] Serialize()
     {
         using (MemoryStream memoryStream = new MemoryStream())
         {

@@ -19,7 +19,7 @@ internal sealed class PackedPlayerState : ByteSerializable
 		Level = level;
 	}
 
-	public override byte[] __na5feba80160bc0ed09685450()
+	public override byte[] Serialize()
 	{
 		using (MemoryStream memoryStream = new MemoryStream())
 		{

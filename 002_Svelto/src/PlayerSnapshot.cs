@@ -35,7 +35,7 @@ sealed class PlayerSnapshot : ByteSerializable
         this.TargetPosition = targetPosition;
     }
 
-    public override byte[] Pack()
+    public override byte[] Serialize()
     {
         using (var memoryStream = new MemoryStream())
         {

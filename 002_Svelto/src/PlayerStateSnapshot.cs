@@ -36,7 +36,7 @@ internal class PlayerStateSnapshot : ByteSerializable
 
 	}
 
-	public override byte[] __na5feba80160bc0ed09685450()
+	public override byte[] Serialize()
 	{
 		MemoryStream ms = new MemoryStream();
 

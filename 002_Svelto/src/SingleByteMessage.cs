@@ -17,7 +17,7 @@ internal sealed class SingleByteMessage : ByteSerializable
         Value = value;
     }
 
-    public override byte[] __na5feba80160bc0ed09685450()
+    public override byte[] Serialize()
     {
         byte[] result;
         using (MemoryStream memoryStream = new MemoryStream())

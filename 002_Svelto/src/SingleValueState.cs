@@ -15,7 +15,7 @@ internal sealed class SingleValueState : ByteSerializable
 
     private void SetValue(int value) => this.value = value;
 
-    public override byte[] __na5feba80160bc0ed09685450()
+    public override byte[] Serialize()
     {
         using (MemoryStream memoryStream = new MemoryStream())
         {
