@@ -44,32 +44,32 @@ internal sealed class AutoRepairScreen : ScreenBase, IComponent {
         }
     }
     [SpecialName]
-    public GuiScreens ScreenId() {
+    public GuiScreens GetScreen() {
         return GuiScreens.AutoRepairDialogue;
     }
     [SpecialName]
-    public TopBarStyle TopBar() {
+    public TopBarStyle GetTopBarStyle() {
         return TopBarStyle.Default;
     }
     [SpecialName]
-    public ShortCutMode ShortCuts() {
+    public ShortCutMode GetShortCutMode() {
         return ShortCutMode.OnlyEsc;
     }
     [SpecialName]
-    public bool IsStackable() {
+    public bool IsModal() {
         return true;
     }
-    public ScreenResult TryShow() {
+    public ScreenResult ShowScreen() {
         if (!Model.ShouldShowAutoRepairPrompt()) return ScreenResult.NotShown;
         Dialog.ShowRepairDialog(Model.GetGoldCost(), Model.CanAffordGoldRepair(), Model.GetCreditCost(), Model.CanAffordCreditRepair(), RepairSettings.IsAutoRepairEnabled());
         screenListeners.Invoke();
-        return ScreenResult.Shown;
+        return ScreenResult.Opened;
     }
-    public bool Hide() {
+    public bool HideScreen() {
         Dialog.Hide();
         return true;
     }
-    public bool IsVisible() {
+    public bool IsScreenActive() {
         return Dialog.IsActive();
     }
     public void OnButtonClicked(ButtonType button) {

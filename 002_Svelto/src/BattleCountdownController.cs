@@ -35,22 +35,22 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
         [Inject]
         public GameStateService RankedFlags { private get; set; }
 
-        public GuiScreens ScreenType()
+        public GuiScreens GetScreen()
         {
             return GuiScreens.BattleCountdown;
         }
 
-        public TopBarStyle TopBarMode()
+        public TopBarStyle GetTopBarStyle()
         {
             return TopBarStyle.TimerHidden;
         }
 
-        public ShortCutMode ShortCutKeyMode()
+        public ShortCutMode GetShortCutMode()
         {
             return ShortCutMode.OnlyEsc;
         }
 
-        public bool IsStackable()
+        public bool IsModal()
         {
             return true;
         }
@@ -72,18 +72,18 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
 
         public void SetScreen(BattleCountdownScreen screen) { _view = screen; }
 
-        public bool IsOpen()
+        public bool IsScreenActive()
         {
             return _view.IsActive();
         }
 
-        public ScreenResult OnEnter()
+        public ScreenResult ShowScreen()
         {
             RankedFlags.mog(SetRankedDescription);
             if (!ConnectionManager.GetInstance().IsConnected())
             {
                 ShowLobbyUnavailableMessage(ServiceCodes.PLAYERIO_DISCONNECTION);
-                return ScreenResult.Cancelled;
+                return ScreenResult.NotShown;
             }
 
             if (TimerService.CanLaunch())
@@ -97,13 +97,13 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
                 Localisation.EnsureSavedThen(JoinRoomSession);
                 RobotTierProvider.OnRobotTierChanged(OnRobotTierChanged);
                 _onShow();
-                return ScreenResult.Completed;
+                return ScreenResult.Opened;
             }
 
-            return ScreenResult.Continue;
+            return ScreenResult.NotShown;
         }
 
-        public bool OnExit()
+        public bool HideScreen()
         {
             RankedFlags.moh(SetRankedDescription);
             RobotTierProvider.UnregisterOnRobotTierChanged(OnRobotTierChanged);

@@ -22,7 +22,7 @@ internal sealed class CharacterInputPlugin : IComponent, IInputPlugin
 		{
 			inputEnabled = false;
 			isKeyLocked = false;
-			if (m == Mode.Normal)
+			if (m == Mode.Lock)
 			{
 				inputEnabled = true;
 			}

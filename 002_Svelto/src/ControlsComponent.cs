@@ -21,7 +21,7 @@ internal sealed class ControlsComponent : ScreenBase, Framework.ES.IComponent
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public GuiScreens GetScreenType()
+	public GuiScreens GetScreen()
 	{
 		return GuiScreens.ControlsScreen;
 	}
@@ -39,25 +39,25 @@ internal sealed class ControlsComponent : ScreenBase, Framework.ES.IComponent
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public bool GetRequiresFocus()
+	public bool IsModal()
 	{
 		return true;
 	}
 
-	public ScreenResult OnEnter()
+	public ScreenResult ShowScreen()
 	{
 		this.ControlsView.Show();
 		this.OnShowListeners();
-		return ScreenResult.Success;
+		return ScreenResult.Opened;
 	}
 
-	public bool EscKeyPressed()
+	public bool HideScreen()
 	{
 		this.ControlsView.Hide();
 		return true;
 	}
 
-	public bool IsOpen()
+	public bool IsScreenActive()
 	{
 		return this.ControlsView.IsActive();
 	}

@@ -30,17 +30,17 @@ sealed class CubeSelectorScreen : ScreenBase, Framework.ES.IComponent
     [Svelto.IoC.Inject]
     public GuiScreenManager Gui { private get; set; }
 	
-	public GuiScreens ScreenKind()
+	public GuiScreens GetScreen()
 	{
 		return GuiScreens.CubeSelector;
 	}
 
-	public TopBarStyle TopBar()
+	public TopBarStyle GetTopBarStyle()
 	{
 		return TopBarStyle.FullScreenInterface;
 	}
 
-	public ShortCutMode ShortCutMode()
+	public ShortCutMode GetShortCutMode()
 	{
 		return global::ShortCutMode.OnlyGUINoSwitching;
 	}
@@ -50,20 +50,20 @@ sealed class CubeSelectorScreen : ScreenBase, Framework.ES.IComponent
 		return true;
 	}
 
-	public ScreenResult Show()
+	public ScreenResult ShowScreen()
 	{
 	    this.CubeSelectorView.Show();
 		this.onPaused();
 		return ScreenResult.None;
 	}
 
-	public bool Hide()
+	public bool HideScreen()
 	{
         this.CubeSelectorView.Hide();
 		return true;
 	}
 
-	public bool IsShown()
+	public bool IsScreenActive()
 	{
 		return this.CubeSelectorView.IsActive();
 	}

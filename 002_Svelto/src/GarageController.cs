@@ -199,10 +199,10 @@ sealed class GarageController : IWaitForFrameworkInitialization
     {
         _isWorking = isWorking;
 
-        // When unlocking, the shortcut mode depends on whether a screen is open: Overworld with
+        // When unlocking, the shortcut mode depends on whether a screen is open: AllShortCuts with
         // none open, OnlyGUINoSwitching otherwise. Locking blocks keyboard input and disables
         // camera control in every case.
-        var modeForTrue = (ScreenState.GetOpenScreen() == GuiScreens.None) ? ShortCutMode.Overworld : ShortCutMode.OnlyGUINoSwitching;
+        var modeForTrue = (ScreenState.GetOpenScreen() == GuiScreens.None) ? ShortCutMode.AllShortCuts : ShortCutMode.OnlyGUINoSwitching;
         ScreenState.SetShortCutMode(isWorking ? ShortCutMode.NoKeyboardInputAllowed : modeForTrue);
         CameraControl.enabled = !isWorking;
     }
@@ -272,10 +272,10 @@ sealed class GarageController : IWaitForFrameworkInitialization
 
             Analytics.TrackReset();
 
-            return ScreenResult.Accept;
+            return ScreenResult.Opened;
         }
         else
-            return ScreenResult.Decline;
+            return ScreenResult.NotShown;
     }
 
     public bool TryLeaveGarage()

@@ -47,7 +47,7 @@ sealed class GuiScreenManager
    public void RegisterScreens (ScreenBase[] guiShortCuts)
    {
       foreach (ScreenBase gsc in guiShortCuts) {
-         this.guiShortCuts.Add (gsc.Screen (), gsc);
+         this.guiShortCuts.Add (gsc.GetScreen (), gsc);
       }
    }
 
@@ -99,9 +99,9 @@ sealed class GuiScreenManager
          if ((result = guiShortCuts [screen].ShowScreen ()) == ScreenResult.Opened) {
             FreeCursorRequested (screen);
             if (TopBarStylerProperty != null)
-               TopBarStylerProperty.SetBarStyle (guiShortCuts [screen].BarStyle ());
-            SetShortCutMode (guiShortCuts [screen].ShortCuts ());
-            TopBarControllerProperty.SetBlurEnabled (guiShortCuts [screen].StartsVisible ());
+               TopBarStylerProperty.SetBarStyle (guiShortCuts [screen].GetTopBarStyle ());
+            SetShortCutMode (guiShortCuts [screen].GetShortCutMode ());
+            TopBarControllerProperty.SetBlurEnabled (guiShortCuts [screen].IsModal ());
             SwitchCursorMode (Mode.Free);
             EventManager.Instance.PostEvent(AudioFabricEvent.Name(AudioFabricGameEvents.UIMenuOpen));
             onOpenGui ();

@@ -2,30 +2,30 @@ internal sealed class InfoDialogController : ScreenBase, Framework.ES.IComponent
     private GenericInfoDialogue dialogue;
     private GenericErrorData errorData;
     private GuiScreenManager screenService;
-    public ScreenResult TryShow() {
+    public ScreenResult ShowScreen() {
         if (errorData != null) {
             dialogue.Open(errorData);
-            return ScreenResult.Shown;
+            return ScreenResult.Opened;
         }
         return ScreenResult.NotShown;
     }
-    public bool Hide() {
+    public bool HideScreen() {
         dialogue.Close();
         return true;
     }
-    public bool IsDialogOpen() {
+    public bool IsScreenActive() {
         return dialogue.isOpen;
     }
-    public GuiScreens Screen() {
+    public GuiScreens GetScreen() {
         return GuiScreens.Info;
     }
-    public TopBarStyle TopBarMode() {
+    public TopBarStyle GetTopBarStyle() {
         return TopBarStyle.OffScreen;
     }
-    public ShortCutMode ShortcutMode() {
+    public ShortCutMode GetShortCutMode() {
         return ShortCutMode.NoKeyboardInputAllowed;
     }
-    public bool ClosesOnBack() {
+    public bool IsModal() {
         return true;
     }
     [Svelto.IoC.Inject]

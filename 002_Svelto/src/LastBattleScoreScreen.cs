@@ -15,22 +15,22 @@ internal sealed class LastBattleScoreScreen : ScreenBase, Framework.ES.IComponen
         [Inject]
         public IServiceRequestFactory ServiceRequestFactory { private get; set; }
 
-        public GuiScreens ScreenType()
+        public GuiScreens GetScreen()
         {
             return GuiScreens.LastBattleScore;
         }
 
-        public TopBarStyle TopBarMode()
+        public TopBarStyle GetTopBarStyle()
         {
             return TopBarStyle.OffScreen;
         }
 
-        public ShortCutMode ShortCutKeyMode()
+        public ShortCutMode GetShortCutMode()
         {
             return ShortCutMode.AnyKeyClear;
         }
 
-        public bool IsStackable()
+        public bool IsModal()
         {
             return true;
         }
@@ -73,19 +73,19 @@ internal sealed class LastBattleScoreScreen : ScreenBase, Framework.ES.IComponen
             ErrorWindow.ShowStandardErrorWindow(behaviour);
         }
 
-        public ScreenResult OnEnter()
+        public ScreenResult ShowScreen()
         {
             scoreWidget.PlayShowAnimations();
-            return ScreenResult.Completed;
+            return ScreenResult.Opened;
         }
 
-        public bool OnExit()
+        public bool HideScreen()
         {
             scoreWidget.PlayHideAnimations();
             return false;
         }
 
-        public bool IsOpen()
+        public bool IsScreenActive()
         {
             return (scoreWidget != null && scoreWidget.IsActive());
         }

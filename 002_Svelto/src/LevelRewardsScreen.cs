@@ -35,10 +35,10 @@ internal sealed class LevelRewardsScreen : ScreenBase,
     [Inject]
     public TechPointsStore Inventory { private get; set; }
 
-    public GuiScreens GetScreenType() { return GuiScreens.LevelRewards; }
+    public GuiScreens GetScreen() { return GuiScreens.LevelRewards; }
     public TopBarStyle GetTopBarStyle() { return TopBarStyle.OffScreen; }
     public ShortCutMode GetShortCutMode() { return ShortCutMode.AnyKeyClear; }
-    public bool IsBackgroundVisible() { return true; }
+    public bool IsModal() { return true; }
 
     public bool IsShowing() {
         return RewardsWidget != null && loadComplete;
@@ -88,17 +88,17 @@ internal sealed class LevelRewardsScreen : ScreenBase,
         Analytics.TrackGems(loadData.GetRankProgress());
     }
 
-    public ScreenResult PlayShowAnimations() {
+    public ScreenResult ShowScreen() {
         this.RewardsWidget.PlayShowAnimations();
-        return ScreenResult.Done;
+        return ScreenResult.Opened;
     }
 
-    public bool OnCancel() {
+    public bool HideScreen() {
         this.RewardsWidget.PlayHideAimations();
         return false;
     }
 
-    public bool IsWidgetActive() {
+    public bool IsScreenActive() {
         return this.RewardsWidget.IsActive();
     }
 }

@@ -82,7 +82,7 @@ internal sealed class LoadingIconInitializer : IWaitForFrameworkInitialization
 		}
 		HideLoadingIcon();
 		Authentication.ApplyRewards();
-		while (Authentication.IsWidgetActive())
+		while (Authentication.IsScreenActive())
 		{
 			yield return null;
 		}

@@ -9,7 +9,7 @@ internal sealed class PauseInputTicker : ITickable
 	}
 	public void Tick(float delta)
 	{
-		if (this._shortCutController.GetShortCutMode() != ShortCutMode.None && UnityEngine.Input.GetButtonDown(StringDecoder.GetString(-62495729)))
+		if (this._shortCutController.GetShortCutMode() != ShortCutMode.NoKeyboardInputAllowed && UnityEngine.Input.GetButtonDown(StringDecoder.GetString(-62495729)))
 		{
 			this._shortCutController.OnShortCutPressed(GuiScreens.PauseMenu);
 		}

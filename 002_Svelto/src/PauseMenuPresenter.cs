@@ -58,33 +58,21 @@ internal sealed class PauseMenuPresenter : ScreenBase, IComponent, IPauseMenuCon
 			this._sceneRegistry = value;
 		}
 	}
-	public GuiScreens Screen
+	public GuiScreens GetScreen()
 	{
-		get
-		{
-			return GuiScreens.PauseMenu;
-		}
+		return GuiScreens.PauseMenu;
 	}
-	public TopBarStyle TopBarStyle
+	public TopBarStyle GetTopBarStyle()
 	{
-		get
-		{
-			return TopBarStyle.OffScreen;
-		}
+		return TopBarStyle.OffScreen;
 	}
-	public ShortCutMode ShortCutMode
+	public ShortCutMode GetShortCutMode()
 	{
-		get
-		{
-			return ShortCutMode.OnlyEsc;
-		}
+		return ShortCutMode.OnlyEsc;
 	}
-	public bool IsModal
+	public bool IsModal()
 	{
-		get
-		{
-			return true;
-		}
+		return true;
 	}
 	public PauseMenuWidget pauseMenu
 	{
@@ -93,20 +81,20 @@ internal sealed class PauseMenuPresenter : ScreenBase, IComponent, IPauseMenuCon
 			this.pauseMenuWidget = value;
 		}
 	}
-	public ScreenResult OpenMenu()
+	public ScreenResult ShowScreen()
 	{
 		this.pauseMenuWidget.Show(MenuType.Mothership);
 		this.MenuVisibility.SetPaused(true);
 		this._pausedControllerStateWillChange();
 		return ScreenResult.None;
 	}
-	public bool Hide()
+	public bool HideScreen()
 	{
 		this.pauseMenuWidget.Hide();
 		this.MenuVisibility.SetPaused(false);
 		return true;
 	}
-	public bool IsOpen()
+	public bool IsScreenActive()
 	{
 		return this.pauseMenuWidget.IsActive();
 	}

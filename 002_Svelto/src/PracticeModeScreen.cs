@@ -13,25 +13,25 @@ internal sealed class PracticeModeScreen : ScreenBase, IComponent {
     public CommandFactory Injector { private get; set; }
 
     [SpecialName]
-	public new GuiScreens Screen ()
+	public GuiScreens GetScreen ()
 	{
 		return GuiScreens.PracticeMode;
 	}
 
 	[SpecialName]
-	public new TopBarStyle BarStyle ()
+	public TopBarStyle GetTopBarStyle ()
 	{
 		return TopBarStyle.TimerHidden;
 	}
 
 	[SpecialName]
-	public new ShortCutMode ShortCuts ()
+	public ShortCutMode GetShortCutMode ()
 	{
 		return ShortCutMode.OnlyEsc;
 	}
 
 	[SpecialName]
-	public new bool StartsVisible ()
+	public bool IsModal ()
 	{
 		return false;
 	}
@@ -48,9 +48,9 @@ internal sealed class PracticeModeScreen : ScreenBase, IComponent {
 				this.Options
 			});
 			robotSaveController.Execute ();
-			return ScreenResult.NONE;
+			return ScreenResult.None;
 		}
-		return ScreenResult.NO_FLOW_NO_TRANSITION;
+		return ScreenResult.NotShown;
 	}
 
 	public new bool HideScreen ()

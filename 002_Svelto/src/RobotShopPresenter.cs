@@ -83,10 +83,10 @@ sealed class RobotShopPresenter
                 LoadSelectedRobot();
             }
 
-            return ScreenResult.Success;
+            return ScreenResult.Opened;
         }
 
-        return ScreenResult.Failure;
+        return ScreenResult.NotShown;
     }
 
     public bool CloseRobotShop()

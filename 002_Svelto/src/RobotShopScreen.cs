@@ -30,7 +30,7 @@ using System.Runtime.CompilerServices;
       {
         this.onClosed = (System.Action) System.Delegate.Remove((System.Delegate) this.onClosed, (System.Delegate) call);
       }
-      public GuiScreens GetScreenType()
+      public GuiScreens GetScreen()
       {
         return GuiScreens.RobotShop;
       }
@@ -42,21 +42,21 @@ using System.Runtime.CompilerServices;
       {
         return ShortCutMode.OnlyGUINoSwitching;
       }
-      public bool KeepsAlive()
+      public bool IsModal()
       {
         return false;
       }
-      public ScreenResult CloseAndGetResult()
+      public ScreenResult ShowScreen()
       {
         ScreenResult toReturn = this.Services.OpenRobotShop();
         this.onClosed();
         return toReturn;
       }
-      public bool Close()
+      public bool HideScreen()
       {
         return this.Services.CloseRobotShop();
       }
-      public bool CanDismiss()
+      public bool IsScreenActive()
       {
         return this.Services.IsShopActive();
       }

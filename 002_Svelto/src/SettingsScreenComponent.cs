@@ -13,7 +13,7 @@ internal sealed class SettingsScreenComponent : ScreenBase, IComponent
     [MethodImpl(MethodImplOptions.Synchronized)]
     public void RemoveOnShown(Action callback) => this.onShown -= callback;
 
-    public GuiScreens GetScreenType() => GuiScreens.SettingsScreen;
+    public GuiScreens GetScreen() => GuiScreens.SettingsScreen;
 
     public TopBarStyle GetTopBarStyle() => TopBarStyle.OffScreen;
 
@@ -28,7 +28,7 @@ internal sealed class SettingsScreenComponent : ScreenBase, IComponent
         return default(ScreenResult);
     }
 
-    public bool __nef47babd6311b8de95c40c78()
+    public bool HideScreen()
     {
         this.Screen.Hide();
         return true;

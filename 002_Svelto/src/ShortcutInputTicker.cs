@@ -9,7 +9,7 @@ internal sealed class ShortcutInputTicker : ITickable
 
     public void Tick(float deltaTime)
     {
-        if (this.screenManager.GetShortCutMode() == ShortCutMode.None)
+        if (this.screenManager.GetShortCutMode() == ShortCutMode.NoKeyboardInputAllowed)
             return;
         if (this.screenManager.GetShortCutMode() == ShortCutMode.AnyKeyClear)
         {

@@ -27,22 +27,22 @@ internal sealed class SocialScreen : ScreenBase, IComponent
 	public GuiScreens GetScreen() { return GuiScreens.Social; }
 	public TopBarStyle GetTopBarStyle() { return TopBarStyle.FullScreenInterface; }
 	public ShortCutMode GetShortCutMode() { return ShortCutMode.OnlyGUINoSwitching; }
-	public bool IsCloseable() { return true; }
+	public bool IsModal() { return true; }
 
-	public ScreenResult OpenScreen()
+	public ScreenResult ShowScreen()
 	{
 		SocialPanel.Show();
 		onTabChanged();
 		return ScreenResult.None;
 	}
 
-	public bool Hide()
+	public bool HideScreen()
 	{
 		SocialPanel.Hide();
 		return true;
 	}
 
-	public bool IsOpen()
+	public bool IsScreenActive()
 	{
 		if (SocialPanel == null)
 		{

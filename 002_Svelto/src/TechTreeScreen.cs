@@ -21,7 +21,7 @@ internal sealed class TechTreeScreen : ScreenBase, Framework.ES.IComponent
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public GuiScreens GetScreenType()
+	public GuiScreens GetScreen()
 	{
 		return GuiScreens.TechTree;
 	}
@@ -39,25 +39,25 @@ internal sealed class TechTreeScreen : ScreenBase, Framework.ES.IComponent
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public bool GetRequiresFocus()
+	public bool IsModal()
 	{
 		return true;
 	}
 
-	public ScreenResult OnEnter()
+	public ScreenResult ShowScreen()
 	{
 		this.TechTreeView.Show();
 		this.OnShowListeners();
-		return ScreenResult.Success;
+		return ScreenResult.Opened;
 	}
 
-	public bool EscKeyPressed()
+	public bool HideScreen()
 	{
 		this.TechTreeView.Hide();
 		return true;
 	}
 
-	public bool IsOpen()
+	public bool IsScreenActive()
 	{
 		return this.TechTreeView.IsActive();
 	}

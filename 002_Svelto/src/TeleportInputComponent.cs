@@ -23,7 +23,7 @@ internal sealed class TeleportInputComponent : ToggleInputComponent, IComponent,
         {
             _teleportCooldown.TeleportAttemptEnded();
 
-            if (_teleportCooldown.TeleportIsAllowed() && _cursorMode.currentMode == Mode.Default)
+            if (_teleportCooldown.TeleportIsAllowed() && _cursorMode.currentMode == Mode.Lock)
             {
                 ExitDialogOpener command = _commandFactory.Create<ExitDialogOpener>();
                 command.Execute();

@@ -38,25 +38,25 @@ internal sealed class TopBarScreen : ScreenBase, IComponent {
 	}
 
 	[SpecialName]
-	public new GuiScreens Screen ()
+	public GuiScreens GetScreen ()
 	{
 		return GuiScreens.TopBar;
 	}
 
 	[SpecialName]
-	public new TopBarStyle BarStyle ()
+	public TopBarStyle GetTopBarStyle ()
 	{
 		return TopBarStyle.Expanded;
 	}
 
 	[SpecialName]
-	public new ShortCutMode ShortCuts ()
+	public ShortCutMode GetShortCutMode ()
 	{
 		return ShortCutMode.AllShortCuts;
 	}
 
 	[SpecialName]
-	public new bool StartsVisible ()
+	public bool IsModal ()
 	{
 		return true;
 	}
@@ -65,7 +65,7 @@ internal sealed class TopBarScreen : ScreenBase, IComponent {
 	{
 		this.TopBarWidget.Show ();
 		this.onShow ();
-		return ScreenResult.NONE;
+		return ScreenResult.None;
 	}
 
 	public new bool HideScreen ()
@@ -78,6 +78,11 @@ internal sealed class TopBarScreen : ScreenBase, IComponent {
 	public new bool IsScreenActive ()
 	{
 		return this.TopBarWidget.IsActive ();
+	}
+
+    public bool RequestsOnlyTopBarFill ()
+	{
+		return true;
 	}
 
     public void SetBarStyle(TopBarStyle style)
