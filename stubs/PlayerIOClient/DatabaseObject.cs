@@ -40,10 +40,9 @@ namespace PlayerIOClient
 		public DatabaseObject GetObject(string propertyExpression) { return Find(this, propertyExpression) as DatabaseObject; }
 		public DatabaseArray GetArray(string propertyExpression) { return Find(this, propertyExpression) as DatabaseArray; }
 
-		public void Set(string property, object value)
-		{
-			properties[property] = value;
-		}
+		public void Set(string property, string value) { properties[property] = value; }
+		public void Set(string property, bool value) { properties[property] = value; }
+		public void Set(string property, DatabaseArray value) { properties[property] = value; }
 
 		// Writes this object back to its table; later loads see the saved values.
 		public void Save(Callback successCallback, Callback<PlayerIOError> errorCallback)
