@@ -1,0 +1,29 @@
+/*
+ * Stands in for UnityEngine.Application: OpenURL prints the address, Quit asks the host to end
+ * its loop (Engine.QuitRequested).
+ */
+using System;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public static string dataPath { get { return Environment.CurrentDirectory.Replace('\\', '/') + "/Data"; } }
+
+        public static bool isEditor { get { return false; } }
+
+        public static bool isPlaying { get { return true; } }
+
+        public static string loadedLevelName { get; internal set; } = "";
+
+        public static int targetFrameRate { get; set; } = -1;
+
+        public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
+
+        public static void Quit()
+        {
+            Console.WriteLine("Application.Quit");
+            Engine.QuitRequested = true;
+        }
+    }
+}
