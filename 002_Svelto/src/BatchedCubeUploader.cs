@@ -150,7 +150,7 @@ internal sealed class BatchedCubeUploader : ControllerBase, Framework.Tick.ITick
             tiempo = yieldTime;
             isBusy = true;
 
-            aaf service = ServiceRequests.Create<aaf, IdMap>(new IdMap(dictionary));
+            IIdMapRequest service = ServiceRequests.Create<IIdMapRequest, IdMap>(new IdMap(dictionary));
             service.SetAnswer(new ServiceAnswer<uint>(requestHandler_onSuccess, requestHandler_onFailed));
             service.Execute();
 

@@ -28,7 +28,7 @@ internal sealed class DelayedRequester
 
         void SendRequest(float feel)
         {
-            pt h = ServiceRequestFactory.Create<pt, float>(feel);
+            IFloatValueRequest h = ServiceRequestFactory.Create<IFloatValueRequest, float>(feel);
             h.SetAnswer(new ServiceAnswer<bool>(
                 delegate(bool result)
                 {

@@ -1,6 +1,6 @@
 using Svelto.ServiceLayer;
 
-internal sealed class ZeroCostRequest : IAnswerOnComplete<uint>, IServiceRequest<IdMap>, aaf
+internal sealed class ZeroCostRequest : IAnswerOnComplete<uint>, IServiceRequest<IdMap>, IIdMapRequest
 {
 	IServiceAnswer<uint> _servicedRepairSetCost;
 

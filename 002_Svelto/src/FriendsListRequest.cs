@@ -1,0 +1,8 @@
+/*
+ * Service request, answered with FriendsList.
+ */
+using Svelto.ServiceLayer;
+
+internal interface FriendsListRequest : IAnswerOnComplete<FriendsList>, IServiceRequest
+{
+}

@@ -1,0 +1,9 @@
+/*
+ * Service request, answered with SlotRecord. Served by GarageSlotPurchaseRequest
+ * (RelationRegistry).
+ */
+using Svelto.ServiceLayer;
+
+internal interface IBuyGarageSlotRequest : IAnswerOnComplete<SlotRecord>, IServiceRequest
+{
+}

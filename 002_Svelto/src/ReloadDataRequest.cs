@@ -1,0 +1,8 @@
+/*
+ * Service request, answered without a value.
+ */
+using Svelto.ServiceLayer;
+
+internal interface ReloadDataRequest : IAnswerOnComplete, IServiceRequest
+{
+}

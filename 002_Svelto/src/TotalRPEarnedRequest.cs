@@ -1,0 +1,8 @@
+/*
+ * Service request, answered with uint[].
+ */
+using Svelto.ServiceLayer;
+
+internal interface TotalRPEarnedRequest : IAnswerOnComplete<uint[]>, IServiceRequest
+{
+}
