@@ -1,15 +1,106 @@
 /*
  * The start: does what the engine does for a scene. Builds the chosen context on a root object,
- * then runs frames, reading typed input lines between them.
+ * then runs frames, reading typed input lines between them (a frame runs after each line;
+ * 'frames <n>' runs n):
+ *   key <KeyCode> down|up, button <name> down|up, axis <name> <value>, mouse <x> <y>,
+ *   mousebutton <n> down|up, click <object path>, frames <n>, quit
  */
 using System;
+using System.Globalization;
+using UnityEngine;
 
-static class Program
+public static class Program
 {
-    static int Main(string[] args)
+    public static int Main(string[] args)
     {
         string mode = args.Length > 0 ? args[0] : "garage";
-        Console.WriteLine("'" + mode + "' waits for its context to come into the build.");
-        return 1;
+        GameObject root = CreateScene(mode);
+        if (root == null) return 1;
+        Engine.RunFrame();
+        string line;
+        while (!quitTyped && !Engine.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            string error = Feed(line);
+            if (error != null) Console.WriteLine(error);
+        }
+        return 0;
     }
+
+    static bool quitTyped;
+
+    // Builds the root object with the context of the mode, as the scene would; null for an unknown mode.
+    public static GameObject CreateScene(string mode)
+    {
+        GameObject root = new GameObject(mode);
+        switch (mode)
+        {
+            case "garage":
+            case "battle":
+            case "server":
+                Console.WriteLine("'" + mode + "' waits for its context to come into the build.");
+                return null;
+            default:
+                Console.WriteLine("Unknown mode '" + mode + "': use garage, battle or server.");
+                return null;
+        }
+    }
+
+    // Carries out one typed line, then runs a frame ('frames <n>' runs n); returns an error text or null.
+    public static string Feed(string line)
+    {
+        string[] words = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return null;
+        string bad = "Cannot read '" + line.Trim() + "'.";
+        int frames = 1;
+        KeyCode key;
+        int number;
+        float x, y;
+        switch (words[0])
+        {
+            case "key":
+                if (words.Length != 3 || !Enum.TryParse(words[1], true, out key) || !IsPress(words[2])) return bad;
+                Input.SetKey(key, words[2] == "down");
+                break;
+            case "button":
+                if (words.Length != 3 || !IsPress(words[2])) return bad;
+                Input.SetButton(words[1], words[2] == "down");
+                break;
+            case "axis":
+                if (words.Length != 3 || !TryNumber(words[2], out x)) return bad;
+                Input.SetAxis(words[1], x);
+                break;
+            case "mouse":
+                if (words.Length != 3 || !TryNumber(words[1], out x) || !TryNumber(words[2], out y)) return bad;
+                Input.SetMousePosition(new Vector3(x, y, 0f));
+                break;
+            case "mousebutton":
+                if (words.Length != 3 || !int.TryParse(words[1], out number) || !IsPress(words[2])) return bad;
+                Input.SetMouseButton(number, words[2] == "down");
+                break;
+            case "click":
+                if (words.Length < 2) return bad;
+                string path = line.Trim().Substring(words[0].Length).Trim();
+                GameObject target = GameObject.Find(path);
+                if (target == null) return "No active object at '" + path + "'.";
+                target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                break;
+            case "frames":
+                if (words.Length != 2 || !int.TryParse(words[1], out frames) || frames < 0) return bad;
+                break;
+            case "quit":
+                quitTyped = true;
+                return null;
+            default:
+                return bad;
+        }
+        for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.RunFrame();
+        return null;
+    }
+
+    static bool TryNumber(string word, out float value)
+    {
+        return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
+    }
+
+    static bool IsPress(string word) { return word == "down" || word == "up"; }
 }
