@@ -1,0 +1,160 @@
+/*
+ * Stands in for UnityEngine.Network and its value types (NetworkPlayer, NetworkViewID,
+ * NetworkMessageInfo, NetworkPeerType, NetworkStateSynchronization, RPCMode, RPCAttribute,
+ * HostData, BitStream): the legacy networking. Both ends live in this process: a server started
+ * here accepts a Connect to its port, which makes this process its client as well; a Connect to
+ * any other port finds no server and stays disconnected.
+ */
+using System;
+
+namespace UnityEngine
+{
+    public enum NetworkPeerType
+    {
+        Disconnected = 0,
+        Server = 1,
+        Client = 2,
+        Connecting = 3,
+    }
+
+    public enum NetworkStateSynchronization
+    {
+        Off = 0,
+        ReliableDeltaCompressed = 1,
+        Unreliable = 2,
+    }
+
+    public enum RPCMode
+    {
+        Server = 0,
+        Others = 1,
+        OthersBuffered = 5,
+        All = 2,
+        AllBuffered = 6,
+    }
+
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class RPCAttribute : Attribute
+    {
+    }
+
+    /// <summary>
+    /// A peer: 0 is the server, clients count up from 1.
+    /// </summary>
+    public struct NetworkPlayer
+    {
+        internal readonly int index;
+
+        internal NetworkPlayer(int index)
+        {
+            this.index = index;
+        }
+
+        public static bool operator ==(NetworkPlayer a, NetworkPlayer b) { return a.index == b.index; }
+        public static bool operator !=(NetworkPlayer a, NetworkPlayer b) { return a.index != b.index; }
+        public override bool Equals(object other) { return other is NetworkPlayer && ((NetworkPlayer)other).index == index; }
+        public override int GetHashCode() { return index; }
+        public override string ToString() { return index.ToString(); }
+    }
+
+    /// <summary>
+    /// The id shared by a view and its peer's copy; 0 is unassigned.
+    /// </summary>
+    public struct NetworkViewID
+    {
+        internal readonly int id;
+
+        internal NetworkViewID(int id)
+        {
+            this.id = id;
+        }
+
+        public static bool operator ==(NetworkViewID a, NetworkViewID b) { return a.id == b.id; }
+        public static bool operator !=(NetworkViewID a, NetworkViewID b) { return a.id != b.id; }
+        public override bool Equals(object other) { return other is NetworkViewID && ((NetworkViewID)other).id == id; }
+        public override int GetHashCode() { return id; }
+        public override string ToString() { return "ViewID " + id; }
+    }
+
+    public struct NetworkMessageInfo
+    {
+        internal NetworkMessageInfo(NetworkPlayer sender, NetworkView networkView)
+        {
+            this.sender = sender;
+            this.networkView = networkView;
+        }
+
+        public NetworkPlayer sender { get; private set; }
+
+        public NetworkView networkView { get; private set; }
+    }
+
+    public class HostData
+    {
+    }
+
+    public class BitStream
+    {
+    }
+
+    public static class Network
+    {
+        static bool s_server;
+        static int s_serverPort;
+        static bool s_client;
+        static NetworkPlayer s_clientPlayer;
+        static int s_nextPlayer = 1;
+        static int s_nextViewID = 1;
+
+        public static bool isServer { get { return s_server; } }
+
+        public static NetworkPeerType peerType
+        {
+            get { return s_server ? NetworkPeerType.Server : s_client ? NetworkPeerType.Client : NetworkPeerType.Disconnected; }
+        }
+
+        /// <summary>
+        /// The peer that sends to the server: this process's client, or the server itself when it
+        /// has none.
+        /// </summary>
+        internal static NetworkPlayer clientPlayer { get { return s_client ? s_clientPlayer : new NetworkPlayer(0); } }
+
+        public static void InitializeSecurity()
+        {
+        }
+
+        public static void InitializeServer(int connections, int listenPort, bool useNat)
+        {
+            s_server = true;
+            s_serverPort = listenPort;
+        }
+
+        public static void Connect(string ip, int remotePort)
+        {
+            if (!s_server || remotePort != s_serverPort)
+            {
+                Debug.Log("Network: no server at " + ip + ":" + remotePort);
+                return;
+            }
+            s_client = true;
+            s_clientPlayer = new NetworkPlayer(s_nextPlayer++);
+        }
+
+        public static void Disconnect()
+        {
+            s_server = false;
+            s_client = false;
+        }
+
+        public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification)
+        {
+            if (s_client && target == s_clientPlayer)
+                s_client = false;
+        }
+
+        public static NetworkViewID AllocateViewID()
+        {
+            return new NetworkViewID(s_nextViewID++);
+        }
+    }
+}

@@ -1,0 +1,142 @@
+/*
+ * Stands in for UnityEngine.Physics, RaycastHit and LayerMask: scene queries. A ray, line or
+ * sphere is tested against the world bounds of every collider whose object is active, that is
+ * enabled and whose layer is in the mask. A ray that starts inside a box does not hit it. Layer
+ * names are those the engine always has; the project's own layer names are not known.
+ */
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        public Vector3 point { get; internal set; }
+
+        public Vector3 normal { get; internal set; }
+
+        public float distance { get; internal set; }
+
+        public Collider collider { get; internal set; }
+
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+
+        public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
+    }
+
+    public struct LayerMask
+    {
+        static readonly string[] s_builtinLayers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+
+        public static int NameToLayer(string layerName)
+        {
+            return System.Array.IndexOf(s_builtinLayers, layerName);
+        }
+    }
+
+    public static class Physics
+    {
+        /// <summary>
+        /// Every layer but "Ignore Raycast".
+        /// </summary>
+        public const int DefaultRaycastLayers = ~(1 << 2);
+
+        static Vector3 s_gravity = new Vector3(0f, -9.81f, 0f);
+
+        public static Vector3 gravity
+        {
+            get { return s_gravity; }
+            set { s_gravity = value; }
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            hitInfo = new RaycastHit();
+            float length = direction.magnitude;
+            if (length == 0f)
+                return false;
+
+            Vector3 unit = direction / length;
+            bool found = false;
+            foreach (Collider collider in Queried(layerMask))
+            {
+                float distance;
+                Vector3 normal;
+                if (RayBox(origin, unit, collider.bounds, out distance, out normal) && distance <= maxDistance && (!found || distance < hitInfo.distance))
+                {
+                    hitInfo = new RaycastHit { point = origin + unit * distance, normal = normal, distance = distance, collider = collider };
+                    found = true;
+                }
+            }
+            return found;
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            RaycastHit hitInfo;
+            return Raycast(origin, direction, out hitInfo, maxDistance, layerMask);
+        }
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
+        }
+
+        public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
+        {
+            Vector3 line = end - start;
+            return Raycast(start, line, out hitInfo, line.magnitude, layerMask);
+        }
+
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers)
+        {
+            foreach (Collider collider in Queried(layerMask))
+                if ((collider.ClosestPointOnBounds(position) - position).sqrMagnitude <= radius * radius)
+                    return true;
+            return false;
+        }
+
+        static IEnumerable<Collider> Queried(int layerMask)
+        {
+            foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+                if (collider.enabled && collider.gameObject.activeInHierarchy && (layerMask & (1 << collider.gameObject.layer)) != 0)
+                    yield return collider;
+        }
+
+        /// <summary>
+        /// Slab test: the ray enters the box where it has entered all three slabs; the normal is
+        /// that of the face crossed last.
+        /// </summary>
+        static bool RayBox(Vector3 origin, Vector3 direction, Bounds box, out float distance, out Vector3 normal)
+        {
+            Vector3 min = box.center - box.extents;
+            Vector3 max = box.center + box.extents;
+            float enter = float.NegativeInfinity;
+            float exit = float.PositiveInfinity;
+            normal = Vector3.zero;
+            distance = 0f;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (direction[axis] == 0f)
+                {
+                    if (origin[axis] < min[axis] || origin[axis] > max[axis])
+                        return false;
+                    continue;
+                }
+                float near = ((direction[axis] > 0f ? min[axis] : max[axis]) - origin[axis]) / direction[axis];
+                float far = ((direction[axis] > 0f ? max[axis] : min[axis]) - origin[axis]) / direction[axis];
+                if (near > enter)
+                {
+                    enter = near;
+                    normal = Vector3.zero;
+                    normal[axis] = direction[axis] > 0f ? -1f : 1f;
+                }
+                exit = Mathf.Min(exit, far);
+            }
+            if (enter < 0f || enter > exit)
+                return false;
+
+            distance = enter;
+            return true;
+        }
+    }
+}

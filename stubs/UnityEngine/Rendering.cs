@@ -1,0 +1,135 @@
+/*
+ * Stands in for UnityEngine.Renderer, MeshRenderer, Material, Shader, Texture, Light and Projector:
+ * drawing. Nothing is drawn, so no renderer is visible; materials keep the properties set on them.
+ */
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+    }
+
+    public class Texture : Object
+    {
+    }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
+
+        public Material(Material source)
+        {
+            name = source.name;
+            shader = source.shader;
+            _properties = new Dictionary<string, object>(source._properties);
+        }
+
+        public Shader shader { get; set; }
+
+        public bool HasProperty(string propertyName)
+        {
+            return _properties.ContainsKey(propertyName);
+        }
+
+        public Color GetColor(string propertyName)
+        {
+            object value;
+            return _properties.TryGetValue(propertyName, out value) && value is Color ? (Color)value : new Color(0f, 0f, 0f, 0f);
+        }
+
+        public void SetColor(string propertyName, Color color)
+        {
+            _properties[propertyName] = color;
+        }
+
+        public void SetFloat(string propertyName, float value)
+        {
+            _properties[propertyName] = value;
+        }
+
+        public void SetVector(string propertyName, Vector4 vector)
+        {
+            _properties[propertyName] = vector;
+        }
+
+        /// <summary>
+        /// Kept beside the texture property, under its name with "_ST" as the engine's shaders do.
+        /// </summary>
+        public void SetTextureOffset(string propertyName, Vector2 offset)
+        {
+            _properties[propertyName + "_ST"] = offset;
+        }
+    }
+
+    /// <summary>
+    /// The materials it is given are shared; reading materials or material first gives the
+    /// renderer its own copies, as the engine does.
+    /// </summary>
+    public class Renderer : Component
+    {
+        Material[] _materials = new Material[0];
+        bool _ownCopies;
+
+        public Renderer()
+        {
+            enabled = true;
+        }
+
+        public bool enabled { get; set; }
+
+        public bool isVisible { get { return false; } }
+
+        public Material[] sharedMaterials
+        {
+            get { return (Material[])_materials.Clone(); }
+            set
+            {
+                _materials = (Material[])value.Clone();
+                _ownCopies = false;
+            }
+        }
+
+        public Material sharedMaterial
+        {
+            get { return _materials.Length == 0 ? null : _materials[0]; }
+        }
+
+        public Material[] materials
+        {
+            get
+            {
+                if (!_ownCopies)
+                {
+                    for (int i = 0; i < _materials.Length; i++)
+                        if (_materials[i] != null)
+                            _materials[i] = new Material(_materials[i]);
+                    _ownCopies = true;
+                }
+                return (Material[])_materials.Clone();
+            }
+        }
+
+        public Material material
+        {
+            get
+            {
+                Material[] own = materials;
+                return own.Length == 0 ? null : own[0];
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public class Light : Behaviour
+    {
+    }
+
+    public class Projector : Behaviour
+    {
+        public int ignoreLayers { get; set; }
+    }
+}
