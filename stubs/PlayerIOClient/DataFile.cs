@@ -28,7 +28,7 @@ namespace PlayerIOClient
 		{
 			if (!File.Exists(path))
 			{
-				Console.WriteLine("PlayerIO: no data file at " + path);
+				UnityEngine.Debug.LogWarning("PlayerIO: no data file at " + path);
 				return null;
 			}
 			JsonDocumentOptions options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };

@@ -255,7 +255,7 @@ namespace PlayerIOClient
 				}
 				catch (Exception exception)
 				{
-					Console.WriteLine("PlayerIO: message handler failed on " + message.Type + ": " + exception);
+					Debug.LogError("PlayerIO: message handler failed on " + message.Type + ": " + exception);
 				}
 			}
 		}

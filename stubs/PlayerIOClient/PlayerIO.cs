@@ -98,7 +98,7 @@ namespace PlayerIOClient
 			if (extraData != null)
 				foreach (KeyValuePair<string, string> pair in extraData)
 					line.Append(" | " + pair.Key + "=" + pair.Value);
-			Console.WriteLine(line.ToString());
+			Debug.LogError(line.ToString());
 		}
 	}
 
