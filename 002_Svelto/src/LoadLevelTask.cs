@@ -7,7 +7,7 @@ using System;
 using Svelto.Tasks;
 using UnityEngine;
 
-public sealed class LoadLevelTask : IAbstractTask
+public sealed class LoadLevelTask : ITask
 {
     private AsyncOperation m_asyncOperation;
     private string m_scene;

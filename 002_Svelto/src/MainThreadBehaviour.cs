@@ -1,4 +1,5 @@
 using System;
+using Svelto.DataStructures;
 using UnityEngine;
 
 public class MainThreadBehaviour : MonoBehaviour
