@@ -21,11 +21,11 @@ internal sealed class UnityTicker : ITicker
 
     public void Add(ITickable tickable)
     {
-        _impl.tgy(tickable);
+        _impl.Add(tickable);
     }
 
     public void Remove(ITickable tickable)
     {
-        _impl.tgz(tickable);
+        _impl.Remove(tickable);
     }
 }
