@@ -57,7 +57,7 @@ namespace Services.Web
         {
             if (message.Type == "error")
             {
-                Fail(new Exception(message.GetString(0)), true);
+                Fail(new Exception(message.GetString(0)), false);
                 return;
             }
             ParseData(message);
