@@ -1,6 +1,5 @@
 using System.IO;
 using Mothership;
-using ServerShared;
 using Services.Web;
 using Svelto.ServiceLayer;
 
