@@ -1,0 +1,42 @@
+/*
+ * Stands in for NGUI's UIToggle: a checkbox, or a radio button when its group is not 0. It holds
+ * its value; switching a grouped toggle on switches the other enabled toggles of its group off.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIToggle : MonoBehaviour
+{
+    private static readonly List<UIToggle> list = new List<UIToggle>();
+
+    public int group;
+    private bool mValue;
+
+    public bool value
+    {
+        get { return mValue; }
+        set
+        {
+            if (value && group != 0)
+                foreach (UIToggle toggle in list)
+                    if (toggle != this && toggle.group == group)
+                        toggle.mValue = false;
+            mValue = value;
+        }
+    }
+
+    /// <summary>
+    /// The enabled toggle of the group that is on, or null.
+    /// </summary>
+    public static UIToggle GetActiveToggle(int group)
+    {
+        foreach (UIToggle toggle in list)
+            if (toggle.group == group && toggle.mValue)
+                return toggle;
+        return null;
+    }
+
+    void OnEnable() { list.Add(this); }
+
+    void OnDisable() { list.Remove(this); }
+}
