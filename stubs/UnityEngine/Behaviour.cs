@@ -18,7 +18,5 @@ namespace UnityEngine
                 if (mb != null) mb.Refresh();
             }
         }
-
-        public bool isActiveAndEnabled { get { return enabledField && gameObject != null && gameObject.activeInHierarchy; } }
     }
 }

@@ -16,7 +16,5 @@ namespace UnityEngine
         public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
 
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
     }
 }

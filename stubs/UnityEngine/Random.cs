@@ -7,10 +7,6 @@ namespace UnityEngine
     {
         static System.Random generator = new System.Random(0);
 
-        public static int seed { set { generator = new System.Random(value); } }
-
-        public static float value { get { return (float)generator.NextDouble(); } }
-
         // Integers: min inclusive, max exclusive (min when the range is empty).
         public static int Range(int min, int max) { return max > min ? generator.Next(min, max) : min; }
 
@@ -25,16 +21,6 @@ namespace UnityEngine
                 double u1 = generator.NextDouble(), u2 = generator.NextDouble() * 2 * System.Math.PI, u3 = generator.NextDouble() * 2 * System.Math.PI;
                 double a = System.Math.Sqrt(1 - u1), b = System.Math.Sqrt(u1);
                 return new Quaternion((float)(a * System.Math.Sin(u2)), (float)(a * System.Math.Cos(u2)), (float)(b * System.Math.Sin(u3)), (float)(b * System.Math.Cos(u3)));
-            }
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1f);
-                return v;
             }
         }
 

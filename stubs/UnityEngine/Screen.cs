@@ -16,8 +16,6 @@ namespace UnityEngine
 
         public static int height { get; private set; } = 720;
 
-        public static bool fullScreen { get; set; }
-
         public static bool lockCursor { get; set; }
 
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
@@ -39,7 +37,6 @@ namespace UnityEngine
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
     }
 }

@@ -96,10 +96,6 @@ namespace UnityEngine
             }
         }
 
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
-
         // Finds a child by name, or a descendant by a path of names ("Child/Leaf").
         public Transform Find(string name)
         {
