@@ -178,13 +178,13 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     Debug.LogException(e);
-                    c.done = true;
+                    Finish(c);
                     return;
                 }
                 if (!moved)
                 {
                     c.stack.Pop();
-                    if (c.stack.Count == 0) c.done = true;
+                    if (c.stack.Count == 0) Finish(c);
                     continue;
                 }
                 object current = top.Current;
@@ -203,6 +203,14 @@ namespace UnityEngine
             }
         }
 
+        // Ends a coroutine; those that yielded it go on at once.
+        static void Finish(Coroutine c)
+        {
+            c.done = true;
+            foreach (Coroutine waiting in coroutines.ToArray())
+                if (!waiting.done && waiting.waitingOn == (object)c && !waiting.owner.destroyed && waiting.owner.gameObject.activeInHierarchy) Step(waiting);
+        }
+
         // Resumes the coroutines that wait on the given kind of instruction (null: everything else).
         static void RunCoroutines(Type kind)
         {
@@ -217,7 +225,7 @@ namespace UnityEngine
                 }
                 if (waitingOn is WaitForFixedUpdate || waitingOn is WaitForEndOfFrame) continue;
                 if (c.lastStepFrame == Time.frameCount) continue;
-                if (waitingOn is WaitForSeconds && Time.timeD < c.resumeTime) continue;
+                if (waitingOn is WaitForSeconds && Time.timeD + 1E-6 < c.resumeTime) continue;
                 Coroutine other = waitingOn as Coroutine;
                 if (other != null && !other.done) continue;
                 IYieldWait custom = waitingOn as IYieldWait;
