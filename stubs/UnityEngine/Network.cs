@@ -156,5 +156,16 @@ namespace UnityEngine
         {
             return new NetworkViewID(s_nextViewID++);
         }
+
+        /// <summary>
+        /// A fresh start: no server, no client, ids counted from 1 again.
+        /// </summary>
+        internal static void Reset()
+        {
+            s_server = false;
+            s_client = false;
+            s_nextPlayer = 1;
+            s_nextViewID = 1;
+        }
     }
 }
