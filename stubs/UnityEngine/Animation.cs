@@ -1,7 +1,7 @@
 /*
- * Stands in for UnityEngine.Animation, AnimationClip, AnimationState, Motion and TrackedReference:
- * the legacy animation component. No clips are loaded, so it holds no states: GetClip and the
- * indexer find nothing, Play starts nothing and isPlaying stays false.
+ * Stands in for UnityEngine.Animation, AnimationClip, AnimationState and Motion: the legacy
+ * animation component. No clips are loaded, so it holds no states: GetClip and the indexer find
+ * nothing, Play starts nothing and isPlaying stays false.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -15,10 +15,6 @@ namespace UnityEngine
     public class AnimationClip : Motion
     {
         public float length { get; internal set; }
-    }
-
-    public class TrackedReference
-    {
     }
 
     public class AnimationState : TrackedReference
