@@ -1,7 +1,8 @@
 /*
- * Network events within one process (offline): SendCommand and SendCommandOf<T> register a command
- * for an event; every send hands its payload to the commands registered for the event (all
- * players live in this process, so the ids only name them), chained before Execute. A command
+ * Network events within one process (offline), the server's end: SendCommand and SendCommandOf<T>
+ * register a command for an event the clients send; every Send hands its payload to the commands
+ * the clients registered (through NetworkEventBroker) for that event. All players live in this
+ * process, so the ids only name them. A command gets the payload chained before Execute; one
  * registered with a payload type gets that type, rebuilt from the payload's bytes when the sent
  * one differs; raw bytes are rebuilt the same way.
  */
@@ -12,79 +13,89 @@ using UnityEngine;
 
 internal sealed class NetworkEventDispatcher2 : NetworkEventDispatcher
 {
-    private sealed class Registration
-    {
-        public ICommand command;
-        public Type payloadType;
-    }
-
-    private readonly Dictionary<NetworkEvent, List<Registration>> _registrations = new Dictionary<NetworkEvent, List<Registration>>();
+    private readonly Registrations fromClients = new Registrations();
+    private readonly Registrations toClients = new Registrations();
 
     public void SendCommand(NetworkEvent networkEvent, ICommand command)
     {
-        Register(networkEvent, command, null);
+        fromClients.Register(networkEvent, command, null);
     }
 
     public void SendCommandOf<T>(NetworkEvent networkEvent, ICommand command) where T : ByteSerializable
     {
-        Register(networkEvent, command, typeof(T));
+        fromClients.Register(networkEvent, command, typeof(T));
     }
 
     public void SendData(NetworkEvent networkEvent, int id, ByteSerializable data)
     {
-        Deliver(networkEvent, data, null);
+        toClients.Deliver(networkEvent, data, null);
     }
 
     public void SendDataArray(NetworkEvent networkEvent, int[] ids, ByteSerializable data)
     {
-        Deliver(networkEvent, data, null);
+        toClients.Deliver(networkEvent, data, null);
     }
 
     public void SendPayload(NetworkEvent networkEvent, ByteSerializable data)
     {
-        Deliver(networkEvent, data, null);
+        toClients.Deliver(networkEvent, data, null);
     }
 
     public void SendPayloadWithId(NetworkEvent networkEvent, int id, ByteSerializable data)
     {
-        Deliver(networkEvent, data, null);
+        toClients.Deliver(networkEvent, data, null);
     }
 
     public void SendBytes<T>(NetworkEvent networkEvent, T target, byte[] data)
     {
-        Deliver(networkEvent, null, data);
+        toClients.Deliver(networkEvent, null, data);
     }
 
     public void SendBytesToView<T>(NetworkEvent networkEvent, T target, byte[] data, NetworkViewID viewId)
     {
-        Deliver(networkEvent, null, data);
+        toClients.Deliver(networkEvent, null, data);
     }
 
-    private void Register(NetworkEvent networkEvent, ICommand command, Type payloadType)
+    internal void RegisterForClients(NetworkEvent networkEvent, ICommand command, Type payloadType)
     {
-        List<Registration> registrations;
-        if (!_registrations.TryGetValue(networkEvent, out registrations))
+        toClients.Register(networkEvent, command, payloadType);
+    }
+
+    internal void SendFromClient(NetworkEvent networkEvent, ByteSerializable data, byte[] bytes)
+    {
+        fromClients.Deliver(networkEvent, data, bytes);
+    }
+
+    private sealed class Registrations
+    {
+        private readonly Dictionary<NetworkEvent, List<KeyValuePair<ICommand, Type>>> commands = new Dictionary<NetworkEvent, List<KeyValuePair<ICommand, Type>>>();
+
+        public void Register(NetworkEvent networkEvent, ICommand command, Type payloadType)
         {
-            registrations = new List<Registration>();
-            _registrations.Add(networkEvent, registrations);
+            List<KeyValuePair<ICommand, Type>> registered;
+            if (!commands.TryGetValue(networkEvent, out registered))
+            {
+                registered = new List<KeyValuePair<ICommand, Type>>();
+                commands.Add(networkEvent, registered);
+            }
+            registered.Add(new KeyValuePair<ICommand, Type>(command, payloadType));
         }
-        registrations.Add(new Registration { command = command, payloadType = payloadType });
-    }
 
-    private void Deliver(NetworkEvent networkEvent, ByteSerializable data, byte[] bytes)
-    {
-        List<Registration> registrations;
-        if (!_registrations.TryGetValue(networkEvent, out registrations))
-            return;
-        foreach (Registration registration in registrations.ToArray())
+        public void Deliver(NetworkEvent networkEvent, ByteSerializable data, byte[] bytes)
         {
-            ByteSerializable payload = data;
-            if (registration.payloadType != null && (data == null || !registration.payloadType.IsInstanceOfType(data)))
-                payload = (ByteSerializable)Activator.CreateInstance(registration.payloadType, new object[] { bytes ?? data.Serialize() });
-            if (payload != null && registration.command is CommandBase)
-                (registration.command as CommandBase).Chain(payload).Execute();
-            else
-                registration.command.Execute();
+            List<KeyValuePair<ICommand, Type>> registered;
+            if (!commands.TryGetValue(networkEvent, out registered))
+                return;
+            foreach (KeyValuePair<ICommand, Type> registration in registered.ToArray())
+            {
+                ByteSerializable payload = data;
+                if (registration.Value != null && (data == null || !registration.Value.IsInstanceOfType(data)))
+                    payload = (ByteSerializable)Activator.CreateInstance(registration.Value, new object[] { bytes ?? data.Serialize() });
+                if (payload != null && registration.Key is CommandBase)
+                    (registration.Key as CommandBase).Chain(payload).Execute();
+                else
+                    registration.Key.Execute();
+            }
         }
     }
 }
