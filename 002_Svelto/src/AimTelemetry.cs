@@ -14,7 +14,7 @@ internal sealed class AimTelemetry
 	{
 		if (this.Targets != null && this.Targets.Count > 0)
 		{
-			UnityEngine.Gizmos.DrawSphere(this.Targets[0].eci.rotation * this.Targets[0].eci.centerOfMass + this.Targets[0].eci.position, 0.2f);
+			UnityEngine.Gizmos.DrawSphere(this.Targets[0].rigidbody.rotation * this.Targets[0].rigidbody.centerOfMass + this.Targets[0].rigidbody.position, 0.2f);
 		}
 	}
 
@@ -29,7 +29,7 @@ internal sealed class AimTelemetry
 		{
 			return null;
 		}
-		MachineState playerData = new MachineState(this.Targets, this.Targets[0].eci.centerOfMass, this.Aim.aimPoint, UnityEngine.Time.time);
+		MachineState playerData = new MachineState(this.Targets, this.Targets[0].rigidbody.centerOfMass, this.Aim.aimPoint, UnityEngine.Time.time);
 		return playerData.Serialize();
 	}
 }

@@ -252,7 +252,7 @@ internal sealed class AutoRepairModel : ControllerBase, IWaitForFrameworkDestruc
 	public void LoadDamagedParts(MachineModel machineModel)
 	{
 		Dictionary<Byte3, CubeOrientationState> key_to_machine_part = new Dictionary<Byte3, CubeOrientationState>();
-		foreach (CubeOrientationState part in machineModel.rgv().eah())
+		foreach (CubeOrientationState part in machineModel.GetCubeMap().GetCubes())
 		{
 			part.IsLocked = false;
 			key_to_machine_part.Add(part.Position, part);
@@ -289,11 +289,11 @@ internal sealed class AutoRepairModel : ControllerBase, IWaitForFrameworkDestruc
 			while (damaged_machine_parts.Count > 0)
 			{
 				CubeOrientationState machine_part = damaged_machine_parts[0];
-				Cell cell = PartProvider.__n3d4effef9bfbb1368a477678(machine_part.Position);
-				Cube item = cell.nig();
-				GameObject victim = cell.nid();
+				Cell cell = PartProvider.GetBlockAtIndex(machine_part.Position);
+				Cube item = cell.GetCube();
+				GameObject victim = cell.GetGameObject();
 				MachinePartDarkener darkener = victim.AddComponent<MachinePartDarkener>();
-				float percent = Math.Min((float) item.dpw / item.dpx, 0.2f);
+				float percent = Math.Min((float) item.Health / item.MaxHealth, 0.2f);
 				darkener.Initialize(_healthBarFlashFactor, _healthBarFlashRate, percent);
 				damaged_machine_parts.UnorderredRemoveAt(0);
 			}
@@ -318,11 +318,11 @@ internal sealed class AutoRepairModel : ControllerBase, IWaitForFrameworkDestruc
 	{
 		int current_health = 0;
 		int max_health = 0;
-		HashSet<Cube> editor_cubes = PartProvider.__n3ae8390a6909e397aab6709d();
+		HashSet<Cube> editor_cubes = PartProvider.GetCubeSet();
 		foreach (Cube c in editor_cubes)
 		{
-			current_health += c.dpw;
-			max_health += c.dpx;
+			current_health += c.Health;
+			max_health += c.MaxHealth;
 		}
 		_GetMothershipHealthBarView().InitializeValues(current_health, max_health);
 	}
@@ -376,7 +376,7 @@ internal sealed class AutoRepairModel : ControllerBase, IWaitForFrameworkDestruc
 		while (_machinePartsToRepair.Count > 0)
 		{
 			CubeOrientationState desc = _machinePartsToRepair[0];
-			GameObject cube = PartProvider.__n691917750fa519d4fe8f5c1e(desc.Position);
+			GameObject cube = PartProvider.GetObjectAtIndex(desc.Position);
 			CubeTypeData machine_part_data = CubeCatalog.CubeTypeDataOf((CubeTypeID) desc.Id);
 
 			_GetMothershipHealthBarView().AddHealth(CubeHealth.GetSlots(machine_part_data.cubeData.cubeType) - (int)desc.Version);

@@ -60,7 +60,7 @@ internal sealed class BatchedCubeUploader : ControllerBase, Framework.Tick.ITick
             for (int i = 0; i < cubeLocations.Count; i++)
             {
                 Cube temporaryCube = cubeLocations[i];
-                cubeID = temporaryCube.dql().cubeType.cubeID;
+                cubeID = temporaryCube.GetData().cubeType.cubeID;
 
                 if (dictionary.ContainsKey(cubeID))
                 {
@@ -87,7 +87,7 @@ internal sealed class BatchedCubeUploader : ControllerBase, Framework.Tick.ITick
             for (int i = 0; i < cubeLocations.Count; i++)
             {
                 Cube temporaryCube = cubeLocations[i];
-                weight += CubeCatalog.GetWeight(temporaryCube.dql().cubeType);
+                weight += CubeCatalog.GetWeight(temporaryCube.GetData().cubeType);
             }
         }
         catch (Exception ex)

@@ -48,7 +48,7 @@ public sealed class CrosshairWeaponTracker : MonoBehaviour
 			{
 				this._maxAccuracy = Mathf.Max(weaponAccuracyTracker.ComputeAccuracyDegrees(), this._maxAccuracy);
 				this._canFire |= weaponAccuracyTracker.CanFire();
-				if (weaponAccuracyTracker.CanFire() && weaponAccuracyTracker.GetCurrentItem().dqj() > 0)
+				if (weaponAccuracyTracker.CanFire() && weaponAccuracyTracker.GetCurrentItem().GetTag() > 0)
 				{
 					hasReadyItem = true;
 				}

@@ -15,6 +15,15 @@ internal sealed class Cube
     public string Name;
     public bool IsPending;
     public bool IsLocked;
+    /// <summary>
+    /// Health left and full health, in the type's health slots.
+    /// </summary>
+    public int Health, MaxHealth;
+    /// <summary>
+    /// Set while a chain of connected cubes links this one to the driving seat.
+    /// </summary>
+    public bool IsConnected;
+    public bool HasAntiGravity;
     private PersistentCubeData data;
     /// <summary>
     /// Chains to the instance constructor first, so data and physics values are set before the

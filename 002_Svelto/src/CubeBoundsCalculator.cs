@@ -25,12 +25,12 @@ internal sealed class CubeBoundsCalculator
         Byte3 max = Byte3.MinValue;
         for (int i = 0; i < cubes.Count; i++)
         {
-            min.x = (byte)Mathf.Min(cubes[i].dpz.x, min.x);
-            max.x = (byte)Mathf.Max(cubes[i].dpz.x, max.x);
-            min.y = (byte)Mathf.Min(cubes[i].dpz.y, min.y);
-            max.y = (byte)Mathf.Max(cubes[i].dpz.y, max.y);
-            min.z = (byte)Mathf.Min(cubes[i].dpz.z, min.z);
-            max.z = (byte)Mathf.Max(cubes[i].dpz.z, max.z);
+            min.x = (byte)Mathf.Min(cubes[i].Position.x, min.x);
+            max.x = (byte)Mathf.Max(cubes[i].Position.x, max.x);
+            min.y = (byte)Mathf.Min(cubes[i].Position.y, min.y);
+            max.y = (byte)Mathf.Max(cubes[i].Position.y, max.y);
+            min.z = (byte)Mathf.Min(cubes[i].Position.z, min.z);
+            max.z = (byte)Mathf.Max(cubes[i].Position.z, max.z);
         }
 
         Vector3 size = CubeGeometry.ByteGridToWorld(max) - CubeGeometry.ByteGridToWorld(min);
@@ -46,24 +46,24 @@ internal sealed class CubeBoundsCalculator
         int back = 255;
         for (int i = 0; i < cubes.Count; i++)
         {
-            if (cubes[i].dpz.y > top)
+            if (cubes[i].Position.y > top)
             {
-                top = cubes[i].dpz.y;
+                top = cubes[i].Position.y;
             }
 
-            if (cubes[i].dpz.y < bottom)
+            if (cubes[i].Position.y < bottom)
             {
-                bottom = cubes[i].dpz.y;
+                bottom = cubes[i].Position.y;
             }
 
-            if (cubes[i].dpz.z < back)
+            if (cubes[i].Position.z < back)
             {
-                back = cubes[i].dpz.z;
+                back = cubes[i].Position.z;
             }
 
-            for (int j = 0; j < cubes[i].dqa.Count; j++)
+            for (int j = 0; j < cubes[i].Positions.Count; j++)
             {
-                Byte3 point = cubes[i].dqa[j];
+                Byte3 point = cubes[i].Positions[j];
                 if (point.y > top)
                 {
                     top = point.y;
@@ -81,8 +81,8 @@ internal sealed class CubeBoundsCalculator
             }
         }
 
-        frontExtent = CubeGeometry.ScaleFloatToCell(top - origin.dpz.y);
-        backExtent = CubeGeometry.ScaleFloatToCell(origin.dpz.y - bottom);
-        sideExtent = CubeGeometry.ScaleFloatToCell(origin.dpz.z - back);
+        frontExtent = CubeGeometry.ScaleFloatToCell(top - origin.Position.y);
+        backExtent = CubeGeometry.ScaleFloatToCell(origin.Position.y - bottom);
+        sideExtent = CubeGeometry.ScaleFloatToCell(origin.Position.z - back);
     }
 }

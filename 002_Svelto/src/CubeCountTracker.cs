@@ -70,7 +70,7 @@ internal sealed class CubeCountTracker : IGarageSlotStore, ControllerBase
 	{
 		foreach (Cube cube in cubes)
 		{
-			this.RemoveCount(cube.dql().cubeType);
+			this.RemoveCount(cube.GetData().cubeType);
 		}
 		IServiceRequest serviceRequest = this.RequestFactory.Create<CubeCountsRequest>().SetAnswer(new ServiceAnswer<Dictionary<uint, uint>>(delegate(Dictionary<uint, uint> counts)
 		{

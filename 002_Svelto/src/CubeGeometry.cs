@@ -192,10 +192,10 @@ internal static class CubeGeometry
         {
             for (int index1 = 0; index1 < 3; ++index1)
             {
-                if ((int)cube.dpz[index1] < (int)byte3_1[index1])
-                    byte3_1[index1] = cube.dpz[index1];
-                if ((int)cube.dpz[index1] > (int)byte3_2[index1])
-                    byte3_2[index1] = cube.dpz[index1];
+                if ((int)cube.Position[index1] < (int)byte3_1[index1])
+                    byte3_1[index1] = cube.Position[index1];
+                if ((int)cube.Position[index1] > (int)byte3_2[index1])
+                    byte3_2[index1] = cube.Position[index1];
             }
         }
         return new Vector3[2] { CubeGeometry.ByteToScaledVector(byte3_1), CubeGeometry.ByteToScaledVector(byte3_2) };
@@ -256,13 +256,13 @@ internal static class CubeGeometry
     internal static Cube FindCubeStateAt(Byte3 grid, int machineId, ChunkRepository repository)
     {
         ChunkStorage storage = repository.jgs(machineId);
-        return storage.__n3d4effef9bfbb1368a477678(grid).nig();
+        return storage.GetBlockAtIndex(grid).GetCube();
     }
 
     internal static Vector3 GetCubeWorldPosition(Byte3 grid, int machineId, ChunkRepository repository)
     {
         List<ChunkPart> parts = repository.jgx(machineId);
-        Transform transform = ((Component)parts[0].eci).transform;
+        Transform transform = ((Component)parts[0].rigidbody).transform;
         return CubeGeometry.TransformGridPoint(transform, grid);
     }
 

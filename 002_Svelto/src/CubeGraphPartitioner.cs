@@ -14,7 +14,7 @@ internal sealed class CubeGraphPartitioner
 	public Svelto.DataStructures.FasterList<Cube> GetCubesSplitBy(Cube cube)
 	{
 		CubeGraphPartitioner.detachedCubes.Clear();
-		TreeNode node = cube.dqn();
+		TreeNode node = cube.GetSource();
 		node.IsActive = true;
 		this.ReconnectChildren(node);
 		return CubeGraphPartitioner.detachedCubes;
@@ -42,7 +42,7 @@ internal sealed class CubeGraphPartitioner
 			{
 				if (!this.foundAnchor)
 				{
-					CubeGraphPartitioner.visitedNodes[j].Data.dqf = false;
+					CubeGraphPartitioner.visitedNodes[j].Data.IsConnected = false;
 					CubeGraphPartitioner.detachedCubes.Add(CubeGraphPartitioner.visitedNodes[j].Data);
 					CubeGraphPartitioner.visitedNodes[j].IsActive = true;
 				}
@@ -138,7 +138,7 @@ internal sealed class CubeGraphPartitioner
 		CubeGraphPartitioner.rootNodes.Clear();
 		for (int i = cubes.Count - 1; i >= 0; i--)
 		{
-			TreeNode node = cubes[i].dqn();
+			TreeNode node = cubes[i].GetSource();
 			node.IsActive = true;
 			CubeGraphPartitioner.rootNodes.Add(node);
 		}

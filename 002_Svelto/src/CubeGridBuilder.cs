@@ -38,7 +38,7 @@ internal sealed class CubeGridBuilder
 
     public NodeTraversal BuildGridIfReady(CubeSet cubeSet, ChunkStorage storage)
     {
-        if (cubeSet.eag() > 0)
+        if (cubeSet.GetCubeCount() > 0)
             this.CreateCubes(cubeSet);
         NodeTraversal traversal = (NodeTraversal)null;
         if (this.drivingSeat != null)
@@ -83,17 +83,17 @@ internal sealed class CubeGridBuilder
     {
         CubeGridBuilder.cubesByHash.Clear();
         CubeGridBuilder.statesByPosition.Clear();
-        foreach (CubeOrientationState state in cubeSet.eah())
+        foreach (CubeOrientationState state in cubeSet.GetCubes())
         {
             CubeGridBuilder.statesByPosition.Add(state.Position, state);
             if (state.Id == CubeTypeID.DrivingSeatCubeID)
                 this.drivingSeat = state;
             TreeNode node = new TreeNode();
             Cube cube = new Cube(node, this.cubeCatalog.CubeTypeDataOf((CubeTypeID)state.Id).cubeData, state.Position, (int)state.Facing);
-            cube.dqk(this.cubeTypeDatabase.GetTier((CubeTypeID)state.Id));
+            cube.SetTag(this.cubeTypeDatabase.GetTier((CubeTypeID)state.Id));
             node.Data = cube;
             node.IsActive = state.IsLocked;
-            int hashCode = cube.dpz.GetHashCode();
+            int hashCode = cube.Position.GetHashCode();
             CubeGridBuilder.cubesByHash.Add(hashCode, cube);
         }
     }
@@ -108,15 +108,15 @@ internal sealed class CubeGridBuilder
             go = this.cubeFactory.BuildCube((CubeTypeID)state.Id, CubeGeometry.ByteGridToWorld(state.Position), CubeOrientationState.GetOrientation(state.Facing));
             int hashCode = state.Position.GetHashCode();
             Cube cube = CubeGridBuilder.cubesByHash[hashCode];
-            cube.dqp(go.GetComponent<CubeInstance>());
-            if (cube.dql().category == CubeCategory.Chassis)
+            cube.LoadFrom(go.GetComponent<CubeInstance>());
+            if (cube.GetData().category == CubeCategory.Chassis)
             {
                 this.ApplyChassisColor(go, cube);
                 if ((bool)go.GetComponent<CubeAntiGravity>())
-                    cube.dqe = true;
+                    cube.HasAntiGravity = true;
             }
             CubeGridBuilder.cubeObjects.Add(hashCode, go);
-            storage.__n0bb1f4eaec923421ebb06f42(state.Position, cube, go);
+            storage.PlaceBlock(state.Position, cube, go);
         }
     }
 
@@ -128,7 +128,7 @@ internal sealed class CubeGridBuilder
         NodeTraversal traversal = new NodeTraversal();
         int hashCode1 = this.drivingSeat.Position.GetHashCode();
         traversal.startNode = CubeGridBuilder.GetNode(hashCode1);
-        traversal.startNode.Data.dqf = true;
+        traversal.startNode.Data.IsConnected = true;
         CubeGridBuilder.nodesByHash.Add(hashCode1, traversal.startNode);
         CubeGridBuilder.pendingNodes.Enqueue(traversal.startNode);
         while (CubeGridBuilder.pendingNodes.Count > 0)
@@ -136,7 +136,7 @@ internal sealed class CubeGridBuilder
             TreeNode current = CubeGridBuilder.pendingNodes.Dequeue();
             if (current == null || current.Data == (Cube)null)
                 ConnectionManager.GetInstance().GetClient().ErrorLog.WriteError(StringDecoder.GetString(-62459703));
-            int hashCode2 = current.Data.dpz.GetHashCode();
+            int hashCode2 = current.Data.Position.GetHashCode();
             int num = 0;
             while (num < CubeFaceExtensions.GetFaceCount())
             {
@@ -151,15 +151,15 @@ internal sealed class CubeGridBuilder
                         if (!CubeGridBuilder.nodesByHash.ContainsKey(hashCode3))
                         {
                             neighbour = CubeGridBuilder.GetNode(hashCode3);
-                            neighbour.Data.dqf = true;
+                            neighbour.Data.IsConnected = true;
                             CubeGridBuilder.pendingNodes.Enqueue(neighbour);
                             neighbour.SetParent(current);
                             CubeGridBuilder.nodesByHash.Add(hashCode3, neighbour);
                         }
                         else
                             neighbour = CubeGridBuilder.nodesByHash[hashCode3];
-                        neighbour.Data.dpw = slots;
-                        neighbour.Data.dpx = slots;
+                        neighbour.Data.Health = slots;
+                        neighbour.Data.MaxHealth = slots;
                         NodeTraversal.Connect(current, neighbour);
                         CubeGridBuilder.connections.Add((ulong)hashCode2 | (ulong)hashCode3 << 32);
                     }
@@ -175,14 +175,14 @@ internal sealed class CubeGridBuilder
         Svelto.DataStructures.FasterList<TreeNode> nodes = traversal.startNode.GetDependents();
         for (int index = 0; index < nodes.Count; ++index)
         {
-            if (nodes[index].Data.dql().category == CubeCategory.Chassis)
+            if (nodes[index].Data.GetData().category == CubeCategory.Chassis)
             {
-                int num = Mathf.CeilToInt(3f * (float)nodes[index].Data.dpx);
-                nodes[index].Data.dpx = Mathf.Max(0, (int)nodes[index].Data.dpx + num);
-                nodes[index].Data.dpw = Mathf.Max(0, (int)nodes[index].Data.dpw + num);
-                int hashCode = nodes[index].Data.dpz.GetHashCode();
-                CubeGridBuilder.cubesByHash[hashCode].dpx = nodes[index].Data.dpx;
-                CubeGridBuilder.cubesByHash[hashCode].dpw = nodes[index].Data.dpw;
+                int num = Mathf.CeilToInt(3f * (float)nodes[index].Data.MaxHealth);
+                nodes[index].Data.MaxHealth = Mathf.Max(0, (int)nodes[index].Data.MaxHealth + num);
+                nodes[index].Data.Health = Mathf.Max(0, (int)nodes[index].Data.Health + num);
+                int hashCode = nodes[index].Data.Position.GetHashCode();
+                CubeGridBuilder.cubesByHash[hashCode].MaxHealth = nodes[index].Data.MaxHealth;
+                CubeGridBuilder.cubesByHash[hashCode].Health = nodes[index].Data.Health;
             }
         }
     }
@@ -196,9 +196,9 @@ internal sealed class CubeGridBuilder
     {
         List<Vector3> vector3List = new List<Vector3>();
         vector3List.Add(Vector3.zero);
-        Cell cell = storage.__n3d4effef9bfbb1368a477678(grid);
-        Transform transform = cell.nid().transform;
-        Collider[] componentsInChildren = cell.nid().GetComponentsInChildren<Collider>();
+        Cell cell = storage.GetBlockAtIndex(grid);
+        Transform transform = cell.GetGameObject().transform;
+        Collider[] componentsInChildren = cell.GetGameObject().GetComponentsInChildren<Collider>();
         bool flag = false;
         int index1 = 0;
         while (index1 < vector3List.Count)
@@ -231,19 +231,19 @@ internal sealed class CubeGridBuilder
                     if (flag)
                     {
                         Byte3 byte3 = grid + new Byte3(vector3_1);
-                        if (storage.__n5141b132448b382b36c091f2(byte3))
+                        if (storage.IsInsideGrid(byte3))
                         {
-                            Cell otherCell = storage.__n3d4effef9bfbb1368a477678(byte3);
-                            if (otherCell != null && otherCell.nif() != byte3)
+                            Cell otherCell = storage.GetBlockAtIndex(byte3);
+                            if (otherCell != null && otherCell.GetPosition() != byte3)
                             {
-                                otherCell.nig().dqa.Remove(byte3);
-                                storage.__n4da8508a6b91644723ca0bf0(byte3);
+                                otherCell.GetCube().Positions.Remove(byte3);
+                                storage.RemoveBlockAtIndex(byte3);
                                 otherCell = (Cell)null;
                             }
                             if (otherCell == null)
                             {
-                                storage.__n0bb1f4eaec923421ebb06f42(byte3, cell.nig(), cell.nid());
-                                cell.nig().dqa.Add(byte3);
+                                storage.PlaceBlock(byte3, cell.GetCube(), cell.GetGameObject());
+                                cell.GetCube().Positions.Add(byte3);
                             }
                         }
                     }
@@ -260,7 +260,7 @@ internal sealed class CubeGridBuilder
 
     private static TreeNode GetNode(int hash)
     {
-        return CubeGridBuilder.cubesByHash[hash].dqn();
+        return CubeGridBuilder.cubesByHash[hash].GetSource();
     }
 
     private static GameObject GetCubeObject(int hash)
@@ -281,8 +281,8 @@ internal sealed class CubeGridBuilder
             if (componentsInChildren[index].sharedMaterial.HasProperty(StringDecoder.GetString(-62500024)))
             {
                 Color color = componentsInChildren[index].sharedMaterial.GetColor(StringDecoder.GetString(-62500024));
-                if (this.IsCloserToMidtone(color, cube.dqd))
-                    cube.dqd = color;
+                if (this.IsCloserToMidtone(color, cube.Tint))
+                    cube.Tint = color;
             }
         }
     }
@@ -309,11 +309,11 @@ internal sealed class CubeGridBuilder
     private CubeOrientationState FindNeighbour(TreeNode node, CubeFace face, ChunkStorage storage)
     {
         Cube cube = node.Data;
-        if (cube.dqr(face))
+        if (cube.IsFaceFree(face))
         {
             Vector3 vector3_1 = CubeGeometry.FaceToDirection(face).ToVector3();
-            Vector3 vector3_2 = CubeOrientationState.GetOrientation(cube.dqb) * vector3_1;
-            Byte3 neighbourPosition = cube.dpz + new Byte3(vector3_2);
+            Vector3 vector3_2 = CubeOrientationState.GetOrientation(cube.Slot) * vector3_1;
+            Byte3 neighbourPosition = cube.Position + new Byte3(vector3_2);
             CubeOrientationState state = this.GetStateAt(neighbourPosition);
             if (state != null)
             {
@@ -347,7 +347,7 @@ internal sealed class CubeGridBuilder
             for (int index = 0; index < nodeList.Count; ++index)
                 nodeQueue.Enqueue(nodeList[index]);
         }
-        storage.__n1a9d285abe9c34c9d1e6efb4();
+        storage.RefreshCubeSet();
         Print.Log(StringDecoder.GetString(-62459754));
     }
 }

@@ -36,9 +36,9 @@ internal sealed class CubeGroupTracker : ControllerBase
 
 	public void OnDependenciesInjected()
 	{
-		this.Registry.__n42ea32da09220c64e302550a(delegate(Cube cube)
+		this.Registry.AddCubeAddedListener(delegate(Cube cube)
 		{
-			if (cube.dql().cubeType == CubeTypeID.DrivingSeatCubeID)
+			if (cube.GetData().cubeType == CubeTypeID.DrivingSeatCubeID)
 			{
 				this.drivingSeat = cube;
 			}
@@ -48,9 +48,9 @@ internal sealed class CubeGroupTracker : ControllerBase
 				this.onGroupMerged.Invoke(this.mergedCubes);
 			}
 		});
-		this.Registry.__n060198314e82a4b226e77ba0(delegate(Cube cube)
+		this.Registry.AddCubeRemovedListener(delegate(Cube cube)
 		{
-			if (cube.dql().cubeType == CubeTypeID.DrivingSeatCubeID)
+			if (cube.GetData().cubeType == CubeTypeID.DrivingSeatCubeID)
 			{
 				this.drivingSeat = null;
 			}
@@ -93,21 +93,21 @@ internal sealed class CubeGroupTracker : ControllerBase
 
 	private void OnCubeRemoved(Cube cube)
 	{
-		cube.dqn().DetachChildren();
+		cube.GetSource().DetachChildren();
 		this.splitCubes.Clear();
 		this.mergedCubes.Clear();
-		if (cube.dqf)
+		if (cube.IsConnected)
 		{
 			this.splitCubes = this.partitioner.GetCubesSplitBy(cube);
 			for (int i = 0; i < this.splitCubes.Count; i++)
 			{
-				this.splitCubes[i].dqn().DetachChildren();
+				this.splitCubes[i].GetSource().DetachChildren();
 			}
-			if (this.drivingSeat != null && !this.drivingSeat.dqf)
+			if (this.drivingSeat != null && !this.drivingSeat.IsConnected)
 			{
 				this.splitCubes.UnorderredRemove(this.drivingSeat);
-				this.drivingSeat.dqf = true;
-				this.drivingSeat.dqn().IsActive = false;
+				this.drivingSeat.IsConnected = true;
+				this.drivingSeat.GetSource().IsActive = false;
 			}
 			this.cubeGroup.AddRange(this.splitCubes);
 		}
@@ -119,10 +119,10 @@ internal sealed class CubeGroupTracker : ControllerBase
 		CubeGroupTracker.pendingNodes.Clear();
 		this.splitCubes.Clear();
 		this.mergedCubes.Clear();
-		if (cube.dql().cubeType == CubeTypeID.DrivingSeatCubeID)
+		if (cube.GetData().cubeType == CubeTypeID.DrivingSeatCubeID)
 		{
-			CubeGroupTracker.pendingNodes.Enqueue(cube.dqn());
-			cube.dqf = true;
+			CubeGroupTracker.pendingNodes.Enqueue(cube.GetSource());
+			cube.IsConnected = true;
 			this.PropagateConnection(CubeGroupTracker.pendingNodes);
 		}
 		else
@@ -134,15 +134,15 @@ internal sealed class CubeGroupTracker : ControllerBase
 	private void ConnectCube(Cube cube)
 	{
 		System.Collections.Generic.List<TreeNode> connectedNeighbours = new System.Collections.Generic.List<TreeNode>();
-		TreeNode node = cube.dqn();
+		TreeNode node = cube.GetSource();
 		int face;
 		for (face = 0; face < CubeFaceExtensions.GetFaceCount(); face++)
 		{
 			Cube neighbour = this.GetNeighbour(node, (CubeFace)face);
 			if (neighbour != null)
 			{
-				TreeNode neighbourNode = neighbour.dqn();
-				if (neighbourNode.Data.dqf)
+				TreeNode neighbourNode = neighbour.GetSource();
+				if (neighbourNode.Data.IsConnected)
 				{
 					connectedNeighbours.Add(neighbourNode);
 					NodeTraversal.Connect(node, neighbourNode);
@@ -161,7 +161,7 @@ internal sealed class CubeGroupTracker : ControllerBase
 			this.onGroupUpdated.Invoke(this.splitCubes);
 			return;
 		}
-		node.Data.dqf = true;
+		node.Data.IsConnected = true;
 		node.SetParent(connectedNeighbours[0]);
 		node.IsActive = false;
 		this.PropagateConnection(CubeGroupTracker.pendingNodes);
@@ -179,12 +179,12 @@ internal sealed class CubeGroupTracker : ControllerBase
 				Cube neighbour = this.GetNeighbour(node, (CubeFace)i);
 				if (neighbour != null)
 				{
-					TreeNode neighbourNode = neighbour.dqn();
-					if (neighbourNode.Data.dqf)
+					TreeNode neighbourNode = neighbour.GetSource();
+					if (neighbourNode.Data.IsConnected)
 					{
 						if (!attached)
 						{
-							node.Data.dqf = true;
+							node.Data.IsConnected = true;
 							node.IsActive = false;
 							this.cubeGroup.UnorderredRemove(node.Data);
 							this.mergedCubes.Add(node.Data);
@@ -207,18 +207,18 @@ internal sealed class CubeGroupTracker : ControllerBase
 	private Cube GetNeighbour(TreeNode node, CubeFace face)
 	{
 		Cube cube = node.Data;
-		if (cube.dqr(face))
+		if (cube.IsFaceFree(face))
 		{
 			UnityEngine.Vector3 faceDirection = CubeGeometry.FaceToDirection(face).ToVector3();
-			UnityEngine.Vector3 direction = CubeOrientationState.GetOrientation(cube.dqb) * faceDirection;
-			Byte3 neighbourPosition = cube.dpz + new Byte3(direction);
-			Cell cell = this.SpatialLookup.__n3d4effef9bfbb1368a477678(neighbourPosition);
+			UnityEngine.Vector3 direction = CubeOrientationState.GetOrientation(cube.Slot) * faceDirection;
+			Byte3 neighbourPosition = cube.Position + new Byte3(direction);
+			Cell cell = this.SpatialLookup.GetBlockAtIndex(neighbourPosition);
 			if (cell != null)
 			{
 				try
 				{
-					Cube neighbour = cell.nig();
-					if (CubeFaceExtensions2.IsSelectableNormal(neighbour.dql(), CubeOrientationState.GetOrientation(neighbour.dqb), -direction))
+					Cube neighbour = cell.GetCube();
+					if (CubeFaceExtensions2.IsSelectableNormal(neighbour.GetData(), CubeOrientationState.GetOrientation(neighbour.Slot), -direction))
 					{
 						return neighbour;
 					}

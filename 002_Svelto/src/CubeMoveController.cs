@@ -29,16 +29,16 @@ internal sealed class CubeMoveController : ControllerBase
         newCubeLocations.Clear();
         objectsBeingRecycled.Clear();
 
-        GridService.__n1a9d285abe9c34c9d1e6efb4();
+        GridService.RefreshCubeSet();
 
         foreach (Cube cube in modifiedCubeLocations)
         {
-            Int3 newLocation = cube.dpz + dirtyBits;
+            Int3 newLocation = cube.Position + dirtyBits;
 
-            if (!GridService.__n60db877c504cb3107d6e720e(newLocation))
+            if (!GridService.IsBlockFree(newLocation))
             {
                 // A cube would be written on top of an existing cube.  We just have to delete this one entirely.
-                CubeRemovalService.__n37cb0d7deded548a06ae8439(cube);
+                CubeRemovalService.UnregisterCube(cube);
                 continue;
             }
 
@@ -47,18 +47,18 @@ internal sealed class CubeMoveController : ControllerBase
 
         for (int i = 0; i < newCubeLocations.Count; i++)
         {
-            GameObject cubeObject = GridService.__n691917750fa519d4fe8f5c1e(newCubeLocations[i].dpz);
-            GridService.__n0bb1f4eaec923421ebb06f42(newCubeLocations[i].dpz, null, null);
+            GameObject cubeObject = GridService.GetObjectAtIndex(newCubeLocations[i].Position);
+            GridService.PlaceBlock(newCubeLocations[i].Position, null, null);
             objectsBeingRecycled.Add(cubeObject);
         }
 
         for (int i = 0; i < newCubeLocations.Count; i++)
         {
-            newCubeLocations[i].dpz = newCubeLocations[i].dpz + dirtyBits;
+            newCubeLocations[i].Position = newCubeLocations[i].Position + dirtyBits;
             objectsBeingRecycled[i].transform.position += CubeGeometry.IntToScaledVector(dirtyBits);
-            GridService.__n0bb1f4eaec923421ebb06f42(newCubeLocations[i].dpz, newCubeLocations[i], objectsBeingRecycled[i]);
+            GridService.PlaceBlock(newCubeLocations[i].Position, newCubeLocations[i], objectsBeingRecycled[i]);
         }
 
-        GridService.__n1a9d285abe9c34c9d1e6efb4();
+        GridService.RefreshCubeSet();
     }
 }

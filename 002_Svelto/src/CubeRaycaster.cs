@@ -53,7 +53,7 @@ public sealed class CubeRaycaster : MonoBehaviour{
 				var cell = this.CubeLocatorAccess.GetBlockAt(CubeGeometry.WorldToGrid(raycastHit.rigidbody.position));
 				
 				if (cell != null)
-					this.CubeHoverState.SetItem(cell.GetItem());
+					this.CubeHoverState.SetItem(cell.GetCube());
 			}
 
 		 	if (IsHitPointMuchCloseToAnyEdge(raycastHit))

@@ -1,7 +1,8 @@
 /*
  * Contract for tracking cubes on a machine: listeners for cubes added, removed, hit and destroyed,
  * raycast-based checks for placing or removing a cube type, creating, spawning and finding cube
- * objects, and registering, clearing, resetting or refreshing the set.
+ * objects, and registering, clearing, resetting, refreshing or hiding the set. UnregisterCubeSilently
+ * removes a cube without telling the removed listeners.
  */
 using System;
 using UnityEngine;
@@ -18,7 +19,9 @@ internal interface CubeRegistry {
     GameObject FindCubeObject(RaycastHit hit, ICubeHolder holder);
     void RegisterCube(Cube cube);
     void UnregisterCube(Cube cube);
+    void UnregisterCubeSilently(Cube cube);
     void ClearCubes();
     void ResetCubes();
     void RefreshCubes();
+    void HideCubes();
 }

@@ -257,10 +257,10 @@ static class MachineAssembler
 		{
 			var cube = cubes[i];
 			
-			totalMass += cube.CubeMass;
-			totalDrag += cube.CubeDrag;
-			totalAngularDrag += cube.CubeAngularDrag;
-			totalCenterOfMassWeightMovement += CubeGeometry.ByteGridToWorld(cube.gridPosition) * cube.CubeMass;
+			totalMass += cube.Mass;
+			totalDrag += cube.Drag;
+			totalAngularDrag += cube.AngularDrag;
+			totalCenterOfMassWeightMovement += CubeGeometry.ByteGridToWorld(cube.Position) * cube.Mass;
 		}
 		
 		totalCenterOfMassWeightMovement /= totalMass;
@@ -284,10 +284,10 @@ static class MachineAssembler
 		{
 			var cube = cubes[i];
 			
-			currentMass -= cube.CubeMass;
-			currentDrag -= cube.CubeDrag;
-			currentAngularDrag -= cube.CubeAngularDrag;
-			currentCenterOfMassWeightMovement -= CubeGeometry.ByteGridToWorld(cube.gridPosition) * cube.CubeMass;
+			currentMass -= cube.Mass;
+			currentDrag -= cube.Drag;
+			currentAngularDrag -= cube.AngularDrag;
+			currentCenterOfMassWeightMovement -= CubeGeometry.ByteGridToWorld(cube.Position) * cube.Mass;
 		}
 		
 		currentCenterOfMassWeightMovement /= currentMass;
@@ -365,7 +365,7 @@ static class MachineAssembler
 		{
 			var cube = cubes[i];
 
-			var cubeObject = chunkStorage.GetCubeAt(cube.gridPosition);
+			var cubeObject = chunkStorage.GetObjectAtIndex(cube.Position);
 			
 			if (cube.IsMirrored)
 			{
@@ -384,7 +384,7 @@ static class MachineAssembler
 
 	static bool IsNotGun(Cube cube)
 	{
-		return cube.GetCubeDefinition().category == CubeCategory.Chassis;
+		return cube.GetData().category == CubeCategory.Chassis;
 	}
 
 	static void ParentConstructionPaintingsToConstructionHandler(Transform constructionHandlerTransform, Transform[] cubesPaintingParents)

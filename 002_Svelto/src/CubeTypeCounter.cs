@@ -24,8 +24,8 @@ internal sealed class CubeTypeCounter : Svelto.Context.IWaitForFrameworkInitiali
 
     public void OnFrameworkInitialized()
     {
-        Events.__n57dc0250fce40038a5693ff9(new Action<Byte3, Cell>(OnCellAdded));
-        Events.__n9cad5a4e474f5d8b1912d2f3(new Action<Byte3, Cell>(OnCellRemoved));
+        Events.AddBlockAddedListener(new Action<Byte3, Cell>(OnCellAdded));
+        Events.AddBlockRemovedListener(new Action<Byte3, Cell>(OnCellRemoved));
         CountExistingCells();
     }
 
@@ -38,7 +38,7 @@ internal sealed class CubeTypeCounter : Svelto.Context.IWaitForFrameworkInitiali
 
     private void OnCellAdded(Byte3 position, Cell cell)
     {
-        CubeTypeID cubeType = cell.nig().dql().cubeType;
+        CubeTypeID cubeType = cell.GetCube().GetData().cubeType;
         if (!this.counts.ContainsKey(cubeType))
             this.counts[cubeType] = 0U;
         this.counts[cubeType]++;
@@ -46,17 +46,17 @@ internal sealed class CubeTypeCounter : Svelto.Context.IWaitForFrameworkInitiali
 
     private void OnCellRemoved(Byte3 position, Cell cell)
     {
-        CubeTypeID cubeType = cell.nig().dql().cubeType;
+        CubeTypeID cubeType = cell.GetCube().GetData().cubeType;
         this.counts[cubeType]--;
     }
 
     private void CountExistingCells()
     {
-        ICollection<Cell> cells = Events.__nb4515a6015e7ae5d21d083ec();
+        ICollection<Cell> cells = Events.GetAllBlocks();
         foreach (Cell cell in cells)
         {
-            if (cell.nid() != null)
-                OnCellAdded(cell.nif(), cell);
+            if (cell.GetGameObject() != null)
+                OnCellAdded(cell.GetPosition(), cell);
         }
     }
 }

@@ -164,7 +164,7 @@ internal sealed class CubeUsageReporter : ControllerBase, Framework.Tick.ITickab
         for (int i = 0; i < cubes.Count; i++)
         {
             Cube cube = cubes[i];
-            cubeId = cube.dql().cubeType.cubeID;
+            cubeId = cube.GetData().cubeType.cubeID;
             counts = null;
             if(!this.cubeCounts.TryGetValue(playerId, out counts))
             {

@@ -123,7 +123,7 @@ internal sealed class DamagedCubesTracker : ControllerBase, ITickable, IWaitForF
 		for (int i = 0; i < cubes.Count; i++)
 		{
 			Cube cube = cubes[i];
-			uint cubeID = cube.GetInstanceData().cubeType.cubeID;
+			uint cubeID = cube.GetData().cubeType.cubeID;
 			Dictionary<uint, uint> value2 = null;
 			if (!cubesStats.TryGetValue(teamName, out value2))
 			{

@@ -13,13 +13,13 @@ internal sealed class DrivingSeatConnectionHandler : ControllerBase, IWaitForFra
 
     public void OnDependenciesInjected()
     {
-        akm2.AddCellAddedListener(OnCellAdded);
-        akm2.AddCellRemovedListener(OnCellRemoved);
+        akm2.AddBlockAddedListener(OnCellAdded);
+        akm2.AddBlockRemovedListener(OnCellRemoved);
     }
 
     void OnCellRemoved(Byte3 location, Cell cell)
     {
-        if (cell.GetCube().GetDefinition().cubeType == CubeTypeID.DrivingSeatCubeID)
+        if (cell.GetCube().GetData().cubeType == CubeTypeID.DrivingSeatCubeID)
         {
             ob2.RemoveGroupMergedListener(MarkConnected);
             ob2.RemoveGroupUpdatedListener(MarkDisconnected);
@@ -29,7 +29,7 @@ internal sealed class DrivingSeatConnectionHandler : ControllerBase, IWaitForFra
 
     void OnCellAdded(Byte3 location, Cell cell)
     {
-        if (cell.GetCube().GetDefinition().cubeType == CubeTypeID.DrivingSeatCubeID)
+        if (cell.GetCube().GetData().cubeType == CubeTypeID.DrivingSeatCubeID)
         {
             ob2.AddGroupMergedListener(MarkConnected);
             ob2.AddGroupUpdatedListener(MarkDisconnected);
@@ -51,7 +51,7 @@ internal sealed class DrivingSeatConnectionHandler : ControllerBase, IWaitForFra
     {
         for (int i = 0; i < cubes.Count; i++)
         {
-            GameObject cubeObject = akm2.GetCubeObject(cubes[i].gridLocation);
+            GameObject cubeObject = akm2.GetObjectAtIndex(cubes[i].Position);
 
             if (cubeObject != null)
                 cubeObject.GetComponent<CubeColorUpdater>().isConnected = isConnected;

@@ -12,53 +12,53 @@ internal sealed class DrivingSeatTracker : IWaitForFrameworkDestruction, IWaitFo
 
 	public void OnFrameworkInitialized()
 	{
-		CubeService.__n57dc0250fce40038a5693ff9(OnPluggedIn);
-		CubeService.__n9cad5a4e474f5d8b1912d2f3(OnPluggedOut);
+		CubeService.AddBlockAddedListener(OnPluggedIn);
+		CubeService.AddBlockRemovedListener(OnPluggedOut);
 		RegisterExistingCubes();
 	}
 
 	public void OnFrameworkDestroyed()
 	{
-		CubeService.__n98bcae4462e5f8d1fcbd8203(OnPluggedIn);
-		CubeService.__n2ca529a66b7e181a5cc6a8f1(OnPluggedOut);
+		CubeService.RemoveCellAddedListener(OnPluggedIn);
+		CubeService.RemoveCellRemovedListener(OnPluggedOut);
 	}
 
 	public Transform GetDrivingSeatTransform()
 	{
 		mDrivingSeats.RemoveAll(cube => cube == null);
-		if (mDrivingSeats.Count > 0 && CubeService.__n691917750fa519d4fe8f5c1e(mDrivingSeats[0].dpz) != null)
+		if (mDrivingSeats.Count > 0 && CubeService.GetObjectAtIndex(mDrivingSeats[0].Position) != null)
 		{
-			return CubeService.__n691917750fa519d4fe8f5c1e(mDrivingSeats[0].dpz).transform;
+			return CubeService.GetObjectAtIndex(mDrivingSeats[0].Position).transform;
 		}
 		return null;
 	}
 
 	private void OnPluggedIn(Byte3 coordinates, Cell cell)
 	{
-		CubeTypeID cubeType = cell.nig().dql().cubeType;
+		CubeTypeID cubeType = cell.GetCube().GetData().cubeType;
 		if (cubeType == CubeTypeID.DrivingSeatCubeID)
 		{
-			mDrivingSeats.Add(cell.nig());
+			mDrivingSeats.Add(cell.GetCube());
 		}
 	}
 
 	private void OnPluggedOut(Byte3 coordinates, Cell cell)
 	{
-		CubeTypeID cubeType = cell.nig().dql().cubeType;
-		if (cubeType == CubeTypeID.DrivingSeatCubeID && mDrivingSeats.Contains(cell.nig()))
+		CubeTypeID cubeType = cell.GetCube().GetData().cubeType;
+		if (cubeType == CubeTypeID.DrivingSeatCubeID && mDrivingSeats.Contains(cell.GetCube()))
 		{
-			mDrivingSeats.Remove(cell.nig());
+			mDrivingSeats.Remove(cell.GetCube());
 		}
 	}
 
 	private void RegisterExistingCubes()
 	{
-		ICollection<Cell> cells = CubeService.__nb4515a6015e7ae5d21d083ec();
+		ICollection<Cell> cells = CubeService.GetAllBlocks();
 		foreach (Cell cell in cells)
 		{
-			if (cell.nid() != null)
+			if (cell.GetGameObject() != null)
 			{
-				OnPluggedIn(cell.nif(), cell);
+				OnPluggedIn(cell.GetPosition(), cell);
 			}
 		}
 	}

@@ -97,11 +97,11 @@ internal sealed class ExplodeMachineCommand : ICommand
         List<ChunkPart> parts = this.Machines.jgx(machineId);
         Transform transform2 = TransformUtility.cyp(transform1).transform;
         this.Machines.jgh(machineId).ghu(this.Pool);
-        GameObject go = this.Explosions.SpawnChunkEffect(parts[0].eci.worldCenterOfMass);
+        GameObject go = this.Explosions.SpawnChunkEffect(parts[0].rigidbody.worldCenterOfMass);
         this.TeleportAudio.PlayExplodeRobotSound(go);
         SignalChain signalChain = new SignalChain(transform2);
         signalChain.Broadcast<string>(StringDecoder.GetString(-62491822));
-        HashSet<Cube> cubes = storage.__n3ae8390a6909e397aab6709d();
+        HashSet<Cube> cubes = storage.GetCubeSet();
         if (cubes.Count > 0)
         {
             Svelto.DataStructures.FasterList<Cube> cubeList = new Svelto.DataStructures.FasterList<Cube>(cubes.Count);

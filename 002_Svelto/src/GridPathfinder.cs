@@ -96,12 +96,12 @@ internal sealed class GridPathfinder
         LinkedList<Cell> neighbours = new LinkedList<Cell>();
         for (int face = 0; face < CubeFaceExtensions.GetFaceCount(); face++)
         {
-            if (CubeFaceExtensions2.IsSelectableFace(cell.GetCube().GetPersistentData(), (CubeFace)face))
+            if (CubeFaceExtensions2.IsSelectableFace(cell.GetCube().GetData(), (CubeFace)face))
             {
                 Vector3 direction = CubeGeometry.FaceToDirection((CubeFace)face).ToVector3();
                 Vector3 rotated = cell.GetGameObject().transform.rotation * direction;
                 Byte3 gridPosition = (Byte3)CubeGeometry.WorldToGrid(cell.GetGameObject().transform.position) + new Byte3(rotated);
-                Cell neighbour = this.Grid.GetCellAt(gridPosition);
+                Cell neighbour = this.Grid.GetBlockAtIndex(gridPosition);
                 if (neighbour != null)
                 {
                     neighbours.AddLast(neighbour);

@@ -10,7 +10,7 @@ public sealed class GridSizeData : MonoBehaviour {
 
 	private void Start() {
 		if( GridBuilder != null ) {
-			GridBuilder.SetGridSize( ( byte )GridSize_X, ( byte )GridSize_Y, ( byte )GridSize_Z );
+			GridBuilder.SetCoordinates( ( byte )GridSize_X, ( byte )GridSize_Y, ( byte )GridSize_Z );
 		}
 	}
 }

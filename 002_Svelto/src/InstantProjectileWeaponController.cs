@@ -165,7 +165,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
         bool damageSent = false;
         if (hitCube && !playerHit)
         {
-            Vector3 cubePosition = CubeGeometry.GetCubeWorldPosition(cubeLocation.dpz, volume, Inventory);
+            Vector3 cubePosition = CubeGeometry.GetCubeWorldPosition(cubeLocation.Position, volume, Inventory);
             Vector3 hitOffset = destination - cubePosition;
             int damage = getDamageByDistance(cubePosition, cubeLocation);
             if (damage > 0)
@@ -192,7 +192,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
     int getDamageByDistance(Vector3 impactPoint, Cube cube)
     {
-        Vector3 cubePosition = CubeGeometry.GetCubeWorldPosition(cube.dpz, SlotIndex, Inventory);
+        Vector3 cubePosition = CubeGeometry.GetCubeWorldPosition(cube.Position, SlotIndex, Inventory);
         float sqrDistance = (impactPoint - cubePosition).sqrMagnitude;
 
         if (sqrDistance < minDamageDistance * minDamageDistance)
@@ -264,7 +264,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
             {
                 bool isUsingElectroplate = false;
 
-                if (hit != null && hit.dqj() > 0)
+                if (hit != null && hit.GetTag() > 0)
                 {
                     isUsingElectroplate = true;
                 }
@@ -401,7 +401,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
         {
             bool isUsingElectroplate = false;
 
-            if (hit != null && hit.dqj() > 0)
+            if (hit != null && hit.GetTag() > 0)
             {
                 isUsingElectroplate = true;
             }

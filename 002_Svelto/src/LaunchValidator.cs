@@ -48,14 +48,14 @@ internal sealed class LaunchValidator : ControllerBase, IWaitForFrameworkDestruc
 
     public void OnDependenciesInjected()
     {
-        CubeEvents.__n57dc0250fce40038a5693ff9(OnPluggedIn);
-        CubeEvents.__n9cad5a4e474f5d8b1912d2f3(OnPluggedOut);
+        CubeEvents.AddBlockAddedListener(OnPluggedIn);
+        CubeEvents.AddBlockRemovedListener(OnPluggedOut);
     }
 
     public void OnFrameworkDestroyed()
     {
-        CubeEvents.__n98bcae4462e5f8d1fcbd8203(OnPluggedIn);
-        CubeEvents.__n2ca529a66b7e181a5cc6a8f1(OnPluggedOut);
+        CubeEvents.RemoveCellAddedListener(OnPluggedIn);
+        CubeEvents.RemoveCellRemovedListener(OnPluggedOut);
     }
 
     public bool CanLaunch()
@@ -93,11 +93,11 @@ internal sealed class LaunchValidator : ControllerBase, IWaitForFrameworkDestruc
 		FasterList<Cube> debrisCubes = DetachedCubeRegistry.GetCubeGroup();
 		for (int i = 0; i < debrisCubes.Count - 1; i++)
 		{
-			CubeRemover.__ne13965ff1cb2e49af984bf03(debrisCubes[i]);
+			CubeRemover.UnregisterCubeSilently(debrisCubes[i]);
 		}
 		if (debrisCubes.Count > 0)
 		{
-			CubeRemover.__n37cb0d7deded548a06ae8439(debrisCubes[debrisCubes.Count - 1]);
+			CubeRemover.UnregisterCube(debrisCubes[debrisCubes.Count - 1]);
 		}
 		debrisCubes.Clear();
 	}
@@ -133,7 +133,7 @@ internal sealed class LaunchValidator : ControllerBase, IWaitForFrameworkDestruc
 	{
 		for (int i = 0; i < mCubeCounter.Count; i++)
 		{
-			if (mCubeCounter[i].nig().dqf)
+			if (mCubeCounter[i].GetCube().IsConnected)
 			{
 				return true;
 			}
@@ -143,12 +143,12 @@ internal sealed class LaunchValidator : ControllerBase, IWaitForFrameworkDestruc
 
 	private bool IsNotInIgnoreCategories(Cell cell)
 	{
-		return cell.nig().dql().category != CubeCategory.Chassis && cell.nig().dql().category != CubeCategory.Cosmetic && cell.nig().dql().category != CubeCategory.Special;
+		return cell.GetCube().GetData().category != CubeCategory.Chassis && cell.GetCube().GetData().category != CubeCategory.Cosmetic && cell.GetCube().GetData().category != CubeCategory.Special;
 	}
 
 	private void OnPluggedIn(Byte3 coordinates, Cell cube)
 	{
-		if (cube.nig().dql().cubeType == CubeTypeID.DrivingSeatCubeID)
+		if (cube.GetCube().GetData().cubeType == CubeTypeID.DrivingSeatCubeID)
 		{
 			mDrivingSeat = cube;
 		}
@@ -160,7 +160,7 @@ internal sealed class LaunchValidator : ControllerBase, IWaitForFrameworkDestruc
 
 	private void OnPluggedOut(Byte3 coordinates, Cell cube)
 	{
-		if (cube.nig().dql().cubeType == CubeTypeID.DrivingSeatCubeID)
+		if (cube.GetCube().GetData().cubeType == CubeTypeID.DrivingSeatCubeID)
 		{
 			mDrivingSeat = null;
 		}

@@ -35,12 +35,12 @@ internal sealed class MachineBuilder
     public void Build(MachineModel model)
     {
         CubeGridBuilder gridBuilder = new CubeGridBuilder(null, CubeCatalog, CubeDepot);
-        gridBuilder.BuildGridIfReady(model.rgv(), Context);
+        gridBuilder.BuildGridIfReady(model.GetCubeMap(), Context);
 
         ShipBuilder.ClearGroup();
         CollisionRegistry.ClearWrongPlacements();
 
-        BuildCubes(model.rgv(), Context, gridBuilder);
+        BuildCubes(model.GetCubeMap(), Context, gridBuilder);
     }
 
     private void BuildCubes(CubeSet cubes, ChunkStorage storage, CubeGridBuilder gridBuilder)
@@ -48,7 +48,7 @@ internal sealed class MachineBuilder
         FasterList<Cube> group = new FasterList<Cube>();
         Cube drivingSeat = null;
 
-        foreach (CubeOrientationState state in cubes.eah())
+        foreach (CubeOrientationState state in cubes.GetCubes())
         {
             if (CubeDepot.HasCubeType((CubeTypeID)state.Id) && CubeTypeRules.__ncdc886e37678e99ebf99cf56((CubeTypeID)state.Id))
             {
@@ -58,22 +58,22 @@ internal sealed class MachineBuilder
 
                 int positionHash = state.Position.GetHashCode();
                 Cube cube = gridBuilder.GetCubeStateByHash(positionHash);
-                cube.dqp(cubeObject.GetComponent<CubeInstance>());
+                cube.LoadFrom(cubeObject.GetComponent<CubeInstance>());
 
-                if (!cube.dqf)
+                if (!cube.IsConnected)
                 {
                     group.Add(cube);
                 }
 
-                if (cube.dql().cubeType.cubeID == CubeTypeID.DrivingSeatCubeID)
+                if (cube.GetData().cubeType.cubeID == CubeTypeID.DrivingSeatCubeID)
                 {
                     drivingSeat = cube;
                 }
 
-                cube.dpx = CubeDepot.GetSlots((CubeTypeID)state.Id);
-                cube.dpw = (int)state.Version;
+                cube.MaxHealth = CubeDepot.GetSlots((CubeTypeID)state.Id);
+                cube.Health = (int)state.Version;
 
-                storage.__n0bb1f4eaec923421ebb06f42(state.Position, cube, cubeObject);
+                storage.PlaceBlock(state.Position, cube, cubeObject);
             }
         }
 

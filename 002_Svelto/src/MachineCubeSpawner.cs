@@ -88,7 +88,7 @@ internal sealed class MachineCubeSpawner
     }
     public void SpawnCubesAt(Transform target, ChunkStorage storage)
     {
-        List<Cube> cubes = new List<Cube>(storage.GetCubes());
+        List<Cube> cubes = new List<Cube>(storage.GetCubeSet());
         GameObject transitionObject = TransformUtility.CreateTransitionObject(target);
         ShuffleAndReveal(cubes, transitionObject.transform, storage);
     }
@@ -124,7 +124,7 @@ internal sealed class MachineCubeSpawner
                 updatedCubes.Add(currentCube);
                 currentCube.GetCubeData().visible = true;
                 currentCube.GetCubeData().Refresh();
-                GameObject spawnedCube = storage.GetCubeObject(currentCube.gridLocation);
+                GameObject spawnedCube = storage.GetObjectAtIndex(currentCube.Position);
                 if (spawnedCube != null)
                 {
                     Object.Destroy(spawnedCube);

@@ -68,10 +68,10 @@ internal sealed class MachineDamageVisualizer : ControllerBase, IWaitForFramewor
 	{
 		for (int i = 0; i < cubes.Count; i++)
 		{
-			if (cubes[i].dql().category != CubeCategory.Chassis)
+			if (cubes[i].GetData().category != CubeCategory.Chassis)
 			{
-				GameObject gameObject = this.machinesCreated[machineId].__n691917750fa519d4fe8f5c1e(cubes[i].dpz);
-				float num = Math.Min((float)cubes[i].dpw / (float)cubes[i].dpx, 0.2f);
+				GameObject gameObject = this.machinesCreated[machineId].GetObjectAtIndex(cubes[i].Position);
+				float num = Math.Min((float)cubes[i].Health / (float)cubes[i].MaxHealth, 0.2f);
 				gameObject.GetComponent<MachinePartDarkener>().SetHealth(num);
 			}
 		}
@@ -81,10 +81,10 @@ internal sealed class MachineDamageVisualizer : ControllerBase, IWaitForFramewor
 	{
 		for (int i = 0; i < cubes.Count; i++)
 		{
-			if (cubes[i].dql().category != CubeCategory.Chassis)
+			if (cubes[i].GetData().category != CubeCategory.Chassis)
 			{
-				GameObject gameObject = this.ViewFactory.__n691917750fa519d4fe8f5c1e(cubes[i].dpz);
-				float num = Math.Min((float)cubes[i].dpw / (float)cubes[i].dpx, 0.2f);
+				GameObject gameObject = this.ViewFactory.GetObjectAtIndex(cubes[i].Position);
+				float num = Math.Min((float)cubes[i].Health / (float)cubes[i].MaxHealth, 0.2f);
 				gameObject.GetComponent<MachinePartDarkener>().SetHealth(num);
 			}
 		}

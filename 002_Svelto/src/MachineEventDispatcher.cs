@@ -205,7 +205,7 @@ sealed class MachineEventDispatcher
         }
 
         ChunkStorage storage = MachineRegistry.GetChunkStorage(_playerID);
-        HashSet<Cube> cubes = storage.GetCubes();
+        HashSet<Cube> cubes = storage.GetCubeSet();
         _voxelPos.AddRange(cubes, cubes.Count);
     }
 

@@ -8,7 +8,7 @@ internal sealed class MachineState
 	public MachineState(List<ChunkPart> parts, Vector3 offset, Vector3 position, float timestamp)
 	{
 		this.Timestamp = timestamp;
-		this.Physics = new MovementSnapshot.PhysicsState(parts[0].eci);
+		this.Physics = new MovementSnapshot.PhysicsState(parts[0].rigidbody);
 		this.Position = position;
 		this.localOffset = offset;
 	}

@@ -108,8 +108,8 @@ sealed class PlayerPowerTracker : ComponentBase, ControllerBase
     {
         PlayerLevel.OnPlayerLevelChanged(OnPlayerLevelChanged);
         LevelData.OnLevelDataLoaded(OnLevelDataLoaded);
-        CubeStore.OnCollected(CollectionStateChange);
-        CubeStore.OnPurged(PurgeStateChange);
+        CubeStore.AddBlockAddedListener(CollectionStateChange);
+        CubeStore.AddBlockRemovedListener(PurgeStateChange);
     }
 
     void OnPlayerLevelChanged(uint level)

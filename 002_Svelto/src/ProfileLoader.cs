@@ -94,7 +94,7 @@ sealed class ProfileLoader
         try
         {
             ProfileStore.LoadDamagedParts(_slot.Model);
-            SessionService.Clear();
+            SessionService.ClearCubes();
             ProfileUpdater.Build(_slot.Model);
             ProfileStore.ApplyPartDarkening();
             ProfileStore.RefreshRepairState();

@@ -207,10 +207,10 @@ internal class RemoteMachineSpawner
 
     private void PlaceMachine(int machineId, MachineContext context, Vector3 position, Quaternion rotation)
     {
-        context.Slots[0].eci.position = position;
-        context.Slots[0].eci.rotation = rotation;
-        context.Slots[0].eci.transform.localPosition = position;
-        context.Slots[0].eci.transform.localRotation = rotation;
+        context.Slots[0].rigidbody.position = position;
+        context.Slots[0].rigidbody.rotation = rotation;
+        context.Slots[0].rigidbody.transform.localPosition = position;
+        context.Slots[0].rigidbody.transform.localRotation = rotation;
         this.RegisterMachineUpdater(machineId, context);
     }
 
@@ -223,7 +223,7 @@ internal class RemoteMachineSpawner
 
     private void ReplaceWheels(int machineId, MachineContext context)
     {
-        CubeWheel[] componentsInChildren = context.Slots[0].eci.GetComponentsInChildren<CubeWheel>();
+        CubeWheel[] componentsInChildren = context.Slots[0].rigidbody.GetComponentsInChildren<CubeWheel>();
         foreach (CubeWheel wheel in componentsInChildren)
         {
             WheelGraphics graphics = wheel.gameObject.GetComponent<WheelGraphics>();
@@ -243,7 +243,7 @@ internal class RemoteMachineSpawner
     protected void EnablePhysicsOnParts(List<ChunkPart> parts)
     {
         foreach (ChunkPart part in parts)
-            part.eci.gameObject.AddComponent<EnablePhysicsOnCollision>();
+            part.rigidbody.gameObject.AddComponent<EnablePhysicsOnCollision>();
     }
 
     protected List<MachineInputWrapperRemoteClient> BuildInputWrappers(int machineId, List<ChunkPart> parts)
@@ -252,7 +252,7 @@ internal class RemoteMachineSpawner
         
         foreach (ChunkPart mc in parts)
         {
-            MachineInputWrapperRemoteClient c = ViewFactory.Build<MachineInputWrapperRemoteClient>(() => mc.eci.gameObject.AddComponent<MachineInputWrapperRemoteClient>());
+            MachineInputWrapperRemoteClient c = ViewFactory.Build<MachineInputWrapperRemoteClient>(() => mc.rigidbody.gameObject.AddComponent<MachineInputWrapperRemoteClient>());
             machineInputWrapperRemoteClientList.Add(c);
             this.InputBinder.joa(machineId, c);
         }
@@ -262,7 +262,7 @@ internal class RemoteMachineSpawner
     protected void RegisterMachineUpdater(int machineId, MachineContext context)
     {
         this.MachineSessions.ieg(machineId, context.Slots);
-        RemoteMachineTicker remoteMachineTicker = context.Slots[0].eci.gameObject.AddComponent<RemoteMachineTicker>();
+        RemoteMachineTicker remoteMachineTicker = context.Slots[0].rigidbody.gameObject.AddComponent<RemoteMachineTicker>();
         IMachineUpdater mu = (IMachineUpdater)new LagCompensatedBody(machineId, this.MachineSessions.iei(machineId), context.Slots, context.Raycaster, this.ServerClock, this.Network, context.Parts);
         remoteMachineTicker.updater = mu;
         this.TickerRegistry.nmw(machineId, mu);

@@ -40,12 +40,12 @@ internal sealed class RigidbodyInterpolator : IMachineUpdater
             int bodyIndex = 0;
             foreach (ChunkPart part in this.parts)
             {
-                if (part.eci != null)
+                if (part.rigidbody != null)
                 {
                     Vector3 position = Vector3.Lerp(from.dnv[bodyIndex].dnx, to.dnv[bodyIndex].dnx, this.t / duration);
                     Quaternion rotation = Quaternion.Slerp(from.dnv[bodyIndex].dny, to.dnv[bodyIndex].dny, this.t / duration);
-                    part.eci.MovePosition(position);
-                    part.eci.MoveRotation(rotation);
+                    part.rigidbody.MovePosition(position);
+                    part.rigidbody.MoveRotation(rotation);
                     bodyIndex = bodyIndex + 1;
                 }
             }

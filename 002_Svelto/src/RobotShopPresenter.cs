@@ -257,7 +257,7 @@ sealed class RobotShopPresenter
 
     void BuildStaticCubes(MachineModel model)
     {
-        foreach (CubeOrientationState cubeState in model.GetCubeMap().GetAll())
+        foreach (CubeOrientationState cubeState in model.GetCubeMap().GetCubes())
         {
             GameObject cube = CubeFactory.BuildStaticCube((CubeTypeID)cubeState.Id, CubeGeometry.ByteGridToWorld(cubeState.Position), CubeOrientationState.GetOrientation(cubeState.Facing));
             _staticCubes.Add(cube);

@@ -71,8 +71,8 @@ internal sealed class SaveCoordinator : ControllerBase
     {
         if (Persistence != null)
         {
-            Persistence.__n42ea32da09220c64e302550a(OnCubeChanged);
-            Persistence.__n060198314e82a4b226e77ba0(OnCubeChanged);
+            Persistence.AddCubeAddedListener(OnCubeChanged);
+            Persistence.AddCubeRemovedListener(OnCubeChanged);
         }
 
         WorldSwitching.OnWorldIsSwitching.Add(SaveOnWorldSwitch());
@@ -95,7 +95,7 @@ internal sealed class SaveCoordinator : ControllerBase
         {
             _pendingChanges = 0;
 
-            ga request = RequestFactory.Create<ga, qp>(new qp(Session.__n524e94895375f956c0d83bcc()));
+            ga request = RequestFactory.Create<ga, qp>(new qp(Session.GetMachine()));
             request.SetAnswer(new ServiceAnswer<int>((int result) =>
             {
                 OnSaveResult(result);
@@ -115,7 +115,7 @@ internal sealed class SaveCoordinator : ControllerBase
     {
         _pendingChanges = 0;
 
-        ga request = RequestFactory.Create<ga, qp>(new qp(Session.__n524e94895375f956c0d83bcc()));
+        ga request = RequestFactory.Create<ga, qp>(new qp(Session.GetMachine()));
         if (!silent)
         {
             request.SetAnswer(new ServiceAnswer<int>(OnSaveResult, OnSaveFailed));

@@ -105,7 +105,7 @@ sealed class SellRobotController : ControllerBase, IWaitForFrameworkDestruction
 
     void _UpdateSellTankButtonView()
     {
-        if (GarageRepository.GetGarageSlots().Count > 0)
+        if (GarageRepository.GetAllBlocks().Count > 0)
         {
             _sellRobotListener.EnableSellRobotButton();
         }
@@ -119,8 +119,8 @@ sealed class SellRobotController : ControllerBase, IWaitForFrameworkDestruction
     {
         Wallet.SetRPBalance(balance);
 
-        GarageSlots.UpdateCurrentGarageSlotSelection(GarageRepository.GetGarageSlots());
-        RobotStateWriter.UpdateNodesTypeInGarage();
+        GarageSlots.UpdateCurrentGarageSlotSelection(GarageRepository.GetAllBlocks());
+        RobotStateWriter.RefreshCubes();
         GarageStatus.DemolishSlot();
 
         _HideLoadingPopup();
@@ -138,11 +138,11 @@ sealed class SellRobotController : ControllerBase, IWaitForFrameworkDestruction
     {
         uint sellPrice = 0;
 
-        ICollection<Cell> garageSlots = GarageRepository.GetBuildableGarageSlots();
+        ICollection<Cell> garageSlots = GarageRepository.GetAllBlocks();
         foreach (Cell garageSlot in garageSlots)
         {
             uint soldCubesSalePrice;
-            uint SalePrice = CubeValues.GetSellPrice(garageSlot.GetCube().GetCubeData().cubeType, out soldCubesSalePrice);
+            uint SalePrice = CubeValues.GetSellPrice(garageSlot.GetCube().GetData().cubeType, out soldCubesSalePrice);
 
             if (soldCubesSalePrice == uint.MaxValue)
             {

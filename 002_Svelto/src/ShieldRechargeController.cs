@@ -52,15 +52,15 @@ internal sealed class ShieldRechargeController {
             }
         }
         electroplate.UpdateShields(total / maxShield);
-        GetShieldStorage().dqk((int)total);
+        GetShieldStorage().SetTag((int)total);
     }
     private void OnCubeEvent(int id, string name, MachineContext context) {
         CubeGridLocation component = electroplate.GetComponent<CubeGridLocation>();
-        Cell grid = context.Setup.__n3d4effef9bfbb1368a477678(component.gridLocation);
-        if (grid != null && grid.nid() == electroplate.gameObject) {
-            SetShieldStorage(grid.nig());
+        Cell grid = context.Setup.GetBlockAtIndex(component.gridLocation);
+        if (grid != null && grid.GetGameObject() == electroplate.gameObject) {
+            SetShieldStorage(grid.GetCube());
             machineId = id;
-            maxShield = GetShieldStorage().dqj();
+            maxShield = GetShieldStorage().GetTag();
             shieldAtLastHit = maxShield;
             lastHitTime = MachineCatalog.GetElapsedSeconds() - electroplate.chargingDisabledTime;
             eventBroadcaster.RemoveCubeListener(OnCubeEvent);
@@ -80,7 +80,7 @@ internal sealed class ShieldRechargeController {
         lastHitTime = time;
         shieldAtLastHit = chargedTime;
         float afterTime = CalculateShield(MachineCatalog.GetElapsedSeconds());
-        if (cube.dqj() > 0 && afterTime <= 0f) {
+        if (cube.GetTag() > 0 && afterTime <= 0f) {
             if (chunkRepository.jfp() == damage.DamageKind) {
                 electroplate.PlayZeroShieldsSoundFeedback();
             } else {
@@ -88,7 +88,7 @@ internal sealed class ShieldRechargeController {
             }
             electroplate.PlayZeroShieldWarningLoop();
         }
-        cube.dqk((int)afterTime);
+        cube.SetTag((int)afterTime);
         electroplate.StopRechargingSound();
         isRecharging = false;
     }

@@ -54,13 +54,13 @@ internal sealed class SnapshotInterpolator : IMachineUpdater
 
         foreach (ChunkPart part in _parts)
         {
-            if (part.eci == null)
+            if (part.rigidbody == null)
                 continue;
 
             Vector3 position = Vector3.Lerp(from.dnv[partIndex].dnx, to.dnv[partIndex].dnx, _elapsed / span);
             Quaternion rotation = Quaternion.Slerp(from.dnv[partIndex].dny, to.dnv[partIndex].dny, _elapsed / span);
-            part.eci.position = position;
-            part.eci.rotation = rotation;
+            part.rigidbody.position = position;
+            part.rigidbody.rotation = rotation;
             partIndex++;
         }
 

@@ -47,7 +47,7 @@ internal sealed class VehicleSpawner : ControllerBase
 	public void SpawnVehicle(ref MachineContext context, Vector3 position, Quaternion rotation, out NodeTraversal traversal, out ChunkPart chunkPart)
 	{
 		CubeGridBuilder gridBuilder = new CubeGridBuilder(CubeFactory, CubeCatalog, PartBuilder);
-		traversal = gridBuilder.BuildCubeGrid(context.Model.GetCubeGrid(), ChassisProvider);
+		traversal = gridBuilder.BuildCubeGrid(context.Model.GetCubeMap(), ChassisProvider);
 		context.Setup = ChassisProvider;
 		context.Parts = new FasterList<Cube>(traversal.Traverse());
 		context.Anchors = new FasterList<Transform>();
@@ -70,9 +70,9 @@ internal sealed class VehicleSpawner : ControllerBase
 		for (int i = 0; i < context.Parts.Count; i++)
 		{
 			Cube cube = context.Parts[i];
-			if (cube.GetCubeData().category != CubeCategory.Chassis)
+			if (cube.GetData().category != CubeCategory.Chassis)
 			{
-				GameObject cubeObject = context.Setup.GetGameObject(cube.Id);
+				GameObject cubeObject = context.Setup.GetObjectAtIndex(cube.Position);
 				MachinePartDarkener machinePartDarkener = cubeObject.AddComponent<MachinePartDarkener>();
 				machinePartDarkener.Initialize();
 				machinePartDarkener.SetHealth(1f);
@@ -128,7 +128,7 @@ internal sealed class VehicleSpawner : ControllerBase
 	{
 		CubeGridBuilder gridBuilder = new CubeGridBuilder(CubeFactory, CubeCatalog, PartBuilder);
 		context.Setup = new LocalChunkStorage();
-		traversal = gridBuilder.BuildCubeGrid(context.Model.GetCubeGrid(), context.Setup);
+		traversal = gridBuilder.BuildCubeGrid(context.Model.GetCubeMap(), context.Setup);
 		context.Parts = new FasterList<Cube>(traversal.Traverse());
 		context.Anchors = new FasterList<Transform>();
 		FasterList<TransformCubePair> cubePairs = new FasterList<TransformCubePair>();
@@ -147,10 +147,10 @@ internal sealed class VehicleSpawner : ControllerBase
 		for (int i = cubes.Count - 1; i >= 0; i--)
 		{
 			Cube cube = cubes[i];
-			Transform cubeTransform = storage.GetGameObject(cube.Id).transform;
+			Transform cubeTransform = storage.GetObjectAtIndex(cube.Position).transform;
 			cubePairs.Add(new TransformCubePair(cubeTransform, cube));
 			cubeTransforms.Add(cubeTransform);
-			if (cube.GetCubeData().cubeType == CubeTypeID.DrivingSeatCubeID)
+			if (cube.GetData().cubeType == CubeTypeID.DrivingSeatCubeID)
 			{
 				drivingSeat = cubeTransform;
 				drivingSeatCube = cube;
@@ -163,9 +163,9 @@ internal sealed class VehicleSpawner : ControllerBase
 		for (int i = context.Parts.Count - 1; i >= 0; i--)
 		{
 			Cube cube = context.Parts[i];
-			if (cube.GetCubeData().weaponCategory != WeaponCategory.None)
+			if (cube.GetData().weaponCategory != WeaponCategory.None)
 			{
-				Transform cubeTransform = context.Setup.GetGameObject(cube.Id).transform;
+				Transform cubeTransform = context.Setup.GetObjectAtIndex(cube.Position).transform;
 				BaseWeapon weapon = cubeTransform.GetComponent<BaseWeapon>();
 				weapon.GetFireController().SetOwnerId(playerId);
 			}

@@ -75,9 +75,9 @@ sealed class VoxelRaycaster
 			for (int i = 0; i < l && i < machineGrid.GetSize().x; i++)
 			{
 				Cell cell = machineGrid.GetBlockAt(currentMachineGrid);
-				if (cell != null && cell.nig() != null)
+				if (cell != null && cell.GetCube() != null)
 				{
-					blockPosition = cell.nif();
+					blockPosition = cell.GetPosition();
 					return true;
 				}
 
@@ -106,9 +106,9 @@ sealed class VoxelRaycaster
 			for (int i = 0; i < m && i < machineGrid.GetSize().y; i++)
 			{
 				Cell cell = machineGrid.GetBlockAt(currentMachineGrid);
-				if (cell != null && cell.nig() != null)
+				if (cell != null && cell.GetCube() != null)
 				{
-					blockPosition = cell.nif();
+					blockPosition = cell.GetPosition();
 					return true;
 				}
 
@@ -137,9 +137,9 @@ sealed class VoxelRaycaster
 			for (int i = 0; i < n && i < machineGrid.GetSize().z; i++)
 			{
 				Cell cell = machineGrid.GetBlockAt(currentMachineGrid);
-				if (cell != null && cell.nig() != null)
+				if (cell != null && cell.GetCube() != null)
 				{
-					blockPosition = cell.nif();
+					blockPosition = cell.GetPosition();
 					return true;
 				}
 
@@ -203,9 +203,9 @@ sealed class VoxelRaycaster
 			for (int i = 0, sizeX = gridSize.x; i < l && i < sizeX; i++)
 			{
 				var cell = grid.partProvider.GetBlockAt(currentMachineGrid);
-				if (cell != null && cell.nig() != null && !totalDamages.ContainsKey(cell.nig()))
+				if (cell != null && cell.GetCube() != null && !totalDamages.ContainsKey(cell.GetCube()))
 				{
-					calculateDamage(cell.nig(), maxDamage, ref dealtDamage, ref totalDamages);
+					calculateDamage(cell.GetCube(), maxDamage, ref dealtDamage, ref totalDamages);
 					// Exact equality is enough here, because calculateDamage never lets
 					// dealtDamage go past maxDamage.
 					if (dealtDamage == maxDamage)
@@ -238,9 +238,9 @@ sealed class VoxelRaycaster
 			for (int i = 0, sizeY = gridSize.y; i < m && i < sizeY; i++)
 			{
 				var cell = grid.partProvider.GetBlockAt(currentMachineGrid);
-				if (cell != null && cell.nig() != null && !totalDamages.ContainsKey(cell.nig()))
+				if (cell != null && cell.GetCube() != null && !totalDamages.ContainsKey(cell.GetCube()))
 				{
-					calculateDamage(cell.nig(), maxDamage, ref dealtDamage, ref totalDamages);
+					calculateDamage(cell.GetCube(), maxDamage, ref dealtDamage, ref totalDamages);
 					if (dealtDamage == maxDamage)
 						return;
 				}
@@ -271,9 +271,9 @@ sealed class VoxelRaycaster
 			for (int i = 0, sizeZ = gridSize.z; i < n && i < sizeZ; i++)
 			{
 				var cell = grid.partProvider.GetBlockAt(currentMachineGrid);
-				if (cell != null && cell.nig() != null && !totalDamages.ContainsKey(cell.nig()))
+				if (cell != null && cell.GetCube() != null && !totalDamages.ContainsKey(cell.GetCube()))
 				{
-					calculateDamage(cell.nig(), maxDamage, ref dealtDamage, ref totalDamages);
+					calculateDamage(cell.GetCube(), maxDamage, ref dealtDamage, ref totalDamages);
 					if (dealtDamage == maxDamage)
 						return;
 				}

@@ -743,7 +743,7 @@ internal abstract class WeaponBase
 	                                           ChunkRepository AmmoCommandExecutor) 
 	{
 		ChunkStorage inventory = AmmoCommandExecutor.GetAmmoTypesReserveForPlayer (playerId);
-		HashSet<Cube> inventoryCopy = inventory.GetSetOfAllItemsAll();
+		HashSet<Cube> inventoryCopy = inventory.GetCubeSet();
 
 		Cube currentCube = SelectedCube;
 		int passToChasis = 0;

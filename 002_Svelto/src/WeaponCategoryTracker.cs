@@ -48,8 +48,8 @@ internal sealed class WeaponCategoryTracker : IWaitForFrameworkInitialization
 				cubeTypeData = this.CubeCatalog.CubeTypeDataOf(key);
 				this._cubeCategoryCache[key] = cubeTypeData.cubeData.weaponCategory;
 			}
-			this._activeBlockState.AddBlockWasAddedObserver(new Action<Byte3, Cell>(this.OnBlockAdded));
-			this._activeBlockState.AddBlockWasRemovedObserver(new Action<Byte3, Cell>(this.OnBlockRemoved));
+			this._activeBlockState.AddBlockAddedListener(new Action<Byte3, Cell>(this.OnBlockAdded));
+			this._activeBlockState.AddBlockRemovedListener(new Action<Byte3, Cell>(this.OnBlockRemoved));
 			this.PopulateCategoryCount();
 		}
 	}
@@ -106,12 +106,12 @@ internal sealed class WeaponCategoryTracker : IWaitForFrameworkInitialization
 	}
 	private void PopulateCategoryCount()
 	{
-		ICollection<Cell> collection = this._activeBlockState.alwaysActiveBlocks();
+		ICollection<Cell> collection = this._activeBlockState.GetAllBlocks();
 		foreach (Cell current in collection)
 		{
-			if (current.GetTransform() != null)
+			if (current.GetGameObject() != null)
 			{
-				this.OnBlockAdded(current.GetWorldCoords(), current);
+				this.OnBlockAdded(current.GetPosition(), current);
 			}
 		}
 	}

@@ -49,7 +49,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
             try
             {
                 ChunkStorage chunks = Targeting.GetChunkStorage(entry.targetId);
-                Cell cell = chunks.GetCell(entry.gridLocation);
+                Cell cell = chunks.GetBlockAtIndex(entry.gridLocation);
                 Cube hitCube = null;
                 if (cell != null)
                 {
@@ -161,7 +161,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
     void CollectDamage(DamageEntry entry, ref Dictionary<int, PlayerBodyData> damagedPlayers, float serverTime, int shooterId)
     {
         ChunkStorage chunks = Targeting.GetChunkStorage(entry.targetId);
-        Cell cell = chunks.GetCell(entry.gridLocation);
+        Cell cell = chunks.GetBlockAtIndex(entry.gridLocation);
         if (cell != null)
         {
             PlayerBodyData bodyData = ShotBuilder.ApplyDamage(entry.targetId, cell.GetCube(), entry.damage, entry.isSplash, serverTime, shooterId);

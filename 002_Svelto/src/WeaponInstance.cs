@@ -27,7 +27,7 @@ internal sealed class WeaponInstance
 		this.SetEquipped(repository.jhs(this.GetWeaponId()));
 		this.SetRaycast(repository.jhg(this.GetWeaponId()));
 		System.Collections.Generic.List<ChunkPart> matchingMachinesInfo = repository.jgx(weaponId);
-		this.SetBody(matchingMachinesInfo[0].eci);
+		this.SetBody(matchingMachinesInfo[0].rigidbody);
 	}
 
 	public int GetWeaponId()

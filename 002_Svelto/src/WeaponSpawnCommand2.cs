@@ -49,8 +49,8 @@ internal sealed class WeaponSpawnCommand2 : ICommand, agm
             int machineIndex = GetCurrentMachineIndex();
 
             machine.Root.SetActive(true);
-            machine.Slots[0].eci.position = _playerShootingStateParameters.Position;
-            machine.Slots[0].eci.rotation = _playerShootingStateParameters.Rotation;
+            machine.Slots[0].rigidbody.position = _playerShootingStateParameters.Position;
+            machine.Slots[0].rigidbody.rotation = _playerShootingStateParameters.Rotation;
 
             WeaponRaycast weaponRaycast = crosshair.GetComponent<WeaponRaycast>();
 
@@ -74,7 +74,7 @@ internal sealed class WeaponSpawnCommand2 : ICommand, agm
             BaseWeapon[] weapons = crosshair.GetComponentsInChildren<BaseWeapon>();
             WeaponCollection.UpdateWeapons(weapons);
 
-            int weaponCount = machine.Model.rgv().eag();
+            int weaponCount = machine.Model.GetCubeMap().GetCubeCount();
             Analytics.TrackCountByOutcome(weaponCount, GameSettings.iae());
             Analytics.TrackFlag(GameSettings.iae());
 

@@ -22,19 +22,19 @@ internal sealed class WrongPlacementTracker : ControllerBase
 
 	public void OnDependenciesInjected()
 	{
-		CubeEvents.OnCubeIsPlaced(OnCubeIsPlaced);
-		CubeEvents.OnCubeDiscarded(OnCubeDiscarded);
+		CubeEvents.AddCubeAddedListener(OnCubeIsPlaced);
+		CubeEvents.AddCubeRemovedListener(OnCubeDiscarded);
 	}
 
 	private void OnCubeDiscarded(Cube cube)
 	{
-		GameObject gameObject = GameObjectResolver.GameObjectFromDynamicID(cube.dynamicID);
+		GameObject gameObject = GameObjectResolver.GetObjectAtIndex(cube.Position);
 		RemoveHitsWith(gameObject);
 	}
 
 	private void OnCubeIsPlaced(Cube cube)
 	{
-		GameObject obj = GameObjectResolver.GameObjectFromDynamicID(cube.dynamicID);
+		GameObject obj = GameObjectResolver.GetObjectAtIndex(cube.Position);
 		Mothership.CubeCollisionCheck cubeCollisionCheck = obj.AddComponent<Mothership.CubeCollisionCheck>();
 		cubeCollisionCheck.Construct(this);
 	}

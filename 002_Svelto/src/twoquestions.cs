@@ -66,7 +66,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
     void ProcessDestruction(PlayerBodyData bodyData, int playerId, int chunkId)
     {
         ChunkStorage storage = ChunkRepository.GetStorage(chunkId);
-        int previousCubeCount = storage.GetCubeCount();
+        int previousCubeCount = storage.GetBlockCount();
 
         if (bodyData.Body == null)
             return;
@@ -112,7 +112,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
                 SpawnEffects(_destroyedCubes, chunkId);
             }
 
-            int currentCubeCount = storage.GetCubeCount();
+            int currentCubeCount = storage.GetBlockCount();
             ScheduleMeshUpdate(rigidbody, _destroyedCubes, _damagedCubes, chunkId, currentCubeCount, previousCubeCount);
 
             ChunkSpawner.ChangeMachineGroup(chunkDestroyed, playerId, chunkId, rigidbodyTransform.parent, _destroyedCubes, _damagedCubes);
@@ -130,7 +130,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
             SignalChain chain = new SignalChain(root);
             chain.Broadcast<string>(StringDecoder.GetString(-62491822));
 
-            HashSet<Cube> allCubes = storage.GetAllCubes();
+            HashSet<Cube> allCubes = storage.GetCubeSet();
             FasterList<Cube> remainingCubes = null;
 
             if (allCubes.Count > 0)
@@ -226,11 +226,11 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
 
         for (int i = 0; i < cubes.Count; i++)
         {
-            Cell cell = storage.GetCell(cubes[i].gridPosition);
+            Cell cell = storage.GetBlockAtIndex(cubes[i].Position);
 
             if (cell != null)
             {
-                storage.RemoveCell(cell.GetPosition());
+                storage.RemoveBlockAtIndex(cell.GetPosition());
 
                 if (cell.GetGameObject() != null)
                     UnityEngine.Object.Destroy(cell.GetGameObject());
@@ -336,7 +336,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
         effect.SetActive(true);
 
         Transform effectTransform = effect.transform;
-        effectTransform.position = CubeGeometry.TransformGridPoint(chunkTransform, cube.gridPosition);
+        effectTransform.position = CubeGeometry.TransformGridPoint(chunkTransform, cube.Position);
 
         foreach (Transform child in effectTransform)
         {
@@ -361,7 +361,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
         effect.SetActive(true);
 
         Transform effectTransform = effect.transform;
-        effectTransform.position = chunkTransform.position + chunkTransform.rotation * CubeGeometry.ByteGridToWorld(cube.gridPosition);
+        effectTransform.position = chunkTransform.position + chunkTransform.rotation * CubeGeometry.ByteGridToWorld(cube.Position);
 
         ParticleSystem particles = effect.particleSystem;
         particles.Simulate(0f, true, true);
