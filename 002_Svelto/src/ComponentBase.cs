@@ -1,9 +1,9 @@
 /*
- * Adds and removes listeners that receive an unsigned value.
+ * Adds listeners for the CPU power available and the CPU power the placed cubes use.
  */
 using System;
 
 internal interface ComponentBase {
-    void AddUintListener(Action<uint> listener);
-    void RemoveUintListener(Action<uint> listener);
+    void AddPowerObserver(Action<uint> listener);
+    void AddCubePowerObserver(Action<uint> listener);
 }

@@ -97,7 +97,7 @@ internal sealed class CubeCountTracker : IGarageSlotStore, ControllerBase
 		}
 	}
 
-	public uint GetPlacedCount(CubeTypeID cubeTypeID)
+	public uint GetCubeCount(CubeTypeID cubeTypeID)
 	{
 		uint result = 0u;
 		if (this.HasCube(cubeTypeID))
@@ -136,7 +136,7 @@ internal sealed class CubeCountTracker : IGarageSlotStore, ControllerBase
 		this.ModifyCount(cubeTypeID, -1);
 	}
 
-	public void RegisterCubes(CubeTypeID cubeTypeID, uint num)
+	public void AddCube(CubeTypeID cubeTypeID, uint num)
 	{
 		if (this.cubeCounts.ContainsKey(cubeTypeID.cubeID))
 		{
@@ -147,17 +147,17 @@ internal sealed class CubeCountTracker : IGarageSlotStore, ControllerBase
 			this.cubeCounts.Add(cubeTypeID.cubeID, num);
 			this.usedCounts.Add(cubeTypeID.cubeID, 0u);
 		}
-		this.countChanged(cubeTypeID, this.GetPlacedCount(cubeTypeID));
+		this.countChanged(cubeTypeID, this.GetCubeCount(cubeTypeID));
 	}
 
-	public void SetCount(CubeTypeID cubeTypeID, uint num)
+	public void SetCubeCount(CubeTypeID cubeTypeID, uint num)
 	{
 		this.cubeCounts[cubeTypeID.cubeID] = num;
 		if (!this.usedCounts.ContainsKey(cubeTypeID.cubeID))
 		{
 			this.usedCounts[cubeTypeID.cubeID] = 0u;
 		}
-		this.countChanged(cubeTypeID, this.GetPlacedCount(cubeTypeID));
+		this.countChanged(cubeTypeID, this.GetCubeCount(cubeTypeID));
 	}
 
 	private void ModifyCount(CubeTypeID cubeTypeID, int num)
@@ -165,7 +165,7 @@ internal sealed class CubeCountTracker : IGarageSlotStore, ControllerBase
 		int num2 = (int)this.usedCounts[cubeTypeID.cubeID];
 		num2 += num;
 		this.usedCounts[cubeTypeID.cubeID] = (uint)Mathf.Clamp(num2, 0, num2);
-		this.countChanged(cubeTypeID, this.GetPlacedCount(cubeTypeID));
+		this.countChanged(cubeTypeID, this.GetCubeCount(cubeTypeID));
 	}
 
 	public bool HasCube(CubeTypeID cubeTypeID)

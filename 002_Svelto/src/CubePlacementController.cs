@@ -92,8 +92,8 @@ sealed class CubePlacementController : ControllerBase
 
 	public void OnDependenciesInjected()
 	{
-		TimeProvider.AddUintListener((uint value) => maxCost = value);
-		TimeProvider.RemoveUintListener((uint value) => currentCost = value);
+		TimeProvider.AddPowerObserver((uint value) => maxCost = value);
+		TimeProvider.AddCubePowerObserver((uint value) => currentCost = value);
 		// isMachineIntact turns false while repairs are pending and back to true in OnNoRepairs.
 		ActionRegistry.AddHasRepairsListener(() => isMachineIntact = false);
 		ActionRegistry.AddNoRepairsListener(OnNoRepairs);

@@ -379,7 +379,7 @@ internal sealed class CubeSaleInventory : ControllerBase
         Wallet.SetBalance(newBalance);
         foreach (KeyValuePair<uint, uint> keyValuePair in ownedCounts)
         {
-            PriceCalculator.__n3c4105b582825aeb3efc7783((CubeTypeID)keyValuePair.Key, keyValuePair.Value);
+            PriceCalculator.SetCubeCount((CubeTypeID)keyValuePair.Key, keyValuePair.Value);
             TrackSale(keyValuePair.Key);
         }
 
@@ -540,7 +540,7 @@ internal sealed class CubeSaleInventory : ControllerBase
             pending = sellCounts[cubeType].firstCounter;
         }
 
-        return PriceCalculator.__n2637bfbea6ed93b156ff56eb(cubeType) >= amount + pending;
+        return PriceCalculator.GetCubeCount(cubeType) >= amount + pending;
     }
 
     public bool IsBuying(CubeTypeID cubeType)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Svelto.IoC;
 using Svelto.ServiceLayer;
 
-internal sealed class CubeTypeCatalog : um
+internal sealed class CubeTypeCatalog : ICubeTypeCatalog
 {
     private Dictionary<CubeTypeID, CubeAssetData> activeTypes;
 

@@ -333,9 +333,9 @@ sealed class GarageController : IWaitForFrameworkInitialization
         // Keeps the latest tier so updateCurrentGarageData can stamp it on the selected slot.
         RobotTierService.OnRobotTierChanged(tier => _robotTier = tier);
 
-        // Each reset of the slot store reloads both the garage data and the price. The two
+        // Once the slot store's counts are ready, the garage data and the price are loaded. The two
         // requests are independent and either may answer first.
-        InitialisationSignal.AddResetListener(() =>
+        InitialisationSignal.WhenReady(() =>
                                         {
                                             getDataFromServer();
                                             retrieveSlotPrice();

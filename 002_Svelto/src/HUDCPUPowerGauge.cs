@@ -12,12 +12,12 @@ public sealed class HUDCPUPowerGauge : MonoBehaviour {
 	[Inject] internal ComponentBase CpuPowerService { private get; set; }
 
 	private void Start() {
-		CpuPowerService.OnCPUMaxUpdate( ( a ) => {
+		CpuPowerService.AddPowerObserver( ( a ) => {
 			cpuMax = a;
 			UpdateLabel();
 		});
 		
-		CpuPowerService.OnCPUUsedUpdate( ( b ) => {
+		CpuPowerService.AddCubePowerObserver( ( b ) => {
 			cpuUsed = b;
 			UpdateLabel();
 		});

@@ -5,6 +5,6 @@ using System;
 
 internal interface ICpuBonusService {
     void SetValue(uint value);
-    uint ReadValue();
+    uint GetValue();
     void AddValueChangedListener(Action<uint> listener);
 }

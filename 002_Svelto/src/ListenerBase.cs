@@ -1,6 +1,6 @@
 /// <summary>
-/// Contract for a listener that can be turned on or off.
+/// Contract for a listener told when the game is paused or resumed.
 /// </summary>
 internal interface ListenerBase {
-    void SetActive(bool active);
+    void SetPaused(bool paused);
 }

@@ -50,7 +50,7 @@ internal sealed class MachineBuilder
 
         foreach (CubeOrientationState state in cubes.GetCubes())
         {
-            if (CubeDepot.HasCubeType((CubeTypeID)state.Id) && CubeTypeRules.__ncdc886e37678e99ebf99cf56((CubeTypeID)state.Id))
+            if (CubeDepot.HasCubeType((CubeTypeID)state.Id) && CubeTypeRules.HasCube((CubeTypeID)state.Id))
             {
                 GameObject cubeObject = EditorCubeFactory.BuildStaticCube((CubeTypeID)state.Id, CubeGeometry.ByteGridToWorld(state.Position), CubeOrientationState.GetOrientation(state.Facing));
                 cubeObject.AddComponent<CubeColorUpdater>();

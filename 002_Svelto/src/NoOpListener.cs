@@ -1,6 +1,6 @@
 sealed class NoOpListener : ListenerBase
 {
-    public void OnUpdate(bool value)
+    public void SetPaused(bool value)
     {
     }
 }

@@ -5,7 +5,7 @@ internal sealed class PauseCommand : ListenerBase {
 	{
 	}
 
-	public void SetTimeFrozen (bool frozen)
+	public void SetPaused (bool frozen)
 	{
 		if (!GameSettings.IsMultiplayer ()) {
 			if (frozen) {

@@ -32,7 +32,7 @@ sealed class PlayerPowerTracker : ComponentBase, ControllerBase
 
     public void OnDependenciesInjected()
     {
-        LevelUps.OnTotalPowerChanged((p) =>
+        LevelUps.AddValueChangedListener((p) =>
         {
             _toAdd = p;
             UpdateRequiredValue();

@@ -232,7 +232,7 @@ sealed class RobotShopPresenter
         List<uint> newlyUnlockedCubes = new List<uint>();
         foreach (KeyValuePair<uint, uint> addedCube in response._addedCubes)
         {
-            GarageSlots.AddCubes((CubeTypeID)addedCube.Key, addedCube.Value);
+            GarageSlots.AddCube((CubeTypeID)addedCube.Key, addedCube.Value);
             if (!UnlockedCubes.IsCubeUnlocked((CubeTypeID)addedCube.Key))
             {
                 newlyUnlockedCubes.Add(addedCube.Key);
@@ -245,7 +245,7 @@ sealed class RobotShopPresenter
         GarageState.AddSlot(slot);
         GarageState.ApplySlotCubes(slot);
 
-        CpuBonuses.SetCpuBonus(response._cpuBonus);
+        CpuBonuses.SetValue(response._cpuBonus);
         PlayerWallet.RefreshBalance();
 
         GameDataCache.serverTime.remainingTime = TimeSpan.MaxValue;

@@ -37,6 +37,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
         private void RemoveRobotIdListeners(System.Action<uint> listener) { _notificationRobotListeners -= listener; }
 
         private System.Action<uint> _notificationRobotListeners = delegate { };
-        public void AddChangeListener(System.Action<uint> listener) { _notificationRobotListeners += listener; }
+        public void AddValueChangedListener(System.Action<uint> listener) { _notificationRobotListeners += listener; }
 
     }

@@ -2,7 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using Svelto.DataStructures;
 using UnityEngine;
 
-internal sealed class WeaponHitState : pj
+internal sealed class WeaponHitState : IWeaponHitState
 {
     public ObscuredFloat exposure = 0f;
 

@@ -185,9 +185,9 @@ public class CubeDepotLayout : MonoBehaviour, IChainListener
             depotButton.nameLabel.text = info.name;
 
             uint numOwned = 0;
-            if (this.OwnedCubes.IsCubeTypeInInventory(type))
+            if (this.OwnedCubes.HasCube(type))
             {
-                numOwned = this.OwnedCubes.GetNumberOfCubesInInventory(type);
+                numOwned = this.OwnedCubes.GetCubeCount(type);
             }
             depotButton.numberOwnesLabel.text = numOwned.ToString();
 
