@@ -79,7 +79,7 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
 
         public ScreenResult ShowScreen()
         {
-            RankedFlags.mog(SetRankedDescription);
+            RankedFlags.AddRankedAvailableListener(SetRankedDescription);
             if (!ConnectionManager.GetInstance().IsConnected())
             {
                 ShowLobbyUnavailableMessage(ServiceCodes.PLAYERIO_DISCONNECTION);
@@ -89,11 +89,11 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
             if (TimerService.CanLaunch())
             {
                 ProfileData.AddListener(OnTimer);
-                RankedFlags.moi(OnRankedTimer);
-                RankedFlags.mok(SetRankedVisibility);
+                RankedFlags.AddRankedTimerListener(OnRankedTimer);
+                RankedFlags.AddRankedVisibleListener(SetRankedVisibility);
                 _view.Show();
-                SetRankedDescription(RankedFlags.mou());
-                SetRankedVisibility(RankedFlags.mot());
+                SetRankedDescription(RankedFlags.IsRankedAvailable());
+                SetRankedVisibility(RankedFlags.IsRankedVisible());
                 Localisation.EnsureSavedThen(JoinRoomSession);
                 RobotTierProvider.OnRobotTierChanged(OnRobotTierChanged);
                 _onShow();
@@ -105,13 +105,13 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
 
         public bool HideScreen()
         {
-            RankedFlags.moh(SetRankedDescription);
+            RankedFlags.RemoveRankedAvailableListener(SetRankedDescription);
             RobotTierProvider.UnregisterOnRobotTierChanged(OnRobotTierChanged);
             if (_view.IsActive())
             {
                 ProfileData.RemoveListener(OnTimer);
-                RankedFlags.moj(OnRankedTimer);
-                RankedFlags.mol(SetRankedVisibility);
+                RankedFlags.RemoveRankedTimerListener(OnRankedTimer);
+                RankedFlags.RemoveRankedVisibleListener(SetRankedVisibility);
                 _view.Hide();
                 RankedState.LeaveRoom();
                 _onHide();
@@ -124,7 +124,7 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
         {
             _view.SetRankedTimerVisible(enable);
             _view.SetRankedDescriptionVisible(enable);
-            _view.SetRankedPanelVisible(enable && RankedFlags.mou());
+            _view.SetRankedPanelVisible(enable && RankedFlags.IsRankedAvailable());
         }
 
         public void SetRankedDescription(bool enabled)
@@ -135,7 +135,7 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
             else
                 text = StringDecoder.GetString(-62489017);
             _view.SetRankedDescription(text);
-            _view.SetRankedPanelVisible(enabled && RankedFlags.mot());
+            _view.SetRankedPanelVisible(enabled && RankedFlags.IsRankedVisible());
         }
 
         public void SetExpectedWait(float value) { _view.SetExpectedWait(value); }

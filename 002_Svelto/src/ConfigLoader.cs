@@ -7,7 +7,7 @@ sealed class ConfigLoader : Framework.ES.IComponent, Svelto.Context.IWaitForFram
     {
         foreach (var k in FriendManager.cachedValues.Keys)
         {
-           components.Add(k, FriendManager.cachedValues[k], false);
+           components.SetValue(k, FriendManager.cachedValues[k], false);
         }
     }
 }

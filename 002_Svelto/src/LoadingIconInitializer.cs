@@ -91,14 +91,14 @@ internal sealed class LoadingIconInitializer : IWaitForFrameworkInitialization
 		{
 			yield return null;
 		}
-		Tutorial.jjh();
-		while (!Tutorial.jjg())
+		Tutorial.StartTutorial();
+		while (!Tutorial.IsTutorialDone())
 		{
 			yield return null;
 		}
 		ShortCuts.SetShortCutMode(ShortCutMode.AllShortCuts);
 		Camera.Activate();
-		MusicPlayer.mdd();
+		MusicPlayer.PlayMusic();
 	}
 	
 	void ShowLoadingIcon()

@@ -49,7 +49,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Bind<MonoBehaviourFactory>().AsSingle<MonoBehaviourFactory>(new MonoBehaviourFactory(this));
 		this._gameObjectFactory = new GameObjectFactory(this);
 		this.container.Bind<GameObjectFactory>().AsSingle<GameObjectFactory>(this._gameObjectFactory);
-		this.container.Bind<ConfigStore>().AsSingle<ConfigStore>(new ConfigStore(GameModeType.Single));
+		this.container.Bind<ConfigStore>().AsSingle<ConfigStore>(new ConfigStore(GameMode.Singleplayer));
 		this.container.Bind<BackStack>().AsSingle<BackStack>(new BackStack());
 		this.container.Bind<IServiceRequestFactory>().AsSingle<RelationRegistry>();
 		this.container.Bind<ITicker>().AsSingle<ITicker>(this.tickEngine);

@@ -138,7 +138,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 			this.container.Bind<BattleTimerTicker>().AsSingle();
 			this.container.Bind<MachineInputBinder>().AsSingle();
 			this.container.Bind<IPauseMenuController>().AsSingle<PauseMenuControllerOnline>();
-			this.container.Bind<ConfigStore>().AsSingle<ConfigStore>(new ConfigStore(GameModeType.Multiplayer));
+			this.container.Bind<ConfigStore>().AsSingle<ConfigStore>(new ConfigStore(GameMode.Multiplayer));
 			this.container.Bind<SharedHudScreen>().AsSingle();
 			this.container.Bind<BackStack>().AsSingle<BackStack>(new BackStack());
 			this.container.Bind<SharedUiModel>().AsSingle();

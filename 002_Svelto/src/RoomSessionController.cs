@@ -204,7 +204,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
             int otherId = m.GetInt(1);
             float time = m.GetFloat(2);
 
-            ScoreReceiverService.moq(playerId, otherId, time);
+            ScoreReceiverService.SetRankedState(playerId, otherId, time);
         }
         else if (type == StringDecoder.GetString(-62518457))
         {

@@ -1,0 +1,6 @@
+/*
+ * Bound by MainLevel as a single instance; no caller uses a member of it yet.
+ */
+internal sealed class GarageEventHandler
+{
+}
