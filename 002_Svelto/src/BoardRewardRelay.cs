@@ -99,7 +99,7 @@ sealed class BoardRewardRelay : ControllerBase, Svelto.Context.IWaitForFramework
 
     void CollectTotals(int machineId, ref int rewardPoints, ref int bonusPoints)
     {
-        ChunkStorage storage = Cubes.GetStorage(machineId);
+        ChunkStorage storage = Cubes.GetChunkStorage(machineId);
         HashSet<Cube> cubes = storage.GetCubeSet();
 
         foreach (var cube in cubes)

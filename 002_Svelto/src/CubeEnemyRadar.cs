@@ -87,7 +87,7 @@ public class CubeEnemyRadar : MonoBehaviour, ControllerBase
                 List<ChunkPart> cubesAlive = PlayerLookup.GetPlayerAliveCubes(playerIDs[i]);
                 if (cubesAlive != null && cubesAlive.Count > 0)
                 {
-                    target = cubesAlive[0].RB;
+                    target = cubesAlive[0].rigidbody;
                 }
                 else
                 {

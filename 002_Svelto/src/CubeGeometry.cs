@@ -255,13 +255,13 @@ internal static class CubeGeometry
 
     internal static Cube FindCubeStateAt(Byte3 grid, int machineId, ChunkRepository repository)
     {
-        ChunkStorage storage = repository.jgs(machineId);
+        ChunkStorage storage = repository.GetChunkStorage(machineId);
         return storage.GetBlockAtIndex(grid).GetCube();
     }
 
     internal static Vector3 GetCubeWorldPosition(Byte3 grid, int machineId, ChunkRepository repository)
     {
-        List<ChunkPart> parts = repository.jgx(machineId);
+        List<ChunkPart> parts = repository.GetParts(machineId);
         Transform transform = ((Component)parts[0].rigidbody).transform;
         return CubeGeometry.TransformGridPoint(transform, grid);
     }

@@ -92,9 +92,9 @@ internal sealed class ExplodeMachineCommand : ICommand
     private void ExplodeMachine(int machineId)
     {
         Debug.Log(StringDecoder.GetString(-62466168) + machineId);
-        ChunkStorage storage = this.Machines.jgs(machineId);
+        ChunkStorage storage = this.Machines.GetChunkStorage(machineId);
         Transform transform1 = this.Machines.jfz(machineId).transform;
-        List<ChunkPart> parts = this.Machines.jgx(machineId);
+        List<ChunkPart> parts = this.Machines.GetParts(machineId);
         Transform transform2 = TransformUtility.cyp(transform1).transform;
         this.Machines.jgh(machineId).ghu(this.Pool);
         GameObject go = this.Explosions.SpawnChunkEffect(parts[0].rigidbody.worldCenterOfMass);

@@ -54,7 +54,7 @@ internal sealed class MachineBuilder
             {
                 GameObject cubeObject = EditorCubeFactory.BuildStaticCube((CubeTypeID)state.Id, CubeGeometry.ByteGridToWorld(state.Position), CubeOrientationState.GetOrientation(state.Facing));
                 cubeObject.AddComponent<CubeColorUpdater>();
-                cubeObject.AddComponent<Mothership.CubeCollisionCheck>().rlx(CollisionRegistry);
+                cubeObject.AddComponent<Mothership.CubeCollisionCheck>().Construct(CollisionRegistry);
 
                 int positionHash = state.Position.GetHashCode();
                 Cube cube = gridBuilder.GetCubeStateByHash(positionHash);

@@ -2,7 +2,7 @@ internal static class PlacementInfoFactory
 {
     internal static DamageEntry Create(int chunkId, Byte3 position, int amount, ChunkRepository repository)
     {
-        ChunkStorage storage = repository.jgs(chunkId);
+        ChunkStorage storage = repository.GetChunkStorage(chunkId);
         Cell cell = storage.GetBlockAtIndex(position);
         DamageEntry entry = new DamageEntry();
         entry.dok = chunkId;

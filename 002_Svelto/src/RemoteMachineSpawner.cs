@@ -273,7 +273,7 @@ internal class RemoteMachineSpawner
         context.Root.name = context.Root.name + StringDecoder.GetString(-62519900) + machineId.ToString();
         this.Machines.jgg(machineId, context.Controller);
         this.Machines.jfu(machineId, context.Root);
-        this.Machines.jgu(machineId, context.Slots);
+        this.Machines.SetParts(machineId, context.Slots);
         this.Machines.jgi(machineId, context.Model);
         this.Machines.jgy(machineId, context.RemoteInputs);
         this.Machines.jhb(machineId, context.ChildrenById);
@@ -281,7 +281,7 @@ internal class RemoteMachineSpawner
         this.Machines.jga(machineId, machineName);
         this.Machines.jhl(machineId, extra);
         this.Machines.jhp(machineId, ownerId);
-        this.Machines.jgq(machineId, context.Setup);
+        this.Machines.SetChunkStorage(machineId, context.Setup);
         this.Machines.jgj(machineId);
     }
 }

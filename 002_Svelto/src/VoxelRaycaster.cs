@@ -38,7 +38,7 @@ sealed class VoxelRaycaster
 		var localHitPoint        = inverseRotation * (shootDirection * 0.02f + hit.point - machineBody.position);
 		var hitPointNormalized   = CubeGeometry.ScaleToGrid(localHitPoint);
 		var localDirectionForRay = inverseRotation * shootVector.normalized;
-		machineGrid = cubeHolder.jgs(machineUniqueID);
+		machineGrid = cubeHolder.GetChunkStorage(machineUniqueID);
 		// Only the range left after reaching the hit point is walked: with range 50 and the hit 20
 		// away, 30 world units are scaled to grid cells.
 		var rangeInGrid          = CubeGeometry.ScaleFloatToGrid(range - Vector3.Distance(origin, hit.point));

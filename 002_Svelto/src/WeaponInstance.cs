@@ -26,7 +26,7 @@ internal sealed class WeaponInstance
 		this.SetUnlocked(repository.jfs(this.GetWeaponId()));
 		this.SetEquipped(repository.jhs(this.GetWeaponId()));
 		this.SetRaycast(repository.jhg(this.GetWeaponId()));
-		System.Collections.Generic.List<ChunkPart> matchingMachinesInfo = repository.jgx(weaponId);
+		System.Collections.Generic.List<ChunkPart> matchingMachinesInfo = repository.GetParts(weaponId);
 		this.SetBody(matchingMachinesInfo[0].rigidbody);
 	}
 

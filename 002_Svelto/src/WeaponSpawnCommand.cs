@@ -73,13 +73,13 @@ internal sealed class WeaponSpawnCommand : ICommand
 		this.WeaponStore.jhb(this.mEntityId, blockProgressBehaviourCache);
 		this.WeaponStore.jhe(this.mEntityId, componentRef);
 		this.WeaponStore.jfu(this.mEntityId, this.machineConstructionCoordinateLogic.Root);
-		this.WeaponStore.jgu(this.mEntityId, this.machineConstructionCoordinateLogic.Slots);
+		this.WeaponStore.SetParts(this.mEntityId, this.machineConstructionCoordinateLogic.Slots);
 		this.WeaponStore.jgi(this.mEntityId, this.machineConstructionCoordinateLogic.Model);
 		this.WeaponStore.jga(this.mEntityId, this.mPlayerName);
 		this.WeaponStore.jhl(this.mEntityId, 0);
 		this.WeaponStore.jhp(this.mEntityId, this.mPlayerId);
 		this.WeaponStore.jgg(this.mEntityId, this.machineConstructionCoordinateLogic.Controller);
-		this.WeaponStore.jgq(this.mEntityId, this.machineConstructionCoordinateLogic.Setup);
+		this.WeaponStore.SetChunkStorage(this.mEntityId, this.machineConstructionCoordinateLogic.Setup);
 		this.WeaponStore.jgj(this.mEntityId);
 		MachineFactory2.ApplyTeamColors(true, this.machineConstructionCoordinateLogic.Root);
 		this.machineConstructionCoordinateLogic.Root.SetActive(true);

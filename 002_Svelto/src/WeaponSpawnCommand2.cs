@@ -54,7 +54,7 @@ internal sealed class WeaponSpawnCommand2 : ICommand, agm
 
             WeaponRaycast weaponRaycast = crosshair.GetComponent<WeaponRaycast>();
 
-            SpawnRegistry.jgu(playerNumber, machine.Slots);
+            SpawnRegistry.SetParts(playerNumber, machine.Slots);
             SpawnRegistry.jhe(playerNumber, weaponRaycast);
             SpawnRegistry.jgg(playerNumber, machine.Controller);
             SpawnRegistry.jgi(playerNumber, machine.Model);
@@ -63,7 +63,7 @@ internal sealed class WeaponSpawnCommand2 : ICommand, agm
             SpawnRegistry.jga(playerNumber, userId);
             SpawnRegistry.jhl(playerNumber, _playerShootingStateParameters.Sequence);
             SpawnRegistry.jhp(playerNumber, machineIndex);
-            SpawnRegistry.jgq(playerNumber, machine.Setup);
+            SpawnRegistry.SetChunkStorage(playerNumber, machine.Setup);
             SpawnRegistry.jgj(playerNumber);
 
             MachineFactory2.ApplyTeamColors(false, machine.Root);

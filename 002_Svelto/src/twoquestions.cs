@@ -65,7 +65,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
 
     void ProcessDestruction(PlayerBodyData bodyData, int playerId, int chunkId)
     {
-        ChunkStorage storage = ChunkRepository.GetStorage(chunkId);
+        ChunkStorage storage = ChunkRepository.GetChunkStorage(chunkId);
         int previousCubeCount = storage.GetBlockCount();
 
         if (bodyData.Body == null)
@@ -82,7 +82,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
                 _damagedCubes.Add(pair.Key);
         }
 
-        Rigidbody rigidbody = ChunkRepository.GetParts(chunkId)[0].body;
+        Rigidbody rigidbody = ChunkRepository.GetParts(chunkId)[0].rigidbody;
         Transform rigidbodyTransform = rigidbody.transform;
 
         if (rigidbodyTransform == null)
@@ -222,7 +222,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
 
     public void ReleaseCubeViews(FasterList<Cube> cubes, int chunkId)
     {
-        ChunkStorage storage = ChunkRepository.GetStorage(chunkId);
+        ChunkStorage storage = ChunkRepository.GetChunkStorage(chunkId);
 
         for (int i = 0; i < cubes.Count; i++)
         {
@@ -330,7 +330,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
     void SpawnLargeEffect(Cube cube, int chunkId, int count)
     {
         List<ChunkPart> parts = ChunkRepository.GetParts(chunkId);
-        Transform chunkTransform = parts[0].body.transform;
+        Transform chunkTransform = parts[0].rigidbody.transform;
 
         GameObject effect = EffectPool.Use(LargeEffectPrefab, (Action<Component>)null, InitialiseLargeEffect);
         effect.SetActive(true);
@@ -355,7 +355,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
     void SpawnSmallEffect(Cube cube, int chunkId)
     {
         List<ChunkPart> parts = ChunkRepository.GetParts(chunkId);
-        Transform chunkTransform = parts[0].body.transform;
+        Transform chunkTransform = parts[0].rigidbody.transform;
 
         GameObject effect = EffectPool.Use(SmallEffectPrefab, (Action<Component>)null, InitialiseEffect);
         effect.SetActive(true);

@@ -1,0 +1,31 @@
+/*
+ * The machines in play, by machine id: the build grid of each and the rigid parts it was built
+ * into.
+ */
+using System.Collections.Generic;
+
+internal sealed class ChunkRepository
+{
+    private readonly Dictionary<int, ChunkStorage> storages = new Dictionary<int, ChunkStorage>();
+    private readonly Dictionary<int, List<ChunkPart>> parts = new Dictionary<int, List<ChunkPart>>();
+
+    public ChunkStorage GetChunkStorage(int machineId)
+    {
+        return storages[machineId];
+    }
+
+    public void SetChunkStorage(int machineId, ChunkStorage storage)
+    {
+        storages[machineId] = storage;
+    }
+
+    public List<ChunkPart> GetParts(int machineId)
+    {
+        return parts[machineId];
+    }
+
+    public void SetParts(int machineId, List<ChunkPart> machineParts)
+    {
+        parts[machineId] = machineParts;
+    }
+}
