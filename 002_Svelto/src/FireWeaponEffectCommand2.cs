@@ -28,7 +28,7 @@ internal sealed class FireWeaponEffectCommand2 : CommandBase, ICommand
 		}
 	}
 
-	public ICommand SetEffectData<T>(T data)
+	public ICommand Chain<T>(T data)
 	{
 		this.effectData = (data as BasePositionPacket);
 		return this;
@@ -36,7 +36,7 @@ internal sealed class FireWeaponEffectCommand2 : CommandBase, ICommand
 
 	public void Execute()
 	{
-		this.NetworkService.__ndaefc68efd7013c54542830f(NetworkEvents.NetworkEvent.FireWeaponEffect, this.effectData);
+		this.NetworkService.HandlePayload(NetworkEvents.NetworkEvent.FireWeaponEffect, this.effectData);
 	}
 
 	private BasePositionPacket effectData;
