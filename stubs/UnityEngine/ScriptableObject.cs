@@ -1,14 +1,10 @@
 /*
- * Stands in for UnityEngine.ScriptableObject (a data object outside the scene) and
- * UnityEngine.TrackedReference (base of AnimationState).
+ * Stands in for UnityEngine.ScriptableObject: a data object kept as an asset, not attached to a
+ * GameObject.
  */
 namespace UnityEngine
 {
     public class ScriptableObject : Object
-    {
-    }
-
-    public class TrackedReference
     {
     }
 }
