@@ -372,7 +372,7 @@ internal static class Analytics
 		string range;
 		int lowerBound = lower * 10;
 		range = lowerBound.ToString() + StringDecoder.GetString(-62491251) + (upper * 10).ToString();
-		if (GameSettings.iae())
+		if (GameSettings.IsMultiplayer())
 		{
 			AnalyticsLogger.LogTripleEvent(StringDecoder.GetString(-62491257), StringDecoder.GetString(-62491209), range);
 		}

@@ -119,7 +119,7 @@ internal sealed class BatchedCubeUploader : ControllerBase, Framework.Tick.ITick
 
     IEnumerator OnWorldSwitching()
     {
-        if (!GameSettings.hzl)
+        if (!GameSettings.inMenus)
         {
             next();
         }

@@ -218,7 +218,7 @@ internal sealed class CubeUsageReporter : ControllerBase, Framework.Tick.ITickab
             switch (previousState)
             {
                 case 0u:
-                    if (!GameSettings.hzl && this.owner.cubeCounts.Count > 0)
+                    if (!GameSettings.inMenus && this.owner.cubeCounts.Count > 0)
                     {
                         this.owner.SendReport();
                     }

@@ -285,7 +285,7 @@ internal sealed class HintController : ControllerBase, ITickable
 		{
 			return Hints[a].ShowInDropship;
 		}
-		if (GameSettings.iae())
+		if (GameSettings.IsMultiplayer())
 		{
 			return Hints[a].ShowInMultiplayer;
 		}

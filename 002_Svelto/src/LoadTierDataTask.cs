@@ -6,9 +6,9 @@ using Svelto.ServiceLayer;
 using Svelto.Tasks;
 using UnityEngine;
 
-internal sealed class LoadTierDataTask : IAnswerOnComplete<alg>, ako 
+internal sealed class LoadTierDataTask : IAnswerOnComplete<TierDataLists>, IServiceRequest, ITask
 {
-    private IServiceAnswer<alg> answer;
+    private IServiceAnswer<TierDataLists> answer;
     private ServiceBehaviour serviceBehaviour;
     private Action<bool> onComplete;
     private bool done;
@@ -36,7 +36,7 @@ internal sealed class LoadTierDataTask : IAnswerOnComplete<alg>, ako
         return (IAbstractTask)this;
     }
 
-    public IServiceRequest SetAnswer(IServiceAnswer<alg> answer)
+    public IServiceRequest SetAnswer(IServiceAnswer<TierDataLists> answer)
     {
         this.answer = answer;
         return (IServiceRequest)this;
@@ -72,8 +72,8 @@ internal sealed class LoadTierDataTask : IAnswerOnComplete<alg>, ako
     {
         this.SetDone(true);
         this.SetProgress(1f);
-        if (this.answer != null && this.answer.succeed != (Action<alg>)null)
-            this.answer.succeed(new alg(GameDataCache.multipliers, GameDataCache.queuedIds));
+        if (this.answer != null && this.answer.succeed != (Action<TierDataLists>)null)
+            this.answer.succeed(new TierDataLists(GameDataCache.multipliers, GameDataCache.queuedIds));
         if (this.onComplete == null)
             return;
         this.onComplete(true);

@@ -15,7 +15,7 @@ internal sealed class LobbyPlayerListPresenter : ControllerBase, IWaitForFramewo
 
 	public LobbyPlayerListPresenter()
 	{
-		SetHidden(!GameSettings.iae());
+		SetHidden(!GameSettings.IsMultiplayer());
 	}
 
 	[Inject]
@@ -40,7 +40,7 @@ internal sealed class LobbyPlayerListPresenter : ControllerBase, IWaitForFramewo
 	public void AddPlayerView(LobbyPlayerListView lobbyPlayerView)
 	{
 		mPlayerlist.Add(lobbyPlayerView);
-		lobbyPlayerView.gameObject.SetActive(GameSettings.iae());
+		lobbyPlayerView.gameObject.SetActive(GameSettings.IsMultiplayer());
 	}
 
 	public void RemovePlayerView(LobbyPlayerListView lobbyPlayerView)

@@ -90,7 +90,7 @@ internal sealed class RobotSaveController : ICommand
         machine.payload = slot.Model.GetCompresesdRobotData();
         MachineCatalog.DefaultName = string.Empty;
         MachineCatalog.Register(machine);
-        TaskRunner.Instance.Run(this.finishMatchGarageSlotTask.iag());
+        TaskRunner.Instance.Run(this.finishMatchGarageSlotTask.SwitchToPracticeWorld());
     }
 
     private static void ShowError(ServiceBehaviour SRef)

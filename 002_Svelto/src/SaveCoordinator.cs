@@ -167,7 +167,7 @@ internal sealed class SaveCoordinator : ControllerBase
 
     private IEnumerator SaveOnWorldSwitch()
     {
-        if (GameSettings.hzl && _pendingChanges > 0)
+        if (GameSettings.inMenus && _pendingChanges > 0)
         {
             yield return new AsyncTask(Save(true));
         }

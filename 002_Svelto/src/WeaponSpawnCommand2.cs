@@ -69,14 +69,14 @@ internal sealed class WeaponSpawnCommand2 : ICommand, agm
             MachineFactory2.ApplyTeamColors(false, machine.Root);
             StatsBinder.RaiseCubeEvent(playerNumber, ConnectionManager.GetInstance().GetUserId(), machine);
             SkinBinder.SubscribeRoomEvents(machineIndex);
-            TransformBinder.SubmitSettings(GameSettings.iae(), GameSettings.iaf());
+            TransformBinder.SubmitSettings(GameSettings.IsMultiplayer(), GameSettings.iaf());
 
             BaseWeapon[] weapons = crosshair.GetComponentsInChildren<BaseWeapon>();
             WeaponCollection.UpdateWeapons(weapons);
 
             int weaponCount = machine.Model.GetCubeMap().GetCubeCount();
-            Analytics.TrackCountByOutcome(weaponCount, GameSettings.iae());
-            Analytics.TrackFlag(GameSettings.iae());
+            Analytics.TrackCountByOutcome(weaponCount, GameSettings.IsMultiplayer());
+            Analytics.TrackFlag(GameSettings.IsMultiplayer());
 
             CooldownBinder.NotifyIndex(playerNumber);
         }
