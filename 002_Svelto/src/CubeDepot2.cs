@@ -10,7 +10,7 @@ using UnityEngine;
 public sealed class CubeDepot2 : MonoBehaviour
 {
 	[Inject]
-	internal DepotRegistry DepotRegistry
+	internal StoreScreen DepotRegistry
 	{
 		private get
 		{
@@ -50,7 +50,7 @@ public sealed class CubeDepot2 : MonoBehaviour
 
 	private void Start()
 	{
-		this.DepotRegistry.idy = this;
+		this.DepotRegistry.DepotView = this;
 		this.Hide();
 	}
 
@@ -84,7 +84,7 @@ public sealed class CubeDepot2 : MonoBehaviour
 
 	private bool _isActive;
 
-	private DepotRegistry _depotRegistry;
+	private StoreScreen _depotRegistry;
 
 	private ICubeDepotData _depotData;
 
