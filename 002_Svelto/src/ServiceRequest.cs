@@ -1,6 +1,5 @@
 /*
- * Service request given a LoseGameData, answered without a value. Served by SimpleServiceRequest and
- * ReportWinRequest (RelationRegistry, ServiceRelations).
+ * Request that reports a lost game: it takes the LoseGameData and an answer without a result.
  */
 using Svelto.ServiceLayer;
 
