@@ -24,7 +24,7 @@ internal sealed class ClientExitWorldHandler : CommandBase, ICommand
         }
     }
 
-    public ICommand SetContext<T>(T context)
+    public ICommand Chain<T>(T context)
     {
         this.context = context as ByteSerializable;
         return this;
@@ -32,6 +32,6 @@ internal sealed class ClientExitWorldHandler : CommandBase, ICommand
 
     public void Execute()
     {
-        this.Dispatcher.__nbe956be00c7e67becee61e79(NetworkEvents.NetworkEvent.OnClientExitWorld, new SingleByteMessage(this.context.revision));
+        this.Dispatcher.SendPayload(NetworkEvents.NetworkEvent.OnClientExitWorld, new SingleByteMessage(this.context.revision));
     }
 }

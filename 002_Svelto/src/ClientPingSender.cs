@@ -10,10 +10,10 @@ sealed class ClientPingSender : CommandBase, ICommand
     
     public void Execute ()
     {
-        Network.PublishNetworkEvent(NetworkEvents.NetworkEvent.SetClientPing, this.setClientPing.Flags, this.setClientPing);
+        Network.SendData(NetworkEvents.NetworkEvent.SetClientPing, this.setClientPing.Flags, this.setClientPing);
     }
 
-    public ICommand SetContext<T> (T context)
+    public ICommand Chain<T> (T context)
     {
         this.setClientPing = context as PackedPlayerState;
         return this;

@@ -14,11 +14,11 @@ internal sealed class FireWeaponEffectCommand : CommandBase, ICommand {
             eventBus = value;
         }
     }
-    public ICommand SetRequest<T>(T value) {
+    public ICommand Chain<T>(T value) {
         packet = value as BasePositionPacket;
         return this;
     }
     public void Execute() {
-        EventBus.SendIfNonZero(NetworkEvents.NetworkEvent.FireWeaponEffect, packet.revision, packet);
+        EventBus.SendData(NetworkEvents.NetworkEvent.FireWeaponEffect, packet.revision, packet);
     }
 }

@@ -9,7 +9,7 @@ internal sealed class GameTimeCommand : CommandBase, ICommand
         [Inject]
         public NetworkEventDispatcher NetworkEventSender { private get; set; }
 
-        public ICommand SetData<T>(T data)
+        public ICommand Chain<T>(T data)
         {
             _t = (float)(object)data;
             return this;
@@ -17,6 +17,6 @@ internal sealed class GameTimeCommand : CommandBase, ICommand
 
         public void Execute()
         {
-            NetworkEventSender.__nbe956be00c7e67becee61e79(NetworkEvents.NetworkEvent.CurrentGameTime, new FloatPayload(_t));
+            NetworkEventSender.SendPayload(NetworkEvents.NetworkEvent.CurrentGameTime, new FloatPayload(_t));
         }
     }

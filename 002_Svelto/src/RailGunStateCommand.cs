@@ -10,11 +10,11 @@ internal sealed class RailGunStateCommand : CommandBase, ICommand
         set => this.dispatcher = value;
     }
 
-    public ICommand SetPayload<T>(T data)
+    public ICommand Chain<T>(T data)
     {
         this.payload = data as CubeStateData;
         return (ICommand)this;
     }
 
-    public void Execute() => this.Dispatcher.__ndaefc68efd7013c54542830f(NetworkEvents.NetworkEvent.RailGunState, (dy)this.payload);
+    public void Execute() => this.Dispatcher.HandlePayload(NetworkEvents.NetworkEvent.RailGunState, (dy)this.payload);
 }

@@ -23,9 +23,9 @@ internal sealed class TeleportInputComponent : ToggleInputComponent, IComponent,
         {
             _teleportCooldown.TeleportAttemptEnded();
 
-            if (_teleportCooldown.TeleportIsAllowed() && _cursorMode.currentMode == Mode.Default)
+            if (_teleportCooldown.TeleportIsAllowed() && _cursorMode.currentMode == Mode.Lock)
             {
-                ExitDialogOpener command = _commandFactory.__n2e8e7916175b54587a598fca<ExitDialogOpener>();
+                ExitDialogOpener command = _commandFactory.Create<ExitDialogOpener>();
                 command.Execute();
             }
         }

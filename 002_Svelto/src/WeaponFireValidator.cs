@@ -68,8 +68,8 @@ internal sealed class WeaponFireValidator
 
     void KickPlayer(int playerId, ServiceCodes reason)
     {
-        ClientKickCommand command = ServiceRequests.Build<ClientKickCommand>();
-        command.SetData<DisconnectClientWithWarningDependnecy>(new DisconnectClientWithWarningDependnecy(playerId, reason));
+        ClientKickCommand command = ServiceRequests.Create<ClientKickCommand>();
+        command.Chain<DisconnectClientWithWarningDependnecy>(new DisconnectClientWithWarningDependnecy(playerId, reason));
         command.Execute();
     }
 
