@@ -65,8 +65,8 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
 
     void ProcessDestruction(PlayerBodyData bodyData, int playerId, int chunkId)
     {
-        ChunkStorage storage = ChunkRepository.GetStorage(chunkId);
-        int previousCubeCount = storage.GetCubeCount();
+        ChunkStorage storage = ChunkRepository.GetChunkStorage(chunkId);
+        int previousCubeCount = storage.GetBlockCount();
 
         if (bodyData.Body == null)
             return;
@@ -82,7 +82,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
                 _damagedCubes.Add(pair.Key);
         }
 
-        Rigidbody rigidbody = ChunkRepository.GetParts(chunkId)[0].body;
+        Rigidbody rigidbody = ChunkRepository.GetParts(chunkId)[0].rigidbody;
         Transform rigidbodyTransform = rigidbody.transform;
 
         if (rigidbodyTransform == null)
@@ -112,7 +112,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
                 SpawnEffects(_destroyedCubes, chunkId);
             }
 
-            int currentCubeCount = storage.GetCubeCount();
+            int currentCubeCount = storage.GetBlockCount();
             ScheduleMeshUpdate(rigidbody, _destroyedCubes, _damagedCubes, chunkId, currentCubeCount, previousCubeCount);
 
             ChunkSpawner.ChangeMachineGroup(chunkDestroyed, playerId, chunkId, rigidbodyTransform.parent, _destroyedCubes, _damagedCubes);
@@ -130,7 +130,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
             SignalChain chain = new SignalChain(root);
             chain.Broadcast<string>(StringDecoder.GetString(-62491822));
 
-            HashSet<Cube> allCubes = storage.GetAllCubes();
+            HashSet<Cube> allCubes = storage.GetCubeSet();
             FasterList<Cube> remainingCubes = null;
 
             if (allCubes.Count > 0)
@@ -222,15 +222,15 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
 
     public void ReleaseCubeViews(FasterList<Cube> cubes, int chunkId)
     {
-        ChunkStorage storage = ChunkRepository.GetStorage(chunkId);
+        ChunkStorage storage = ChunkRepository.GetChunkStorage(chunkId);
 
         for (int i = 0; i < cubes.Count; i++)
         {
-            Cell cell = storage.GetCell(cubes[i].gridPosition);
+            Cell cell = storage.GetBlockAtIndex(cubes[i].Position);
 
             if (cell != null)
             {
-                storage.RemoveCell(cell.GetPosition());
+                storage.RemoveBlockAtIndex(cell.GetPosition());
 
                 if (cell.GetGameObject() != null)
                     UnityEngine.Object.Destroy(cell.GetGameObject());
@@ -330,13 +330,13 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
     void SpawnLargeEffect(Cube cube, int chunkId, int count)
     {
         List<ChunkPart> parts = ChunkRepository.GetParts(chunkId);
-        Transform chunkTransform = parts[0].body.transform;
+        Transform chunkTransform = parts[0].rigidbody.transform;
 
         GameObject effect = EffectPool.Use(LargeEffectPrefab, (Action<Component>)null, InitialiseLargeEffect);
         effect.SetActive(true);
 
         Transform effectTransform = effect.transform;
-        effectTransform.position = CubeGeometry.TransformGridPoint(chunkTransform, cube.gridPosition);
+        effectTransform.position = CubeGeometry.TransformGridPoint(chunkTransform, cube.Position);
 
         foreach (Transform child in effectTransform)
         {
@@ -355,13 +355,13 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
     void SpawnSmallEffect(Cube cube, int chunkId)
     {
         List<ChunkPart> parts = ChunkRepository.GetParts(chunkId);
-        Transform chunkTransform = parts[0].body.transform;
+        Transform chunkTransform = parts[0].rigidbody.transform;
 
         GameObject effect = EffectPool.Use(SmallEffectPrefab, (Action<Component>)null, InitialiseEffect);
         effect.SetActive(true);
 
         Transform effectTransform = effect.transform;
-        effectTransform.position = chunkTransform.position + chunkTransform.rotation * CubeGeometry.ByteGridToWorld(cube.gridPosition);
+        effectTransform.position = chunkTransform.position + chunkTransform.rotation * CubeGeometry.ByteGridToWorld(cube.Position);
 
         ParticleSystem particles = effect.particleSystem;
         particles.Simulate(0f, true, true);
