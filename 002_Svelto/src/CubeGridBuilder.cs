@@ -74,9 +74,9 @@ internal sealed class CubeGridBuilder
             ulong num2 = CubeGridBuilder.connections[index];
             int num3 = (int)((long)num2 & (long)uint.MaxValue);
             int num4 = (int)((long)num2 >> 32);
-            this.jointGraph.dsn(num3, dictionary[num3], num4, dictionary[num4]);
+            this.jointGraph.Connect(num3, dictionary[num3], num4, dictionary[num4]);
         }
-        traversal.context = this.jointGraph.dsp();
+        traversal.context = this.jointGraph.BuildColliderSpawner();
     }
 
     private void CreateCubes(CubeSet cubeSet)
