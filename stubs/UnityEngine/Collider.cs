@@ -14,6 +14,11 @@ namespace UnityEngine
 
     public class Collider : Component
     {
+        static Collider()
+        {
+            Engine.FixedStepped += Physics.SendTriggerStays;
+        }
+
         public Collider()
         {
             enabled = true;

@@ -1,7 +1,8 @@
 /*
  * Stands in for UnityEngine.Physics, RaycastHit and LayerMask: scene queries. A ray, line or
  * sphere is tested against the world bounds of every collider whose object is active, that is
- * enabled and whose layer is in the mask. A ray that starts inside a box does not hit it. Layer
+ * enabled and whose layer is in the mask. A ray that starts inside a box does not hit it. After
+ * each fixed step, triggers report the colliders their bounds overlap (OnTriggerStay). Layer
  * names are those the engine always has; the project's own layer names are not known.
  */
 using System.Collections.Generic;
@@ -93,6 +94,57 @@ namespace UnityEngine
                 if ((collider.ClosestPointOnBounds(position) - position).sqrMagnitude <= radius * radius)
                     return true;
             return false;
+        }
+
+        /// <summary>
+        /// Run after each fixed step: every trigger whose bounds overlap another collider's, where
+        /// one of the two moves with a Rigidbody, tells both objects (and those of their bodies)
+        /// OnTriggerStay with the other collider.
+        /// </summary>
+        internal static void SendTriggerStays()
+        {
+            List<Collider> colliders = new List<Collider>(Queried(~0));
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                Collider trigger = colliders[i];
+                if (!trigger.isTrigger)
+                    continue;
+
+                Bounds area = trigger.bounds;
+                Rigidbody triggerBody = trigger.attachedRigidbody;
+                for (int j = 0; j < colliders.Count; j++)
+                {
+                    Collider other = colliders[j];
+                    // A pair of triggers is told once, from the first of the two.
+                    if (j == i || (other.isTrigger && j < i))
+                        continue;
+
+                    Rigidbody otherBody = other.attachedRigidbody;
+                    if ((triggerBody == null && otherBody == null) || triggerBody == otherBody || !Overlap(area, other.bounds))
+                        continue;
+
+                    TellTriggerStay(trigger, triggerBody, other);
+                    TellTriggerStay(other, otherBody, trigger);
+                }
+            }
+        }
+
+        static void TellTriggerStay(Collider collider, Rigidbody body, Collider other)
+        {
+            if (collider == null || other == null)
+                return;
+
+            collider.gameObject.SendMessage("OnTriggerStay", other, SendMessageOptions.DontRequireReceiver);
+            if (body != null && body.gameObject != collider.gameObject)
+                body.gameObject.SendMessage("OnTriggerStay", other, SendMessageOptions.DontRequireReceiver);
+        }
+
+        static bool Overlap(Bounds a, Bounds b)
+        {
+            for (int axis = 0; axis < 3; axis++)
+                if (Mathf.Abs(a.center[axis] - b.center[axis]) > a.extents[axis] + b.extents[axis])
+                    return false;
+            return true;
         }
 
         static IEnumerable<Collider> Queried(int layerMask)
