@@ -1,6 +1,8 @@
 /*
  * Stands in for UnityEngine.Application: OpenURL prints the address, Quit asks the host to end
- * its loop (Engine.QuitRequested).
+ * its loop (Engine.QuitRequested). There are no scenes: loading a level, at the start of the next
+ * frame, destroys the objects not kept by DontDestroyOnLoad and raises Engine.LevelLoaded, where
+ * the host builds what the level's scene would hold.
  */
 using System;
 
@@ -17,6 +19,12 @@ namespace UnityEngine
         public static string loadedLevelName { get; internal set; } = "";
 
         public static int targetFrameRate { get; set; } = -1;
+
+        public static AsyncOperation LoadLevelAsync(string levelName)
+        {
+            Engine.Post(() => Engine.LoadLevel(levelName));
+            return new AsyncOperation();
+        }
 
         public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
 

@@ -33,6 +33,9 @@ namespace UnityEngine
         // Raised at each fixed step after the FixedUpdate calls (the physics step).
         public static event Action FixedStepped;
 
+        // Raised when a level has been loaded (Application.LoadLevelAsync), with its name.
+        public static event Action<string> LevelLoaded;
+
         // Set by Application.Quit; the host ends its loop.
         public static bool QuitRequested { get; internal set; }
 
@@ -89,7 +92,17 @@ namespace UnityEngine
             Input.Reset();
             Time.Reset();
             Random.Reset();
+            Application.loadedLevelName = "";
             QuitRequested = false;
+        }
+
+        internal static void LoadLevel(string levelName)
+        {
+            foreach (GameObject go in sceneObjects.ToArray())
+                if (!go.destroyed && go.transform.parentField == null && !go.dontDestroyOnLoad) DestroyNow(go);
+            Application.loadedLevelName = levelName;
+            Action<string> loaded = LevelLoaded;
+            if (loaded != null) Guard(() => loaded(levelName));
         }
 
         static void Guard(Action action)

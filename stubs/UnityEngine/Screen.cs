@@ -1,6 +1,6 @@
 /*
  * Stands in for UnityEngine.Screen, UnityEngine.Resolution and UnityEngine.Cursor: a screen of a
- * set size that shows nothing; the cursor's settings are only kept.
+ * set size that shows nothing, and a cursor that is not drawn.
  */
 namespace UnityEngine
 {
@@ -38,5 +38,10 @@ namespace UnityEngine
             Screen.width = width;
             Screen.height = height;
         }
+    }
+
+    public static class Cursor
+    {
+        public static void SetCursor(Texture texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 }
