@@ -92,6 +92,7 @@ namespace UnityEngine
             Input.Reset();
             Time.Reset();
             Random.Reset();
+            Network.Reset();
             Application.loadedLevelName = "";
             QuitRequested = false;
         }
