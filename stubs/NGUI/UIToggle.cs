@@ -12,6 +12,9 @@ public class UIToggle : MonoBehaviour
     public int group;
     private bool mValue;
 
+    /// <summary>The collider that takes the toggle's clicks, or null.</summary>
+    public Collider collider { get { return GetComponent<Collider>(); } }
+
     public bool value
     {
         get { return mValue; }
