@@ -1,0 +1,43 @@
+/*
+ * The pause menu of the scene: it registers itself with the pause menu controller on Start and
+ * starts hidden. It shows the menu of the given type and the quit confirmation when asked.
+ */
+using Svelto.IoC;
+using UnityEngine;
+
+public sealed class PauseMenuWidget : MonoBehaviour
+{
+    internal MenuType menuType;
+    internal bool confirmQuitShown;
+
+    [Inject]
+    internal IPauseMenuController Controller { private get; set; }
+
+    void Start()
+    {
+        Controller.pauseMenu = this;
+        Hide();
+    }
+
+    public void Show(MenuType type)
+    {
+        menuType = type;
+        gameObject.SetActive(true);
+    }
+
+    public void ShowConfirmQuitDialog(bool show)
+    {
+        confirmQuitShown = show;
+    }
+
+    public void Hide()
+    {
+        confirmQuitShown = false;
+        gameObject.SetActive(false);
+    }
+
+    public bool IsActive()
+    {
+        return gameObject.activeSelf;
+    }
+}
