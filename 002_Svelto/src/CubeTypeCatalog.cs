@@ -110,9 +110,9 @@ internal sealed class CubeTypeCatalog : ICubeTypeCatalog
             while (enumerator1.MoveNext())
             {
                 var current1 = enumerator1.Current;
-                data = CubeCatalog.CubeTypeDataOf(current1.nnu);
+                data = CubeCatalog.CubeTypeDataOf(current1.typeId);
                 if (!data.active)
-                    cubeTypeIdList.Add(current1.nnu);
+                    cubeTypeIdList.Add(current1.typeId);
             }
         }
         using (List<CubeTypeID>.Enumerator enumerator2 = cubeTypeIdList.GetEnumerator())

@@ -1,5 +1,4 @@
 using Services;
-using Startup;
 using Svelto.Context;
 using Svelto.IoC;
 using Svelto.ServiceLayer;
@@ -9,7 +8,7 @@ internal sealed class FriendsLeaderboardPresenter : ControllerBase, IWaitForFram
 {
     private FriendsLeaderboardView view;
 
-    private sa leaderboard;
+    private ArrayDataModel leaderboard;
 
     private bool isLoading = false;
 
@@ -22,7 +21,7 @@ internal sealed class FriendsLeaderboardPresenter : ControllerBase, IWaitForFram
         return;
     };
 
-    private System.Action<sa> leaderboardChanged = delegate (sa data)
+    private System.Action<ArrayDataModel> leaderboardChanged = delegate (ArrayDataModel data)
     {
         return;
     };
@@ -124,15 +123,15 @@ internal sealed class FriendsLeaderboardPresenter : ControllerBase, IWaitForFram
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-    public void AddLeaderboardListener(System.Action<sa> listener)
+    public void AddLeaderboardListener(System.Action<ArrayDataModel> listener)
     {
-        this.leaderboardChanged = (System.Action<sa>)System.Delegate.Combine(this.leaderboardChanged, listener);
+        this.leaderboardChanged = (System.Action<ArrayDataModel>)System.Delegate.Combine(this.leaderboardChanged, listener);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-    public void RemoveLeaderboardListener(System.Action<sa> listener)
+    public void RemoveLeaderboardListener(System.Action<ArrayDataModel> listener)
     {
-        this.leaderboardChanged = (System.Action<sa>)System.Delegate.Remove(this.leaderboardChanged, listener);
+        this.leaderboardChanged = (System.Action<ArrayDataModel>)System.Delegate.Remove(this.leaderboardChanged, listener);
     }
 
     public void OnDependenciesInjected()
@@ -169,7 +168,7 @@ internal sealed class FriendsLeaderboardPresenter : ControllerBase, IWaitForFram
         this.view = null;
     }
 
-    public sa GetLeaderboard()
+    public ArrayDataModel GetLeaderboard()
     {
         return this.leaderboard;
     }
@@ -218,12 +217,12 @@ internal sealed class FriendsLeaderboardPresenter : ControllerBase, IWaitForFram
         {
             this.isLoading = true;
             this.view.SetLeaderboardAsLoading();
-            System.Action<sa> onLoaded = delegate (sa data)
+            System.Action<ArrayDataModel> onLoaded = delegate (ArrayDataModel data)
             {
                 this.isLoading = false;
-                if(data.hff == this.currentTier)
+                if(data.tier == this.currentTier)
                 {
-                    this.leaderboard = new sa(data);
+                    this.leaderboard = new ArrayDataModel(data);
                     this.leaderboardChanged(this.leaderboard);
                     if(!this.isSubscribed)
                     {
@@ -278,7 +277,7 @@ internal sealed class FriendsLeaderboardPresenter : ControllerBase, IWaitForFram
     {
         if(!this.view.IsLocked())
         {
-            List<string>.Enumerator enumerator = this.leaderboard.hfh.GetEnumerator();
+            List<string>.Enumerator enumerator = this.leaderboard.names.GetEnumerator();
             try
             {
                 while(enumerator.MoveNext())
