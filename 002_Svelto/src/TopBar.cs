@@ -1,11 +1,26 @@
 /*
- * The top bar widget of the screens: shown or hidden with its object, drawn in a TopBarStyle.
+ * The top bar of the scene: it registers itself with the TopBarScreen on Start and shows the
+ * display style it is given.
  */
+using Svelto.IoC;
 using UnityEngine;
 
-internal sealed class TopBar : MonoBehaviour
+public sealed class TopBar : MonoBehaviour
 {
-    private TopBarStyle displayStyle;
+    internal TopBarStyle displayStyle;
+
+    [Inject]
+    internal TopBarScreen Screen { private get; set; }
+
+    void Start()
+    {
+        Screen.TopBarWidget = this;
+    }
+
+    public void SetDisplayStyle(TopBarStyle style)
+    {
+        displayStyle = style;
+    }
 
     public void Show()
     {
@@ -20,10 +35,5 @@ internal sealed class TopBar : MonoBehaviour
     public bool IsActive()
     {
         return gameObject.activeSelf;
-    }
-
-    public void SetDisplayStyle(TopBarStyle style)
-    {
-        displayStyle = style;
     }
 }
