@@ -25,9 +25,9 @@ sealed class ConstructEntityCommand : CommandBase, ICommand
 
     public void Execute()
     {
-        IGameObjectHandle handle = ObjectFactory.CreateWithArgs<IGameObjectHandle>(new object[] { _dispatcher, _request.jwq });
+        IGameObjectHandle handle = ObjectFactory.CreateWithArgs<IGameObjectHandle>(new object[] { _dispatcher, _request.Value });
         StringPayload payload = new StringPayload(ConnectionManager.GetInstance().GetUserId());
 
-        MessageSender.__n26fc481657f44ffd48de950e(0, payload.Serialize(), handle);
+        MessageSender.SendOperation(0, payload.Serialize(), handle);
     }
 }

@@ -33,8 +33,8 @@ public class CubeRadarJammer : MonoBehaviour,ControllerBase {
 
 	public void OnDependenciesInjected()
 	{
-		EnemyRadarEventSource.onEnemyFixedInAnyRadar += OnEnemyFixedInAnyRadar;
-		EnemyRadarEventSource.onEnemyReleasedFromAnyRadar += OnEnemyReleasedFromAnyRadar;
+		EnemyRadarEventSource.AddPlayerEnteredRangeListener(OnEnemyFixedInAnyRadar);
+		EnemyRadarEventSource.AddPlayerLeftRangeListener(OnEnemyReleasedFromAnyRadar);
 	}
 
 	void OnEnemyFixedInAnyRadar(int faction, CubeEnemyRadar cubeEnemyRadar){
@@ -95,7 +95,7 @@ public class CubeRadarJammer : MonoBehaviour,ControllerBase {
 		JammerRegistry.RemoveJammer (faction, isEnemyFaction, this);
 
 		// Unsubscribing here stops the bus calling back into a destroyed component.
-		EnemyRadarEventSource.onEnemyFixedInAnyRadar -= OnEnemyFixedInAnyRadar;
-		EnemyRadarEventSource.onEnemyReleasedFromAnyRadar -= OnEnemyReleasedFromAnyRadar;
+		EnemyRadarEventSource.RemovePlayerEnteredRangeListener(OnEnemyFixedInAnyRadar);
+		EnemyRadarEventSource.RemovePlayerLeftRangeListener(OnEnemyReleasedFromAnyRadar);
 	}	
 }

@@ -104,7 +104,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 		this.container.Bind<BlurEffectController>().AsSingle();
 		this.container.Bind<VolumeSettings>().AsSingle();
 		this.container.Bind<AudioSettings>().AsSingle();
-		this.container.Bind<ISpawnLocator>().AsSingle();
+		this.container.Bind<ISpawnLocator>().AsSingle<SpawnLocator>();
 		this.container.Bind<SharedSettingsModel>().AsSingle();
 		this.container.Bind<EventBroadcaster>().AsSingle();
 		this.container.Bind<MinimapController>().AsSingle();

@@ -53,10 +53,10 @@ sealed class MinimapController : ControllerBase
     		PlayerEvents.AddCubeListener(OnPlayerSetup);
         		LocalPlayerEvents.AddMachineDisabledListener(OnPlayerJobRemoved);
 
-    		RadarSource.AddOnNewPlayerEnemyRadarCallback(OnAddNewRadar);
-        		RadarSource.AddOnRemovedPlayerEnemyRadarCallback(OnRemoveRadar);
-        		RadarSource.AddOnEnabledPlayerEnemyRadarCallback(OnEnabledRadar);
-        		RadarSource.AddOnDisabledPlayerEnemyRadarCallback(OnDisabledRadar);
+    		RadarSource.AddRadarRegisteredListener(OnAddNewRadar);
+        		RadarSource.AddRadarStateChangedListener(OnRemoveRadar);
+        		RadarSource.AddPlayerEnteredRangeListener(OnEnabledRadar);
+        		RadarSource.AddPlayerLeftRangeListener(OnDisabledRadar);
 		SpottingEvents.AddSpottedListener((playerID) =>
 		{	
 			if(!PlayerData.IsLocalPlayer(playerID) && _players.ContainsKey(playerID))
@@ -77,10 +77,10 @@ sealed class MinimapController : ControllerBase
 		PlayerEvents.RemoveCubeListener(OnPlayerSetup);
 		LocalPlayerEvents.RemoveMachineDisabledListener(OnPlayerJobRemoved);
 
-        	RadarSource.RemovedOnNewPlayerEnemyRadarCallback(OnAddNewRadar);
-        		RadarSource.RemovedOnRemovedPlayerEnemyRadarCallback(OnRemoveRadar);
-        		RadarSource.RemovedOnEnabledPlayerEnemyRadarCallback(OnEnabledRadar);
-        		RadarSource.RemovedOnDisabledPlayerEnemyRadarCallback(OnDisabledRadar);
+        	RadarSource.RemoveRadarRegisteredListener(OnAddNewRadar);
+        		RadarSource.RemoveRadarStateChangedListener(OnRemoveRadar);
+        		RadarSource.RemovePlayerEnteredRangeListener(OnEnabledRadar);
+        		RadarSource.RemovePlayerLeftRangeListener(OnDisabledRadar);
 	}
 
 	public void SetMinimapView(MinimapView minimap)

@@ -127,7 +127,7 @@ internal sealed class PlayerCleanupCommand : CommandBase, ICommand
 		this.PlayerStore.jhq(id);
 		this.PlayerStore.jhy(id);
 		this.PlayerStore.jgk(id);
-		this.SessionLinks.nmx(id);
+		this.SessionLinks.UnregisterMachine(id);
 		Print.Log(StringDecoder.GetString(-62474393) + id);
 	}
 

@@ -73,8 +73,8 @@ internal sealed class RadarJammerTracker : ControllerBase, Svelto.Context.IWaitF
     public void OnDependenciesInjected()
     {
         ObjectEvents.AddSpawnListener(new Action<GameObject>(OnObjectSpawned));
-        RadarEvents.fus(new Action<int, CubeEnemyRadar>(OnEnemyRadarAdded));
-        RadarEvents.fuu(new Action<int, CubeEnemyRadar>(OnEnemyRadarRemoved));
+        RadarEvents.AddPlayerEnteredRangeListener(new Action<int, CubeEnemyRadar>(OnEnemyRadarAdded));
+        RadarEvents.AddPlayerLeftRangeListener(new Action<int, CubeEnemyRadar>(OnEnemyRadarRemoved));
     }
 
     private void OnEnemyRadarAdded(int id, CubeEnemyRadar radar)
@@ -200,8 +200,8 @@ internal sealed class RadarJammerTracker : ControllerBase, Svelto.Context.IWaitF
         if (this.updateTask != null)
             this.updateTask.Stop();
         this.ObjectEvents.RemoveSpawnListener(new Action<GameObject>(this.OnObjectSpawned));
-        this.RadarEvents.fut(new Action<int, CubeEnemyRadar>(this.OnEnemyRadarAdded));
-        this.RadarEvents.fuv(new Action<int, CubeEnemyRadar>(this.OnEnemyRadarRemoved));
+        this.RadarEvents.RemovePlayerEnteredRangeListener(new Action<int, CubeEnemyRadar>(this.OnEnemyRadarAdded));
+        this.RadarEvents.RemovePlayerLeftRangeListener(new Action<int, CubeEnemyRadar>(this.OnEnemyRadarRemoved));
     }
 
     private sealed class JammerEntry

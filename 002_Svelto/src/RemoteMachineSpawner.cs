@@ -195,7 +195,7 @@ internal class RemoteMachineSpawner
     protected virtual void SpawnMachine(int machineId, int ownerId, Dictionary<uint, int> cubeData, Vector3 position, Quaternion rotation, string machineName, int extra)
     {
         Print.Log(StringDecoder.GetString(-62456855) + (object)machineId);
-        MachineContext context = this.MachineFactory.mbz(machineName);
+        MachineContext context = this.MachineFactory.GetMachine(machineName);
         this.PrepareMachine(machineId, context, cubeData);
         this.ConfigureMachineView(machineId, ownerId, context, machineName, extra);
         context.Root.SetActive(true);
@@ -261,11 +261,11 @@ internal class RemoteMachineSpawner
 
     protected void RegisterMachineUpdater(int machineId, MachineContext context)
     {
-        this.MachineSessions.ieg(machineId, context.Slots);
+        this.MachineSessions.RegisterMachine(machineId, context.Slots);
         RemoteMachineTicker remoteMachineTicker = context.Slots[0].rigidbody.gameObject.AddComponent<RemoteMachineTicker>();
         IMachineUpdater mu = (IMachineUpdater)new LagCompensatedBody(machineId, this.MachineSessions.iei(machineId), context.Slots, context.Raycaster, this.ServerClock, this.Network, context.Parts);
         remoteMachineTicker.updater = mu;
-        this.TickerRegistry.nmw(machineId, mu);
+        this.TickerRegistry.RegisterMachine(machineId, mu);
     }
 
     protected void ConfigureMachineView(int machineId, int ownerId, MachineContext context, string machineName, int extra)

@@ -106,8 +106,8 @@ internal sealed class RemoveCubeCommand : CommandBase, ICommand
         CubeStore.jhm(playerId);
         CubeStore.jhq(playerId);
         CubeStore.jgr(playerId);
-        Inventory.ieh(playerId);
-        CubeNetwork.nmx(playerId);
+        Inventory.RemoveMachine(playerId);
+        CubeNetwork.UnregisterMachine(playerId);
         GameObject gameObject = GameObject.Find("[ActiveRadar]" + playerId);
         if (gameObject != null)
             UnityEngine.Object.Destroy(gameObject);

@@ -6,7 +6,7 @@ internal sealed class ServerTimeClock : IServerTimeClient
 	{
 	}
 
-	public float ServerTime
+	public float time
 	{
 		get
 		{

@@ -33,7 +33,7 @@ internal sealed class ShieldRechargeController {
             electroplate.StopRechargingSound();
         }
         electroplate.OnElectroPlateTick -= OnTick;
-        chargeRegistry.crl(machineId, this);
+        chargeRegistry.UnregisterShield(machineId, this);
         electroplate = null;
         SetShieldStorage(null);
         eventBroadcaster = null;
@@ -66,7 +66,7 @@ internal sealed class ShieldRechargeController {
             eventBroadcaster.RemoveCubeListener(OnCubeEvent);
             electroplate.OnElectroPlateTick += OnTick;
             isRecharging = false;
-            chargeRegistry.crk(id, this);
+            chargeRegistry.RegisterShield(id, this);
         }
     }
     public void ProcessRecharge(Cube cube, CubeDamageSelector.DamageContext damage) {

@@ -35,7 +35,7 @@ internal sealed class ShotEffectsCommand : CommandBase, ICommand
 	{
 		if (WeaponRegistry.jgm(setFireRate.ShotType))
 		{
-			GameObject current_robot = WeaponPrefabs.foz(setFireRate.Coordinates, setFireRate.ShotType);
+			GameObject current_robot = WeaponPrefabs.FindWeaponObject(setFireRate.Coordinates, setFireRate.ShotType);
 			if (!isRemovedObject(current_robot))
 			{
 				BaseWeapon weapon_script = current_robot.GetComponentInChildren<BaseWeapon>();

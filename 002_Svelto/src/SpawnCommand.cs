@@ -22,7 +22,7 @@ sealed class SpawnCommand : CommandBase, ICommand
     {
         try
         {
-            GameObject machine = Spawner.FindMachine(_data.Position, _data.Rank);
+            GameObject machine = Spawner.FindWeaponObject(_data.Position, _data.Rank);
 
             if (!IsMissing(machine))
             {

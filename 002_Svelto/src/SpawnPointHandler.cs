@@ -12,18 +12,16 @@ internal sealed class SpawnPointHandler : IMessageSender
 		set;
 	}
 
-	public UnityNetworkOperationRouterClient OperationRouter
+	public void SetClient(UnityNetworkOperationRouterClient client)
 	{
-		set
-		{
-		}
 	}
 
-	public void HandleSpawnMessage(int type, byte[] message, ICommand commandAfterReceiving)
+	public void SendOperation(int type, byte[] message, ICommand commandAfterReceiving)
 	{
 		if (type == 0)
 		{
 			uint slot = SpawnQueries.FindFreeSlot(matchIndex);
+			SpawnQueries.OccupySlot(slot, matchIndex);
 			SpawningPoint spawnPositionForPlayerInTeam = SpawnQueries.GetSpawnPoint(slot, matchIndex);
 			CommandBase dataCommand = commandAfterReceiving as CommandBase;
 			ByteSerializable data = new PositionRotationMessage(spawnPositionForPlayerInTeam.transform.position, spawnPositionForPlayerInTeam.transform.rotation);
@@ -32,7 +30,7 @@ internal sealed class SpawnPointHandler : IMessageSender
 		commandAfterReceiving.Execute();
 	}
 
-	public void HandleOtherMessage(int type, byte[] message)
+	public void SendRaw(int type, byte[] message)
 	{
 	}
 }

@@ -23,6 +23,19 @@ sealed class SpawnPointRegistry
         _occupiedSlots.Add(team, new HashSet<uint>());
     }
 
+    public void AddSpawnPoint(int team, SpawningPoint point)
+    {
+        if (!_spawnPoints.ContainsKey(team))
+        {
+            RegisterSpawnPoints(team, new SpawningPoint[] { point });
+            return;
+        }
+        SpawningPoint[] points = _spawnPoints[team];
+        System.Array.Resize(ref points, points.Length + 1);
+        points[points.Length - 1] = point;
+        _spawnPoints[team] = points;
+    }
+
     public SpawningPoint GetSpawnPoint(uint slot, int team)
     {
         if (_spawnPoints.ContainsKey(team) && _spawnPoints[team].Length > slot)

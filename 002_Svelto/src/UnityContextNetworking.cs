@@ -25,7 +25,7 @@ public sealed class UnityNetworkOperationRouterClient : MonoBehaviour, Controlle
     /// </summary>
     public void OnDependenciesInjected()
     {
-        RemoteRouter.RegisterClient(this);
+        RemoteRouter.SetClient(this);
     }
 
     public void SendRemoteOperation(int operationID, byte[] data)

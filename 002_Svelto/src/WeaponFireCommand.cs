@@ -26,7 +26,7 @@ internal sealed class WeaponFireCommand : CommandBase, ICommand
         {
             try
             {
-                GameObject go = this.WeaponSpawner.GetWeaponInstance(this.request.Cell, this.request.Index);
+                GameObject go = this.WeaponSpawner.FindWeaponObject(this.request.Cell, this.request.Index);
                 if (!this.IsMissing(go))
                 {
                     BaseWeapon baseWeapon = go.GetComponentInChildren<BaseWeapon>();

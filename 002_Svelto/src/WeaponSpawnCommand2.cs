@@ -41,7 +41,7 @@ internal sealed class WeaponSpawnCommand2 : ICommand, agm
             SpawnRegistry.jfr(playerNumber);
 
             string userId = ConnectionManager.GetInstance().GetUserId();
-            MachineContext machine = PrefabProvider.mbz(userId);
+            MachineContext machine = PrefabProvider.GetMachine(userId);
 
             ViewFactory.boundsObject = machine.Root;
             GameObject crosshair = TransformUtility.cyq(ViewFactory.root);

@@ -1,0 +1,6 @@
+/*
+ * The battle's state, bound as one instance by the battle root; nothing reads it yet.
+ */
+internal sealed class BattleStateModel
+{
+}

@@ -1,0 +1,6 @@
+/*
+ * The robots' machine state, bound as one instance by the battle root; nothing reads it yet.
+ */
+internal sealed class MachineStateModel
+{
+}

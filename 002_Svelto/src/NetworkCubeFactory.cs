@@ -1,0 +1,6 @@
+/*
+ * The battle root's INetworkCubeFactory; nothing calls it yet.
+ */
+internal sealed class NetworkCubeFactory : INetworkCubeFactory
+{
+}
