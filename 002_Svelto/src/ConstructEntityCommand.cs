@@ -25,7 +25,7 @@ sealed class ConstructEntityCommand : CommandBase, ICommand
 
     public void Execute()
     {
-        IGameObjectHandle handle = ObjectFactory.CreateWithArgs<IGameObjectHandle>(new object[] { _dispatcher, _request.Value });
+        SpawnMachineCommand handle = ObjectFactory.CreateWithArgs<SpawnMachineCommand>(new object[] { _dispatcher, _request.Value });
         StringPayload payload = new StringPayload(ConnectionManager.GetInstance().GetUserId());
 
         MessageSender.SendOperation(0, payload.Serialize(), handle);

@@ -27,7 +27,7 @@ internal sealed class NetworkBootstrapper : INetworkInitialisation {
         container.Inject(networkEventDispatcher);
         eventBroker = container.Build<EventDispatcher2>() as NetworkEventBroker;
         eventBroker.EventDispatcher = networkEventDispatcher;
-        connectionClient = new uq(localEventDispatcher, networkEventDispatcher);
+        connectionClient = new LocalNetworkConnection(localEventDispatcher, networkEventDispatcher);
     }
     private void BindServices() {
         container.Bind<IMessageSender>().AsSingle<SpawnPointHandler>();
@@ -40,7 +40,6 @@ internal sealed class NetworkBootstrapper : INetworkInitialisation {
         networkEventDispatcher.SendCommandOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
     }
     private void RegisterLocalEvents(EventDispatcher dispatcher) {
-        dispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<ir>());
         dispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
     }
 }

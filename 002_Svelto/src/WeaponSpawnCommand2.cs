@@ -1,7 +1,7 @@
 using Svelto.IoC;
 using UnityEngine;
 
-internal sealed class WeaponSpawnCommand2 : ICommand, agm
+internal sealed class WeaponSpawnCommand2 : CommandBase
     {
         private PlayerSnapshot _playerShootingStateParameters;
 
@@ -29,9 +29,9 @@ internal sealed class WeaponSpawnCommand2 : ICommand, agm
 		[Inject]
 		public CubeSpawner CooldownBinder { private get; set; }
 
-		public ICommand SetData(params object[] args)
+		public ICommand Chain<T>(T value)
         {
-            _playerShootingStateParameters = args[0] as PlayerSnapshot;
+            _playerShootingStateParameters = value as PlayerSnapshot;
             return this;
         }
 

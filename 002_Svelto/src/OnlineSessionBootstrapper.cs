@@ -1,0 +1,31 @@
+/*
+ * Starts an online battle session, as NetworkBootstrapper does offline: the player's spawn is
+ * built when the game server puts the player in the room, shots from the server are applied,
+ * and Start connects through Unity networking. No server address is held anywhere, so it
+ * connects as the offline start does.
+ */
+using Svelto.Context;
+using Svelto.IoC;
+
+internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
+{
+    private IContainer container;
+    private INetworkConnectionClient connectionClient;
+
+    public OnlineSessionBootstrapper(IContainer iocContainer, MonoBehaviourFactory factory)
+    {
+        container = iocContainer;
+        EventDispatcher localEventDispatcher = new EventRegistry();
+        CommandFactory commandFactory = container.Build<CommandFactory>();
+        EventDispatcher2 dispatcher = container.Build<EventDispatcher2>();
+        dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher));
+        dispatcher.HandleOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
+        localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
+        connectionClient = new UnityNetworkConnection(localEventDispatcher);
+    }
+
+    public void Start()
+    {
+        connectionClient.Connect(string.Empty, 0);
+    }
+}
