@@ -1,6 +1,6 @@
 /*
- * Service request given an IdMap, answered with a uint. Served by ZeroCostRequest
- * (RelationRegistry).
+ * Service request given an IdMap, answered with a uint. Served offline by ZeroCostRequest
+ * (ServiceRelations).
  */
 using Svelto.ServiceLayer;
 

@@ -4,7 +4,7 @@ internal sealed class ServiceRelations : RelationRegistry
 {
 	public ServiceRelations()
 	{
-		this.AddRelation<IIdMapRequest, IdMapRequest, IdMap>();
+		this.AddRelation<IIdMapRequest, ZeroCostRequest, IdMap>();
 		this.AddRelation<IBonusRequest, BonusRequest>();
 		this.AddRelation<IFloatValueRequest, FloatValueRequest, float>();
 		this.AddRelation<IDataExchangeRequest, DataExchangeRequest, DataExchangePayload>();

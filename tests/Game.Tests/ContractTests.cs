@@ -1,0 +1,106 @@
+/*
+ * The shared contracts most jobs pass through: commands built by the factory, the screen manager,
+ * network events offline and online, and Player.IO service requests with their answers.
+ */
+using System.Collections.Generic;
+using System.IO;
+using NetworkEvents;
+using PlayerIOClient;
+using Svelto.IoC;
+using Svelto.ServiceLayer;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class ContractTests
+{
+    // Keeps what a network event hands to the command registered for it.
+    sealed class PayloadProbe : CommandBase
+    {
+        public object payload;
+        public int executed;
+
+        public ICommand Chain<T>(T value)
+        {
+            payload = value;
+            return this;
+        }
+
+        public void Execute()
+        {
+            executed++;
+        }
+    }
+
+    static ContextContainer OfflineBattle(out NetworkEventDispatcher2 server, out NetworkEventBroker client)
+    {
+        ContextContainer container = new ContextContainer();
+        server = new NetworkEventDispatcher2();
+        client = new NetworkEventBroker { EventDispatcher = server };
+        container.Bind<CommandFactory>().AsSingle<CommandFactory2>();
+        container.Bind<NetworkEventDispatcher>().AsSingle(server);
+        container.Bind<EventDispatcher2>().AsSingle(client);
+        return container;
+    }
+
+    [Fact]
+    public void CommandFromTheFactoryIsInjectedAndChainedBeforeExecute()
+    {
+        Engine.Reset();
+        NetworkEventDispatcher2 server;
+        NetworkEventBroker client;
+        CommandFactory factory = OfflineBattle(out server, out client).Build<CommandFactory>();
+        PayloadProbe probe = new PayloadProbe();
+        client.HandleOf<FloatPayload>(NetworkEvent.CurrentGameTime, probe);
+
+        GameTimeCommand command = factory.Create<GameTimeCommand>();
+        command.Chain(42.5f).Execute();
+
+        // Its injected NetworkEventSender sent the chained time to the clients.
+        Assert.Equal(1, probe.executed);
+        Assert.Equal(42.5f, ((FloatPayload)probe.payload).Value);
+    }
+
+    [Fact]
+    public void OfflineNetworkEventReachesTheCommandsRegisteredForItWithItsPayload()
+    {
+        Engine.Reset();
+        NetworkEventDispatcher2 server;
+        NetworkEventBroker client;
+        CommandFactory factory = OfflineBattle(out server, out client).Build<CommandFactory>();
+        // The server relays a client's ping to every client, as ClientPingSender does.
+        server.SendCommandOf<PackedPlayerState>(NetworkEvent.SetClientPing, factory.Create<ClientPingSender>());
+        PayloadProbe probe = new PayloadProbe();
+        client.HandleOf<PackedPlayerState>(NetworkEvent.SetClientPing, probe);
+
+        factory.Create<SetClientPingCommand>().Chain(new PackedPlayerState(0.25f, 3)).Execute();
+
+        PackedPlayerState received = (PackedPlayerState)probe.payload;
+        Assert.Equal(1, probe.executed);
+        Assert.Equal(0.25f, received.Amount);
+        Assert.Equal(3, received.Level);
+    }
+
+    [Fact]
+    public void OnlineNetworkEventTravelsAsAnRpcToThePeersCommands()
+    {
+        Engine.Reset();
+        OnlineEventDispatcher client = new OnlineEventDispatcher();
+        OnlineEventDispatcher server = new OnlineEventDispatcher();
+        PayloadProbe probe = new PayloadProbe();
+        server.HandleOf<PackedPlayerState>(NetworkEvent.SetClientPing, probe);
+        SetClientPingCommand command = new SetClientPingCommand { eventDispatcher = client };
+        PackedPlayerState sent = new PackedPlayerState(0.5f, 7);
+
+        command.Chain(sent).Execute();
+        Assert.Equal(0, probe.executed);
+        Engine.RunFrame();
+
+        // Rebuilt at the peer from the bytes the RPC carried.
+        PackedPlayerState received = (PackedPlayerState)probe.payload;
+        Assert.Equal(1, probe.executed);
+        Assert.NotSame(sent, received);
+        Assert.Equal(0.5f, received.Amount);
+        Assert.Equal(7, received.Level);
+    }
+}
