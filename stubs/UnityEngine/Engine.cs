@@ -33,6 +33,9 @@ namespace UnityEngine
         // Raised at each fixed step after the FixedUpdate calls (the physics step).
         public static event Action FixedStepped;
 
+        // Raised when a level has been loaded (Application.LoadLevelAsync), with its name.
+        public static event Action<string> LevelLoaded;
+
         // Set by Application.Quit; the host ends its loop.
         public static bool QuitRequested { get; internal set; }
 
@@ -89,7 +92,18 @@ namespace UnityEngine
             Input.Reset();
             Time.Reset();
             Random.Reset();
+            Network.Reset();
+            Application.loadedLevelName = "";
             QuitRequested = false;
+        }
+
+        internal static void LoadLevel(string levelName)
+        {
+            foreach (GameObject go in sceneObjects.ToArray())
+                if (!go.destroyed && go.transform.parentField == null && !go.dontDestroyOnLoad) DestroyNow(go);
+            Application.loadedLevelName = levelName;
+            Action<string> loaded = LevelLoaded;
+            if (loaded != null) Guard(() => loaded(levelName));
         }
 
         static void Guard(Action action)
@@ -178,13 +192,13 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     Debug.LogException(e);
-                    c.done = true;
+                    Finish(c);
                     return;
                 }
                 if (!moved)
                 {
                     c.stack.Pop();
-                    if (c.stack.Count == 0) c.done = true;
+                    if (c.stack.Count == 0) Finish(c);
                     continue;
                 }
                 object current = top.Current;
@@ -203,6 +217,14 @@ namespace UnityEngine
             }
         }
 
+        // Ends a coroutine; those that yielded it go on at once.
+        static void Finish(Coroutine c)
+        {
+            c.done = true;
+            foreach (Coroutine waiting in coroutines.ToArray())
+                if (!waiting.done && waiting.waitingOn == (object)c && !waiting.owner.destroyed && waiting.owner.gameObject.activeInHierarchy) Step(waiting);
+        }
+
         // Resumes the coroutines that wait on the given kind of instruction (null: everything else).
         static void RunCoroutines(Type kind)
         {
@@ -217,7 +239,7 @@ namespace UnityEngine
                 }
                 if (waitingOn is WaitForFixedUpdate || waitingOn is WaitForEndOfFrame) continue;
                 if (c.lastStepFrame == Time.frameCount) continue;
-                if (waitingOn is WaitForSeconds && Time.timeD < c.resumeTime) continue;
+                if (waitingOn is WaitForSeconds && Time.timeD + 1E-6 < c.resumeTime) continue;
                 Coroutine other = waitingOn as Coroutine;
                 if (other != null && !other.done) continue;
                 IYieldWait custom = waitingOn as IYieldWait;

@@ -1,6 +1,6 @@
 /*
  * Stands in for UnityEngine.Screen, UnityEngine.Resolution and UnityEngine.Cursor: a screen of a
- * set size that shows nothing; the cursor's settings are only kept.
+ * set size that shows nothing, and a cursor that is not drawn.
  */
 namespace UnityEngine
 {
@@ -15,8 +15,6 @@ namespace UnityEngine
         public static int width { get; private set; } = 1280;
 
         public static int height { get; private set; } = 720;
-
-        public static bool fullScreen { get; set; }
 
         public static bool lockCursor { get; set; }
 
@@ -39,7 +37,11 @@ namespace UnityEngine
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
+    }
+
+    public static class Cursor
+    {
+        public static void SetCursor(Texture texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 }
