@@ -24,10 +24,11 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
+        const float NearClipPlane = 0.3f;
+
         public Camera()
         {
             fieldOfView = 60f;
-            nearClipPlane = 0.3f;
             farClipPlane = 1000f;
             layerCullDistances = new float[32];
             renderingPath = RenderingPath.UsePlayerSettings;
@@ -67,8 +68,6 @@ namespace UnityEngine
 
         public float fieldOfView { get; set; }
 
-        public float nearClipPlane { get; set; }
-
         public float farClipPlane { get; set; }
 
         public bool isOrthoGraphic { get { return false; } }
@@ -87,7 +86,7 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position)
         {
             Vector3 direction = transform.rotation * ViewDirection(position);
-            return new Ray(transform.position + direction * nearClipPlane, direction.normalized);
+            return new Ray(transform.position + direction * NearClipPlane, direction.normalized);
         }
 
         /// <summary>

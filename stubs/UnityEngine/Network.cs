@@ -78,15 +78,12 @@ namespace UnityEngine
 
     public struct NetworkMessageInfo
     {
-        internal NetworkMessageInfo(NetworkPlayer sender, NetworkView networkView)
+        internal NetworkMessageInfo(NetworkPlayer sender)
         {
             this.sender = sender;
-            this.networkView = networkView;
         }
 
         public NetworkPlayer sender { get; private set; }
-
-        public NetworkView networkView { get; private set; }
     }
 
     public class HostData

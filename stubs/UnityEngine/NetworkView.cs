@@ -57,7 +57,7 @@ namespace UnityEngine
                     targets.Add(this);
 
                 foreach (NetworkView view in targets)
-                    if (!view.Invoke(name, args, new NetworkMessageInfo(sender, this)))
+                    if (!view.Invoke(name, args, new NetworkMessageInfo(sender)))
                         Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to '" + view.gameObject.name + "'");
             });
         }

@@ -25,7 +25,7 @@ namespace UnityEngine
             _properties = new Dictionary<string, object>(source._properties);
         }
 
-        public Shader shader { get; set; }
+        public Shader shader { get; private set; }
 
         public bool HasProperty(string propertyName)
         {

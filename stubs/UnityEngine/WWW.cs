@@ -10,10 +10,7 @@ namespace UnityEngine
     {
         public WWW(string url)
         {
-            this.url = url;
         }
-
-        public string url { get; private set; }
 
         public string error { get { return null; } }
 
