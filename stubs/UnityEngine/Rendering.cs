@@ -101,9 +101,10 @@ namespace UnityEngine
             {
                 if (!_ownCopies)
                 {
-                    for (int i = 0; i < _materials.Length; i++)
-                        if (_materials[i] != null)
-                            _materials[i] = new Material(_materials[i]);
+                    Material[] copies = new Material[_materials.Length];
+                    for (int i = 0; i < copies.Length; i++)
+                        copies[i] = _materials[i] == null ? null : new Material(_materials[i]);
+                    _materials = copies;
                     _ownCopies = true;
                 }
                 return (Material[])_materials.Clone();
