@@ -26,7 +26,8 @@ namespace Holoville.HOTween
 
         internal void GoTo(float time)
         {
-            elapsed = time < Duration ? time : Duration;
+            // Frame times summed in float fall a hair short of the duration; that counts as the end.
+            elapsed = time < Duration - 1e-5f ? time : Duration;
             Apply(elapsed);
             if (elapsed >= Duration && !isComplete)
             {
