@@ -23,6 +23,7 @@ public static class Program
             string error = Feed(line);
             if (error != null) Console.WriteLine(error);
         }
+        Engine.Shutdown();
         return 0;
     }
 

@@ -76,6 +76,13 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
+        // Sends OnApplicationQuit to the behaviours of the active objects, as Unity does before it ends.
+        public static void Shutdown()
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (!mb.destroyed && mb.gameObject.activeInHierarchy) Messages.Call(mb, "OnApplicationQuit");
+        }
+
         // Destroys every object and clears the queues, the input and the time (a fresh start).
         public static void Reset()
         {

@@ -88,7 +88,12 @@ namespace UnityEngine
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null) return (Object)original.MemberwiseClone();
+            if (source == null)
+            {
+                Object clone = (Object)original.MemberwiseClone();
+                clone.instanceId = ++lastInstanceId;
+                return clone;
+            }
             Dictionary<Object, Object> copies = new Dictionary<Object, Object>();
             GameObject copy = CloneTree(source, null, copies);
             copy.name = source.name + "(Clone)";
