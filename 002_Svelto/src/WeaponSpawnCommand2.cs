@@ -49,12 +49,12 @@ internal sealed class WeaponSpawnCommand2 : ICommand, agm
             int machineIndex = GetCurrentMachineIndex();
 
             machine.Root.SetActive(true);
-            machine.Slots[0].eci.position = _playerShootingStateParameters.Position;
-            machine.Slots[0].eci.rotation = _playerShootingStateParameters.Rotation;
+            machine.Slots[0].rigidbody.position = _playerShootingStateParameters.Position;
+            machine.Slots[0].rigidbody.rotation = _playerShootingStateParameters.Rotation;
 
             WeaponRaycast weaponRaycast = crosshair.GetComponent<WeaponRaycast>();
 
-            SpawnRegistry.jgu(playerNumber, machine.Slots);
+            SpawnRegistry.SetParts(playerNumber, machine.Slots);
             SpawnRegistry.jhe(playerNumber, weaponRaycast);
             SpawnRegistry.jgg(playerNumber, machine.Controller);
             SpawnRegistry.jgi(playerNumber, machine.Model);
@@ -63,20 +63,20 @@ internal sealed class WeaponSpawnCommand2 : ICommand, agm
             SpawnRegistry.jga(playerNumber, userId);
             SpawnRegistry.jhl(playerNumber, _playerShootingStateParameters.Sequence);
             SpawnRegistry.jhp(playerNumber, machineIndex);
-            SpawnRegistry.jgq(playerNumber, machine.Setup);
+            SpawnRegistry.SetChunkStorage(playerNumber, machine.Setup);
             SpawnRegistry.jgj(playerNumber);
 
             MachineFactory2.ApplyTeamColors(false, machine.Root);
             StatsBinder.RaiseCubeEvent(playerNumber, ConnectionManager.GetInstance().GetUserId(), machine);
             SkinBinder.SubscribeRoomEvents(machineIndex);
-            TransformBinder.SubmitSettings(GameSettings.iae(), GameSettings.iaf());
+            TransformBinder.SubmitSettings(GameSettings.IsMultiplayer(), GameSettings.iaf());
 
             BaseWeapon[] weapons = crosshair.GetComponentsInChildren<BaseWeapon>();
             WeaponCollection.UpdateWeapons(weapons);
 
-            int weaponCount = machine.Model.rgv().eag();
-            Analytics.TrackCountByOutcome(weaponCount, GameSettings.iae());
-            Analytics.TrackFlag(GameSettings.iae());
+            int weaponCount = machine.Model.GetCubeMap().GetCubeCount();
+            Analytics.TrackCountByOutcome(weaponCount, GameSettings.IsMultiplayer());
+            Analytics.TrackFlag(GameSettings.IsMultiplayer());
 
             CooldownBinder.NotifyIndex(playerNumber);
         }
