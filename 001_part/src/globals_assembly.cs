@@ -9,7 +9,7 @@ public partial class CursorInit : MonoBehaviour
 		this.hotSpot = Vector2.zero;
 	}
 
-	public void OnStart ()
+	public void Start ()
 	{
 		Cursor.SetCursor (this.cursorTexture, this.hotSpot, this.cursorMode);
 	}

@@ -90,7 +90,7 @@ internal static class AnalyticsLogger
     {
         if (!AnalyticsLogger.isUserSet)
             return;
-        GA.API.Design.NewEvent(StringDecoder.GetString(-62492668));
+        GA.API.Design.NewEvent(StringDecoder.GetString(-62492668), (float) value);
     }
 
     public static void LogNamedResourceEvent(string resource, uint amount, string name)

@@ -204,8 +204,8 @@ public sealed partial class CollisionAudio : MonoBehaviour
 			Fabric.EventManager.Instance.PostEvent(collisionEvent,Fabric.EventAction.PlaySound,null,gameObject);
 		}
 
-		// Only a time based update sets the magnitude.
-		if(iteration == CollisionAudioMode.FromTime)
+		// Only the physics-step update sets the magnitude, from the body's speed.
+		if(iteration == CollisionAudioMode.StandardUpdate)
 		{
 			Fabric.EventManager.Instance.SetParameter(collisionEvent, "CollisionMagnitude", magnitude, gameObject);
 		}
@@ -255,8 +255,8 @@ public sealed partial class CollisionAudio : MonoBehaviour
 			fadeOutCollisionTrack("Play_SFX_Gameplay_CubeSlide_Loop");
 		}
 
-		// The StandardUpdate calls are what start loops whose delay has passed; loopCollisionEvent
-		// sets CollisionMagnitude only in FromTime mode.
+		// The StandardUpdate calls are what start loops whose delay has passed and set their
+		// CollisionMagnitude from the body's speed.
 		UpdateStandardSources();
 	}
 

@@ -1,8 +1,8 @@
 /// <summary>
-/// Two console kinds: Depot is 0 and TechTree is 1.
+/// Two console kinds: ResourceDepot is 0 and TechTree is 1.
 /// </summary>
 public enum ConsoleType
 {
-    Depot,
+    ResourceDepot,
     TechTree
 }

@@ -1,6 +1,6 @@
 /*
  * Locks the cursor again when the application regains focus, unless an injected cursor mode exists
- * and is set to something other than Locked.
+ * and is set to something other than Lock.
  */
 using UnityEngine;
 using System.Collections;
@@ -20,7 +20,7 @@ sealed public class ForceCursorLock : MonoBehaviour
 	void OnApplicationFocus(bool state)
 	{
 		// With no injected cursor mode, focus always triggers the lock.
-		if(state == true && (cursorMode == null || cursorMode.currentMode == CursorMode.Locked))
+		if(state == true && (cursorMode == null || cursorMode.currentMode == Mode.Lock))
 		{
 			StartCoroutine(TryToFindCursorAndLockIt());
 		}

@@ -13,31 +13,31 @@ sealed class InputRouter : Framework.ES.IComponent, IInputPlugin
     public void RegisterComponent(IInputComponent component)
     {
         if (component is ToggleInputComponent)
-            _nitroed += (component as ToggleInputComponent).OnNitro;
+            _nitroed += (component as ToggleInputComponent).SetEnabled;
 
         if (component is ActionInputComponent)
-            _launchSetPiecePressed += (component as ActionInputComponent).OnFire;
+            _launchSetPiecePressed += (component as ActionInputComponent).Confirm;
 
         if (component is SecondaryInputComponent)
-            _resetMovementPressed += (component as SecondaryInputComponent).OnResetMovement;
+            _resetMovementPressed += (component as SecondaryInputComponent).Trigger;
 
         if (component is TertiaryInputComponent)
-            _launchSetPieceReleased += (component as TertiaryInputComponent).OnFire;
+            _launchSetPieceReleased += (component as TertiaryInputComponent).Activate;
     }
 
     public void UnregisterComponent(IInputComponent component)
     {
         if (component is ToggleInputComponent)
-            _nitroed -= (component as ToggleInputComponent).OnNitro;
+            _nitroed -= (component as ToggleInputComponent).SetEnabled;
 
         if (component is ActionInputComponent)
-            _launchSetPiecePressed -= (component as ActionInputComponent).OnFire;
+            _launchSetPiecePressed -= (component as ActionInputComponent).Confirm;
 
         if (component is SecondaryInputComponent)
-            _resetMovementPressed -= (component as SecondaryInputComponent).OnResetMovement;
+            _resetMovementPressed -= (component as SecondaryInputComponent).Trigger;
 
         if (component is TertiaryInputComponent)
-            _launchSetPieceReleased -= (component as TertiaryInputComponent).OnFire;
+            _launchSetPieceReleased -= (component as TertiaryInputComponent).Activate;
     }
 
     public void Execute()

@@ -39,17 +39,17 @@ internal sealed class KeyInputPlugin : Framework.ES.IComponent, IInputPlugin
 
     public void RegisterComponent(IInputComponent component)
     {
-        if(component is aef)
+        if(component is IKeyStateInput)
         {
-            this.keysPressed += new Action<Dictionary<KeyCode, bool>>((component as aef).__na099253485356ac6169f5e7b);
+            this.keysPressed += new Action<Dictionary<KeyCode, bool>>((component as IKeyStateInput).UpdateKeyStates);
         }
     }
 
     public void UnregisterComponent(IInputComponent component)
     {
-        if(component is aef)
+        if(component is IKeyStateInput)
         {
-            this.keysPressed -= new Action<Dictionary<KeyCode, bool>>((component as aef).__na099253485356ac6169f5e7b);
+            this.keysPressed -= new Action<Dictionary<KeyCode, bool>>((component as IKeyStateInput).UpdateKeyStates);
         }
     }
 

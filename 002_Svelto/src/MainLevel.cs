@@ -208,7 +208,8 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 			new CharacterInputPlugin(cursorMode),
 			new MouseInputPlugin(),
 			new InputRouter(),
-			new EditingInputPlugin()
+			new EditingInputPlugin(),
+			new KeyInputPlugin()
 		}));
 		this.AddEngine(new SeatPromptEngine(this._gameObjectFactory, autoRepairModel));
 		this.AddEngine(new WorldSwitchingEngine(this.container.Build<GameSettings>()));
@@ -220,6 +221,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.AddTickable(this.container.Build<ConfirmationPrompt>());
 		this.AddTickable(this.container.Build<MusicService>());
 		this.AddTickable(this.container.Build<GameStateService>());
+		this.AddTickable(this.container.Build<GarageResetTrigger>());
 		RobosimulationSystem robosimulationSystem = new RobosimulationSystem(guiScreenManager);
 		this.AddComponent(this.container.Build<PlayerCube>());
 		this.AddComponent(robosimulationSystem);

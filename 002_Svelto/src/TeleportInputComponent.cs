@@ -13,7 +13,7 @@ internal sealed class TeleportInputComponent : ToggleInputComponent, IComponent,
         _teleportCooldown = teleportCooldown;
     }
 
-    public void SetTeleportHeld(bool held)
+    public void SetEnabled(bool held)
     {
         if (held)
         {
