@@ -47,8 +47,8 @@ internal sealed class AudioEventQueue : ControllerBase
                     float frequency  = _filterDefaultFrequency + weight * _distantPitchIncrease;
                     float pitch      = _defaultPitch           + weight * _pitchIncrease;
 
-                    EventManager.Instance.PostEvent(_filterSummary.switchEventId, EventAction.SetPitch,  frequency, null);
-                    EventManager.Instance.PostEvent(_filterSummary.switchEventId, EventAction.SetVolume, pitch,     null);
+                    EventManager.Instance.PostEvent(_filterSummary.switchEventId, EventAction.SetPitch,  pitch,     null);
+                    EventManager.Instance.PostEvent(_filterSummary.switchEventId, EventAction.SetVolume, frequency, null);
                 }
                 else if (_filterSummary.isInitialized)
                 {

@@ -26,13 +26,21 @@ public class AudioFabricEvent
         "FlagReturned",                       // FLAG_RETURNED,
         "FlagReturnStart",                    // FLAG_RETURN_START,
         "FlagReturnStop",                     // FLAG_RETURN_STOP
+        "UIButtonSelect",                     // UIButtonSelect
+        "UIButtonError",                      // UIButtonError
+        "UIMenuOpen",                         // UIMenuOpen
+        "UIMenuClosed",                       // UIMenuClosed
+        "ImmobilisedWarning",                 // ImmobilisedWarning
+        "ImmobilisedRecharging",              // ImmobilisedRecharging
+        "LowShields",                         // LowShields
+        "LowShieldsFeedback",                 // LowShieldsFeedback
         ""
 
     };
 
     /// <summary>
-    /// Depends on the enum order matching the array, so enum value 3 returns "NoAmmo". A value
-    /// below zero or past the end throws IndexOutOfRangeException.
+    /// Depends on the enum values matching the array, so UIButtonSelect (19) returns
+    /// "UIButtonSelect". A value below zero or past the end throws IndexOutOfRangeException.
     /// </summary>
     public static string Name(AudioFabricGameEvents eventEnum)
     {

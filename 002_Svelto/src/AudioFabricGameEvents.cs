@@ -1,10 +1,10 @@
 /*
  * The interface and warning sounds the code posts through AudioFabricEvent.Name, which reads
- * StringEvents at the value's index: that array names other events, so these post its first names.
+ * StringEvents at the value's index: their names follow the nineteen older events there.
  */
 public enum AudioFabricGameEvents
 {
-    UIButtonSelect,
+    UIButtonSelect = 19,
     UIButtonError,
     UIMenuOpen,
     UIMenuClosed,

@@ -4,6 +4,8 @@ sealed class BlurEffectController
 
     public void SetBlurEnabled(bool enabled)
     {
+        if (blurEffect == null)
+            blurEffect = UnityEngine.Object.FindObjectOfType<InterfaceBlurEffect>();
         if (blurEffect != null)
         {
             blurEffect.EnableEffects(enabled);

@@ -11,7 +11,7 @@ public sealed class DisableOnGUIOpen : MonoBehaviour
 {
 	// ------------------------------------------------- Objects
 
-	ICursorMode _cursorMode;
+	[Inject] ICursorMode _cursorMode;
 
 	// ==================================================================
 	// Methods
