@@ -54,7 +54,7 @@ internal sealed class CubeMoveController : ControllerBase
 
         for (int i = 0; i < newCubeLocations.Count; i++)
         {
-            newCubeLocations[i].Position = newCubeLocations[i].Position + dirtyBits;
+            newCubeLocations[i].Position = (Byte3)(newCubeLocations[i].Position + dirtyBits);
             objectsBeingRecycled[i].transform.position += CubeGeometry.IntToScaledVector(dirtyBits);
             GridService.PlaceBlock(newCubeLocations[i].Position, newCubeLocations[i], objectsBeingRecycled[i]);
         }

@@ -90,17 +90,17 @@ internal sealed class WeaponCategoryTracker : IWaitForFrameworkInitialization
 	}
 	private void OnBlockAdded(Byte3 blockCoord, Cell activeCubeTypeData)
 	{
-		if (activeCubeTypeData.GetTypeState().GetCubeTypeData().category == CubeCategory.Hardware)
+		if (activeCubeTypeData.GetCube().GetData().category == CubeCategory.Hardware)
 		{
-			WeaponCategory weaponCategory = this._cubeCategoryCache[activeCubeTypeData.GetTypeState().GetCubeTypeData().cubeType];
+			WeaponCategory weaponCategory = this._cubeCategoryCache[activeCubeTypeData.GetCube().GetData().cubeType];
 			this._equippedWeaponCategoriCount[weaponCategory]++;
 		}
 	}
 	private void OnBlockRemoved(Byte3 blockCoord, Cell activeCubeTypeData)
 	{
-		if (activeCubeTypeData.GetTypeState().GetCubeTypeData().category == CubeCategory.Hardware)
+		if (activeCubeTypeData.GetCube().GetData().category == CubeCategory.Hardware)
 		{
-			WeaponCategory weaponCategory = this._cubeCategoryCache[activeCubeTypeData.GetTypeState().GetCubeTypeData().cubeType];
+			WeaponCategory weaponCategory = this._cubeCategoryCache[activeCubeTypeData.GetCube().GetData().cubeType];
 			this._equippedWeaponCategoriCount[weaponCategory]--;
 		}
 	}
