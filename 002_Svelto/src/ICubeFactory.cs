@@ -1,5 +1,5 @@
 /*
- * What every cube factory is: the editor's and the simulation's factories build on it.
+ * A factory of cube objects by cube type; the garage and simulation factories extend it.
  */
 public interface ICubeFactory
 {
