@@ -748,13 +748,13 @@ internal abstract class WeaponBase
 		Cube currentCube = SelectedCube;
 		int passToChasis = 0;
 
-		if (SelectedCube.GetNumberOfHitsTotalAvailable () <= 0) {
+		if (SelectedCube.GetTag () <= 0) {
 			passToChasis = Mathf.RoundToInt(Stats.DamageRatioPassedToChasis * damage);
 		}
 
 		int damageForTheWepaon = damage - passToChasis;
 
-		if (BallisticRulebook.IsDrivingSeat(SelectedCube.GetCubeType ().cubeType)) {
+		if (BallisticRulebook.IsDrivingSeat(SelectedCube.GetData ().cubeType)) {
 			Cube muzzleMunitionCube = BallisticRulebook.PickRandomCube (inventoryCopy);
 			if (muzzleMunitionCube != null) {
 				currentCube = muzzleMunitionCube;
@@ -837,7 +837,7 @@ internal abstract class WeaponBase
 	private void ProcessCubeAmount(Cube cube, int PlayerId,  int overallDamage, ref int OverallSum, ref Dictionary<Cube, int> dmgPerCube)
 	{
 		bool alreadyEncountered = dmgPerCube.ContainsKey(cube);
-		int currentAmount = alreadyEncountered ? dmgPerCube[cube] : cube.HitPoints + cube.GetNumberOfHitsTotalAvailable();
+		int currentAmount = alreadyEncountered ? dmgPerCube[cube] : cube.Health + cube.GetTag();
 		int low = Mathf.Min(currentAmount, overallDamage - OverallSum);
 		
 		if (low > 0)

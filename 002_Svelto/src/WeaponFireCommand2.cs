@@ -123,9 +123,9 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
         MachineModel model = Targeting.GetMachineModel(playerId);
         foreach (KeyValuePair<Cube, int> pair in bodyData.Counts)
         {
-            if (pair.Key.health <= 0)
+            if (pair.Key.Health <= 0)
             {
-                model.GetCubeMap().GetCubeAt(pair.Key.gridLocation).IsLocked = true;
+                model.GetCubeMap().GetCubeAt(pair.Key.Position).IsLocked = true;
             }
         }
     }

@@ -345,7 +345,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
                 child.localScale = Vector3.one * GetEffectScale(count) * 0.6666f;
 
                 Material material = child.particleSystem.renderer.material;
-                material.SetColor(StringDecoder.GetString(-62500024), cube.color);
+                material.SetColor(StringDecoder.GetString(-62500024), cube.Tint);
 
                 child.particleSystem.Emit(count);
             }
