@@ -60,13 +60,13 @@ sealed class BoundsColliderSpawner
     {
         BoundsNode bounds = cubeBounds.GetParent();
 
-        // The zone is merged into its parent node. Rebuild is then called on that node and on each
-        // node returned by successive Clone calls until Clone gives null.
-        bounds = bounds.Merge(cubeBounds);
+        // The zone is detached from its parent node. Recalculate is then called on that node and on
+        // each node above it until GetParent gives null.
+        bounds = bounds.Detach(cubeBounds);
         do
         {
-            bounds.Rebuild();
-            bounds = bounds.Clone();
+            bounds.Recalculate();
+            bounds = bounds.GetParent();
         }
         while (bounds != null);
     }
@@ -125,8 +125,8 @@ sealed class BoundsColliderSpawner
     }
 
     /// <summary>
-    /// Walks the tree without recursion or a stack. It tries the Offset node first, then the
-    /// Normalize node, and otherwise steps on through Clone until that gives null. A node is
+    /// Walks the tree without recursion or a stack. It tries the left node first, then the
+    /// right node, and otherwise steps up through GetParent until that gives null. A node is
     /// entered only while its distance is above trimVariation and it is not empty. A node that
     /// fails either test goes to onLeaf, so a larger trimVariation yields fewer, bigger boxes.
     /// </summary>
@@ -137,28 +137,28 @@ sealed class BoundsColliderSpawner
 
         while (targetBounds != null)
         {
-            if (goRight && targetBounds.Offset() != null
+            if (goRight && targetBounds.GetLeft() != null
                 && targetBounds.GetDistance() > trimVariation
                 && targetBounds.IsEmpty() == false)
-                targetBounds = targetBounds.Offset();
-            else if (targetBounds.Normalize() != null
-                && targetBounds.Normalize() != previousBounds
+                targetBounds = targetBounds.GetLeft();
+            else if (targetBounds.GetRight() != null
+                && targetBounds.GetRight() != previousBounds
                 && targetBounds.GetDistance() > trimVariation
                 && targetBounds.IsEmpty() == false)
             {
-                targetBounds = targetBounds.Normalize();
+                targetBounds = targetBounds.GetRight();
                 goRight = true;
             }
             else
             {
-                // previousBounds remembers the node just left. On coming back, the Normalize
+                // previousBounds remembers the node just left. On coming back, the right
                 // branch already visited is not entered again, and goRight = false stops a second
-                // trip down the Offset side.
+                // trip down the left side.
                 if (targetBounds.GetDistance() <= trimVariation || targetBounds.IsEmpty() == true)
                     onLeaf(targetBounds);
 
                 previousBounds = targetBounds;
-                targetBounds = targetBounds.Clone();
+                targetBounds = targetBounds.GetParent();
                 goRight = false;
             }
         }

@@ -1,22 +1,24 @@
 /*
- * Contract for a weighted node with bounds, distance and capture candidates that can be cloned,
- * copied, offset, normalized, rebuilt and merged.
+ * Contract for a node of a robot's bounds tree: a cube's collider zone as a leaf, or a link group
+ * over two nodes. A node has bounds, the summed volume of the zones under it, a merge cost
+ * (distance), parent and left/right children, the merge candidates that touch it, and can
+ * recalculate itself or detach a child.
  */
 using System.Collections.Generic;
 using UnityEngine;
 
 internal interface BoundsNode {
-    float GetWeight();
+    float GetVolume();
     double GetDistance();
     Bounds GetBounds();
-    BoundsNode Clone();
-    void CopyFrom(BoundsNode other);
+    BoundsNode GetParent();
+    void SetParent(BoundsNode parent);
     bool IsEmpty();
-    bool IsValid();
-    List<CaptureCandidate> GetItems();
-    BoundsNode Offset();
-    BoundsNode Normalize();
-    void ResetBounds();
-    void Rebuild();
-    BoundsNode Merge(BoundsNode other);
+    bool IsSpecial();
+    List<CaptureCandidate> GetCandidates();
+    BoundsNode GetLeft();
+    BoundsNode GetRight();
+    void ClearCandidates();
+    void Recalculate();
+    BoundsNode Detach(BoundsNode child);
 }

@@ -57,7 +57,7 @@ internal sealed class ColliderZone : BoundsNode
         this._volume = value;
     }
 
-    public double GetWeight()
+    public double GetDistance()
     {
         return 1.0;
     }
@@ -67,7 +67,7 @@ internal sealed class ColliderZone : BoundsNode
         return this._bounds;
     }
 
-    public bool IsEnabled()
+    public bool IsEmpty()
     {
         return true;
     }
@@ -132,12 +132,12 @@ internal sealed class ColliderZone : BoundsNode
         this.SetCandidates(null);
     }
 
-    public BoundsNode ResolveParent(BoundsNode node)
+    public BoundsNode Detach(BoundsNode node)
     {
         return this.GetParent();
     }
 
-    public void Reset()
+    public void Recalculate()
     {
     }
 }

@@ -23,7 +23,10 @@ internal sealed class SpatialLinkGroup : BoundsNode
         Build(candidate, onAdded, onRemoved);
     }
 
-    public float Weight()
+    /// <summary>
+    /// The summed volume of the zones under this group; _volume is that of its own bounds.
+    /// </summary>
+    public float GetVolume()
     {
         return _weight;
     }
@@ -33,7 +36,7 @@ internal sealed class SpatialLinkGroup : BoundsNode
         _weight = weight;
     }
 
-    public double Cost()
+    public double GetDistance()
     {
         return _cost;
     }
@@ -43,22 +46,22 @@ internal sealed class SpatialLinkGroup : BoundsNode
         _cost = cost;
     }
 
-    public Bounds __n048c4eca80ddce2815f1991d()
+    public Bounds GetBounds()
     {
         return _bounds;
     }
 
-    public bool IsBlocked()
+    public bool IsEmpty()
     {
         return false;
     }
 
-    public bool IsLocked()
+    public bool IsSpecial()
     {
         return false;
     }
 
-    public BoundsNode Parent()
+    public BoundsNode GetParent()
     {
         return _parent;
     }
@@ -68,7 +71,7 @@ internal sealed class SpatialLinkGroup : BoundsNode
         _parent = parent;
     }
 
-    public List<CaptureCandidate> Children()
+    public List<CaptureCandidate> GetCandidates()
     {
         return _children;
     }
@@ -78,7 +81,7 @@ internal sealed class SpatialLinkGroup : BoundsNode
         _children = children;
     }
 
-    public BoundsNode LeftNode()
+    public BoundsNode GetLeft()
     {
         return _left;
     }
@@ -88,7 +91,7 @@ internal sealed class SpatialLinkGroup : BoundsNode
         _left = node;
     }
 
-    public BoundsNode RightNode()
+    public BoundsNode GetRight()
     {
         return _right;
     }
@@ -100,29 +103,29 @@ internal sealed class SpatialLinkGroup : BoundsNode
 
     public void Recalculate()
     {
-        if (LeftNode() == null && RightNode() == null)
+        if (GetLeft() == null && GetRight() == null)
         {
             throw new Exception(StringDecoder.GetString(-62493060));
         }
 
         SetWeight(0f);
 
-        if (LeftNode() != null)
+        if (GetLeft() != null)
         {
-            SetWeight(Weight() + LeftNode().Weight());
+            SetWeight(GetVolume() + GetLeft().GetVolume());
         }
 
-        if (RightNode() != null)
+        if (GetRight() != null)
         {
-            SetWeight(Weight() + RightNode().Weight());
+            SetWeight(GetVolume() + GetRight().GetVolume());
         }
 
-        SetCost(CaptureCandidate.ComputeScore(_space, Weight(), _volume, LeftNode(), RightNode()) * 4d);
+        SetCost(CaptureCandidate.ComputeScore(_space, GetVolume(), _volume, GetLeft(), GetRight()) * 4d);
     }
 
     private void AdoptChildren(CaptureCandidate exclude, Action<CaptureCandidate> onRemoved, BoundsNode node)
     {
-        List<CaptureCandidate> children = node.Children();
+        List<CaptureCandidate> children = node.GetCandidates();
 
         for (int i = 0; i < children.Count; i++)
         {
@@ -159,7 +162,7 @@ internal sealed class SpatialLinkGroup : BoundsNode
 
         SetLeft(first);
         SetRight(second);
-        SetWeight(first.Weight() + second.Weight());
+        SetWeight(first.GetVolume() + second.GetVolume());
 
         _volume = _bounds.size.x * _bounds.size.y * _bounds.size.z;
 
@@ -171,33 +174,33 @@ internal sealed class SpatialLinkGroup : BoundsNode
 
         RemoveDuplicates();
 
-        for (int i = 0; i < Children().Count; i++)
+        for (int i = 0; i < GetCandidates().Count; i++)
         {
-            onAdded(Children()[i]);
+            onAdded(GetCandidates()[i]);
         }
 
-        first.ClearChildren();
-        second.ClearChildren();
+        first.ClearCandidates();
+        second.ClearCandidates();
     }
 
     private void RemoveDuplicates()
     {
-        for (int i = 0; i < Children().Count; i++)
+        for (int i = 0; i < GetCandidates().Count; i++)
         {
-            CaptureCandidate current = Children()[i];
+            CaptureCandidate current = GetCandidates()[i];
 
-            for (int j = i + 1; j < Children().Count; j++)
+            for (int j = i + 1; j < GetCandidates().Count; j++)
             {
-                CaptureCandidate other = Children()[j];
+                CaptureCandidate other = GetCandidates()[j];
 
                 if (current.GetSortKey() != other.GetSortKey())
                 {
                     if (other.GetFirstZone() == current.GetFirstZone() && other.GetSecondZone() == current.GetSecondZone() ||
                         other.GetFirstZone() == current.GetSecondZone() && other.GetSecondZone() == current.GetFirstZone())
                     {
-                        TransformUtility.cyu<CaptureCandidate>(Children(), j--);
+                        TransformUtility.cyu<CaptureCandidate>(GetCandidates(), j--);
 
-                        if (!other.GetSecondZone().Children().Remove(other))
+                        if (!other.GetSecondZone().GetCandidates().Remove(other))
                         {
                             throw new Exception(StringDecoder.GetString(-62493181));
                         }
@@ -209,29 +212,29 @@ internal sealed class SpatialLinkGroup : BoundsNode
 
     private void AddChild(CaptureCandidate candidate)
     {
-        Children().Add(candidate);
+        GetCandidates().Add(candidate);
     }
 
-    public void ClearChildren()
+    public void ClearCandidates()
     {
         SetChildren(null);
     }
 
     public BoundsNode Detach(BoundsNode node)
     {
-        if (LeftNode() == node)
+        if (GetLeft() == node)
         {
             SetLeft(null);
         }
 
-        if (RightNode() == node)
+        if (GetRight() == node)
         {
             SetRight(null);
         }
 
-        if (LeftNode() == null && RightNode() == null && Parent() != null)
+        if (GetLeft() == null && GetRight() == null && GetParent() != null)
         {
-            return Parent().Detach(this);
+            return GetParent().Detach(this);
         }
 
         return this;
