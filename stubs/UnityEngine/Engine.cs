@@ -98,6 +98,7 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             Input.Reset();
             Time.Reset();
+            FrameDelta = 0.02f;
             Random.Reset();
             Network.Reset();
             Application.loadedLevelName = "";
@@ -113,11 +114,15 @@ namespace UnityEngine
             if (loaded != null) Guard(() => loaded(levelName));
         }
 
+        // Runs each callback of the delegate; one that throws is logged and the others still run.
         static void Guard(Action action)
         {
             if (action == null) return;
-            try { action(); }
-            catch (Exception e) { Debug.LogException(e); }
+            foreach (Action one in action.GetInvocationList())
+            {
+                try { one(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
 
         static void RunPosted()
