@@ -51,7 +51,6 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.BeginFrame(FrameDelta);
-            Input.BeginFrame();
             RunPosted();
             Guard(FrameStarted);
             RunStarts();

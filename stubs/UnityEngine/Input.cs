@@ -90,8 +90,6 @@ namespace UnityEngine
 
         public static bool anyKeyDown { get { return keys.AnyDown() || buttons.AnyDown() || mouseButtons.AnyDown(); } }
 
-        internal static void BeginFrame() { }
-
         internal static void Reset()
         {
             keys.Clear();
