@@ -35,6 +35,8 @@ public static class Program
         GameObject root = new GameObject(mode);
         switch (mode)
         {
+            // Each mode adds its context to the root here, e.g.
+            //   case "garage": root.AddComponent<EditorContext>(); return root;
             case "garage":
             case "battle":
             case "server":
