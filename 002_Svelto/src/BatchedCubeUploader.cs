@@ -60,7 +60,7 @@ internal sealed class BatchedCubeUploader : ControllerBase, Framework.Tick.ITick
             for (int i = 0; i < cubeLocations.Count; i++)
             {
                 Cube temporaryCube = cubeLocations[i];
-                cubeID = temporaryCube.dql().cubeType.cubeID;
+                cubeID = temporaryCube.GetData().cubeType.cubeID;
 
                 if (dictionary.ContainsKey(cubeID))
                 {
@@ -87,7 +87,7 @@ internal sealed class BatchedCubeUploader : ControllerBase, Framework.Tick.ITick
             for (int i = 0; i < cubeLocations.Count; i++)
             {
                 Cube temporaryCube = cubeLocations[i];
-                weight += CubeCatalog.GetWeight(temporaryCube.dql().cubeType);
+                weight += CubeCatalog.GetWeight(temporaryCube.GetData().cubeType);
             }
         }
         catch (Exception ex)
@@ -119,7 +119,7 @@ internal sealed class BatchedCubeUploader : ControllerBase, Framework.Tick.ITick
 
     IEnumerator OnWorldSwitching()
     {
-        if (!GameSettings.hzl)
+        if (!GameSettings.inMenus)
         {
             next();
         }
@@ -150,7 +150,7 @@ internal sealed class BatchedCubeUploader : ControllerBase, Framework.Tick.ITick
             tiempo = yieldTime;
             isBusy = true;
 
-            aaf service = ServiceRequests.Create<aaf, IdMap>(new IdMap(dictionary));
+            IIdMapRequest service = ServiceRequests.Create<IIdMapRequest, IdMap>(new IdMap(dictionary));
             service.SetAnswer(new ServiceAnswer<uint>(requestHandler_onSuccess, requestHandler_onFailed));
             service.Execute();
 
