@@ -260,13 +260,13 @@ internal sealed class AutoRepairModel : ControllerBase, IWaitForFrameworkDestruc
 		}
 
 		//fills list with the machine damaged parts 
-		foreach (uint damaged_key in _machine.dtc.Keys)
+		foreach (uint damaged_key in _machine.enemyCubesDestroyed.Keys)
 		{
 			try
 			{
 				Byte3 key = Byte3.KeyGrid(damaged_key);
 				CubeOrientationState desc = key_to_machine_part[key];
-				desc.Version = _machine.dtc[damaged_key];
+				desc.Version = _machine.enemyCubesDestroyed[damaged_key];
 				
 				_machinePartsToRepair.Add(desc);
 				_machinePartsToRepairCopy.Add(desc);
@@ -276,8 +276,8 @@ internal sealed class AutoRepairModel : ControllerBase, IWaitForFrameworkDestruc
 				Debug.LogException(e);
 			}
 		}
-		_internalRepairCost = _machine.dta;
-		_resourceRepairCost = _machine.dtb;
+		_internalRepairCost = _machine.playerBreadPiecesDestroyed;
+		_resourceRepairCost = _machine.enemyBreadPiecesDestroyed;
 		_isRepairing = false;
 	}
 

@@ -5,16 +5,16 @@ using Services.Web;
 using Svelto.ServiceLayer;
 using UnityEngine;
 
-internal sealed class BuyCoinsService : BaseService, Svelto.ServiceLayer.IAnswerOnComplete<yz>, aft
+internal sealed class BuyCoinsService : BaseService, Svelto.ServiceLayer.IAnswerOnComplete<SteamPurchaseOrder>, IBuyCoinsRequest
 {
     private Steamworks.Callback<Steamworks.MicroTxnAuthorizationResponse_t> authorizationCallback;
     private LobbyInvite purchase;
 
     public BuyCoinsService() => this._serviceBehaviour = new ServiceBehaviour(ServiceCodes.BUY_GC, 0);
 
-    public IServiceRequest SetAnswer(IServiceAnswer<yz> answer)
+    public IServiceRequest SetAnswer(IServiceAnswer<SteamPurchaseOrder> answer)
     {
-        this._answer = (Svelto.ServiceLayer.IServiceAnswer)answer;
+        this._answer = answer;
         return (IServiceRequest)this;
     }
 
@@ -28,17 +28,17 @@ internal sealed class BuyCoinsService : BaseService, Svelto.ServiceLayer.IAnswer
 
     public override void Execute()
     {
-        if (this.purchase.Kind == (LobbyInvite.InviteKind)2)
+        if (this.purchase.Kind == LobbyInvite.InviteKind.Steam)
         {
             this.authorizationCallback = new Steamworks.Callback<Steamworks.MicroTxnAuthorizationResponse_t>(new Steamworks.Callback<Steamworks.MicroTxnAuthorizationResponse_t>.DispatchDelegate(response =>
            {
                this.authorizationCallback.Unregister();
                if (response.m_bAuthorized == (byte)1)
                {
-                   if (!(this._answer is IServiceAnswer<yz> serviceAnswer) || serviceAnswer.succeed == null)
+                   if (!(this._answer is IServiceAnswer<SteamPurchaseOrder> serviceAnswer) || serviceAnswer.succeed == null)
                        return;
-                   yz result = new yz();
-                   result.jos = response.m_ulOrderID;
+                   SteamPurchaseOrder result = new SteamPurchaseOrder();
+                   result.orderId = response.m_ulOrderID;
                    serviceAnswer.succeed(result);
                }
                else
@@ -88,7 +88,7 @@ internal sealed class BuyCoinsService : BaseService, Svelto.ServiceLayer.IAnswer
    {
        Debug.LogError((object)(StringDecoder.GetString(-62466619) + error.Message));
        Debug.LogError((object)(StringDecoder.GetString(-62495547) + error.StackTrace));
-       this._serviceBehaviour.Failed((Exception)error, (Svelto.ServiceLayer.IServiceAnswer)this._answer, canRetry);
+       this._serviceBehaviour.Failed((Exception)error, this._answer, canRetry);
    }));
 
     private void OnPlayerIOError(PlayerIOError error) => this.OnError((Exception)error);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using Svelto.ServiceLayer;
 using Svelto.Tasks;
 using UnityEngine;
@@ -87,7 +88,7 @@ internal sealed class LevelLoader {
 
         ParallelTaskCollection playerDataTasks = new ParallelTaskCollection ();
         playerDataTasks.Add (serviceRequestFactory.Create<ILevelDataRequest> ().SetAnswer (new ServiceAnswer<List<LevelUpData>> (null, onFail)) as ITask);
-        playerDataTasks.Add (serviceRequestFactory.Create<UnlockedIdsRequest> ().SetAnswer (new ServiceAnswer<uint[]> (null, onFail)) as ITask);
+        playerDataTasks.Add (serviceRequestFactory.Create<ICubeUnlockSource> ().SetAnswer (new ServiceAnswer<List<uint>> (null, onFail)) as ITask);
         playerDataTasks.Add (serviceRequestFactory.Create<ServerInfoRequest> ().SetAnswer (new ServiceAnswer<UintLookupData> (null, onFail)) as ITask);
         playerDataTasks.Add (serviceRequestFactory.Create<PremiumTimeRequest> ().SetAnswer (new ServiceAnswer<TimeSpan> (null, onFail)) as ITask);
 		serialTaskCollection.Add (playerDataTasks);

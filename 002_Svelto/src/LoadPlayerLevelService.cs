@@ -40,7 +40,7 @@ internal sealed class LoadPlayerLevelService : BaseService, IAnswerOnComplete<ui
 
     protected override Message SetupMessage()
     {
-        return ServiceMessageFactory.dss(_keys);
+        return ServiceMessageFactory.CreateDataRequest(_keys);
     }
 
     protected override void ParseData(Message message)

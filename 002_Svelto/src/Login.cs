@@ -1,9 +1,12 @@
 using System.Collections;
 using PlayerIOClient;
 using UnityEngine;
+using Svelto.Communication.SignalChain;
 
-public class Login : MonoBehaviour
+public class Login : MonoBehaviour, IChainListener
 {
+	public static readonly string OpenForgotPasswordLink = "OPEN_FORGOT_PASSWORD_LINK";
+
 	public UIInput username;
 	public UIInput password;
 	public UIInput promo;
@@ -197,7 +200,7 @@ public class Login : MonoBehaviour
 	                                        else
 	                                            msg.Add(string.Empty);
 	                                        m_bulletinBoard = bulletinBoard;
-	                                        m_bulletinBoard.RegisterMessageHandlers(new string[] { "playerInfo" }, OnPlayerInfo);
+	                                        m_bulletinBoard.RegisterMessageHandlers(new string[] { "playerInfo", "promo" }, OnPlayerInfo);
 	                                        m_bulletinBoard.SendWithCallback(msg, HandleJoinResyncLobbyErrored);
 										} catch (System.Exception ex) {
 											Analytics.LogErrorWithTrace("playerIO", "Login.HandleConnect " + ex.Message);
@@ -275,7 +278,7 @@ public class Login : MonoBehaviour
 		}
 	}
 
-	void HandleNeedsToUpdate()
+	void HandleUpToDate()
 	{
 		ConnectionManager.GetInstance().Authenticate(m_usernameTemp, 
 			m_passwordTemp, 
@@ -283,9 +286,17 @@ public class Login : MonoBehaviour
 			HandleError);
 	}
 
-	void HandleUpToDate()
+	void HandleNeedsToUpdate()
 	{
 		loadingScreen.gameObject.SetActive(false);
+	}
+
+	public void Listen<T>(T message)
+	{
+		if (message.Equals(MessageStrings.LOGIN_BUTTON_PRESSED))
+			OnClickLoginButton();
+		else if (message.Equals(OpenForgotPasswordLink))
+			OnClickRecoverPassword();
 	}
 
 	void OnClickRecoverPasswordOK()

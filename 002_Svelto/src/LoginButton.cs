@@ -1,4 +1,3 @@
-using HotUI;
 using UnityEngine;
 using Svelto.Communication.SignalChain;
 

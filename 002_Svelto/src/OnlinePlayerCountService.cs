@@ -1,7 +1,7 @@
 using Services.Web;
 using Svelto.ServiceLayer;
 
-internal sealed class OnlinePlayerCountService : BaseService, IAnswerOnComplete<uint>, wk, IServiceRequest
+internal sealed class OnlinePlayerCountService : BaseService, IAnswerOnComplete<uint>, IOnlinePlayerCountRequest, IServiceRequest
 {
 	public OnlinePlayerCountService()
 		: base(ServiceCodes.GET_ONLINE_PLAYER_COUNTS_FAILED)

@@ -2,7 +2,7 @@ using Services.Web;
 using Svelto.ServiceLayer;
 using System;
 
-internal sealed class OnlinePlayerCountsService : BaseService, dt
+internal sealed class OnlinePlayerCountsService : BaseService, IOnlinePlayerCountsRequest
 {
     public OnlinePlayerCountsService() :
             base(ServiceCodes.GET_ONLINE_PLAYER_COUNTS_FAILED)

@@ -3,7 +3,7 @@ using PlayerIOClient;
 using Services.Web;
 using Svelto.ServiceLayer;
 
-internal sealed class ResetDemoAccountService : BaseService, abh
+internal sealed class ResetDemoAccountService : BaseService, IResetDemoAccountRequest
 {
     public ResetDemoAccountService()
       : base(ServiceCodes.RESET_DEMO_ACCOUNT)

@@ -1,7 +1,7 @@
 using Services.Web;
 using Svelto.ServiceLayer;
 
-internal sealed class RetrieveServerTimeService : BaseService, IAnswerOnComplete<float[]>, adq, IServiceRequest
+internal sealed class RetrieveServerTimeService : BaseService, IAnswerOnComplete<float[]>, IServerTimeRequest, IServiceRequest
 {
 	public RetrieveServerTimeService() : base(ServiceCodes.RETRIEVE_SERVER_TIME_FAILED)
 	{

@@ -95,7 +95,7 @@ internal sealed class SaveCoordinator : ControllerBase
         {
             _pendingChanges = 0;
 
-            ga request = RequestFactory.Create<ga, qp>(new qp(Session.GetMachine()));
+            IRequestInjectable request = RequestFactory.Create<IRequestInjectable, SaveMachineRequest>(new SaveMachineRequest(Session.GetMachine()));
             request.SetAnswer(new ServiceAnswer<int>((int result) =>
             {
                 OnSaveResult(result);
@@ -115,7 +115,7 @@ internal sealed class SaveCoordinator : ControllerBase
     {
         _pendingChanges = 0;
 
-        ga request = RequestFactory.Create<ga, qp>(new qp(Session.GetMachine()));
+        IRequestInjectable request = RequestFactory.Create<IRequestInjectable, SaveMachineRequest>(new SaveMachineRequest(Session.GetMachine()));
         if (!silent)
         {
             request.SetAnswer(new ServiceAnswer<int>(OnSaveResult, OnSaveFailed));
@@ -181,33 +181,33 @@ internal sealed class SaveCoordinator : ControllerBase
     {
         Print.Log(StringDecoder.GetString(-62488674));
 
-        switch ((afx)result)
+        switch ((SaveMachineResult)result)
         {
-            case afx.Success:
+            case SaveMachineResult.Success:
                 _onSaved();
                 break;
-            case afx.InsufficientCubes:
+            case SaveMachineResult.InsufficientCubes:
                 ErrorWindow.ShowErrorWindow(new GenericErrorData(
                     StringTable.Instance.GetTitle(ServiceCodes.SAVE_ERROR_INSUFFICIENT_CUBES),
                     StringTable.Instance.GetBody(ServiceCodes.SAVE_ERROR_INSUFFICIENT_CUBES),
                     StringDecoder.GetString(-62488694),
                     () => { }));
                 break;
-            case afx.InsufficientCpu:
+            case SaveMachineResult.InsufficientCpu:
                 ErrorWindow.ShowErrorWindow(new GenericErrorData(
                     StringTable.Instance.GetTitle(ServiceCodes.SAVE_ERROR_INSUFFICIENT_CPU),
                     StringTable.Instance.GetBody(ServiceCodes.SAVE_ERROR_INSUFFICIENT_CPU),
                     StringDecoder.GetString(-62488694),
                     () => { }));
                 break;
-            case afx.TooManyWeaponTypes:
+            case SaveMachineResult.TooManyWeaponTypes:
                 ErrorWindow.ShowErrorWindow(new GenericErrorData(
                     StringTable.Instance.GetTitle(ServiceCodes.SAVE_ERROR_TOO_MANY_WEAPON_TYPES),
                     StringTable.Instance.GetBody(ServiceCodes.SAVE_ERROR_TOO_MANY_WEAPON_TYPES),
                     StringDecoder.GetString(-62488694),
                     () => { }));
                 break;
-            case afx.InvalidCubePosition:
+            case SaveMachineResult.InvalidCubePosition:
                 ErrorWindow.ShowErrorWindow(new GenericErrorData(
                     StringTable.Instance.GetTitle(ServiceCodes.SAVE_ERROR_INVALID_CUBE_POSITION),
                     StringTable.Instance.GetBody(ServiceCodes.SAVE_ERROR_INVALID_CUBE_POSITION),

@@ -52,15 +52,15 @@ sealed class SaveMachineService : Services.Web.BaseService, IAnswerOnComplete<in
 	protected override PlayerIOClient.Message SetupMessage()
 	{
 		PlayerIOClient.Message message = PlayerIOClient.Message.Create(StringDecoder.GetString(-62464904));
-		byte[] robotData = request.guj.GetCompresesdRobotData();
+		byte[] robotData = request.machine.GetCompresesdRobotData();
 
 		// pendingIds must hold at least one id here, and slotsById must hold an entry for that id
 		// when the reply is parsed.
 		slotId = GameDataCache.pendingIds[0];
 		message.Add(slotId);
 
-		if (request.gun)
-			message.Add(request.gum);
+		if (request.isNewRobot)
+			message.Add(request.newRobotId);
 		else
 		{
 			uint currentId = GameDataCache.pendingIds[0];
@@ -79,21 +79,20 @@ sealed class SaveMachineService : Services.Web.BaseService, IAnswerOnComplete<in
 			var answer = _answer as IServiceAnswer<int>;
 			int result = -1;
 
-			// The first int is read only when the reply has more than one field; otherwise result
-			// stays -1 and the cache is updated as for a -1 reply.
-			if (message.Count > 1)
+			// A reply without fields leaves result at -1 and the cache is updated as for a -1 reply.
+			if (message.Count > 0)
 				result = message.GetInt(0);
 
 			if (result == -1)
 			{
 				uint id = slotId;
-				GameDataCache.slotsById[id].robotTier   = request.guk;
-				GameDataCache.slotsById[id].numberCubes = request.gul;
+				GameDataCache.slotsById[id].robotTier   = request.robotTier;
+				GameDataCache.slotsById[id].numberCubes = request.numberCubes;
 
-				if (request.gun)
-					GameDataCache.pendingIds = new uint[] { request.gum };
+				if (request.isNewRobot)
+					GameDataCache.pendingIds = new uint[] { request.newRobotId };
 
-				GameDataCache.slotsById[slotId].machineModel = new MachineModel(request.guj);
+				GameDataCache.slotsById[slotId].machineModel = new MachineModel(request.machine);
 			}
 
 			if (answer != null && answer.succeed != null)

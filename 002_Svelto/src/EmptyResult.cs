@@ -1,0 +1,6 @@
+/*
+ * The answer of a request that returns no data (GarageDataRequest).
+ */
+internal sealed class EmptyResult
+{
+}
