@@ -51,8 +51,8 @@ sealed class ClientUpdateHandler
 
 	private void AbortAllTasksWithWarningAndDisconnect(ServiceCodes arg)
 	{
-		ClientKickCommand command = SeatEjector.CreateDependency<ClientKickCommand>();
-		command.SetData(new DisconnectClientWithWarningDependnecy(BoardId, arg));
+		ClientKickCommand command = SeatEjector.Create<ClientKickCommand>();
+		command.Chain(new DisconnectClientWithWarningDependnecy(BoardId, arg));
 		command.Execute();	
 	}
 

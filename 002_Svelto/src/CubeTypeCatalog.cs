@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Svelto.IoC;
 using Svelto.ServiceLayer;
 
-internal sealed class CubeTypeCatalog : um
+internal sealed class CubeTypeCatalog : ICubeTypeCatalog
 {
     private Dictionary<CubeTypeID, CubeAssetData> activeTypes;
 
@@ -110,9 +110,9 @@ internal sealed class CubeTypeCatalog : um
             while (enumerator1.MoveNext())
             {
                 var current1 = enumerator1.Current;
-                data = CubeCatalog.CubeTypeDataOf(current1.nnu);
+                data = CubeCatalog.CubeTypeDataOf(current1.typeId);
                 if (!data.active)
-                    cubeTypeIdList.Add(current1.nnu);
+                    cubeTypeIdList.Add(current1.typeId);
             }
         }
         using (List<CubeTypeID>.Enumerator enumerator2 = cubeTypeIdList.GetEnumerator())

@@ -205,19 +205,19 @@ sealed class MachineEventDispatcher
         }
 
         ChunkStorage storage = MachineRegistry.GetChunkStorage(_playerID);
-        HashSet<Cube> cubes = storage.GetCubes();
+        HashSet<Cube> cubes = storage.GetCubeSet();
         _voxelPos.AddRange(cubes, cubes.Count);
     }
 
     void ReportMachineDestroyed()
     {
-        MachineDestroyedCommand command = SpawnCommandFactory.Build<MachineDestroyedCommand>();
+        MachineDestroyedCommand command = SpawnCommandFactory.Create<MachineDestroyedCommand>();
         command.Execute();
     }
 
     void LoseGame()
     {
-        LoseGameCommand command = SpawnCommandFactory.BuildWith<LoseGameCommand>(new object[] { LoseType.RobotDestroyed });
+        LoseGameCommand command = SpawnCommandFactory.CreateWithArgs<LoseGameCommand>(new object[] { LoseType.RobotDestroyed });
         command.Execute();
     }
 

@@ -80,7 +80,7 @@ internal sealed class RemoveCubeCommand : CommandBase, ICommand
         }
     }
 
-    public ICommand SetParameter<T>(T parameter)
+    public ICommand Chain<T>(T parameter)
     {
         payload = parameter as IntPayload;
         return this;
@@ -106,8 +106,8 @@ internal sealed class RemoveCubeCommand : CommandBase, ICommand
         CubeStore.jhm(playerId);
         CubeStore.jhq(playerId);
         CubeStore.jgr(playerId);
-        Inventory.ieh(playerId);
-        CubeNetwork.nmx(playerId);
+        Inventory.RemoveMachine(playerId);
+        CubeNetwork.UnregisterMachine(playerId);
         GameObject gameObject = GameObject.Find("[ActiveRadar]" + playerId);
         if (gameObject != null)
             UnityEngine.Object.Destroy(gameObject);

@@ -1,6 +1,5 @@
 using System.IO;
 using Mothership;
-using ServerShared;
 using Services.Web;
 using Svelto.ServiceLayer;
 
@@ -17,7 +16,7 @@ internal sealed class SingleByteMessage : ByteSerializable
         Value = value;
     }
 
-    public override byte[] __na5feba80160bc0ed09685450()
+    public override byte[] Serialize()
     {
         byte[] result;
         using (MemoryStream memoryStream = new MemoryStream())

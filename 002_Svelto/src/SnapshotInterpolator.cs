@@ -54,13 +54,13 @@ internal sealed class SnapshotInterpolator : IMachineUpdater
 
         foreach (ChunkPart part in _parts)
         {
-            if (part.eci == null)
+            if (part.rigidbody == null)
                 continue;
 
             Vector3 position = Vector3.Lerp(from.dnv[partIndex].dnx, to.dnv[partIndex].dnx, _elapsed / span);
             Quaternion rotation = Quaternion.Slerp(from.dnv[partIndex].dny, to.dnv[partIndex].dny, _elapsed / span);
-            part.eci.position = position;
-            part.eci.rotation = rotation;
+            part.rigidbody.position = position;
+            part.rigidbody.rotation = rotation;
             partIndex++;
         }
 
@@ -75,7 +75,7 @@ internal sealed class SnapshotInterpolator : IMachineUpdater
         {
             Print.Log(string.Concat(new object[] { StringDecoder.GetString(-62457523), frame.horizontalAxis, StringDecoder.GetString(-62491294), frame.forwardAxis }));
 
-            _dispatcher.__n34019db51ad5d0d1283a07b9(NetworkEvents.NetworkEvent.OnPlayerInputChanged, _playerId,
+            _dispatcher.SendData(NetworkEvents.NetworkEvent.OnPlayerInputChanged, _playerId,
                 new InputStatePacket(_playerId,
                     new CubeOptions(frame.horizontalAxis, frame.forwardAxis, frame.moveUpwards, frame.moveDown, frame.toggleLight),
                     new FlagHolder(frame.pulseAR)));
