@@ -58,15 +58,15 @@ sealed class BoundsColliderSpawner
 
     void destroyBoundsBox(ColliderZone cubeBounds)
     {
-        BoundsNode bounds = cubeBounds.GetParent();
+        BoundsNode bounds = cubeBounds.Parent();
 
-        // The zone is merged into its parent node. Rebuild is then called on that node and on each
-        // node returned by successive Clone calls until Clone gives null.
-        bounds = bounds.Merge(cubeBounds);
+        // The zone is detached from its parent node. Recalculate is then called on the node left and
+        // on each parent above it up to the root.
+        bounds = bounds.Detach(cubeBounds);
         do
         {
-            bounds.Rebuild();
-            bounds = bounds.Clone();
+            bounds.Recalculate();
+            bounds = bounds.Parent();
         }
         while (bounds != null);
     }
@@ -125,9 +125,9 @@ sealed class BoundsColliderSpawner
     }
 
     /// <summary>
-    /// Walks the tree without recursion or a stack. It tries the Offset node first, then the
-    /// Normalize node, and otherwise steps on through Clone until that gives null. A node is
-    /// entered only while its distance is above trimVariation and it is not empty. A node that
+    /// Walks the tree without recursion or a stack. It tries the right node first, then the
+    /// left node, and otherwise steps back up to the parent until that gives null. A node is
+    /// entered only while its cost is above trimVariation and it is not locked. A node that
     /// fails either test goes to onLeaf, so a larger trimVariation yields fewer, bigger boxes.
     /// </summary>
     void addBoxes(BoundsNode targetBounds, Action<BoundsNode> onLeaf, float trimVariation)
@@ -137,28 +137,28 @@ sealed class BoundsColliderSpawner
 
         while (targetBounds != null)
         {
-            if (goRight && targetBounds.Offset() != null
-                && targetBounds.GetDistance() > trimVariation
-                && targetBounds.IsEmpty() == false)
-                targetBounds = targetBounds.Offset();
-            else if (targetBounds.Normalize() != null
-                && targetBounds.Normalize() != previousBounds
-                && targetBounds.GetDistance() > trimVariation
-                && targetBounds.IsEmpty() == false)
+            if (goRight && targetBounds.RightNode() != null
+                && targetBounds.Cost() > trimVariation
+                && targetBounds.IsLocked() == false)
+                targetBounds = targetBounds.RightNode();
+            else if (targetBounds.LeftNode() != null
+                && targetBounds.LeftNode() != previousBounds
+                && targetBounds.Cost() > trimVariation
+                && targetBounds.IsLocked() == false)
             {
-                targetBounds = targetBounds.Normalize();
+                targetBounds = targetBounds.LeftNode();
                 goRight = true;
             }
             else
             {
-                // previousBounds remembers the node just left. On coming back, the Normalize
+                // previousBounds remembers the node just left. On coming back, the left
                 // branch already visited is not entered again, and goRight = false stops a second
-                // trip down the Offset side.
-                if (targetBounds.GetDistance() <= trimVariation || targetBounds.IsEmpty() == true)
+                // trip down the right side.
+                if (targetBounds.Cost() <= trimVariation || targetBounds.IsLocked() == true)
                     onLeaf(targetBounds);
 
                 previousBounds = targetBounds;
-                targetBounds = targetBounds.Clone();
+                targetBounds = targetBounds.Parent();
                 goRight = false;
             }
         }

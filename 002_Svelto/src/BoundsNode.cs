@@ -1,22 +1,24 @@
 /*
- * Contract for a weighted node with bounds, distance and capture candidates that can be cloned,
- * copied, offset, normalized, rebuilt and merged.
+ * A node of the bounds tree that covers a robot's cubes with boxes: a cube's collider zone (a
+ * leaf) or a group joining two nodes. It has weight, a cost of covering it with one box, bounds,
+ * volume, a parent, left and right nodes and the merge candidates it takes part in.
  */
 using System.Collections.Generic;
 using UnityEngine;
 
 internal interface BoundsNode {
-    float GetWeight();
-    double GetDistance();
+    float Weight();
+    double Cost();
     Bounds GetBounds();
-    BoundsNode Clone();
-    void CopyFrom(BoundsNode other);
-    bool IsEmpty();
-    bool IsValid();
-    List<CaptureCandidate> GetItems();
-    BoundsNode Offset();
-    BoundsNode Normalize();
-    void ResetBounds();
-    void Rebuild();
-    BoundsNode Merge(BoundsNode other);
+    bool IsSpecial();
+    float GetVolume();
+    bool IsLocked();
+    BoundsNode Parent();
+    void SetParent(BoundsNode parent);
+    BoundsNode LeftNode();
+    BoundsNode RightNode();
+    List<CaptureCandidate> Children();
+    void ClearChildren();
+    BoundsNode Detach(BoundsNode node);
+    void Recalculate();
 }

@@ -57,9 +57,19 @@ internal sealed class ColliderZone : BoundsNode
         this._volume = value;
     }
 
-    public double GetWeight()
+    public float Weight()
     {
-        return 1.0;
+        return 1f;
+    }
+
+    public double Cost()
+    {
+        return 0.0;
+    }
+
+    public bool IsLocked()
+    {
+        return false;
     }
 
     public Bounds GetBounds()
@@ -92,7 +102,7 @@ internal sealed class ColliderZone : BoundsNode
         return this._isActive;
     }
 
-    public List<CaptureCandidate> GetCandidates()
+    public List<CaptureCandidate> Children()
     {
         return this._candidates;
     }
@@ -102,17 +112,17 @@ internal sealed class ColliderZone : BoundsNode
         this._candidates = value;
     }
 
-    public BoundsNode GetLeft()
+    public BoundsNode LeftNode()
     {
         return null;
     }
 
-    public BoundsNode GetRight()
+    public BoundsNode RightNode()
     {
         return null;
     }
 
-    public BoundsNode GetParent()
+    public BoundsNode Parent()
     {
         return this._parent;
     }
@@ -124,20 +134,20 @@ internal sealed class ColliderZone : BoundsNode
 
     public void AddCandidate(CaptureCandidate candidate)
     {
-        this.GetCandidates().Add(candidate);
+        this.Children().Add(candidate);
     }
 
-    public void ClearCandidates()
+    public void ClearChildren()
     {
         this.SetCandidates(null);
     }
 
-    public BoundsNode ResolveParent(BoundsNode node)
+    public BoundsNode Detach(BoundsNode node)
     {
-        return this.GetParent();
+        return this.Parent();
     }
 
-    public void Reset()
+    public void Recalculate()
     {
     }
 }

@@ -1,15 +1,23 @@
 /*
  * Collects the cubes of a robot as the grid builder joins them, pair by pair from the driving
  * seat outwards: one collider zone per cube (keyed by the hash of its grid position), all merged
- * into one bounds tree from which the collider spawner covers the robot.
+ * into one bounds tree from which the collider spawner covers the robot. Each zone joins the tree
+ * through a group of the tree so far and the zone; the graph is the tree's space, its bounds
+ * those of all zones.
  */
 using System.Collections.Generic;
 using UnityEngine;
 
-internal sealed class JointGraph
+internal sealed class JointGraph : ISpatialSpace
 {
     private readonly Dictionary<int, ColliderZone> zones = new Dictionary<int, ColliderZone>();
     private BoundsNode root;
+    private Bounds bounds;
+
+    public Bounds Bounds
+    {
+        get { return bounds; }
+    }
 
     public JointGraph(Transform seat)
     {
@@ -32,6 +40,13 @@ internal sealed class JointGraph
             return;
         ColliderZone zone = new ColliderZone(colliders);
         zones.Add(cubeHash, zone);
-        root = root == null ? zone : root.Merge(zone);
+        if (root == null)
+        {
+            bounds = zone.GetBounds();
+            root = zone;
+            return;
+        }
+        bounds.Encapsulate(zone.GetBounds());
+        root = new SpatialLinkGroup(new CaptureCandidate(root, zone, this), delegate { }, delegate { });
     }
 }

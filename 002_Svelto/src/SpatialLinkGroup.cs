@@ -43,12 +43,12 @@ internal sealed class SpatialLinkGroup : BoundsNode
         _cost = cost;
     }
 
-    public Bounds __n048c4eca80ddce2815f1991d()
+    public Bounds GetBounds()
     {
         return _bounds;
     }
 
-    public bool IsBlocked()
+    public bool IsSpecial()
     {
         return false;
     }
@@ -56,6 +56,11 @@ internal sealed class SpatialLinkGroup : BoundsNode
     public bool IsLocked()
     {
         return false;
+    }
+
+    public float GetVolume()
+    {
+        return (float)_volume;
     }
 
     public BoundsNode Parent()
@@ -195,7 +200,7 @@ internal sealed class SpatialLinkGroup : BoundsNode
                     if (other.GetFirstZone() == current.GetFirstZone() && other.GetSecondZone() == current.GetSecondZone() ||
                         other.GetFirstZone() == current.GetSecondZone() && other.GetSecondZone() == current.GetFirstZone())
                     {
-                        TransformUtility.cyu<CaptureCandidate>(Children(), j--);
+                        Children().RemoveAt(j--);
 
                         if (!other.GetSecondZone().Children().Remove(other))
                         {
