@@ -58,15 +58,15 @@ sealed class BoundsColliderSpawner
 
     void destroyBoundsBox(ColliderZone cubeBounds)
     {
-        BoundsNode bounds = cubeBounds.Parent();
+        BoundsNode bounds = cubeBounds.GetParent();
 
-        // The zone is detached from its parent node. Recalculate is then called on the node left and
-        // on each parent above it up to the root.
+        // The zone is detached from its parent node. Recalculate is then called on that node and on
+        // each node above it until GetParent gives null.
         bounds = bounds.Detach(cubeBounds);
         do
         {
             bounds.Recalculate();
-            bounds = bounds.Parent();
+            bounds = bounds.GetParent();
         }
         while (bounds != null);
     }
@@ -125,9 +125,9 @@ sealed class BoundsColliderSpawner
     }
 
     /// <summary>
-    /// Walks the tree without recursion or a stack. It tries the right node first, then the
-    /// left node, and otherwise steps back up to the parent until that gives null. A node is
-    /// entered only while its cost is above trimVariation and it is not locked. A node that
+    /// Walks the tree without recursion or a stack. It tries the left node first, then the
+    /// right node, and otherwise steps up through GetParent until that gives null. A node is
+    /// entered only while its distance is above trimVariation and it is not empty. A node that
     /// fails either test goes to onLeaf, so a larger trimVariation yields fewer, bigger boxes.
     /// </summary>
     void addBoxes(BoundsNode targetBounds, Action<BoundsNode> onLeaf, float trimVariation)
@@ -137,28 +137,28 @@ sealed class BoundsColliderSpawner
 
         while (targetBounds != null)
         {
-            if (goRight && targetBounds.RightNode() != null
-                && targetBounds.Cost() > trimVariation
-                && targetBounds.IsLocked() == false)
-                targetBounds = targetBounds.RightNode();
-            else if (targetBounds.LeftNode() != null
-                && targetBounds.LeftNode() != previousBounds
-                && targetBounds.Cost() > trimVariation
-                && targetBounds.IsLocked() == false)
+            if (goRight && targetBounds.GetLeft() != null
+                && targetBounds.GetDistance() > trimVariation
+                && targetBounds.IsEmpty() == false)
+                targetBounds = targetBounds.GetLeft();
+            else if (targetBounds.GetRight() != null
+                && targetBounds.GetRight() != previousBounds
+                && targetBounds.GetDistance() > trimVariation
+                && targetBounds.IsEmpty() == false)
             {
-                targetBounds = targetBounds.LeftNode();
+                targetBounds = targetBounds.GetRight();
                 goRight = true;
             }
             else
             {
-                // previousBounds remembers the node just left. On coming back, the left
+                // previousBounds remembers the node just left. On coming back, the right
                 // branch already visited is not entered again, and goRight = false stops a second
-                // trip down the right side.
-                if (targetBounds.Cost() <= trimVariation || targetBounds.IsLocked() == true)
+                // trip down the left side.
+                if (targetBounds.GetDistance() <= trimVariation || targetBounds.IsEmpty() == true)
                     onLeaf(targetBounds);
 
                 previousBounds = targetBounds;
-                targetBounds = targetBounds.Parent();
+                targetBounds = targetBounds.GetParent();
                 goRight = false;
             }
         }

@@ -1,24 +1,24 @@
 /*
- * A node of the bounds tree that covers a robot's cubes with boxes: a cube's collider zone (a
- * leaf) or a group joining two nodes. It has weight, a cost of covering it with one box, bounds,
- * volume, a parent, left and right nodes and the merge candidates it takes part in.
+ * Contract for a node of a robot's bounds tree: a cube's collider zone as a leaf, or a link group
+ * over two nodes. A node has bounds, the summed volume of the zones under it, a merge cost
+ * (distance), parent and left/right children, the merge candidates that touch it, and can
+ * recalculate itself or detach a child.
  */
 using System.Collections.Generic;
 using UnityEngine;
 
 internal interface BoundsNode {
-    float Weight();
-    double Cost();
-    Bounds GetBounds();
-    bool IsSpecial();
     float GetVolume();
-    bool IsLocked();
-    BoundsNode Parent();
+    double GetDistance();
+    Bounds GetBounds();
+    BoundsNode GetParent();
     void SetParent(BoundsNode parent);
-    BoundsNode LeftNode();
-    BoundsNode RightNode();
-    List<CaptureCandidate> Children();
-    void ClearChildren();
-    BoundsNode Detach(BoundsNode node);
+    bool IsEmpty();
+    bool IsSpecial();
+    List<CaptureCandidate> GetCandidates();
+    BoundsNode GetLeft();
+    BoundsNode GetRight();
+    void ClearCandidates();
     void Recalculate();
+    BoundsNode Detach(BoundsNode child);
 }

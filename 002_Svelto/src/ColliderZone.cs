@@ -57,19 +57,9 @@ internal sealed class ColliderZone : BoundsNode
         this._volume = value;
     }
 
-    public float Weight()
+    public double GetDistance()
     {
-        return 1f;
-    }
-
-    public double Cost()
-    {
-        return 0.0;
-    }
-
-    public bool IsLocked()
-    {
-        return false;
+        return 1.0;
     }
 
     public Bounds GetBounds()
@@ -77,7 +67,7 @@ internal sealed class ColliderZone : BoundsNode
         return this._bounds;
     }
 
-    public bool IsEnabled()
+    public bool IsEmpty()
     {
         return true;
     }
@@ -102,7 +92,7 @@ internal sealed class ColliderZone : BoundsNode
         return this._isActive;
     }
 
-    public List<CaptureCandidate> Children()
+    public List<CaptureCandidate> GetCandidates()
     {
         return this._candidates;
     }
@@ -112,17 +102,17 @@ internal sealed class ColliderZone : BoundsNode
         this._candidates = value;
     }
 
-    public BoundsNode LeftNode()
+    public BoundsNode GetLeft()
     {
         return null;
     }
 
-    public BoundsNode RightNode()
+    public BoundsNode GetRight()
     {
         return null;
     }
 
-    public BoundsNode Parent()
+    public BoundsNode GetParent()
     {
         return this._parent;
     }
@@ -134,17 +124,17 @@ internal sealed class ColliderZone : BoundsNode
 
     public void AddCandidate(CaptureCandidate candidate)
     {
-        this.Children().Add(candidate);
+        this.GetCandidates().Add(candidate);
     }
 
-    public void ClearChildren()
+    public void ClearCandidates()
     {
         this.SetCandidates(null);
     }
 
     public BoundsNode Detach(BoundsNode node)
     {
-        return this.Parent();
+        return this.GetParent();
     }
 
     public void Recalculate()

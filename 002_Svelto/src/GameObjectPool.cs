@@ -1,29 +1,31 @@
 /*
- * Keeps inactive copies of prefabs for reuse, by prefab name and pool id (-1 when none is given).
- * Preallocate makes copies ahead and runs the set-up callback on each; Use hands back a kept copy,
- * or makes one (running the set-up callback) when none is left; Recycle returns a copy to its
- * pool. A prefab named by a string is the one Resources.Load finds.
+ * Pools of GameObjects: one per prefab, and one per name and id for plain objects built by name.
+ * Preallocate builds objects ahead, hands each to the create callback and pools it; Use takes a
+ * pooled object, or builds one (with the create callback) when the pool is empty, hands a reused
+ * one's transform to the reuse callback, and activates it; Recycle puts an object back in the pool
+ * it came from, deactivated when asked, and ignores one already pooled.
  */
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
-internal sealed class GameObjectPool
+public sealed class GameObjectPool
 {
-    readonly Dictionary<string, Stack<GameObject>> _pools = new Dictionary<string, Stack<GameObject>>();
-    readonly Dictionary<GameObject, string> _prefabNames = new Dictionary<GameObject, string>();
+    Dictionary<string, Stack<GameObject>> _pools = new Dictionary<string, Stack<GameObject>>();
+    Dictionary<GameObject, string> _poolOf = new Dictionary<GameObject, string>();
+    HashSet<GameObject> _pooled = new HashSet<GameObject>();
 
     public void Preallocate(GameObject prefab, int count, Action<GameObject> onCreate)
     {
         for (int i = 0; i < count; i++)
-            Recycle(Create(prefab, prefab.name, -1, onCreate), -1, true);
+            Recycle(Build(prefab.name, () => Object.Instantiate(prefab) as GameObject, onCreate), 0, true);
     }
 
-    public void Preallocate(string prefabName, int poolId, int count, Action<GameObject> onCreate)
+    public void Preallocate(string name, int poolId, int count, Action<GameObject> onCreate)
     {
-        GameObject prefab = Resources.Load(prefabName) as GameObject;
         for (int i = 0; i < count; i++)
-            Recycle(Create(prefab, prefabName, poolId, onCreate), poolId, true);
+            Recycle(Build(name + poolId, () => new GameObject(name), onCreate), poolId, true);
     }
 
     public GameObject Use(GameObject prefab)
@@ -33,67 +35,57 @@ internal sealed class GameObjectPool
 
     public GameObject Use(GameObject prefab, Action<Component> onReuse, Action<GameObject> onCreate)
     {
-        return Take(prefab, prefab.name, -1, onReuse, onCreate);
+        return Take(prefab.name, () => Object.Instantiate(prefab) as GameObject, onReuse, onCreate);
     }
 
-    public GameObject Use(string prefabName, int poolId, Action<Component> onReuse, Action<GameObject> onCreate)
+    public GameObject Use(string name, int poolId, Action<Component> onReuse, Action<GameObject> onCreate)
     {
-        return Take(null, prefabName, poolId, onReuse, onCreate);
+        return Take(name + poolId, () => new GameObject(name), onReuse, onCreate);
     }
 
-    public void Recycle(GameObject instance, int poolId)
+    public void Recycle(GameObject pooledObject, int poolId)
     {
-        Recycle(instance, poolId, false);
+        Recycle(pooledObject, poolId, true);
     }
 
-    public void Recycle(GameObject instance, int poolId, bool deactivate)
+    public void Recycle(GameObject pooledObject, int poolId, bool deactivate)
     {
-        string prefabName;
-        if (!_prefabNames.TryGetValue(instance, out prefabName))
-            prefabName = instance.name;
-        Stack<GameObject> pool = Pool(prefabName, poolId);
-        if (pool.Contains(instance))
+        if (pooledObject == null || _pooled.Contains(pooledObject) || !_poolOf.ContainsKey(pooledObject))
             return;
-        pool.Push(instance);
-        if (deactivate)
-            instance.SetActive(false);
+
+        _pooled.Add(pooledObject);
+        _pools[_poolOf[pooledObject]].Push(pooledObject);
+        if (deactivate && pooledObject.activeSelf)
+            pooledObject.SetActive(false);
     }
 
-    GameObject Take(GameObject prefab, string prefabName, int poolId, Action<Component> onReuse, Action<GameObject> onCreate)
+    GameObject Take(string key, Func<GameObject> create, Action<Component> onReuse, Action<GameObject> onCreate)
     {
-        Stack<GameObject> pool = Pool(prefabName, poolId);
-        while (pool.Count > 0)
-        {
-            GameObject instance = pool.Pop();
-            if (instance == null)
-                continue;
-            if (onReuse != null)
-                onReuse(instance.transform);
-            return instance;
-        }
-        if (prefab == null)
-            prefab = Resources.Load(prefabName) as GameObject;
-        return Create(prefab, prefabName, poolId, onCreate);
-    }
-
-    GameObject Create(GameObject prefab, string prefabName, int poolId, Action<GameObject> onCreate)
-    {
-        GameObject instance = UnityEngine.Object.Instantiate(prefab) as GameObject;
-        _prefabNames[instance] = prefabName;
-        if (onCreate != null)
-            onCreate(instance);
-        return instance;
-    }
-
-    Stack<GameObject> Pool(string prefabName, int poolId)
-    {
-        string key = prefabName + "#" + poolId;
+        GameObject pooledObject;
         Stack<GameObject> pool;
-        if (!_pools.TryGetValue(key, out pool))
+        if (_pools.TryGetValue(key, out pool) && pool.Count > 0)
         {
-            pool = new Stack<GameObject>();
-            _pools.Add(key, pool);
+            pooledObject = pool.Pop();
+            _pooled.Remove(pooledObject);
+            if (onReuse != null)
+                onReuse(pooledObject.transform);
         }
-        return pool;
+        else
+            pooledObject = Build(key, create, onCreate);
+
+        pooledObject.SetActive(true);
+        return pooledObject;
+    }
+
+    GameObject Build(string key, Func<GameObject> create, Action<GameObject> onCreate)
+    {
+        if (!_pools.ContainsKey(key))
+            _pools[key] = new Stack<GameObject>();
+
+        GameObject built = create();
+        _poolOf[built] = key;
+        if (onCreate != null)
+            onCreate(built);
+        return built;
     }
 }

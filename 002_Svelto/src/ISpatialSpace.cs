@@ -1,5 +1,5 @@
 /*
- * The space a bounds tree is built in: its bounds scale the cost of merging two nodes.
+ * The space a bounds tree is built in: its bounds scale the merge costs of the tree's nodes.
  */
 using UnityEngine;
 

@@ -1,12 +1,14 @@
 /*
- * The camera effect that blurs the scene behind a screen: on while enabled.
+ * The blur behind the menus, on the scene's camera; the BlurEffectController turns it on and off.
  */
 using UnityEngine;
 
 internal sealed class InterfaceBlurEffect : MonoBehaviour
 {
+    internal bool effectsEnabled;
+
     public void EnableEffects(bool enable)
     {
-        enabled = enable;
+        effectsEnabled = enable;
     }
 }

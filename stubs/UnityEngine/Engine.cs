@@ -51,7 +51,6 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.BeginFrame(FrameDelta);
-            Input.BeginFrame();
             RunPosted();
             Guard(FrameStarted);
             RunStarts();
@@ -76,6 +75,13 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
+        // Sends OnApplicationQuit to the behaviours of the active objects, as Unity does before it ends.
+        public static void Shutdown()
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (!mb.destroyed && mb.gameObject.activeInHierarchy) Messages.Call(mb, "OnApplicationQuit");
+        }
+
         // Destroys every object and clears the queues, the input and the time (a fresh start).
         public static void Reset()
         {
@@ -91,6 +97,7 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             Input.Reset();
             Time.Reset();
+            FrameDelta = 0.02f;
             Random.Reset();
             Network.Reset();
             Application.loadedLevelName = "";
@@ -106,11 +113,15 @@ namespace UnityEngine
             if (loaded != null) Guard(() => loaded(levelName));
         }
 
+        // Runs each callback of the delegate; one that throws is logged and the others still run.
         static void Guard(Action action)
         {
             if (action == null) return;
-            try { action(); }
-            catch (Exception e) { Debug.LogException(e); }
+            foreach (Action one in action.GetInvocationList())
+            {
+                try { one(); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
         }
 
         static void RunPosted()
