@@ -103,4 +103,72 @@ public class ContractTests
         Assert.Equal(0.5f, received.Amount);
         Assert.Equal(7, received.Level);
     }
+
+    [Fact]
+    public void ScreenManagerOpensARegisteredScreenAndRefusesAnUnregisteredOne()
+    {
+        Engine.Reset();
+        ContextContainer container = new ContextContainer();
+        container.Bind<ICursorMode>().AsSingle<CursorModeController>();
+        container.Bind<BlurEffectController>().AsSingle();
+        container.Bind<TopBarScreen>().AsSingle();
+        container.Bind<GuiScreenManager>().AsSingle();
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
+        TopBarScreen topBar = container.Build<TopBarScreen>();
+        topBar.TopBarWidget = new GameObject("TopBar").AddComponent<TopBar>();
+        SettingsScreenComponent settings = new SettingsScreenComponent();
+        settings.Screen = new GameObject("Settings").AddComponent<SettingsScreen>();
+        settings.Screen.Hide();
+        screens.RegisterScreens(new ScreenBase[] { settings, topBar });
+        int opened = 0;
+        screens.AddMenuClosedListener(() => opened++);
+
+        screens.RequestScreen(GuiScreens.SettingsScreen, GuiInputType.Show);
+
+        Assert.Equal(GuiScreens.SettingsScreen, screens.GetOpenScreen());
+        Assert.Equal(1, opened);
+        Assert.Equal(ShortCutMode.OnlyEsc, screens.GetShortCutMode());
+        Assert.Equal(Mode.Free, container.Build<ICursorMode>().currentMode);
+        // No screen is registered for the tech tree: the manager's lookup throws.
+        Assert.Throws<KeyNotFoundException>(() => screens.RequestScreen(GuiScreens.TechTree, GuiInputType.Toggle));
+    }
+
+    static string RoomFile(string json)
+    {
+        string path = Path.Combine(Path.GetTempPath(), "contract-room-" + System.Guid.NewGuid() + ".json");
+        File.WriteAllText(path, json);
+        return path;
+    }
+
+    static void RunFramesUntil(System.Func<bool> done)
+    {
+        for (int frame = 0; frame < 50 && !done(); frame++)
+            Engine.RunFrame();
+    }
+
+    [Fact]
+    public void ServiceRequestRoundTripsThroughTheRoomToItsAnswerAndAServerErrorReachesFailed()
+    {
+        Engine.Reset();
+        ConnectionManager.GetInstance().Authenticate("tester", "secret", delegate { }, delegate { });
+                uint? result = null;
+        ServiceBehaviour failure = null;
+
+        // WinReportService asks the room with the message type its hidden text gives.
+        Multiplayer.RoomFile = RoomFile("{ \"replies\": { \"-62464542\": { \"type\": \"-62464542\", \"values\": [ 7 ] } } }");
+        IWinReportable request = new WinReportService();
+        request.SetAnswer(new ServiceAnswer<uint>(r => result = r, b => failure = b)).Execute();
+        RunFramesUntil(() => result != null || failure != null);
+        Assert.Null(failure);
+        Assert.Equal(7u, result);
+
+        // The room has no reply for the message type: the stand-in answers with an "error" message.
+        result = null;
+        Multiplayer.RoomFile = RoomFile("{ \"replies\": { } }");
+        new WinReportService().SetAnswer(new ServiceAnswer<uint>(r => result = r, b => failure = b)).Execute();
+        RunFramesUntil(() => result != null || failure != null);
+        Assert.Null(result);
+        Assert.Contains("-62464542", failure.exceptionThrown.Message);
+        Multiplayer.RoomFile = null;
+    }
 }
