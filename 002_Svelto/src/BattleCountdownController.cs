@@ -35,22 +35,22 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
         [Inject]
         public GameStateService RankedFlags { private get; set; }
 
-        public GuiScreens ScreenType()
+        public GuiScreens GetScreen()
         {
             return GuiScreens.BattleCountdown;
         }
 
-        public TopBarStyle TopBarMode()
+        public TopBarStyle GetTopBarStyle()
         {
             return TopBarStyle.TimerHidden;
         }
 
-        public ShortCutMode ShortCutKeyMode()
+        public ShortCutMode GetShortCutMode()
         {
             return ShortCutMode.OnlyEsc;
         }
 
-        public bool IsStackable()
+        public bool IsModal()
         {
             return true;
         }
@@ -72,46 +72,46 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
 
         public void SetScreen(BattleCountdownScreen screen) { _view = screen; }
 
-        public bool IsOpen()
+        public bool IsScreenActive()
         {
             return _view.IsActive();
         }
 
-        public ScreenResult OnEnter()
+        public ScreenResult ShowScreen()
         {
-            RankedFlags.mog(SetRankedDescription);
+            RankedFlags.AddRankedAvailableListener(SetRankedDescription);
             if (!ConnectionManager.GetInstance().IsConnected())
             {
                 ShowLobbyUnavailableMessage(ServiceCodes.PLAYERIO_DISCONNECTION);
-                return ScreenResult.Cancelled;
+                return ScreenResult.NotShown;
             }
 
             if (TimerService.CanLaunch())
             {
                 ProfileData.AddListener(OnTimer);
-                RankedFlags.moi(OnRankedTimer);
-                RankedFlags.mok(SetRankedVisibility);
+                RankedFlags.AddRankedTimerListener(OnRankedTimer);
+                RankedFlags.AddRankedVisibleListener(SetRankedVisibility);
                 _view.Show();
-                SetRankedDescription(RankedFlags.mou());
-                SetRankedVisibility(RankedFlags.mot());
+                SetRankedDescription(RankedFlags.IsRankedAvailable());
+                SetRankedVisibility(RankedFlags.IsRankedVisible());
                 Localisation.EnsureSavedThen(JoinRoomSession);
                 RobotTierProvider.OnRobotTierChanged(OnRobotTierChanged);
                 _onShow();
-                return ScreenResult.Completed;
+                return ScreenResult.Opened;
             }
 
-            return ScreenResult.Continue;
+            return ScreenResult.NotShown;
         }
 
-        public bool OnExit()
+        public bool HideScreen()
         {
-            RankedFlags.moh(SetRankedDescription);
+            RankedFlags.RemoveRankedAvailableListener(SetRankedDescription);
             RobotTierProvider.UnregisterOnRobotTierChanged(OnRobotTierChanged);
             if (_view.IsActive())
             {
                 ProfileData.RemoveListener(OnTimer);
-                RankedFlags.moj(OnRankedTimer);
-                RankedFlags.mol(SetRankedVisibility);
+                RankedFlags.RemoveRankedTimerListener(OnRankedTimer);
+                RankedFlags.RemoveRankedVisibleListener(SetRankedVisibility);
                 _view.Hide();
                 RankedState.LeaveRoom();
                 _onHide();
@@ -124,7 +124,7 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
         {
             _view.SetRankedTimerVisible(enable);
             _view.SetRankedDescriptionVisible(enable);
-            _view.SetRankedPanelVisible(enable && RankedFlags.mou());
+            _view.SetRankedPanelVisible(enable && RankedFlags.IsRankedAvailable());
         }
 
         public void SetRankedDescription(bool enabled)
@@ -135,7 +135,7 @@ internal sealed class BattleCountdownController : ScreenBase, Framework.ES.IComp
             else
                 text = StringDecoder.GetString(-62489017);
             _view.SetRankedDescription(text);
-            _view.SetRankedPanelVisible(enabled && RankedFlags.mot());
+            _view.SetRankedPanelVisible(enabled && RankedFlags.IsRankedVisible());
         }
 
         public void SetExpectedWait(float value) { _view.SetExpectedWait(value); }

@@ -13,7 +13,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
     [Inject] public CommandFactory TargetDetector { private get; set; }
     [Inject] public ISpawnLocator SpawnLocator { private get; set; }
 
-    public ICommand SetPayload<T>(T payload)
+    public ICommand Chain<T>(T payload)
     {
         _snapshot = payload as PlayerStateSnapshot;
         return this;
@@ -49,7 +49,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
             try
             {
                 ChunkStorage chunks = Targeting.GetChunkStorage(entry.targetId);
-                Cell cell = chunks.GetCell(entry.gridLocation);
+                Cell cell = chunks.GetBlockAtIndex(entry.gridLocation);
                 Cube hitCube = null;
                 if (cell != null)
                 {
@@ -123,9 +123,9 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
         MachineModel model = Targeting.GetMachineModel(playerId);
         foreach (KeyValuePair<Cube, int> pair in bodyData.Counts)
         {
-            if (pair.Key.health <= 0)
+            if (pair.Key.Health <= 0)
             {
-                model.GetCubeMap().GetCubeAt(pair.Key.gridLocation).IsLocked = true;
+                model.GetCubeMap().GetCubeAt(pair.Key.Position).IsLocked = true;
             }
         }
     }
@@ -161,7 +161,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
     void CollectDamage(DamageEntry entry, ref Dictionary<int, PlayerBodyData> damagedPlayers, float serverTime, int shooterId)
     {
         ChunkStorage chunks = Targeting.GetChunkStorage(entry.targetId);
-        Cell cell = chunks.GetCell(entry.gridLocation);
+        Cell cell = chunks.GetBlockAtIndex(entry.gridLocation);
         if (cell != null)
         {
             PlayerBodyData bodyData = ShotBuilder.ApplyDamage(entry.targetId, cell.GetCube(), entry.damage, entry.isSplash, serverTime, shooterId);
