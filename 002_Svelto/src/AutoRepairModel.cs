@@ -451,8 +451,8 @@ internal sealed class AutoRepairModel : ControllerBase, IWaitForFrameworkDestruc
 	void _OnConfirmRepairRequestComplete(ProfileData2 get_balance_response)
 	{
 		_machine = new DamagedCubesResponse();
-		Wallet.SetBalance(new Balance(get_balance_response.jjj, get_balance_response.jjk));
-		if (get_balance_response.jjl)
+		Wallet.SetBalance(new Balance(get_balance_response.rpBalance, get_balance_response.gcBalance));
+		if (get_balance_response.repairCharged)
 		{
 			Analytics.TrackProgress(_internalRepairCost, RobotTier.currentTier);
 		}
