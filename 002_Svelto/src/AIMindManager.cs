@@ -13,13 +13,13 @@ internal sealed class AIMindManager
     public MonoBehaviourFactory MonoBehaviourFactory { private get; set; }
 
     [Inject]
-    public MachineCubeSpawner ty2 { private get; set; }
+    public MachineCubeSpawner CubeSpawner { private get; set; }
 
     [Inject]
-    public CommandFactory acp2 { private get; set; }
+    public CommandFactory CommandFactory { private get; set; }
 
     [Inject]
-    public ChunkRepository xu2 { private get; set; }
+    public ChunkRepository ChunkRepository { private get; set; }
 
     public int GetMindCount()
     {
@@ -60,8 +60,8 @@ internal sealed class AIMindManager
     public void ReturnMindToPool(AIMind mind)
     {
         Transform parent = mind.transform.parent;
-        ChunkStorage storage = xu2.GetChunkStorage(mind.aiIndex);
-        ty2.SpawnCubesAt(parent, storage);
+        ChunkStorage storage = ChunkRepository.GetChunkStorage(mind.aiIndex);
+        CubeSpawner.SpawnCubesAt(parent, storage);
     }
 
     public void RegisterMind(AIMind mind)
@@ -75,7 +75,7 @@ internal sealed class AIMindManager
         {
             _minds.Remove(mind);
 
-            RemoveAICommand command = acp2.CreateWithArgs<RemoveAICommand>(mind.aiIndex);
+            RemoveAICommand command = CommandFactory.CreateWithArgs<RemoveAICommand>(mind.aiIndex);
             command.Execute();
         }
     }

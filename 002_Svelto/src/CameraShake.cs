@@ -1,33 +1,28 @@
 /*
- * Shakes the camera it is on: for the given seconds the camera is offset from its resting place by
- * a random amount up to the given magnitude, fading to nothing.
+ * Shakes the camera it sits on: StartShake moves it about its resting place by up to the given
+ * magnitude for the given time, after which it rests again.
  */
 using UnityEngine;
 
-public sealed class CameraShake : MonoBehaviour
+internal sealed class CameraShake : MonoBehaviour
 {
-    float _duration;
     float _timeLeft;
     float _magnitude;
-    Vector3 _offset;
+    Vector3 _restPosition;
 
     public void StartShake(float duration, float magnitude)
     {
-        _duration = duration;
+        if (_timeLeft <= 0f)
+            _restPosition = transform.localPosition;
         _timeLeft = duration;
         _magnitude = magnitude;
     }
 
-    void LateUpdate()
+    void Update()
     {
-        transform.localPosition -= _offset;
-        _offset = Vector3.zero;
         if (_timeLeft <= 0f)
             return;
-
         _timeLeft -= Time.deltaTime;
-        float fade = Mathf.Clamp01(_timeLeft / _duration);
-        _offset = new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f)) * (_magnitude * fade);
-        transform.localPosition += _offset;
+        transform.localPosition = _timeLeft > 0f ? _restPosition + new Vector3(Random.Range(-_magnitude, _magnitude), Random.Range(-_magnitude, _magnitude), Random.Range(-_magnitude, _magnitude)) : _restPosition;
     }
 }

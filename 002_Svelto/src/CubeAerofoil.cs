@@ -201,7 +201,7 @@ public sealed class CubeAerofoil : MonoBehaviour
 		{
 			this._generatesLift = false;
 		}
-		GameObject rootGameObject = TransformUtility.cyp(base.transform);
+		GameObject rootGameObject = TransformUtility.FindRootGameObject(base.transform);
 		int cubeId = this.OwnershipTracker.jge(rootGameObject);
 		this.SetOwnedByPlayer(this.OwnershipTracker.jfs(cubeId));
 		// FixedUpdate and OnDestroy repeat this ownership check, so other wings never apply
@@ -384,7 +384,7 @@ public sealed class CubeAerofoil : MonoBehaviour
 		float massFactor = 1f / this.RB.mass * Mathf.Clamp(this.AerofoilTracker.GetTotalCarryingMass(), 0f, this.RB.mass);
 		float liftAmount = this.RB.mass * this.liftAccel * liftFalloff * this._velocityFactor * this._angleOfAttackFactor * this.COMRatio * levelFactor * massFactor;
 		Vector3 force = Vector3.up * liftAmount;
-		force = this.ForceFilter.jin(force, this.T.position.y);
+		force = this.ForceFilter.GetSafeCubeForce(force, this.T.position.y);
 		if (force.magnitude > 0f)
 		{
 			this.RB.AddForce(force);
@@ -412,7 +412,7 @@ public sealed class CubeAerofoil : MonoBehaviour
 		float lateralSpeed = Vector3.Dot(this.T.right, this.RB.velocity);
 		// Opposes the velocity component along the wing's right axis, damping sideways sliding.
 		Vector3 force = -this.T.right * this.RB.mass * this.invCOMRatio * lateralSpeed * this._velocityFactor * this._angleOfAttackFactor * this.lateralForceScalar;
-		force = this.ForceFilter.jin(force, this.T.position.y);
+		force = this.ForceFilter.GetSafeCubeForce(force, this.T.position.y);
 		if (force.magnitude > 0f)
 		{
 			this.RB.AddForceAtPosition(force, this.T.position);
@@ -426,7 +426,7 @@ public sealed class CubeAerofoil : MonoBehaviour
 		// the flap force.
 		float speedFactor = 1f / this.optimumVelocity * Mathf.Clamp(forwardSpeed, -this.optimumVelocity, this.optimumVelocity);
 		Vector3 force = this.T.right * this._flapInput * speedFactor * this.flapForceScalar * this.COMRatio * this.RB.mass;
-		force = this.ForceFilter.jin(force, this.T.position.y);
+		force = this.ForceFilter.GetSafeCubeForce(force, this.T.position.y);
 		if (force.magnitude > 0f)
 		{
 			this.RB.AddForceAtPosition(force, this.T.position);

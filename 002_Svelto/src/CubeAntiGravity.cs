@@ -61,7 +61,7 @@ public sealed class CubeAntiGravity : MonoBehaviour, IChainListener
 			// Strength is 1 at rest or falling and drops linearly with upward speed to 0 at 5:
 			// rising at 2 gives 0.2 × 3 = 0.6.
 			float strength = this._forceScale * (5f - Mathf.Clamp(Vector3.Dot(this._rigidbody.velocity, Vector3.up), 0f, 5f));
-			Vector3 force = this.ForceFilter.jin(-Physics.gravity * this.ForceUpwards * strength * Time.fixedDeltaTime, base.transform.position.y);
+			Vector3 force = this.ForceFilter.GetSafeCubeForce(-Physics.gravity * this.ForceUpwards * strength * Time.fixedDeltaTime, base.transform.position.y);
 			this._rigidbody.AddForceAtPosition(force, base.transform.position);
 		}
 	}

@@ -60,7 +60,7 @@ public class CubeEnemyRadar : MonoBehaviour, ControllerBase
             }
         }
 
-        GameObject parentGameObject = TransformUtility.GetParentGameObject(transform);
+        GameObject parentGameObject = TransformUtility.FindRootGameObject(transform);
         _ownerID = PlayerLookup.GetOwnerIDFromCubeID(parentGameObject);
         owningTeamID = PlayerLookup.IsPlayerFriendOrFoe(ownerId);
 

@@ -78,7 +78,7 @@ public class CubeHAR : MonoBehaviour
             hasWings = true;
         }
         
-        GameObject parentGameObject = TransformUtility.GetParentGameObject(transform);
+        GameObject parentGameObject = TransformUtility.FindRootGameObject(transform);
         int ownerID = PlayerLookup.GetOwnerIDFromCubeID(parentGameObject);
         ownedByPlayer = PlayerLookup.IsPlayerLocal(ownerID);
 

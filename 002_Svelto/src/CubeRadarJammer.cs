@@ -58,7 +58,7 @@ public class CubeRadarJammer : MonoBehaviour,ControllerBase {
 
 	void Start () {
 		jammerPower = (ObscuredFloat) power;
-		var shipRoot = TransformUtility.GetShipRoot(transform);
+		var shipRoot = TransformUtility.FindRootGameObject(transform);
 		faction = RadarLookup.GetFaction(shipRoot);
 
 		isEnemyFaction = RadarLookup.IsHostileFaction(faction);

@@ -33,7 +33,7 @@ public sealed class CubeRadarReceiver : MonoBehaviour {
 		CUBECOUNTER++;
 		radarRange =  (ObscuredFloat)range;
 
-		var shipRoot = TransformUtility.GetShipRoot(transform);
+		var shipRoot = TransformUtility.FindRootGameObject(transform);
 		faction = ReceiverRadarLookup.GetFaction(shipRoot);
 		spinSpeed = new Vector3(0,-rotatingSpeed,0);		
 		if(ReceiverRadarLookup.IsEnemyFaction(faction)){

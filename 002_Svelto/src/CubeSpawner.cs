@@ -104,7 +104,7 @@ internal sealed class CubeSpawner {
 	public void SpawnCube (FasterList<Transform> cubeTransforms, ChunkPart part)
 	{
         GameObject cube = part.skin.gameObject;
-        GameObject rootObject = TransformUtility.GetRootObject (cube.transform);
+        GameObject rootObject = TransformUtility.FindRootGameObject(cube.transform);
 		this.CubeData.Targets = new List<ChunkPart>();
 		this.CubeData.Targets.Add (part);
         

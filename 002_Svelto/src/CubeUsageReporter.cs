@@ -1,4 +1,3 @@
-using Startup;
 using Svelto.Context;
 using Svelto.DataStructures;
 using Svelto.ServiceLayer;

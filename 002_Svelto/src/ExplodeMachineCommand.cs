@@ -95,7 +95,7 @@ internal sealed class ExplodeMachineCommand : ICommand
         ChunkStorage storage = this.Machines.GetChunkStorage(machineId);
         Transform transform1 = this.Machines.jfz(machineId).transform;
         List<ChunkPart> parts = this.Machines.GetParts(machineId);
-        Transform transform2 = TransformUtility.cyp(transform1).transform;
+        Transform transform2 = TransformUtility.FindRootGameObject(transform1).transform;
         this.Machines.jgh(machineId).ghu(this.Pool);
         GameObject go = this.Explosions.SpawnChunkEffect(parts[0].rigidbody.worldCenterOfMass);
         this.TeleportAudio.PlayExplodeRobotSound(go);

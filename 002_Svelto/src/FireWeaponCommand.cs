@@ -100,10 +100,10 @@ internal sealed partial class FireWeaponCommand : CommandBase, ICommand
 		HashSet<int> notifiedPlayers = new HashSet<int>();
 		for (int i = 0; i < _weaponData.items.Count; i++)
 		{
-			int targetPlayerId = _weaponData.items[i].targetPlayerId;
+			int targetPlayerId = _weaponData.items[i].targetId;
 			if (chunkRepository.HasPlayer(targetPlayerId))
 			{
-				chunkRepository.ApplyDamage(targetPlayerId, _weaponData.items[i].cubePosition.GridKey(), _weaponData.items[i].damage);
+				chunkRepository.ApplyDamage(targetPlayerId, _weaponData.items[i].gridLocation.GridKey(), _weaponData.items[i].damage);
 				if (!notifiedPlayers.Contains(targetPlayerId))
 				{
 					teamBaseController.HandleCaptureZone(targetPlayerId);

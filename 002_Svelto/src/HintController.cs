@@ -63,7 +63,7 @@ internal sealed class HintController : ControllerBase, ITickable
 	
 	public void UpdateWeapons(BaseWeapon[] a)
 	{
-		_weaponHintHandler.azx(a);
+		_weaponHintHandler.SetWeapons(a);
 	}
 	
 	public void SetHints(List<Hint> a, float b)
@@ -147,7 +147,7 @@ internal sealed class HintController : ControllerBase, ITickable
 		}
 		
 		HintWidget.ShowHint(Hints[_currentHintIndex]);
-		_weaponHintHandler.azy(_currentHintIndex);
+		_weaponHintHandler.OnHintShown(_currentHintIndex);
 		_timeToNextHint = _hintInterval + HintWidget.HintDuration;
 		Hints[_currentHintIndex].TimeLastDisplayed = Time.time;
 	}

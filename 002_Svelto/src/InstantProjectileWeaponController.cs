@@ -95,7 +95,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
     {
         Transform weaponTransform = source.GetComponent<Transform>();
 
-        GameObject weaponOwner = TransformUtility.cyp(weaponTransform);
+        GameObject weaponOwner = TransformUtility.FindRootGameObject(weaponTransform);
 
         SlotIndex = Inventory.jge(weaponOwner);
         IsEquipped = Inventory.jfs(SlotIndex);
@@ -143,7 +143,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
         var destination = fireOrigin;
         Vector3 hitObjectNormal = Vector3.up;
-        GameObject hitObject = TransformUtility.cyp(WeaponTransform);
+        GameObject hitObject = TransformUtility.FindRootGameObject(WeaponTransform);
         int locationCode = Inventory.jge(hitObject);
 
         Byte3 vtci = default(Byte3);

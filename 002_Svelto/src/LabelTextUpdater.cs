@@ -1,5 +1,4 @@
 using System.Collections;
-using ServerShared;
 using Svelto.IoC;
 using UnityEngine;
 
@@ -21,7 +20,7 @@ internal sealed class LabelTextUpdater : LabelUpdaterBase
         }
     }
 
-    public IEnumerator __n9684eb1a226f1f24a1a2abab(GameObject target, UILabel label)
+    public IEnumerator UpdateLabel(GameObject target, UILabel label)
     {
         while (!Store.jfy(target))
         {

@@ -59,13 +59,13 @@ internal sealed class MachineLightController : ControllerBase, Framework.Tick.IT
         lightListeners[machineId] = new System.Action<bool>((bool lightOn) => { });
     }
     public void AddLightListener(Simulation.HeadLightSwitch lightSwitch, System.Action<bool> listener) {
-        UnityEngine.GameObject root = TransformUtility.FindMachineRoot(lightSwitch.transform);
+        UnityEngine.GameObject root = TransformUtility.FindRootGameObject(lightSwitch.transform);
         int machineId = MachineDirectory.GetMachineId(root);
         lightListeners[machineId] += listener;
     }
     public void RemoveLightListener(Simulation.HeadLightSwitch lightSwitch, System.Action<bool> listener) {
         if (MachineDirectory != null) {
-            UnityEngine.GameObject root = TransformUtility.FindMachineRoot(lightSwitch.transform);
+            UnityEngine.GameObject root = TransformUtility.FindRootGameObject(lightSwitch.transform);
             if (MachineDirectory.HasMachine(root)) {
                 int machineId = MachineDirectory.GetMachineId(root);
                 lightListeners[machineId] -= listener;

@@ -5,17 +5,17 @@ internal static class PlacementInfoFactory
         ChunkStorage storage = repository.GetChunkStorage(chunkId);
         Cell cell = storage.GetBlockAtIndex(position);
         DamageEntry entry = new DamageEntry();
-        entry.dok = chunkId;
-        entry.dol = position;
+        entry.targetId = chunkId;
+        entry.gridLocation = position;
         if (cell != null)
         {
-            entry.dom = cell.GetCube().Health + cell.GetCube().GetTag() - amount;
-            entry.don = amount == 0;
+            entry.damage = cell.GetCube().Health + cell.GetCube().GetTag() - amount;
+            entry.isSplash = amount == 0;
         }
         else
         {
-            entry.dom = 0;
-            entry.don = false;
+            entry.damage = 0;
+            entry.isSplash = false;
         }
         return entry;
     }

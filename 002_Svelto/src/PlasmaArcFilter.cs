@@ -7,10 +7,10 @@ internal sealed class PlasmaArcFilter : IWeaponTargetFilter
 	public PlasmaArcFilter(float x_velocity, float jump_velocity, float x_thrust, int category) : base(0.0f, x_thrust, category, WeaponCategory.PlasmaCannon)
 	{
 		_jumpVelocity = jump_velocity;
-		nng = x_velocity * _jumpVelocity;
+		range = x_velocity * _jumpVelocity;
 		for (int i = 0; i < 3; ++i)
 		{
-			nng += Mathf.Abs(0.5f * Physics.gravity[i] * _jumpVelocity * _jumpVelocity);
+			range += Mathf.Abs(0.5f * Physics.gravity[i] * _jumpVelocity * _jumpVelocity);
 		}
 	}
 

@@ -1,6 +1,6 @@
 /*
  * Times charged actions per holder key. ScheduleAction stores an expiry of now plus the holder's
- * remaining charge and fires axe once. Each Tick then calls axd for every entry in its final
+ * remaining charge and starts the action once. Each Tick then finishes the action for every entry in its final
  * second and drops entries that have expired. RegisterDurationProvider must have run for a key
  * first, or the indexers throw.
  */
@@ -35,7 +35,7 @@ sealed class PlayerInventory : ITickable
 
 	public void TriggerAction(int holderKey)
 	{
-		ActionDispatcher.axe(holderKey);
+		ActionDispatcher.StartAction(holderKey);
 	}
 
 	public void Tick(float deltaSec)
@@ -44,7 +44,7 @@ sealed class PlayerInventory : ITickable
 
 		foreach (var sim in scheduledEntries)
 		{
-			// With ExpireTime 10.0, every tick from 9.0 up to just under 10.0 calls axd, and the
+			// With ExpireTime 10.0, every tick from 9.0 up to just under 10.0 finishes the action, and the
 			// first tick at or after 10.0 removes the entry.
 			if (sim.Value.ExpireTime <= Time.realtimeSinceStartup)
 				toRemove.Add(sim.Key);
@@ -52,7 +52,7 @@ sealed class PlayerInventory : ITickable
 			{
 				IRailgun firstMachine = durationProviders[sim.Key].GetFirstMachine();
 
-				ActionDispatcher.axd(sim.Key, firstMachine);
+				ActionDispatcher.FinishAction(sim.Key, firstMachine);
 			}
 		}
 
@@ -69,7 +69,7 @@ sealed class PlayerInventory : ITickable
 			float expireTime = Time.realtimeSinceStartup + durationProviders[holderKey].ComputeRemainingCharge();
 
 			scheduledEntries[holderKey] = new ScheduleEntry(expireTime);
-			ActionDispatcher.axe(holderKey);
+			ActionDispatcher.StartAction(holderKey);
 		}
 	}
 

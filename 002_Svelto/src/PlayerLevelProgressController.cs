@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Mothership;
-using ServerShared;
 using UnityEngine;
 
 /// <summary>

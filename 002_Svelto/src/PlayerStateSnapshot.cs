@@ -57,9 +57,9 @@ internal class PlayerStateSnapshot : ByteSerializable
 
 			for (int i = 0; i < items.Count; ++i)
 			{
-				if (boneTypeHeaders.Count == 0 || currentType != items[i].dok)
+				if (boneTypeHeaders.Count == 0 || currentType != items[i].targetId)
 				{
-					currentType = (byte) items[i].dok;
+					currentType = (byte) items[i].targetId;
 					boneTypeHeaders.Add((byte) currentType);
 					boneTypeTreshholds.Add(i);
 				}
@@ -81,13 +81,13 @@ internal class PlayerStateSnapshot : ByteSerializable
 				{
 					pb = items[globalBoneIndex++];
 					
-					writer.Write(pb.dol.x);
-					writer.Write(pb.dol.y);
-					writer.Write(pb.dol.z);
+					writer.Write(pb.gridLocation.x);
+					writer.Write(pb.gridLocation.y);
+					writer.Write(pb.gridLocation.z);
 
-					ushort data = (ushort) pb.dom;
+					ushort data = (ushort) pb.damage;
 
-					if (pb.don)
+					if (pb.isSplash)
 						data |= 0x8000;
 					writer.Write(data);
 				}
@@ -121,14 +121,14 @@ internal class PlayerStateSnapshot : ByteSerializable
 				for (int sectionBoneIndex = 0; sectionBoneIndex < sectionBoneCount; sectionBoneIndex++)
 				{
 					var pb = new DamageEntry();
-					pb.dok = boneType;
-					pb.dol.x = reader.ReadByte();
-					pb.dol.y = reader.ReadByte();
-					pb.dol.z = reader.ReadByte();
+					pb.targetId = boneType;
+					pb.gridLocation.x = reader.ReadByte();
+					pb.gridLocation.y = reader.ReadByte();
+					pb.gridLocation.z = reader.ReadByte();
 
 					ushort data = reader.ReadUInt16();
-					pb.dom = data & 0x7FFF;
-					pb.don = ((data >> 15) & 1u) != 0;
+					pb.damage = data & 0x7FFF;
+					pb.isSplash = ((data >> 15) & 1u) != 0;
 
 					items.Add(pb);
 				}

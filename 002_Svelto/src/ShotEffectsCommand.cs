@@ -40,18 +40,18 @@ internal sealed class ShotEffectsCommand : CommandBase, ICommand
 			{
 				BaseWeapon weapon_script = current_robot.GetComponentInChildren<BaseWeapon>();
 				IWeaponTargetFilter robotStatsData = WeaponRegistry.jhd(setFireRate.ShotType)[setFireRate.Coordinates.GridKey()];
-				Vector3 barrel_position = weapon_script.__n1d3706c0aec909592cbb8cb7().GetMuzzlePosition();
+				Vector3 barrel_position = weapon_script.GetWeaponView().GetMuzzlePosition();
 				Vector3 direction = setFireRate.MissOffset - barrel_position;
-				switch (robotStatsData.nnl())
+				switch (robotStatsData.GetCategory())
 				{
 				case WeaponCategory.LaserCannon:
-					(weapon_script.__n1d3706c0aec909592cbb8cb7() as InstantProjectileWeaponController).SpawnImpactEffects(false, setFireRate.isHit, setFireRate.isCritical, Vector3.up, barrel_position, direction, direction.magnitude, false, false, null); 
+					(weapon_script.GetWeaponView() as InstantProjectileWeaponController).SpawnImpactEffects(false, setFireRate.isHit, setFireRate.isCritical, Vector3.up, barrel_position, direction, direction.magnitude, false, false, null); 
 					break;
 				case WeaponCategory.PlasmaCannon:
-					(weapon_script.__n1d3706c0aec909592cbb8cb7() as DamageableTarget).dmz(setFireRate.MissOffset, setFireRate.MissOffset, Vector3.up, false, setFireRate.isCritical, null);
+					(weapon_script.GetWeaponView() as DamageableTarget).dmz(setFireRate.MissOffset, setFireRate.MissOffset, Vector3.up, false, setFireRate.isCritical, null);
 					break;
 				case WeaponCategory.RailGun:
-					(weapon_script.__n1d3706c0aec909592cbb8cb7() as IRailgun).dzj(false, setFireRate.isHit, setFireRate.isCritical, Vector3.up, barrel_position, direction, false, false, null);
+					(weapon_script.GetWeaponView() as IRailgun).SpawnImpactEffects(false, setFireRate.isHit, setFireRate.isCritical, Vector3.up, barrel_position, direction, false, false, null);
 					break;
 				}
 			}

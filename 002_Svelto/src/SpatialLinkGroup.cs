@@ -198,7 +198,7 @@ internal sealed class SpatialLinkGroup : BoundsNode
                     if (other.GetFirstZone() == current.GetFirstZone() && other.GetSecondZone() == current.GetSecondZone() ||
                         other.GetFirstZone() == current.GetSecondZone() && other.GetSecondZone() == current.GetFirstZone())
                     {
-                        TransformUtility.cyu<CaptureCandidate>(GetCandidates(), j--);
+                        TransformUtility.RemoveItemAt<CaptureCandidate>(GetCandidates(), j--);
 
                         if (!other.GetSecondZone().GetCandidates().Remove(other))
                         {

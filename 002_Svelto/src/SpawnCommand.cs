@@ -28,7 +28,7 @@ sealed class SpawnCommand : CommandBase, ICommand
             {
                 RailGun railGun = machine.GetComponentInChildren<RailGun>();
 
-                ApplyState(railGun.GetWeapon() as IRailgun, _data.Kind);
+                ApplyState(railGun.GetWeaponView() as IRailgun, _data.Kind);
             }
         }
         catch (Exception e)
@@ -37,18 +37,18 @@ sealed class SpawnCommand : CommandBase, ICommand
         }
     }
 
-    void ApplyState(IRailgun railgun, WeaponCharger.ChargeState state)
+    void ApplyState(IRailgun railgun, ChargeState state)
     {
         switch (state)
         {
-            case WeaponCharger.ChargeState.Idle:
+            case ChargeState.Idle:
                 railgun.ResetCharge();
                 break;
-            case WeaponCharger.ChargeState.Charging:
+            case ChargeState.Charging:
                 Inventory.RegisterRailgun(_data.Rank, railgun);
                 railgun.StartCharging();
                 break;
-            case WeaponCharger.ChargeState.Firing:
+            case ChargeState.Firing:
                 railgun.Fire();
                 break;
         }

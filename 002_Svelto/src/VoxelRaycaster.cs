@@ -19,7 +19,7 @@ sealed class VoxelRaycaster
 	{
 		int dx, dy, dz, l, m, n;
 
-		Rigidbody machineBody = TransformUtility.cyr(hit.collider.transform);
+		Rigidbody machineBody = TransformUtility.GetRigidbodyParent(hit.collider.transform);
 		if (machineBody == null)
 		{
 			machineUniqueID = -1;
@@ -27,7 +27,7 @@ sealed class VoxelRaycaster
 		}
 
 		var shootDirection = shootVector.normalized;
-		GameObject machineObject = TransformUtility.cyp(machineBody.transform);
+		GameObject machineObject = TransformUtility.FindRootGameObject(machineBody.transform);
 		machineUniqueID = cubeHolder.jge(machineObject);
 
 		//using this trick of the grid we can avoid querying floats, as float == float is slow and error prone

@@ -55,7 +55,7 @@ internal sealed class WeaponAccuracyCalculator
 
     public void Bind()
     {
-        this.weapon = this.tracker.GetComponent<BaseWeapon>().__n1d3706c0aec909592cbb8cb7();
+        this.weapon = this.tracker.GetComponent<BaseWeapon>().GetWeaponView();
         this.accuracy = this.weapon.Accuracy;
     }
 

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using LansaZo;
 using UnityEngine;
-using ExceptionHelpers;
 
 internal abstract class WeaponBase
 {
@@ -293,7 +291,7 @@ internal abstract class WeaponBase
 
 	private WeaponRaycast GetWeaponRaycasterComponentOnTheParent()
 	{
-		GameObject Container = TransformUtility.InSearchOfRoot(WeaponTransform);
+		GameObject Container = TransformUtility.FindRootGameObject(WeaponTransform);
 		return Container.GetComponent<WeaponRaycast>();
 	}
 	
@@ -851,7 +849,7 @@ internal abstract class WeaponBase
 	internal void SortByOrder(ref List<DamageEntry> CommandsToIssue)
 	{
 		CommandsToIssue.Sort ( delegate(DamageEntry c, DamageEntry b) {
-			return c.Order.CompareTo (b.Order);
+			return c.targetId.CompareTo (b.targetId);
 		});
 	}
 

@@ -30,8 +30,8 @@ internal sealed class WeaponFireCommand : CommandBase, ICommand
                 if (!this.IsMissing(go))
                 {
                     BaseWeapon baseWeapon = go.GetComponentInChildren<BaseWeapon>();
-                    Vector3 position = baseWeapon.GetWeapon().GetMuzzlePosition();
-                    this.ApplyHit(baseWeapon.GetWeapon(), position, this.request.Target, this.HitTracker.DoesWeaponExist(this.request.Index));
+                    Vector3 position = baseWeapon.GetWeaponView().GetMuzzlePosition();
+                    this.ApplyHit(baseWeapon.GetWeaponView(), position, this.request.Target, this.HitTracker.DoesWeaponExist(this.request.Index));
                 }
             }
             catch (Exception exception)

@@ -69,20 +69,20 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
                     {
                         case WeaponCategory.LaserCannon:
                         {
-                            Vector3 laserOrigin = weapon.GetWeapon().GetMuzzlePosition();
+                            Vector3 laserOrigin = weapon.GetWeaponView().GetMuzzlePosition();
                             Vector3 laserDirection = hitPoint - laserOrigin;
-                            PlayLaserEffects(weapon.GetWeapon() as InstantProjectileWeaponController, null, laserOrigin, laserDirection, hitPoint, hitLocalPlayer, hitCube);
+                            PlayLaserEffects(weapon.GetWeaponView() as InstantProjectileWeaponController, null, laserOrigin, laserDirection, hitPoint, hitLocalPlayer, hitCube);
                             break;
                         }
                         case WeaponCategory.RailGun:
                         {
-                            Vector3 railOrigin = weapon.GetWeapon().GetMuzzlePosition();
+                            Vector3 railOrigin = weapon.GetWeaponView().GetMuzzlePosition();
                             Vector3 railDirection = hitPoint - railOrigin;
-                            PlayRailgunEffects(weapon.GetWeapon() as IRailgun, null, railOrigin, railDirection, hitPoint, hitLocalPlayer, hitCube);
+                            PlayRailgunEffects(weapon.GetWeaponView() as IRailgun, null, railOrigin, railDirection, hitPoint, hitLocalPlayer, hitCube);
                             break;
                         }
                         case WeaponCategory.PlasmaCannon:
-                            PlayPlasmaEffects(weapon.GetWeapon() as DamageableTarget, Vector3.up, hitPoint, localHit, hitCube);
+                            PlayPlasmaEffects(weapon.GetWeaponView() as DamageableTarget, Vector3.up, hitPoint, localHit, hitCube);
                             break;
                     }
                 }

@@ -44,7 +44,7 @@ internal sealed class WeaponSpawnCommand2 : CommandBase
             MachineContext machine = PrefabProvider.GetMachine(userId);
 
             ViewFactory.boundsObject = machine.Root;
-            GameObject crosshair = TransformUtility.cyq(ViewFactory.root);
+            GameObject crosshair = TransformUtility.FindRootGameObject(ViewFactory.root);
 
             int machineIndex = GetCurrentMachineIndex();
 

@@ -125,7 +125,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
             ChunkRepository.GetBuilder(chunkId).Recycle(EffectPool);
             SpawnChunkEffect(bodyData.Body.worldCenterOfMass);
 
-            Transform root = TransformUtility.GetRoot(rigidbodyTransform).transform;
+            Transform root = TransformUtility.FindRootGameObject(rigidbodyTransform).transform;
 
             SignalChain chain = new SignalChain(root);
             chain.Broadcast<string>(StringDecoder.GetString(-62491822));

@@ -1,0 +1,11 @@
+/*
+ * One cube's share of a shot: the robot it belongs to, its grid location, the health it has
+ * left after the hit, and whether the hit destroys it (splash).
+ */
+internal sealed class DamageEntry
+{
+    public int targetId;
+    public Byte3 gridLocation;
+    public int damage;
+    public bool isSplash;
+}

@@ -1,0 +1,38 @@
+/*
+ * A laser weapon cube: the damage it deals at the ends of its damage range and its projectile and
+ * impact prefabs (for the player's and the enemy's shots), set on the cube's prefab. Its view is
+ * an InstantProjectileWeaponController.
+ */
+using CodeStage.AntiCheat.ObscuredTypes;
+using Svelto.IoC;
+using UnityEngine;
+
+public sealed class InstantProjectileWeapon : BaseWeapon
+{
+    public ObscuredInt MinDamage;
+    public ObscuredFloat MinDamageDistance;
+    public ObscuredFloat MaxDamageDistance;
+    public GameObject ProjectilePrefab;
+    public GameObject ProjectilePrefab_E;
+    public GameObject SuccessfulImpactPrefab;
+    public GameObject SuccessfulImpactPrefab_E;
+    public GameObject _SuccessfulImpactShieldsPrefab;
+    public GameObject _SuccessfulImpactShieldsPrefab_E;
+    public GameObject ImpactPrefab;
+    public GameObject ImpactSelfPrefab;
+
+    InstantProjectileWeaponController _view;
+
+    [Inject]
+    internal CommandFactory CommandFactory { private get; set; }
+
+    [Inject]
+    internal CubeDamageSelector DamageSelector { private get; set; }
+
+    internal override WeaponBase GetWeaponView()
+    {
+        if (_view == null)
+            _view = new InstantProjectileWeaponController(CommandFactory, WeaponData, DamageSelector, this);
+        return _view;
+    }
+}

@@ -1,0 +1,95 @@
+/*
+ * The minimap on the HUD: its texture, the local player's and the other players' markers (ally
+ * or enemy, shown or not, pinged when spotted) and the two team bases.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+internal sealed class MinimapView : MonoBehaviour
+{
+    sealed class Marker
+    {
+        public bool isAlly;
+        public bool isSpecial;
+        public bool enabled = true;
+        public Vector2 position;
+        public Quaternion rotation;
+    }
+
+    readonly Dictionary<int, Marker> _players = new Dictionary<int, Marker>();
+    Texture _texture;
+    bool _mainPlayerRegistered;
+    Vector2 _mainPlayerPosition;
+    Quaternion _mainPlayerRotation;
+    Quaternion _cameraRotation;
+    Vector2 _myBasePosition;
+    Vector2 _enemyBasePosition;
+    int _lastPingedPlayer = -1;
+
+    public void SetTexture(Texture texture)
+    {
+        _texture = texture;
+    }
+
+    public void RegisterMainPlayer()
+    {
+        _mainPlayerRegistered = true;
+    }
+
+    public void UnregisterMainPlayer()
+    {
+        _mainPlayerRegistered = false;
+    }
+
+    public void RegisterPlayer(int playerId, bool isAlly, bool isSpecial)
+    {
+        Marker marker = new Marker();
+        marker.isAlly = isAlly;
+        marker.isSpecial = isSpecial;
+        _players[playerId] = marker;
+    }
+
+    public void UnregisterPlayer(int playerId)
+    {
+        _players.Remove(playerId);
+    }
+
+    public void Enable(int playerId, bool enabled)
+    {
+        if (_players.ContainsKey(playerId))
+            _players[playerId].enabled = enabled;
+    }
+
+    public void PingSpottedPlayer(int playerId)
+    {
+        _lastPingedPlayer = playerId;
+    }
+
+    public void SetBasePosition(Vector2 position, bool myBase)
+    {
+        if (myBase)
+            _myBasePosition = position;
+        else
+            _enemyBasePosition = position;
+    }
+
+    public void UpdatePlayerSprite(Vector2 position, Quaternion rotation, Quaternion cameraRotation)
+    {
+        _mainPlayerPosition = position;
+        _mainPlayerRotation = rotation;
+        _cameraRotation = cameraRotation;
+    }
+
+    public void UpdateSprite(int playerId, Vector2 position, Quaternion rotation)
+    {
+        if (!_players.ContainsKey(playerId))
+            return;
+        _players[playerId].position = position;
+        _players[playerId].rotation = rotation;
+    }
+
+    public void OnInitialGuiDisabled()
+    {
+        gameObject.SetActive(false);
+    }
+}
