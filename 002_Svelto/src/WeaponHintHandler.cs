@@ -1,21 +1,21 @@
 /*
- * The component through which the hint controller tells the entity system about weapon hints: the
- * weapons of the current machine and the index of the hint last shown.
+ * The weapon hints' part of the hint system: it knows the local robot's weapons and the hint
+ * last shown.
  */
 using Framework.ES;
 
 internal sealed class WeaponHintHandler : IComponent
 {
-    internal BaseWeapon[] weapons = new BaseWeapon[0];
-    internal int shownHint = -1;
+    BaseWeapon[] _weapons = new BaseWeapon[0];
+    int _shownHintIndex = -1;
 
-    public void UpdateWeapons(BaseWeapon[] currentWeapons)
+    public void SetWeapons(BaseWeapon[] weapons)
     {
-        weapons = currentWeapons;
+        _weapons = weapons;
     }
 
-    public void SetShownHint(int hintIndex)
+    public void OnHintShown(int hintIndex)
     {
-        shownHint = hintIndex;
+        _shownHintIndex = hintIndex;
     }
 }
