@@ -1,7 +1,6 @@
 /*
- * Marks a component that takes input: the input engine accepts it and hands it to each input
- * plugin, which registers it if it is of the kind the plugin feeds.
+ * Marks a component that takes input: the input plugins register the ones they handle.
  */
-public interface IInputComponent
+public interface IInputComponent : Framework.ES.IComponent
 {
 }
