@@ -23,6 +23,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IAwardRequest, AwardProtectTeamMateRequest, NestedCountTable>();
 		this.AddRelation<IBonusRequest, BonusRequest>();
 		this.AddRelation<IBonusRequest2, BonusRequestService, NestedCountTable>();
+		this.AddRelation<IBuyCoinsRequest, BuyCoinsService, LobbyInvite>();
 		this.AddRelation<IBuyGarageSlotRequest, GarageSlotPurchaseRequest>();
 		this.AddRelation<IByteArrayRequest, CacheFileWriteRequest, byte[]>();
 		this.AddRelation<ICashPointLoader, CashPointLoader>();
@@ -37,13 +38,17 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IIdMapRequest, ZeroCostRequest, IdMap>();
 		this.AddRelation<ILevelDataRequest, LoadPlayerLevelDataTask>();
 		this.AddRelation<ILoadChatSettingsRequest, LoadChatSettingsTask>();
+		this.AddRelation<IOnlinePlayerCountRequest, OnlinePlayerCountService>();
+		this.AddRelation<IOnlinePlayerCountsRequest, OnlinePlayerCountsService>();
 		this.AddRelation<IRequestAnswer, AssetBundleLoadRequest, string>();
 		this.AddRelation<IRequestInjectable, SaveMachineService, SaveMachineRequest>();
+		this.AddRelation<IResetDemoAccountRequest, ResetDemoAccountService>();
 		this.AddRelation<IRobotPurchaseRequest, RobotShopPurchaseService, uint>();
 		this.AddRelation<IRobotSelectRequest, LoadItemDataService, uint>();
 		this.AddRelation<IRobotShopRequest, RobotShopItemLoadService>();
 		this.AddRelation<ISaveChatSettingsRequest, SaveChatSettingsRequest, ProfileData>();
 		this.AddRelation<IScoreService, LastBattleScoreService>();
+		this.AddRelation<IServerTimeRequest, RetrieveServerTimeService>();
 		this.AddRelation<IServiceTaskSource, LoadPlayerLevelService>();
 		this.AddRelation<IWinReportable, WinReportService>();
 		this.AddRelation<LoadPriceRequest, PlayerLevelLoader>();
