@@ -82,7 +82,7 @@ internal sealed class ComboDecayTracker : FireTiming
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public int GetItemCount()
+	public int GetShotCount()
 	{
 		return this.Selection.Count;
 	}
@@ -93,22 +93,15 @@ internal sealed class ComboDecayTracker : FireTiming
 		return this.Selection.Count;
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public void SetSharedMultiplier(float value)
+	public float ScopeFieldOfView
 	{
-		ComboDecayTracker.SharedMultiplier = value;
+		get { return ComboDecayTracker.SharedMultiplier; }
+		set { ComboDecayTracker.SharedMultiplier = value; }
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public float GetSharedMultiplier()
+	public bool HasFired
 	{
-		return ComboDecayTracker.SharedMultiplier;
-	}
-
-	[System.Runtime.CompilerServices.SpecialName]
-	public bool IsReloading()
-	{
-		return this.mReloading;
+		get { return this.mReloading; }
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
@@ -123,16 +116,16 @@ internal sealed class ComboDecayTracker : FireTiming
 	}
 
 	[System.Runtime.CompilerServices.SpecialName]
-	public float GetRemainingRatio()
+	public float GetCharge()
 	{
 		return UnityEngine.Mathf.Clamp01(1f - this.RechargePool / this.JuiceValue);
 	}
 
-	public void Initialize()
+	public void TriggerFire()
 	{
 	}
 
-	public void ApplyStep(int level)
+	public void SetOwnerId(int level)
 	{
 	}
 
@@ -186,7 +179,7 @@ internal sealed class ComboDecayTracker : FireTiming
 		}
 	}
 
-	public void AddItem(WeaponBase juice)
+	public void StartWatching(WeaponBase juice)
 	{
 		this.AddToSelection(juice);
 	}
@@ -197,7 +190,7 @@ internal sealed class ComboDecayTracker : FireTiming
 		this.UpdateJuiceValue();
 	}
 
-	public void RemoveItem(WeaponBase juice)
+	public void StopWatching(WeaponBase juice)
 	{
 		this.RemoveFromSelection(juice);
 	}
@@ -231,7 +224,7 @@ internal sealed class ComboDecayTracker : FireTiming
 		this.CurrentlyActiveJuices.Clear();
 		this.CurrentlyWaitingJuices.Clear();
 		this.RefillJuices();
-		if (this.GetItemCount() == 0)
+		if (this.GetShotCount() == 0)
 		{
 			this.OnPowerJuiceUpdate();
 		}

@@ -143,23 +143,23 @@ static class MachineFactory2
 
             if (weaponMonobehaviours[0] is InstantProjectileWeapon)
             {
-                fireTimingMonoBehaviour.bulletImplementation = new TargetPicker(fireTimingMonoBehaviour.gameObject);
+                fireTimingMonoBehaviour.fireTiming = new TargetPicker(fireTimingMonoBehaviour.gameObject);
             }
             else if (weaponMonobehaviours[0] is PlasmaCannon)
             {
-                fireTimingMonoBehaviour.bulletImplementation = new ComboDecayTracker();
+                fireTimingMonoBehaviour.fireTiming = new ComboDecayTracker();
             }
             else if (weaponMonobehaviours[0] is RailGun)
             {
-                fireTimingMonoBehaviour.bulletImplementation = new WeaponCharger(fireTimingMonoBehaviour);
+                fireTimingMonoBehaviour.fireTiming = new WeaponCharger(fireTimingMonoBehaviour);
             }
 
 		    foreach (var weaponMono in weaponMonobehaviours)
 		    {
-                weaponMono.GetWeaponData().fireTimingImplementation = fireTimingMonoBehaviour.bulletImplementation;
+                weaponMono.GetWeaponView().Holder = fireTimingMonoBehaviour.fireTiming;
 		    }
 
-            machineContext.Targeter = fireTimingMonoBehaviour.bulletImplementation;
+            machineContext.Targeter = fireTimingMonoBehaviour.fireTiming;
 		}
 	}
 }

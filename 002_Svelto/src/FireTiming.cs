@@ -1,25 +1,22 @@
 /*
- * Contract for a view that tracks weapon items and opened listeners and exposes its root object,
- * size, index within a total, progress value, and open and visible flags.
+ * How a robot's weapons of one kind take turns to fire: it watches the weapons, is processed each
+ * frame with the robot's object, is told of a fire press and of the robot's owner, and gives the
+ * charge, the shots ready, whether it has fired, the scope's field of view, and a handler call when
+ * no weapon is left.
  */
 using System;
 using UnityEngine;
 
 internal interface FireTiming {
-    void AddOnOpened(Action listener);
-    void RemoveOnOpened(Action listener);
-    void AddItemListener(WeaponBase weapon);
-    void RemoveItemListener(WeaponBase weapon);
-    void SetCount(int count);
-    bool ContainsItem(WeaponBase weapon);
-    void Clear();
-    void SetRoot(GameObject root);
-    float GetWidth();
-    float GetHeight();
-    int GetIndex();
-    int GetTotal();
-    void SetProgress(float progress);
-    float GetProgress();
-    bool IsOpen();
-    bool IsVisible();
+    void StartWatching(WeaponBase weapon);
+    void StopWatching(WeaponBase weapon);
+    void ProcessFrame(GameObject owner);
+    void TriggerFire();
+    void SetOwnerId(int ownerId);
+    float GetCharge();
+    int GetShotCount();
+    bool HasFired { get; }
+    float ScopeFieldOfView { get; }
+    void AddEmptyHandler(Action handler);
+    void RemoveEmptyHandler(Action handler);
 }

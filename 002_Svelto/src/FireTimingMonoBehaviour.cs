@@ -1,7 +1,7 @@
 /*
- * Turns character input into fire commands: after each frame's updates it points the held
- * FireTiming at this GameObject again, and whenever an input sample's Fire value exceeds 0.5 it
- * calls TriggerFire. The four injected references are only stored and exposed.
+ * Turns character input into fire commands: after each frame's updates it has the held
+ * FireTiming process the frame with this GameObject, and whenever an input sample's Fire value
+ * exceeds 0.5 it calls TriggerFire. The four injected references are only stored and exposed.
  */
 using UnityEngine;
 using Svelto.IoC;
@@ -13,7 +13,7 @@ public class FireTimingMonoBehaviour : MonoBehaviour, CharacterInputComponent, I
     /// <summary>
     /// Must be set before the first LateUpdate or input sample, since both dereference it.
     /// </summary>
-    internal FireTiming characterInput;
+    internal FireTiming fireTiming;
     RailGunAudio _motorRegistry;
     LobbyCountdown _animationBridge;
     ChunkRepository _weaponSwitcher;
@@ -49,7 +49,7 @@ public class FireTimingMonoBehaviour : MonoBehaviour, CharacterInputComponent, I
 
     void LateUpdate()
     {
-        characterInput.SetRoot(gameObject);
+        fireTiming.ProcessFrame(gameObject);
     }
 
     public void HandleCharacterInput(InputCharacterData data)
@@ -58,7 +58,7 @@ public class FireTimingMonoBehaviour : MonoBehaviour, CharacterInputComponent, I
         // every sample while held fires again.
         if(data.data[(int)CharacterInputType.Fire]>.5f)
         {
-            characterInput.TriggerFire();
+            fireTiming.TriggerFire();
         }
     }
 }

@@ -99,7 +99,7 @@ internal sealed class ScopeController : CharacterInputComponent, ControllerBase,
 		}
 		if (this._hyperSpaceMachine != null)
 		{
-			this._hyperSpaceMachine.RemoveChargeCompleteListener(new Action(this.OnJumpButtonPressed));
+			this._hyperSpaceMachine.RemoveEmptyHandler(new Action(this.OnJumpButtonPressed));
 		}
 	}
 	public void HandleCharacterInput(InputCharacterData data)
@@ -207,7 +207,7 @@ internal sealed class ScopeController : CharacterInputComponent, ControllerBase,
 			this._emergencyJump = true;
 			this._hyperSpaceMachine = component.fireTiming;
 			this.UpdateFireTimerMachine(this._hyperSpaceMachine);
-			this._hyperSpaceMachine.AddChargeCompleteListener(new Action(this.OnJumpButtonPressed));
+			this._hyperSpaceMachine.AddEmptyHandler(new Action(this.OnJumpButtonPressed));
 		}
 	}
 	private void UpdateFireTimerMachine(FireTiming hyperSpaceMachine)

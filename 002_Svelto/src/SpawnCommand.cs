@@ -45,7 +45,7 @@ sealed class SpawnCommand : CommandBase, ICommand
                 railgun.ResetCharge();
                 break;
             case ChargeState.Charging:
-                Inventory.RegisterRailgun(_data.Rank, railgun);
+                Inventory.ScheduleAction(_data.Rank, railgun);
                 railgun.StartCharging();
                 break;
             case ChargeState.Firing:

@@ -29,13 +29,13 @@ internal sealed class TargetPicker : FireTiming
 	Action _targetsChanged = delegate {};
 	
 	[MethodImpl(MethodImplOptions.Synchronized)]
-	public void AddTargetsChanged(Action a)
+	public void AddEmptyHandler(Action a)
 	{
 		_targetsChanged += a;
 	}
 	
 	[MethodImpl(MethodImplOptions.Synchronized)]
-	public void RemoveTargetsChanged(Action a)
+	public void RemoveEmptyHandler(Action a)
 	{
 		_targetsChanged -= a;
 	}
@@ -67,12 +67,9 @@ internal sealed class TargetPicker : FireTiming
 		}
 	}
 	
-	public int TargetCount
+	public int GetShotCount()
 	{
-		get
-		{
-			return _targets.Count;
-		}
+		return _targets.Count;
 	}
 	
 	public int TargetTotal
@@ -83,7 +80,7 @@ internal sealed class TargetPicker : FireTiming
 		}
 	}
 	
-	public float AimSpreadAmount
+	public float ScopeFieldOfView
 	{
 		get
 		{
@@ -111,23 +108,20 @@ internal sealed class TargetPicker : FireTiming
 		}
 	}
 	
-	public float ReacquireProgress
+	public float GetCharge()
 	{
-		get
-		{
-			return Mathf.Clamp01(1f - _cooldown / _currentSpread);
-		}
+		return Mathf.Clamp01(1f - _cooldown / _currentSpread);
 	}
 	
-	public void Reset()
+	public void TriggerFire()
 	{
 	}
 	
-	public void OnIndexNotified(int a)
+	public void SetOwnerId(int a)
 	{
 	}
 	
-	public void OnTargetAdded(WeaponBase a)
+	public void StartWatching(WeaponBase a)
 	{
 		AddTarget(a as InstantProjectileWeaponController);
 	}
@@ -138,7 +132,7 @@ internal sealed class TargetPicker : FireTiming
 		UpdateTargets();
 	}
 	
-	public void OnTargetRemoved(WeaponBase a)
+	public void StopWatching(WeaponBase a)
 	{
 		RemoveTarget(a as InstantProjectileWeaponController);
 	}
@@ -209,13 +203,13 @@ internal sealed class TargetPicker : FireTiming
 		_targets.Sort(CompareByLevel);
 		_rightTargets.Sort(CompareByLevel);
 		_leftTargets.Sort(CompareByLevel);
-		if (TargetCount == 0)
+		if (GetShotCount() == 0)
 		{
 			_targetsChanged();
 		}
 	}
 	
-	public void TickTargeting(GameObject a)
+	public void ProcessFrame(GameObject a)
 	{
 		if (_machineControl == null)
 		{

@@ -167,7 +167,7 @@ internal sealed class VehicleSpawner : ControllerBase
 			{
 				Transform cubeTransform = context.Setup.GetObjectAtIndex(cube.Position).transform;
 				BaseWeapon weapon = cubeTransform.GetComponent<BaseWeapon>();
-				weapon.GetFireController().SetOwnerId(playerId);
+				weapon.GetWeaponView().Holder.SetOwnerId(playerId);
 			}
 		}
 		if (context.Targeter != null)

@@ -74,7 +74,7 @@ internal sealed class WeaponAccuracyCalculator
             return;
         }
 
-        if(this.weapon.Holder.__ndaf5fd8d520aadc5fc212644() || Time.time - this.weapon.GetLastFireTime() < FiringWindow)
+        if(this.weapon.Holder.HasFired || Time.time - this.weapon.GetLastFireTime() < FiringWindow)
         {
             if(this.repeatFireFactor < 1f && this.accuracy.RepeatFireInAccuracyDecayTime > 0f)
             {
@@ -91,7 +91,7 @@ internal sealed class WeaponAccuracyCalculator
             this.repeatFireFactor = Mathf.Clamp01(this.repeatFireFactor + this.accuracy.FireInstantAccuracyDecayDegrees / this.accuracy.RepeatFireInAccuracyTotalDegrees);
         }
 
-        if(this.weapon.Holder.__ndaf5fd8d520aadc5fc212644())
+        if(this.weapon.Holder.HasFired)
         {
             if(!this.wasFiring)
             {

@@ -36,21 +36,21 @@ internal sealed partial class WeaponCharger : FireTiming
 		{
 			_chargeTimes = new ObscuredFloat[0];
 		}
-		_audio = owner.railGunAudio;
-		_lobbyCountdown = owner.lobbyCountdown;
-		_chunkRepository = owner.chunkRepository;
-		_inventory = owner.playerInventory;
+		_audio = owner.MotorRegistry;
+		_lobbyCountdown = owner.AnimationBridge;
+		_chunkRepository = owner.WeaponSwitcher;
+		_inventory = owner.InventoryLink;
 		_state = ChargeState.Idle;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
-	public void AddChargeCompleteListener(Action listener)
+	public void AddEmptyHandler(Action listener)
 	{
 		_onChargeComplete += listener;
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
-	public void RemoveChargeCompleteListener(Action listener)
+	public void RemoveEmptyHandler(Action listener)
 	{
 		_onChargeComplete -= listener;
 	}
@@ -95,16 +95,13 @@ internal sealed partial class WeaponCharger : FireTiming
 		get { return _machines.Count; }
 	}
 
-	public int ChargedCount
+	public int GetShotCount()
 	{
-		get
+		if (_state == ChargeState.Idle)
 		{
-			if (_state == ChargeState.Idle)
-			{
-				return 0;
-			}
-			return Mathf.Min(_chargedIndex, _chargedMachines.Count);
+			return 0;
 		}
+		return Mathf.Min(_chargedIndex, _chargedMachines.Count);
 	}
 
 	public float ScopeFieldOfView
@@ -113,7 +110,7 @@ internal sealed partial class WeaponCharger : FireTiming
 		set { ChargeRate = value; }
 	}
 
-	public bool FireLatched
+	public bool HasFired
 	{
 		get { return _fireLatched; }
 	}
@@ -123,27 +120,24 @@ internal sealed partial class WeaponCharger : FireTiming
 		get { return _firedThisFrame; }
 	}
 
-	public float ChargeProgress
+	public float GetCharge()
 	{
-		get
+		if (_state == ChargeState.Idle)
 		{
-			if (_state == ChargeState.Idle)
-			{
-				return 0f;
-			}
-			if (_state == ChargeState.Charged)
-			{
-				return 1f;
-			}
-			return _slotProgress;
+			return 0f;
 		}
+		if (_state == ChargeState.Charged)
+		{
+			return 1f;
+		}
+		return _slotProgress;
 	}
 
-	public void SelectSlot(int slot)
+	public void SetOwnerId(int slot)
 	{
 		_slot = slot;
 		_canRecharge = _chunkRepository.HasReserve(_slot);
-		_inventory.RegisterCharger(this, _slot);
+		_inventory.RegisterDurationProvider(this, _slot);
 	}
 
 	public IRailgun GetFirstMachine()
@@ -178,7 +172,7 @@ internal sealed partial class WeaponCharger : FireTiming
 		return total;
 	}
 
-	public void OnMachineAdded(WeaponBase machine)
+	public void StartWatching(WeaponBase machine)
 	{
 		AddMachine(machine);
 	}
@@ -189,7 +183,7 @@ internal sealed partial class WeaponCharger : FireTiming
 		RefreshMachines();
 	}
 
-	public void OnMachineRemoved(WeaponBase machine)
+	public void StopWatching(WeaponBase machine)
 	{
 		RemoveMachine(machine as IRailgun);
 	}
@@ -238,7 +232,7 @@ internal sealed partial class WeaponCharger : FireTiming
 		}
 	}
 
-	public void UpdateCharging(GameObject owner)
+	public void ProcessFrame(GameObject owner)
 	{
 		if (GetMachineControl() == null)
 		{
@@ -290,7 +284,7 @@ internal sealed partial class WeaponCharger : FireTiming
 		_machines[0].BeginCharge();
 	}
 
-	public void Recharge()
+	public void TriggerFire()
 	{
 		if (_canRecharge && _state == ChargeState.Charged && _chargedMachines.Count < _activeSlots)
 		{
@@ -306,7 +300,7 @@ internal sealed partial class WeaponCharger : FireTiming
 			}
 			_audio.PlayChargeStart(_machines[0].WeaponTransform.gameObject);
 			_machines[0].BeginCharge();
-			_inventory.ConsumeReserve(_slot);
+			_inventory.TriggerAction(_slot);
 		}
 	}
 
