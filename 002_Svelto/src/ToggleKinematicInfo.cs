@@ -1,6 +1,9 @@
 /*
- * The kinematic toggling settings VisibleOnScreenManager holds; nothing reads them yet.
+ * The scene's kinematic-toggle settings that VisibleOnScreenData hands to the VisibleOnScreenManager;
+ * nothing reads them.
  */
-public sealed class ToggleKinematicInfo
+using UnityEngine;
+
+public sealed class ToggleKinematicInfo : MonoBehaviour
 {
 }
