@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Svelto.IoC;
 using Svelto.ServiceLayer;
 
-internal sealed class CubeTypeCatalog : ICubeTypeCatalog
+internal sealed class CubeTypeCatalog : ICubeTypeCatalog, ICubeCatalog2, ControllerBase
 {
     private Dictionary<CubeTypeID, CubeAssetData> activeTypes;
 
@@ -39,32 +39,37 @@ internal sealed class CubeTypeCatalog : ICubeTypeCatalog
         }
     }
 
-    public IServiceRequest RequestCubeTypes()
+    public IServiceRequest CreateRequest()
     {
         IServiceRequest serviceRequest = RequestFactory.Create<CubeAssetRequest>().SetAnswer(new ServiceAnswer<Dictionary<CubeTypeID, CubeAssetData>>(new Action<Dictionary<CubeTypeID, CubeAssetData>>(OnCubeTypesLoaded), new Action<ServiceBehaviour>(OnRequestFailed)));
         return serviceRequest;
     }
 
-    public CubeAssetData GetActiveType(CubeTypeID cubeType)
+    public void OnDependenciesInjected()
+    {
+        CreateRequest().Execute();
+    }
+
+    public CubeAssetData GetCube(CubeTypeID cubeType)
     {
         if (activeTypes.ContainsKey(cubeType))
             return activeTypes[cubeType];
         return null;
     }
 
-    public CubeAssetData GetInactiveType(CubeTypeID cubeType)
+    public CubeAssetData GetCubeData(CubeTypeID cubeType)
     {
         if (inactiveTypes.ContainsKey(cubeType))
             return inactiveTypes[cubeType];
         return null;
     }
 
-    public List<CubeAssetData> GetAllActiveTypes()
+    public List<CubeAssetData> GetAllCubes()
     {
         return new List<CubeAssetData>(activeTypes.Values);
     }
 
-    public List<CubeAssetData> GetTypesInCategory(CubeCategory category)
+    public List<CubeAssetData> GetCubesByCategory(CubeCategory category)
     {
         List<CubeAssetData> list = new List<CubeAssetData>();
         using (var enumerator = activeTypes.GetEnumerator())

@@ -8,7 +8,7 @@ using Svelto.ServiceLayer;
 /// <summary>
 /// Unlocked cubes data implementation.
 /// </summary>
-internal sealed class CubeUnlockService: IUnlockedCubesData
+internal sealed class CubeUnlockService: IUnlockedCubesData, ControllerBase
 {
 	#region Private variables
 	List<uint> _unlockedCubes;
@@ -66,6 +66,11 @@ internal sealed class CubeUnlockService: IUnlockedCubesData
 	#endregion Inject
 
 	#region Public interface
+	public void OnDependenciesInjected()
+	{
+		CreateLoadDataServiceRequest().Execute();
+	}
+
 	public Action RunWhenUnlockedCubesLoaded
 	{
 		set

@@ -66,6 +66,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Bind<ICubeDepotData>().AsSingle<CubeDepot>();
 		this.container.Bind<Mothership.IWallet>().AsSingle<Wallet>();
 		this.container.Bind<ICubeTypeCatalog>().AsSingle<CubeTypeCatalog>();
+		this.container.Bind<ICubeCatalog2>().AsSingle<CubeTypeCatalog>();
 		this.container.Bind<IUnlockedCubesData>().AsSingle<CubeUnlockService>();
 		if (!AdvisementController.GetPlayerAdvisement().IsActive())
 		{

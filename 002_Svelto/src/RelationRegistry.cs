@@ -49,12 +49,15 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<LoadPriceRequest, PlayerLevelLoader>();
 		this.AddRelation<PlayerSettingsRequest, AssistBonusRequest, List<string>>();
 		this.AddRelation<PremiumTimeRequest, PremiumDataService>();
+		this.AddRelation<ProfileDataRequest, LoadCubeDepotService>();
 		this.AddRelation<ProfileLoadRequest, LoadMachineRequest, IdHolder>();
 		this.AddRelation<ProfileRequest, LoadLastMachineRequest>();
 		this.AddRelation<PurchaseRequest, BuyPremiumRequest, uint>();
 		this.AddRelation<ReportRoomRequest, AwardBaseCaptureService>();
 		this.AddRelation<ServerInfoRequest, LoadTechPointsRequest>();
+		this.AddRelation<SellRequest, SellCubesService, Dictionary<uint, uint>>();
 		this.AddRelation<ServiceRequest, ReportWinRequest, LoseGameData>();
+		this.AddRelation<UnlockCubeRequest, UnlockTechTreeNodeService, uint[]>();
 	}
 
 	public RequestInterface Create<RequestInterface>() where RequestInterface : class, IServiceRequest

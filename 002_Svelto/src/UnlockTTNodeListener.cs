@@ -116,7 +116,7 @@ public sealed class UnlockTTNodeListener : MonoBehaviour, IChainListener
 
 		Object.Destroy(spinner);
 		OnUnlockSucceeded(type);
-		WriteCubeUnlockedToAnalytics(config.nodeCost);
+		WriteCubeUnlockedToAnalytics(config.cost);
 
 		RewardHandler.UpdateCubeCounts(counts);
 	}
