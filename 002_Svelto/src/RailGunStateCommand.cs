@@ -16,5 +16,5 @@ internal sealed class RailGunStateCommand : CommandBase, ICommand
         return (ICommand)this;
     }
 
-    public void Execute() => this.Dispatcher.HandlePayload(NetworkEvents.NetworkEvent.RailGunState, (dy)this.payload);
+    public void Execute() => this.Dispatcher.HandlePayload(NetworkEvents.NetworkEvent.RailGunState, this.payload);
 }
