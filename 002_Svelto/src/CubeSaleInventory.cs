@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Mothership;
 using PlayerIOClient;
-using ServerShared;
 using Services.Web;
 using Svelto.ServiceLayer;
 using UnityEngine;

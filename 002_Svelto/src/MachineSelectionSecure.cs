@@ -1,6 +1,5 @@
 using Mothership;
 using PlayerIOClient;
-using ServerShared;
 using Services.Web;
 using Svelto.ServiceLayer;
 using UnityEngine;

@@ -35,19 +35,19 @@ internal sealed class MachineState
 			binaryWriter.Write(v3Compressed.x);
 			binaryWriter.Write(v3Compressed.y);
 			binaryWriter.Write(v3Compressed.z);
-			DataCompressor.V3Compressed v3Compressed2 = DataCompressor.CompressVector3(this.Physics.dny * this.localOffset + this.Physics.dnx, DataCompressor.CompressionType.MachinePosition);
+			DataCompressor.V3Compressed v3Compressed2 = DataCompressor.CompressVector3(this.Physics.rotation * this.localOffset + this.Physics.position, DataCompressor.CompressionType.MachinePosition);
 			binaryWriter.Write(v3Compressed2.x);
 			binaryWriter.Write(v3Compressed2.y);
 			binaryWriter.Write(v3Compressed2.z);
-			DataCompressor.Q3Compressed q3Compressed = DataCompressor.CompressQuaternion(this.Physics.dny, DataCompressor.CompressionType.MachineRotation);
+			DataCompressor.Q3Compressed q3Compressed = DataCompressor.CompressQuaternion(this.Physics.rotation, DataCompressor.CompressionType.MachineRotation);
 			binaryWriter.Write(q3Compressed.x);
 			binaryWriter.Write(q3Compressed.y);
 			binaryWriter.Write(q3Compressed.z);
-			DataCompressor.V3Compressed v3Compressed3 = DataCompressor.CompressVector3(this.Physics.doa, DataCompressor.CompressionType.MachinePosition);
+			DataCompressor.V3Compressed v3Compressed3 = DataCompressor.CompressVector3(this.Physics.velocity, DataCompressor.CompressionType.MachinePosition);
 			binaryWriter.Write(v3Compressed3.x);
 			binaryWriter.Write(v3Compressed3.y);
 			binaryWriter.Write(v3Compressed3.z);
-			DataCompressor.V3Compressed v3Compressed4 = DataCompressor.CompressVector3(this.Physics.dnz, DataCompressor.CompressionType.MachinePosition);
+			DataCompressor.V3Compressed v3Compressed4 = DataCompressor.CompressVector3(this.Physics.angularVelocity, DataCompressor.CompressionType.MachinePosition);
 			binaryWriter.Write(v3Compressed4.x);
 			binaryWriter.Write(v3Compressed4.y);
 			binaryWriter.Write(v3Compressed4.z);
@@ -74,22 +74,22 @@ internal sealed class MachineState
 				v3Compressed2.x = binaryReader.ReadInt16();
 				v3Compressed2.y = binaryReader.ReadInt16();
 				v3Compressed2.z = binaryReader.ReadInt16();
-				this.Physics.dnx = DataCompressor.DecompressVector3(v3Compressed2, DataCompressor.CompressionType.MachinePosition);
+				this.Physics.position = DataCompressor.DecompressVector3(v3Compressed2, DataCompressor.CompressionType.MachinePosition);
 				DataCompressor.Q3Compressed q3Compressed = default(DataCompressor.Q3Compressed);
 				q3Compressed.x = binaryReader.ReadInt16();
 				q3Compressed.y = binaryReader.ReadInt16();
 				q3Compressed.z = binaryReader.ReadInt16();
-				this.Physics.dny = DataCompressor.DecompressQuaternion(q3Compressed, DataCompressor.CompressionType.MachineRotation);
+				this.Physics.rotation = DataCompressor.DecompressQuaternion(q3Compressed, DataCompressor.CompressionType.MachineRotation);
 				v3Compressed = default(DataCompressor.V3Compressed);
 				v3Compressed.x = binaryReader.ReadInt16();
 				v3Compressed.y = binaryReader.ReadInt16();
 				v3Compressed.z = binaryReader.ReadInt16();
-				this.Physics.doa = DataCompressor.DecompressVector3(v3Compressed, DataCompressor.CompressionType.MachinePosition);
+				this.Physics.velocity = DataCompressor.DecompressVector3(v3Compressed, DataCompressor.CompressionType.MachinePosition);
 				DataCompressor.V3Compressed v3Compressed3 = default(DataCompressor.V3Compressed);
 				v3Compressed3.x = binaryReader.ReadInt16();
 				v3Compressed3.y = binaryReader.ReadInt16();
 				v3Compressed3.z = binaryReader.ReadInt16();
-				this.Physics.dnz = DataCompressor.DecompressVector3(v3Compressed3, DataCompressor.CompressionType.MachinePosition);
+				this.Physics.angularVelocity = DataCompressor.DecompressVector3(v3Compressed3, DataCompressor.CompressionType.MachinePosition);
 			}
 		}
 	}

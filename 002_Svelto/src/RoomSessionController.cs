@@ -427,7 +427,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
         _connection = connection;
         SubscribeConnection();
 
-        connection.fro(StringDecoder.GetString(-62518625), new object[0]);
+        connection.Send(StringDecoder.GetString(-62518625), new object[0]);
         OnUserIdentified(ro.hbj().hbl());
 
         if (_onConnected != null)
@@ -479,8 +479,8 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
 
     void SubscribeConnection()
     {
-        _connection.frl(ConnectionOnDisconnect);
-        _connection.frk(OnMessage);
+        _connection.AddDisconnectHandler(ConnectionOnDisconnect);
+        _connection.AddMessageHandler(OnMessage);
         Connections.Initialize(_connection);
     }
 
@@ -488,8 +488,8 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
     {
         if (_connection != null)
         {
-            _connection.frm(OnMessage);
-            _connection.frn(ConnectionOnDisconnect);
+            _connection.RemoveMessageHandler(OnMessage);
+            _connection.RemoveDisconnectHandler(ConnectionOnDisconnect);
             Connections.Unsubscribe(_connection);
         }
     }
@@ -541,7 +541,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
                 message.Add(Credentials.GetMemberCount());
             }
 
-            _connection.frp(message);
+            _connection.Send(message);
         }
         else
         {
@@ -570,7 +570,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
             Print.Log(StringDecoder.GetString(-62518902));
 
             //Tell the server we are done with this room
-            _connection.fro(StringDecoder.GetString(-62518869), new object[0]);
+            _connection.Send(StringDecoder.GetString(-62518869), new object[0]);
         }
         else
         {
@@ -669,7 +669,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
                 yield return null;
             }
 
-            TimeSync.CheckRoomFreshness(_connection.fri(), connection, originalTime, ro.hbj().hbl(), StringDecoder.GetString(-62520182));
+            TimeSync.CheckRoomFreshness(_connection.GetClient(), connection, originalTime, ro.hbj().hbl(), StringDecoder.GetString(-62520182));
         }
     }
     #endregion

@@ -48,7 +48,7 @@ internal sealed class ShotEffectsCommand : CommandBase, ICommand
 					(weapon_script.GetWeaponView() as InstantProjectileWeaponController).SpawnImpactEffects(false, setFireRate.isHit, setFireRate.isCritical, Vector3.up, barrel_position, direction, direction.magnitude, false, false, null); 
 					break;
 				case WeaponCategory.PlasmaCannon:
-					(weapon_script.GetWeaponView() as DamageableTarget).dmz(setFireRate.MissOffset, setFireRate.MissOffset, Vector3.up, false, setFireRate.isCritical, null);
+					(weapon_script.GetWeaponView() as DamageableTarget).SpawnImpactEffects(setFireRate.MissOffset, setFireRate.MissOffset, Vector3.up, false, setFireRate.isCritical, null);
 					break;
 				case WeaponCategory.RailGun:
 					(weapon_script.GetWeaponView() as IRailgun).SpawnImpactEffects(false, setFireRate.isHit, setFireRate.isCritical, Vector3.up, barrel_position, direction, false, false, null);

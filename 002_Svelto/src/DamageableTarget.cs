@@ -1,0 +1,17 @@
+/*
+ * The view of a plasma weapon: it shows its shot's impact (hit point, local hit, normal, whether
+ * it hit and was critical, the cube hit) and takes the server's report of a hit. The code holds
+ * no plasma view, so nothing derives from it yet.
+ */
+using UnityEngine;
+
+internal abstract class DamageableTarget : WeaponBase
+{
+    protected DamageableTarget(BaseWeapon container) : base(container)
+    {
+    }
+
+    internal abstract void SpawnImpactEffects(Vector3 hitPoint, Vector3 localHit, Vector3 normal, bool isHit, bool isCritical, Cube hitCube);
+
+    internal abstract void TakeHit(bool isHit, Vector3 origin, Vector3 targetPosition, bool weaponExists, bool applyEffects);
+}
