@@ -4,7 +4,7 @@ using Svelto.ServiceLayer;
 using Svelto.Tasks;
 using PlayerIOClient;
 
-sealed class LoadItemDataService : BaseService, IServiceRequest<uint>, IAnswerOnComplete<RawDataHolder>, IRobotSelectRequest
+sealed class LoadItemDataService : BaseService, IServiceRequest<uint>, IAnswerOnComplete<RawDataHolder>, IRobotSelectRequest, ITask
 {
    #region ITask Implementation
 

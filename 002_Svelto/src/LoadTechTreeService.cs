@@ -6,7 +6,7 @@ using Services.Web;
 using UnityEngine;
 using PlayerIOClient;
 
-sealed class LoadTechTreeService : BaseService, IAnswerOnComplete<Dictionary<CubeTypeID,CubeAssetData>>, CubeAssetRequest
+sealed class LoadTechTreeService : BaseService, IAnswerOnComplete<Dictionary<CubeTypeID,CubeAssetData>>, CubeAssetRequest, ITask
 {
    #region ITask Implementation
 

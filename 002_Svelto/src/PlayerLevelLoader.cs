@@ -4,7 +4,7 @@ using Svelto.ServiceLayer;
 using Svelto.Tasks;
 using UnityEngine;
 
-sealed class PlayerLevelLoader : IAnswerOnComplete<uint>, LoadPriceRequest
+sealed class PlayerLevelLoader : IAnswerOnComplete<uint>, LoadPriceRequest, ITask
 {
    IServiceAnswer<uint> _answer;
    Action<bool> onComplete;

@@ -5,7 +5,7 @@ using Services.Web;
 using Svelto.ServiceLayer;
 using Svelto.Tasks;
 
-internal sealed class RobotShopItemLoadService : BaseService, IAnswerOnComplete<GarageSlotHolder>, IRobotShopRequest
+internal sealed class RobotShopItemLoadService : BaseService, IAnswerOnComplete<GarageSlotHolder>, IRobotShopRequest, ITask
 {
 	private event Action<bool> onComplete;
 

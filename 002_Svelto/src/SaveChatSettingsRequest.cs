@@ -77,9 +77,9 @@ internal sealed class SaveChatSettingsRequest : IServiceRequest<ProfileData>, IS
             databaseObject.Set(StringDecoder.GetString(-62465465), this._settings.isVisible);
             if (GameDataCache.configCache != null)
             {
-                GameDataCache.configCache.chatName = this._settings.Name;
-                GameDataCache.configCache.chatActive = this._settings.isActive;
-                GameDataCache.configCache.chatVisible = this._settings.isVisible;
+                GameDataCache.configCache.requestKey = this._settings.Name;
+                GameDataCache.configCache.retryEnabled = this._settings.isActive;
+                GameDataCache.configCache.cacheEnabled = this._settings.isVisible;
             }
             databaseObject.Save(delegate
             {
