@@ -26,9 +26,9 @@ internal sealed class CubeSaleInventory : ControllerBase
 
     private Svelto.Context.GameObjectFactory prefabFactory;
 
-    public Color ColorPrimary;
+    public Color ColorPrimary = Color.white;
 
-    public Color ColorSecondary;
+    public Color ColorSecondary = Color.white;
 
     public CubeSaleInventory()
     {

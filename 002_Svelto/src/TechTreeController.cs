@@ -19,6 +19,7 @@ internal sealed class TechTreeController : ControllerBase, Svelto.Context.IWaitF
     private Svelto.ServiceLayer.IServiceRequestFactory requestFactory;
     public TechTreeController() {
         pendingExchanges = new System.Collections.Generic.Dictionary<uint, uint>();
+        tierPoints = new System.Collections.Generic.Dictionary<uint, uint>();
         tierPointsChanged = new System.Action<uint, uint>((uint tier, uint points) => { });
         tierPointsSet = new System.Action<uint, uint>((uint tier, uint points) => { });
         pendingPointsChanged = new System.Action<uint>((uint points) => { });

@@ -65,7 +65,7 @@ internal sealed class TopBarScreen : ScreenBase, IComponent {
 	{
 		this.TopBarWidget.Show ();
 		this.onShow ();
-		return ScreenResult.None;
+		return ScreenResult.Opened;
 	}
 
 	public new bool HideScreen ()

@@ -1,15 +1,25 @@
 /*
  * The player's balance: RP (soft currency) and GC (hard currency). Every change is told to the
- * listeners as (RP, GC). No request in this source loads the balance, so a refresh tells the
- * listeners the balance the wallet holds.
+ * listeners as (RP, GC). The balance loads from the server once the wallet is injected; a refresh
+ * tells the listeners the balance the wallet holds.
  */
 using System;
 using Mothership;
+using Svelto.IoC;
+using Svelto.ServiceLayer;
 
-internal sealed class Wallet : IWallet
+internal sealed class Wallet : IWallet, ControllerBase
 {
     Balance _balance;
     Action<uint, uint> _onWalletChanged = delegate { };
+
+    [Inject]
+    internal IServiceRequestFactory RequestFactory { private get; set; }
+
+    public void OnDependenciesInjected()
+    {
+        RequestFactory.Create<LoadWalletRequest>().SetAnswer(new ServiceAnswer<Balance>(SetBalance, ErrorWindow.ShowStandardErrorWindow)).Execute();
+    }
 
     public void AddWalletChangedListener(Action<uint, uint> refreshFunction)
     {

@@ -95,6 +95,8 @@ public sealed class WalletWidget : MonoBehaviour, IChainListener
 
             if (gcTotalLabel != null)
                 StartCoroutine(AnimateWalletWidget(false, newGc));
+
+            _validateInitialWalletValues = true;
         }
     }
 
@@ -119,6 +121,9 @@ public sealed class WalletWidget : MonoBehaviour, IChainListener
 
 	IEnumerator AnimateWalletWidget(bool rpNotGc, uint newValue)
 	{
+		// Read before the first yield, so both totals of the first change snap to their values.
+		bool snapToValue = !_validateInitialWalletValues;
+
 		// Initial delay.
 		if(!_disableAnimate && initialWait > 0)
 			yield return new WaitForSeconds(initialWait);
@@ -145,11 +150,10 @@ public sealed class WalletWidget : MonoBehaviour, IChainListener
         int stepNumber = (int)(newValue - fromValue);
 		float animTime = 0.01f;
 
-		// The flag is never reset, so only the first animation after creation snaps straight to
-		// the value.
-		if(!_validateInitialWalletValues)
+		// The flag is never reset, so only the first change after creation snaps straight to
+		// the values.
+		if(snapToValue)
 		{
-			_validateInitialWalletValues = true;
 			animTime = 0f;
 		}
 		else if(stepNumber > 1)

@@ -80,11 +80,15 @@ public class CubeDepotLayout : MonoBehaviour, IChainListener
     //Updates the cube depot UI, rebuilds the cubewidgets to ensure resolution independence
     private void BuildCubeDepot()
     {
-        DestroyCubeWidgets();   //kill any existing depot UI elements
+        //Cache this resolution to see if there are any changes; cached before the data loads, so
+        //that Update does not queue another build every frame meanwhile
+        cachedScreenSize.x = Screen.width;
+        cachedScreenSize.y = Screen.height;
         DepotData.RunWhenCatalogLoaded = ()=>
         {
             UnlockedCubes.RunWhenUnlockedCubesLoaded = ()=>
             {
+                DestroyCubeWidgets();   //kill any existing depot UI elements
                 float xOffset;      //in pixels
                 int col;
                 
@@ -123,10 +127,6 @@ public class CubeDepotLayout : MonoBehaviour, IChainListener
                 }
                 
                 TaskRunner.Instance.Run(SetPanelScrollArea(row, xOffset));
-
-                //Cache this resolution to see if there are any changes
-                cachedScreenSize.x = Screen.width;
-                cachedScreenSize.y = Screen.height;
                 return;
             };
             return;
