@@ -26,12 +26,12 @@ internal sealed class WeaponFireCommand : CommandBase, ICommand
         {
             try
             {
-                GameObject go = this.WeaponSpawner.GetWeaponInstance(this.request.Cell, this.request.Index);
+                GameObject go = this.WeaponSpawner.FindWeaponObject(this.request.Cell, this.request.Index);
                 if (!this.IsMissing(go))
                 {
                     BaseWeapon baseWeapon = go.GetComponentInChildren<BaseWeapon>();
-                    Vector3 position = baseWeapon.GetWeapon().GetMuzzlePosition();
-                    this.ApplyHit(baseWeapon.GetWeapon(), position, this.request.Target, this.HitTracker.DoesWeaponExist(this.request.Index));
+                    Vector3 position = baseWeapon.GetWeaponView().GetMuzzlePosition();
+                    this.ApplyHit(baseWeapon.GetWeaponView(), position, this.request.Target, this.HitTracker.DoesWeaponExist(this.request.Index));
                 }
             }
             catch (Exception exception)
