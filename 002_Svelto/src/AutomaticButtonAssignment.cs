@@ -81,7 +81,7 @@ public sealed class AutomaticButtonAssignment
 
             //makes sure the wheel collider radius and suspension distance settings are
             //applied correctly
-            cubeWheel.wheelCollider.Reset();
+            cubeWheel.wheelSettings.Reset();
 
             //save the grid position
             cubeGridLocation = cubeWheel.GetComponent<CubeGridLocation>();
@@ -125,7 +125,7 @@ public sealed class AutomaticButtonAssignment
             // or forward axis. Only the positive directions count, so an up axis facing left or
             // back does not match.
             if (Vector3.Dot(motorCube.physics.up, drivingSeat.right) > 0.5f || Vector3.Dot(motorCube.physics.up, drivingSeat.forward) > 0.5f)
-                motorCube.wheelCollider.ToggleDirection(true, false);
+                motorCube.wheelSettings.ToggleDirection(true, false);
         }
 
         foreach (CubeWheel wheel in steerableWheels)
@@ -136,21 +136,21 @@ public sealed class AutomaticButtonAssignment
             //if this wheel is at the the minimum z position then set the xAxis to maximum direction
             if ((gridPos.z < minWheelPos.z && motorWheels.Count > 0))
             {
-                wheel.wheelCollider.ToggleDirection(false, true);
+                wheel.wheelSettings.ToggleDirection(false, true);
             }
             //if this wheel is within the maximum z position then set the xAxis to minimum direction
             else if (gridPos.z <= maxWheelPos.z || motorWheels.Count == 0)
             {
                 if (gridPos.z < midMotorZ)
                 {
-                    wheel.wheelCollider.ToggleDirection(false, true);
+                    wheel.wheelSettings.ToggleDirection(false, true);
                 }
             }
 
             // Runs for every steerable wheel after the z checks. A forward axis within 60 degrees
             // of the seat's right or forward axis also gets ToggleDirection(false, true).
             if (Vector3.Dot(wheel.physics.forward, drivingSeat.right) > 0.5f || Vector3.Dot(wheel.physics.forward, drivingSeat.forward) > 0.5f)
-                wheel.wheelCollider.ToggleDirection(false, true);
+                wheel.wheelSettings.ToggleDirection(false, true);
         }
     }
 

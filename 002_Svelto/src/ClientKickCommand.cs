@@ -24,7 +24,7 @@ internal sealed class ClientKickCommand : CommandBase, ICommand
 	public void Execute()
 	{
 		SessionService.jgk(dependency.playerId);
-		NetworkDispatcher.SendData(NetworkEvents.NetworkEvent.WarnPlayer, dependency.playerId, new GenericErrorRequest(dependency.pjg));
+		NetworkDispatcher.SendData(NetworkEvents.NetworkEvent.WarnPlayer, dependency.playerId, new GenericErrorRequest(dependency.Reason));
 		TaskRunner.Instance.Run(KickAfterDelay(1f, dependency.playerId));
 	}
 
@@ -35,7 +35,7 @@ internal sealed class ClientKickCommand : CommandBase, ICommand
 			yield return null;
 		}
 		NetworkPlayer networkPlayer = PlayerRegistry.GetObject<NetworkPlayer>(playerId);
-		ConnectionManager.GetInstance().GetClient().ErrorLog.WriteError(StringDecoder.GetString(-62499203) + dependency.pjg, SessionService.jgd(playerId), null, null);
+		ConnectionManager.GetInstance().GetClient().ErrorLog.WriteError(StringDecoder.GetString(-62499203) + dependency.Reason, SessionService.jgd(playerId), null, null);
 		Network.CloseConnection(networkPlayer, true);
 	}
 }

@@ -56,7 +56,7 @@ public class FireTimingMonoBehaviour : MonoBehaviour, CharacterInputComponent, I
     {
         // Treats the analogue value as pressed only above half; exactly 0.5 does not fire, and
         // every sample while held fires again.
-        if(data.data[(int)CharacterInputType.Fire]>.5f)
+        if(data.data[(int)CharacterInputAxis.FIRE_1]>.5f)
         {
             fireTiming.TriggerFire();
         }

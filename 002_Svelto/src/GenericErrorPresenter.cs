@@ -50,8 +50,8 @@ internal sealed class GenericErrorPresenter : CommandBase, ICommand {
     }
     public void Execute() {
         UiState.Suppress();
-        errorData.header = StringTable.Instance.GetTitle(request.frf);
-        errorData.body = StringTable.Instance.GetBody(request.frf);
+        errorData.header = StringTable.Instance.GetTitle(request.Reason);
+        errorData.body = StringTable.Instance.GetBody(request.Reason);
         GenericErrorDialogue dialogue = factory.Build(Prefabs.GenericError).GetComponent<GenericErrorDialogue>();
         errorData.onOkClicked += () => {
             dialogue.Close();
