@@ -104,10 +104,9 @@ internal sealed class ComboDecayTracker : FireTiming
 		get { return this.mReloading; }
 	}
 
-	[System.Runtime.CompilerServices.SpecialName]
-	public bool IsQuantityExhausted()
+	public bool FiredThisFrame
 	{
-		return this.mQuantityExhausted;
+		get { return this.mQuantityExhausted; }
 	}
 
 	private int GetThresholdCount()
@@ -230,7 +229,7 @@ internal sealed class ComboDecayTracker : FireTiming
 		}
 	}
 
-	public bool TryConsume(WeaponBase juice)
+	public bool TryFire(WeaponBase juice)
 	{
 		return this.ConsumeJuice(juice);
 	}

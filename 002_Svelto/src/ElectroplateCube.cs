@@ -24,6 +24,7 @@ public partial class ElectroplateCube : MonoBehaviour, ControllerBase
 	public float outlineMaxGlow = 1;
 
 	public const string SHIELD_GLOW_SHADER_NAME = "Shield_Glow";
+	public const string OUTLINE_GLOW_SHADER_NAME = "Outline_Glow";
 
 	ShieldRechargeController _blipping;
 

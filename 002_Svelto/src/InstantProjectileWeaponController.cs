@@ -183,7 +183,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
         if (!damageSent)
         {
-            hz missCommand = commandFactory.CreateWithArgs<hz>(new object[] { destination, didHit, this, locationCode, playerHit });
+            FireMissCommand missCommand = commandFactory.CreateWithArgs<FireMissCommand>(new object[] { destination, didHit, this, locationCode, playerHit });
             missCommand.Execute();
         }
 
@@ -369,7 +369,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
     {
         if (GetCubeInput().Fire || IsArmed)
         {
-            if (Holder != null && Holder.__n516d1488f94fe430174f5b1f(this))
+            if (Holder != null && Holder.TryFire(this))
             {
                 IsArmed = false;
                 InvokeActionCommand command = commandFactory.CreateWithArgs<InvokeActionCommand>(new object[] { this });
@@ -433,8 +433,9 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
             if (((1 << hit.collider.gameObject.layer) & this.GetCubeLayerMask()) != 0)
             {
-                _success = hw.dkz(hit.collider.transform, hit.point, pos, fwd,
-                    Stats.ProjectileRange, Inventory, GetSavedPosition(), ref vtci, out volume);
+                ChunkStorage hitGrid = null;
+                _success = VoxelRaycaster.TryRaycastVoxel(hit, pos, fwd,
+                    Stats.ProjectileRange, Inventory, GetSavedPosition(), ref vtci, ref volume, ref hitGrid);
             }
             else
             {

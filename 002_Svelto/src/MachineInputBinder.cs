@@ -56,18 +56,18 @@ sealed class MachineInputBinder
 
 	void StoreValuesInBaseMachineControllers(int machineUniqueID, OrientationStore.OrientationState simulatedMachineControllerData)
 	{
-		var machineInput = MachineRepository.iej(machineUniqueID);
+		var machineInput = MachineRepository.GetInputHistory(machineUniqueID);
 		
 		if (machineInput == null || simulatedMachineControllerData == null )
 			return;
 		
 		InputFrame machine_ControllerState = new InputFrame();
-		machine_ControllerState.cry(simulatedMachineControllerData.rotationX);
-		machine_ControllerState.crz(simulatedMachineControllerData.rotationY);
-		machine_ControllerState.csa(simulatedMachineControllerData.isVisible);
-		machine_ControllerState.csb(simulatedMachineControllerData.isActive);
+		machine_ControllerState.horizontalAxis = simulatedMachineControllerData.rotationX;
+		machine_ControllerState.forwardAxis = simulatedMachineControllerData.rotationY;
+		machine_ControllerState.moveUpwards = simulatedMachineControllerData.isVisible;
+		machine_ControllerState.moveDown = simulatedMachineControllerData.isActive;
 		machine_ControllerState.pulseAR = simulatedMachineControllerData.isMirrored;
-		machine_ControllerState.csf(simulatedMachineControllerData.isSelected);
+		machine_ControllerState.toggleLight = simulatedMachineControllerData.isSelected;
 		
 		machineInput.Push(machine_ControllerState);
 	}

@@ -153,7 +153,7 @@ sealed class MinimapController : ControllerBase
 		var players = PlayerData.GetPlayerRigidBodies(playerID);
 		if(players != null && players.Count > 0)
 		{
-			_mainPlayerData.body = players[0].rb;
+			_mainPlayerData.body = players[0].rigidbody;
 		}
 
 		_minimap.RegisterMainPlayer();
@@ -303,7 +303,7 @@ sealed class MinimapController : ControllerBase
 		List<ChunkPart> players = PlayerData.GetPlayerRigidBodies(playerID);
 		if (players != null && players.Count > 0) 
 		{			
-			entry.body = players[0].rb;
+			entry.body = players[0].rigidbody;
 		}
 
 		_players.Add(playerID, entry);

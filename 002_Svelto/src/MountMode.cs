@@ -1,8 +1,9 @@
 /// <summary>
-/// Two mount orientations: MountVertical is 0 and MountHorizontal is 1.
+/// Mount orientations: MountVertical is 0, MountHorizontal is 1 and Mount360 (turning all round) is 2.
 /// </summary>
 public enum MountMode
 {
     MountVertical,
-    MountHorizontal
+    MountHorizontal,
+    Mount360
 }

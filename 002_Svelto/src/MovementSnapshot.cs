@@ -1,5 +1,6 @@
 /*
- * A remote robot's movement at one time: the physics state of each of its rigid parts. A physics
+ * A remote robot's movement at one time: the physics state of each of its rigid parts (made with
+ * a part count and the first part's state). A physics
  * state holds a body's position, rotation, velocity and angular velocity, read from the body or
  * filled from the network.
  */
@@ -9,6 +10,17 @@ using UnityEngine;
 internal sealed class MovementSnapshot : PlayerHistoryFrame
 {
     public List<PhysicsState> stateList = new List<PhysicsState>();
+
+    public MovementSnapshot()
+    {
+    }
+
+    public MovementSnapshot(int partCount, PhysicsState first)
+    {
+        stateList.Add(first);
+        for (int i = 1; i < partCount; i++)
+            stateList.Add(new PhysicsState());
+    }
 
     public sealed class PhysicsState
     {

@@ -178,7 +178,7 @@ internal sealed class RadarJammerTracker : ControllerBase, Svelto.Context.IWaitF
         }
     }
 
-    private IEnumerable UpdateState()
+    private IEnumerator UpdateState()
     {
         while (true)
         {

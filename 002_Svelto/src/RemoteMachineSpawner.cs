@@ -263,7 +263,7 @@ internal class RemoteMachineSpawner
     {
         this.MachineSessions.RegisterMachine(machineId, context.Slots);
         RemoteMachineTicker remoteMachineTicker = context.Slots[0].rigidbody.gameObject.AddComponent<RemoteMachineTicker>();
-        IMachineUpdater mu = (IMachineUpdater)new LagCompensatedBody(machineId, this.MachineSessions.iei(machineId), context.Slots, context.Raycaster, this.ServerClock, this.Network, context.Parts);
+        IMachineUpdater mu = (IMachineUpdater)new LagCompensatedBody(machineId, this.MachineSessions.GetMovementHistory(machineId), context.Slots, context.Raycaster, this.ServerClock, this.Network, context.Parts);
         remoteMachineTicker.updater = mu;
         this.TickerRegistry.RegisterMachine(machineId, mu);
     }

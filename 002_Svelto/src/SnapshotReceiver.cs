@@ -18,18 +18,18 @@ internal sealed class SnapshotReceiver
                 int i = (int)reader.ReadByte();
 
                 MachineState data = new MachineState(reader.ReadBytes(MachineState.GetVersion()));
-                aly receiveData = new aly();
-                receiveData.nnr = data.Position;
+                MovementSnapshot.PhysicsState receiveData = new MovementSnapshot.PhysicsState();
+                receiveData.position = data.Position;
                 MovementSnapshot pm;
                 if (!Registry.jfs(i) && Registry.jgm(i))
                 {
                     pm = new MovementSnapshot(1, receiveData);
-                    pm.dnv[0].dnx = data.Physics.dnx;
-                    pm.dnv[0].dny = data.Physics.dny;
-                    pm.dnv[0].doa = data.Physics.doa;
+                    pm.stateList[0].position = data.Physics.position;
+                    pm.stateList[0].rotation = data.Physics.rotation;
+                    pm.stateList[0].velocity = data.Physics.velocity;
                     pm.timeStamp = data.Timestamp;
 
-                    PlayerHistoryBuffer<MovementSnapshot> c = SnapshotStore.iei(i);
+                    PlayerHistoryBuffer<MovementSnapshot> c = SnapshotStore.GetMovementHistory(i);
                     int currentCapacity = c.GetCapacity();
 
                     MovementSnapshot lastMessage;

@@ -163,7 +163,7 @@ internal sealed class VehicleSpawner : ControllerBase
 		for (int i = context.Parts.Count - 1; i >= 0; i--)
 		{
 			Cube cube = context.Parts[i];
-			if (cube.GetData().weaponCategory != WeaponCategory.None)
+			if (cube.GetData().weaponCategory != WeaponCategory.NotAWeapon)
 			{
 				Transform cubeTransform = context.Setup.GetObjectAtIndex(cube.Position).transform;
 				BaseWeapon weapon = cubeTransform.GetComponent<BaseWeapon>();

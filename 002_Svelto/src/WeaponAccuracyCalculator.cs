@@ -86,7 +86,7 @@ internal sealed class WeaponAccuracyCalculator
             this.repeatFireFactor = Mathf.Clamp01(this.repeatFireFactor - (Time.deltaTime / this.accuracy.RepeatFireInAccuracyRecoveryTime));
         }
 
-        if(this.weapon.Holder.__n7f92dbd27f54f990f638deea() && this.accuracy.RepeatFireInAccuracyTotalDegrees > 0f)
+        if(this.weapon.Holder.FiredThisFrame && this.accuracy.RepeatFireInAccuracyTotalDegrees > 0f)
         {
             this.repeatFireFactor = Mathf.Clamp01(this.repeatFireFactor + this.accuracy.FireInstantAccuracyDecayDegrees / this.accuracy.RepeatFireInAccuracyTotalDegrees);
         }

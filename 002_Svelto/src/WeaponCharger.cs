@@ -418,7 +418,7 @@ internal sealed partial class WeaponCharger : FireTiming
 		return 0;
 	}
 
-	public bool AcceptsMachine(WeaponBase machine)
+	public bool TryFire(WeaponBase machine)
 	{
 		return false;
 	}

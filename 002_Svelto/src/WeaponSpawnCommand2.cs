@@ -69,7 +69,7 @@ internal sealed class WeaponSpawnCommand2 : CommandBase
             MachineFactory2.ApplyTeamColors(false, machine.Root);
             StatsBinder.RaiseCubeEvent(playerNumber, ConnectionManager.GetInstance().GetUserId(), machine);
             SkinBinder.SubscribeRoomEvents(machineIndex);
-            TransformBinder.SubmitSettings(GameSettings.IsMultiplayer(), GameSettings.iaf());
+            TransformBinder.SubmitSettings(GameSettings.IsMultiplayer(), GameSettings.IsPartyLeader());
 
             BaseWeapon[] weapons = crosshair.GetComponentsInChildren<BaseWeapon>();
             WeaponCollection.UpdateWeapons(weapons);

@@ -1,0 +1,8 @@
+/*
+ * Service request given a DataExchangePayload.
+ */
+using Svelto.ServiceLayer;
+
+internal interface IDataExchangeRequest : IServiceRequest<DataExchangePayload>
+{
+}

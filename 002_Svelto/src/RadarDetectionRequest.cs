@@ -1,0 +1,8 @@
+/*
+ * Service request reporting a radar detection.
+ */
+using Svelto.ServiceLayer;
+
+internal interface RadarDetectionRequest : IServiceRequest
+{
+}
