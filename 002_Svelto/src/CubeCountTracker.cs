@@ -66,11 +66,11 @@ internal sealed class CubeCountTracker : IGarageSlotStore, ControllerBase
 		serviceRequest.Execute();
 	}
 
-	public void RemoveCubes(IEnumerable<Cube> cubes)
+	public void RemoveCubes(IEnumerable<Cell> cells)
 	{
-		foreach (Cube cube in cubes)
+		foreach (Cell cell in cells)
 		{
-			this.RemoveCount(cube.GetData().cubeType);
+			this.RemoveCount(cell.GetCube().GetData().cubeType);
 		}
 		IServiceRequest serviceRequest = this.RequestFactory.Create<CubeCountsRequest>().SetAnswer(new ServiceAnswer<Dictionary<uint, uint>>(delegate(Dictionary<uint, uint> counts)
 		{

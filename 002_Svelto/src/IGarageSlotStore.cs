@@ -1,6 +1,6 @@
 /*
  * Contract for the player's per-cube-type counts: how many of a type are left to place, changed by
- * adding or setting; listeners receive a cube type and an unsigned count, or hear when the counts
+ * adding, setting or removing a robot's cubes; listeners receive a cube type and an unsigned count, or hear when the counts
  * are first ready.
  */
 using System;
@@ -11,6 +11,7 @@ internal interface IGarageSlotStore {
     void RemoveCountChangedListener(Action<CubeTypeID, uint> listener);
     uint GetCubeCount(CubeTypeID cubeType);
     void AddCube(CubeTypeID cubeType, uint count);
+    void RemoveCubes(IEnumerable<Cell> cells);
     void SetCubeCount(CubeTypeID cubeType, uint count);
     bool HasCube(CubeTypeID cubeType);
     void WhenReady(Action listener);

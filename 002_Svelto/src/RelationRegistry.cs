@@ -27,6 +27,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IBuyGarageSlotRequest, GarageSlotPurchaseRequest>();
 		this.AddRelation<IByteArrayRequest, CacheFileWriteRequest, byte[]>();
 		this.AddRelation<ICashPointLoader, CashPointLoader>();
+		this.AddRelation<ICpuBonusRequest, LoadCpuBonusService>();
 		this.AddRelation<ICubeUnlockSource, UnlockedCubesRequest>();
 		this.AddRelation<IDailyBonusRequest, LoadDailyBonusService>();
 		this.AddRelation<IDamagedCubesRequest, LoadExpectedPlayersDamagedCubesRequest, string[]>();

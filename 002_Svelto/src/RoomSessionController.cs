@@ -347,7 +347,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
 
     void RequestRoomList()
     {
-        ro.hbj().hbo(rooms => UpdateRoomCounts(rooms));
+        LobbyConnection.GetInstance().ListRooms(rooms => UpdateRoomCounts(rooms));
     }
 
     /// <summary>
@@ -406,13 +406,13 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
         _reconnect = true;
         Print.Log(StringDecoder.GetString(-62518727));
 
-        ro.hbj().hbz();
+        LobbyConnection.GetInstance().CancelConnect();
     }
 
     void InitFromServer()
     {
         Print.Log(StringDecoder.GetString(-62518568));
-        ro.hbj().hbm(null, TimeSync, (GameConnection connection) => SetupClientConnection(connection),
+        LobbyConnection.GetInstance().Connect(null, TimeSync, (GameConnection connection) => SetupClientConnection(connection),
             (Exception excep, bool flag) =>
             {
                 ConnectionManager.GetInstance().GetClient().ErrorLog.WriteError(StringDecoder.GetString(-62519043), excep);
@@ -428,7 +428,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
         SubscribeConnection();
 
         connection.Send(StringDecoder.GetString(-62518625), new object[0]);
-        OnUserIdentified(ro.hbj().hbl());
+        OnUserIdentified(LobbyConnection.GetInstance().GetRoomId());
 
         if (_onConnected != null)
         {
@@ -584,7 +584,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
 
         if (!Credentials.IsPlatoonActive())
         {
-            if (TimeSync.IsWrongTier(ro.hbj().hbl()))
+            if (TimeSync.IsWrongTier(LobbyConnection.GetInstance().GetRoomId()))
             {
                 Debug.Log(StringDecoder.GetString(-62519220));
                 CancelLogin();
@@ -638,7 +638,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
 
     public bool IsConnected()
     {
-        return ro.hbj().hbk();
+        return LobbyConnection.GetInstance().IsConnected();
     }
     #endregion
 
@@ -669,7 +669,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
                 yield return null;
             }
 
-            TimeSync.CheckRoomFreshness(_connection.GetClient(), connection, originalTime, ro.hbj().hbl(), StringDecoder.GetString(-62520182));
+            TimeSync.CheckRoomFreshness(_connection.GetClient(), connection, originalTime, LobbyConnection.GetInstance().GetRoomId(), StringDecoder.GetString(-62520182));
         }
     }
     #endregion

@@ -119,7 +119,7 @@ sealed class SellRobotController : ControllerBase, IWaitForFrameworkDestruction
     {
         Wallet.SetRPBalance(balance);
 
-        GarageSlots.UpdateCurrentGarageSlotSelection(GarageRepository.GetAllBlocks());
+        GarageSlots.RemoveCubes(GarageRepository.GetAllBlocks());
         RobotStateWriter.RefreshCubes();
         GarageStatus.DemolishSlot();
 

@@ -19,7 +19,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 
         public void OnDependenciesInjected()
         {
-            IServiceRequest request = ServiceRequestFactory.Create<sm>().SetAnswer(new ServiceAnswer<uint>(delegate(uint robotId)
+            IServiceRequest request = ServiceRequestFactory.Create<ICpuBonusRequest>().SetAnswer(new ServiceAnswer<uint>(delegate(uint robotId)
             {
                 _cachedPeerRobotId = robotId;
                 _notificationRobotListeners((uint)_cachedPeerRobotId);
