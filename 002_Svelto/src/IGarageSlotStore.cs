@@ -1,7 +1,7 @@
 /*
  * Contract for the player's per-cube-type counts: how many of a type are left to place, changed by
- * adding, setting or removing a robot's cubes; listeners receive a cube type and an unsigned count, or hear when the counts
- * are first ready.
+ * adding, setting or removing a robot's cubes; listeners receive a cube type and an unsigned
+ * count, or hear when the counts are first ready.
  */
 using System;
 using System.Collections.Generic;

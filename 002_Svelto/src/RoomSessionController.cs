@@ -347,7 +347,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
 
     void RequestRoomList()
     {
-        LobbyConnection.GetInstance().ListRooms(rooms => UpdateRoomCounts(rooms));
+        RoomManager.GetInstance().ListRooms(rooms => UpdateRoomCounts(rooms));
     }
 
     /// <summary>
@@ -406,13 +406,13 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
         _reconnect = true;
         Print.Log(StringDecoder.GetString(-62518727));
 
-        LobbyConnection.GetInstance().CancelConnect();
+        RoomManager.GetInstance().CancelConnect();
     }
 
     void InitFromServer()
     {
         Print.Log(StringDecoder.GetString(-62518568));
-        LobbyConnection.GetInstance().Connect(null, TimeSync, (GameConnection connection) => SetupClientConnection(connection),
+        RoomManager.GetInstance().Connect(null, TimeSync, (GameConnection connection) => SetupClientConnection(connection),
             (Exception excep, bool flag) =>
             {
                 ConnectionManager.GetInstance().GetClient().ErrorLog.WriteError(StringDecoder.GetString(-62519043), excep);
@@ -428,7 +428,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
         SubscribeConnection();
 
         connection.Send(StringDecoder.GetString(-62518625), new object[0]);
-        OnUserIdentified(LobbyConnection.GetInstance().GetRoomId());
+        OnUserIdentified(RoomManager.GetInstance().GetRoomName());
 
         if (_onConnected != null)
         {
@@ -584,7 +584,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
 
         if (!Credentials.IsPlatoonActive())
         {
-            if (TimeSync.IsWrongTier(LobbyConnection.GetInstance().GetRoomId()))
+            if (TimeSync.IsWrongTier(RoomManager.GetInstance().GetRoomName()))
             {
                 Debug.Log(StringDecoder.GetString(-62519220));
                 CancelLogin();
@@ -638,7 +638,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
 
     public bool IsConnected()
     {
-        return LobbyConnection.GetInstance().IsConnected();
+        return RoomManager.GetInstance().IsConnected();
     }
     #endregion
 
@@ -669,7 +669,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
                 yield return null;
             }
 
-            TimeSync.CheckRoomFreshness(_connection.GetClient(), connection, originalTime, LobbyConnection.GetInstance().GetRoomId(), StringDecoder.GetString(-62520182));
+            TimeSync.CheckRoomFreshness(_connection.GetClient(), connection, originalTime, RoomManager.GetInstance().GetRoomName(), StringDecoder.GetString(-62520182));
         }
     }
     #endregion

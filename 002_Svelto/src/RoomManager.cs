@@ -3,13 +3,14 @@
  * given, or the one the RoomJoiner picks for the robot's tier, joins that room (creating it when
  * it does not exist yet) and hands the GameConnection over; a failure goes to the error callback,
  * flagged as one to retry. Cancelling drops a join in progress and leaves the room joined.
+ * FindRoom asks the RoomJoiner for the lobby room of a tier.
  */
 using System;
 using PlayerIOClient;
 
-internal sealed class LobbyConnection
+internal sealed class RoomManager
 {
-    static LobbyConnection instance;
+    static RoomManager instance;
 
     GameConnection _connection;
     string _roomId = string.Empty;
@@ -18,10 +19,10 @@ internal sealed class LobbyConnection
     // The lobby's room type, as RoomSessionController names it when it checks a room.
     static readonly string LobbyRoomType = StringDecoder.GetString(-62520182);
 
-    public static LobbyConnection GetInstance()
+    public static RoomManager GetInstance()
     {
         if (instance == null)
-            instance = new LobbyConnection();
+            instance = new RoomManager();
         return instance;
     }
 
@@ -57,6 +58,14 @@ internal sealed class LobbyConnection
         });
     }
 
+    public void FindRoom(RoomJoiner roomJoiner, uint tier, Action<string> onFound)
+    {
+        ConnectionManager.GetInstance().RunWithClient(delegate(Client client)
+        {
+            roomJoiner.FindRoomForTier(client, tier, LobbyRoomType, onFound);
+        });
+    }
+
     public void ListRooms(Action<RoomInfo[]> onListed)
     {
         ConnectionManager.GetInstance().RunWithClient(delegate(Client client)
@@ -84,7 +93,7 @@ internal sealed class LobbyConnection
         return _connection != null;
     }
 
-    public string GetRoomId()
+    public string GetRoomName()
     {
         return _roomId;
     }
