@@ -42,11 +42,11 @@ internal sealed class CaptureAudioHandler : ControllerBase
             {
                 if (oldHeroId != newHeroId)
                 {
-                    if (this.TeamRegistry.IsUserLocalUser(oldHeroId))
+                    if (this.TeamRegistry.IsLocalPlayer(oldHeroId))
                     {
                         EventManager.Instance.PostEvent(StringDecoder.GetString(-62520940), EventAction.PlaySound);
                     }
-                    else if (this.TeamRegistry.IsUserLocalUser(newHeroId))
+                    else if (this.TeamRegistry.IsLocalPlayer(newHeroId))
                     {
                         if (this.IsAlone())
                         {

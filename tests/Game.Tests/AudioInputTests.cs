@@ -40,6 +40,24 @@ public class AudioInputTests
     }
 
     [Fact]
+    public void TeleportSoundFollowsTheSizeAfterItsWait()
+    {
+        Engine.Reset();
+        IMachineTeleportAudio audio = new MachineTeleportAudioFabric();
+        GameObject robot = new GameObject("robot");
+        string printed = Printed(() =>
+        {
+            TaskRunner.Instance.Run(audio.PlayAudio(0.05f, false, 5, robot));
+            TaskRunner.Instance.Run(audio.PlayAudio(0f, false, 1, robot));
+            Engine.RunFrame();
+        });
+        Assert.DoesNotContain("TELEPORTATION", printed);
+        printed = Printed(() => { for (int i = 0; i < 3; i++) Engine.RunFrame(); });
+        Assert.Contains("PlaySound TRIGGER_MACHINE_TELEPORTATION_AUTO_LAUNCH_MEDIUM on robot", printed);
+        Assert.DoesNotContain("LARGE", printed);
+    }
+
+    [Fact]
     public void SavedVolumesGoToTheGroupsAndTheBus()
     {
         Engine.Reset();
