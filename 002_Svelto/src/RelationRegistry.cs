@@ -27,6 +27,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IBuyGarageSlotRequest, GarageSlotPurchaseRequest>();
 		this.AddRelation<IByteArrayRequest, CacheFileWriteRequest, byte[]>();
 		this.AddRelation<ICashPointLoader, CashPointLoader>();
+		this.AddRelation<ICpuBonusRequest, LoadCpuBonusService>();
 		this.AddRelation<ICubeUnlockSource, UnlockedCubesRequest>();
 		this.AddRelation<IDailyBonusRequest, LoadDailyBonusService>();
 		this.AddRelation<IDamagedCubesRequest, LoadExpectedPlayersDamagedCubesRequest, string[]>();
@@ -51,6 +52,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IServiceTaskSource, LoadPlayerLevelService>();
 		this.AddRelation<IWinReportable, WinReportService>();
 		this.AddRelation<LoadPriceRequest, PlayerLevelLoader>();
+		this.AddRelation<LoadWalletRequest, LoadWalletService>();
 		this.AddRelation<PlayerSettingsRequest, AssistBonusRequest, List<string>>();
 		this.AddRelation<PremiumTimeRequest, PremiumDataService>();
 		this.AddRelation<ProfileDataRequest, LoadCubeDepotService>();
