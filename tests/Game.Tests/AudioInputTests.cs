@@ -148,6 +148,53 @@ public class AudioInputTests
     }
 
     [Fact]
+    public void PauseShortcutOpensItsScreenBlursFreesTheCursorAndHidesTheHud()
+    {
+        Engine.Reset();
+        CursorModeController cursorMode = new CursorModeController();
+        InterfaceBlurEffect blur = new GameObject("camera").AddComponent<InterfaceBlurEffect>();
+        GuiScreenManager screens = new GuiScreenManager();
+        screens.TopBarControllerProperty = new BlurEffectController();
+        screens.CursorModeProperty = cursorMode;
+        screens.RegisterScreens(new ScreenBase[] { new PauseScreen() });
+        HUDCursorModeHider hud = new GameObject("hud").AddComponent<HUDCursorModeHider>();
+        hud.ScreenController = screens;
+        ShortcutInputTicker shortcuts = new ShortcutInputTicker(screens);
+        Engine.RunFrame();
+
+        Input.SetButton(StringDecoder.GetString(-62495729), true);
+        Engine.RunFrame();
+        string printed = Printed(() => shortcuts.Tick(Time.deltaTime));
+        Assert.Contains("PlaySound UIMenuOpen", printed);
+        Assert.Equal(GuiScreens.PauseMenu, screens.GetOpenScreen());
+        Assert.True(blur.effectsEnabled);
+        Assert.Equal(Mode.Free, cursorMode.currentMode);
+        Assert.False(hud.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ConsolePromptShowsOnlyWhileTheCameraIsNearAndFacingIt()
+    {
+        Engine.Reset();
+        Camera camera = new GameObject("camera").AddComponent<Camera>();
+        camera.tag = "MainCamera";
+        ConsolePrompt console = new GameObject("depot").AddComponent<ConsolePrompt>();
+        console.promptTarget = new GameObject("screen");
+        console.promptTarget.transform.position = new Vector3(0f, 0f, 5f);
+        console.distance = 10f;
+        console.angle = 30f;
+        console.consoleType = ConsoleType.ResourceDepot;
+        console.Factory = new Svelto.Context.GameObjectFactory(new NoContext());
+        Engine.RunFrame();
+        GameObject prompt = GameObject.Find(Prefabs.DepotPrompt + "(Clone)") ?? GameObject.Find(Prefabs.DepotPrompt);
+        Assert.True(prompt.activeSelf);
+
+        camera.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        Engine.RunFrame();
+        Assert.False(prompt.activeSelf);
+    }
+
+    [Fact]
     public void ObjectFollowsTheMouseAtItsDepth()
     {
         Engine.Reset();
@@ -270,6 +317,27 @@ public class AudioInputTests
         try { action(); }
         finally { Console.SetOut(console); }
         return output.ToString();
+    }
+
+    sealed class PauseScreen : ScreenBase
+    {
+        bool active;
+
+        public GuiScreens GetScreen() { return GuiScreens.PauseMenu; }
+        public TopBarStyle GetTopBarStyle() { return TopBarStyle.Default; }
+        public ShortCutMode GetShortCutMode() { return ShortCutMode.OnlyEsc; }
+        public bool IsModal() { return true; }
+        public ScreenResult ShowScreen() { active = true; return ScreenResult.Opened; }
+        public bool HideScreen() { active = false; return true; }
+        public bool IsScreenActive() { return active; }
+    }
+
+    sealed class NoContext : Svelto.Context.IUnityContext
+    {
+        public void OnFrameworkInitialized() { }
+        public void OnFrameworkDestroyed() { }
+        public void OnMonobehaviourAdded(MonoBehaviour component) { }
+        public void OnMonobehaviourRemoved(MonoBehaviour component) { }
     }
 
     sealed class KeyStates : IKeyStateInput
