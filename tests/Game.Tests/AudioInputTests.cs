@@ -309,6 +309,25 @@ public class AudioInputTests
         Assert.False(sparks.activeSelf);
     }
 
+    [Fact]
+    public void PooledEffectGoesBackToItsPoolWhenItHidesItself()
+    {
+        Engine.Reset();
+        GameObject prefab = new GameObject("flash");
+        prefab.SetActive(false);
+        prefab.AddComponent<DisableAfterTime>().life = 0.03f;
+        prefab.AddComponent<AutoRecycleBehaviour>();
+        GameObjectPool pool = new GameObjectPool();
+        pool.Preallocate(prefab, 1, built => built.GetComponent<AutoRecycleBehaviour>().SetPool(pool));
+
+        GameObject first = pool.Use(prefab);
+        Engine.RunFrame();
+        Engine.RunFrame();
+        Assert.False(first.activeSelf);
+        Assert.Same(first, pool.Use(prefab));
+        Assert.NotSame(first, pool.Use(prefab));
+    }
+
     static string Printed(Action action)
     {
         TextWriter console = Console.Out;
