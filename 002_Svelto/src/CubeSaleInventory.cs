@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Mothership;
 using PlayerIOClient;
-using ServerShared;
 using Services.Web;
 using Svelto.ServiceLayer;
 using UnityEngine;
@@ -26,9 +25,9 @@ internal sealed class CubeSaleInventory : ControllerBase
 
     private Svelto.Context.GameObjectFactory prefabFactory;
 
-    public Color ColorPrimary;
+    public Color ColorPrimary = Color.white;
 
-    public Color ColorSecondary;
+    public Color ColorSecondary = Color.white;
 
     public CubeSaleInventory()
     {
