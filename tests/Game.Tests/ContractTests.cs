@@ -151,12 +151,14 @@ public class ContractTests
     {
         Engine.Reset();
         ConnectionManager.GetInstance().Authenticate("tester", "secret", delegate { }, delegate { });
-                uint? result = null;
+        IServiceRequestFactory requests = new RelationRegistry();
+        uint? result = null;
         ServiceBehaviour failure = null;
 
         // WinReportService asks the room with the message type its hidden text gives.
         Multiplayer.RoomFile = RoomFile("{ \"replies\": { \"-62464542\": { \"type\": \"-62464542\", \"values\": [ 7 ] } } }");
-        IWinReportable request = new WinReportService();
+        IWinReportable request = requests.Create<IWinReportable>();
+        Assert.IsType<WinReportService>(request);
         request.SetAnswer(new ServiceAnswer<uint>(r => result = r, b => failure = b)).Execute();
         RunFramesUntil(() => result != null || failure != null);
         Assert.Null(failure);
@@ -165,10 +167,26 @@ public class ContractTests
         // The room has no reply for the message type: the stand-in answers with an "error" message.
         result = null;
         Multiplayer.RoomFile = RoomFile("{ \"replies\": { } }");
-        new WinReportService().SetAnswer(new ServiceAnswer<uint>(r => result = r, b => failure = b)).Execute();
+        requests.Create<IWinReportable>().SetAnswer(new ServiceAnswer<uint>(r => result = r, b => failure = b)).Execute();
         RunFramesUntil(() => result != null || failure != null);
         Assert.Null(result);
         Assert.Contains("-62464542", failure.exceptionThrown.Message);
         Multiplayer.RoomFile = null;
+    }
+
+    [Fact]
+    public void OfflineRelationsReplaceTheOnlineRequestWithTheLocalOne()
+    {
+        Engine.Reset();
+        uint? cost = null;
+        IServiceRequestFactory offline = new ServiceRelations();
+
+        IIdMapRequest request = offline.Create<IIdMapRequest, IdMap>(new IdMap(new Dictionary<uint, uint> { { 1u, 2u } }));
+        request.SetAnswer(new ServiceAnswer<uint>(c => cost = c)).Execute();
+
+        // ZeroCostRequest answers at once, without the room; the online relations still hold theirs.
+        Assert.Equal(0u, cost);
+        Assert.IsType<SucceedingServiceRequest>(offline.Create<IBonusRequest2>());
+        Assert.IsType<BonusRequestService>(new RelationRegistry().Create<IBonusRequest2>());
     }
 }
