@@ -16,7 +16,7 @@ internal sealed class OrientationStore : ByteSerializable
 
     public void StoreOrientation(InputStatePacket packet)
     {
-        this.Orientations[packet.Mode] = new OrientationStore.OrientationState(packet.Inputs.kcl, packet.Inputs.kcm, packet.Inputs.kcn, packet.Inputs.kco, packet.Inputs.kcp, packet.Modifiers.iwh);
+        this.Orientations[packet.Mode] = new OrientationStore.OrientationState(packet.Inputs.MinDistance, packet.Inputs.MaxDistance, packet.Inputs.IsEnabled, packet.Inputs.IsLocked, packet.Inputs.IsVisible, packet.Modifiers.Flag);
     }
 
     public override byte[] Serialize()
