@@ -23,9 +23,11 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IAwardRequest, AwardProtectTeamMateRequest, NestedCountTable>();
 		this.AddRelation<IBonusRequest, BonusRequest>();
 		this.AddRelation<IBonusRequest2, BonusRequestService, NestedCountTable>();
+		this.AddRelation<IBuyCoinsRequest, BuyCoinsService, LobbyInvite>();
 		this.AddRelation<IBuyGarageSlotRequest, GarageSlotPurchaseRequest>();
 		this.AddRelation<IByteArrayRequest, CacheFileWriteRequest, byte[]>();
 		this.AddRelation<ICashPointLoader, CashPointLoader>();
+		this.AddRelation<ICpuBonusRequest, LoadCpuBonusService>();
 		this.AddRelation<ICubeUnlockSource, UnlockedCubesRequest>();
 		this.AddRelation<IDailyBonusRequest, LoadDailyBonusService>();
 		this.AddRelation<IDamagedCubesRequest, LoadExpectedPlayersDamagedCubesRequest, string[]>();
@@ -36,24 +38,32 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IGarageSlotInjectable, GarageSlotResetRequest, uint>();
 		this.AddRelation<ILevelDataRequest, LoadPlayerLevelDataTask>();
 		this.AddRelation<ILoadChatSettingsRequest, LoadChatSettingsTask>();
+		this.AddRelation<IOnlinePlayerCountRequest, OnlinePlayerCountService>();
+		this.AddRelation<IOnlinePlayerCountsRequest, OnlinePlayerCountsService>();
 		this.AddRelation<IRequestAnswer, AssetBundleLoadRequest, string>();
 		this.AddRelation<IRequestInjectable, SaveMachineService, SaveMachineRequest>();
+		this.AddRelation<IResetDemoAccountRequest, ResetDemoAccountService>();
 		this.AddRelation<IRobotPurchaseRequest, RobotShopPurchaseService, uint>();
 		this.AddRelation<IRobotSelectRequest, LoadItemDataService, uint>();
 		this.AddRelation<IRobotShopRequest, RobotShopItemLoadService>();
 		this.AddRelation<ISaveChatSettingsRequest, SaveChatSettingsRequest, ProfileData>();
 		this.AddRelation<IScoreService, LastBattleScoreService>();
+		this.AddRelation<IServerTimeRequest, RetrieveServerTimeService>();
 		this.AddRelation<IServiceTaskSource, LoadPlayerLevelService>();
 		this.AddRelation<IWinReportable, WinReportService>();
 		this.AddRelation<LoadPriceRequest, PlayerLevelLoader>();
+		this.AddRelation<LoadWalletRequest, LoadWalletService>();
 		this.AddRelation<PlayerSettingsRequest, AssistBonusRequest, List<string>>();
 		this.AddRelation<PremiumTimeRequest, PremiumDataService>();
+		this.AddRelation<ProfileDataRequest, LoadCubeDepotService>();
 		this.AddRelation<ProfileLoadRequest, LoadMachineRequest, IdHolder>();
 		this.AddRelation<ProfileRequest, LoadLastMachineRequest>();
 		this.AddRelation<PurchaseRequest, BuyPremiumRequest, uint>();
 		this.AddRelation<ReportRoomRequest, AwardBaseCaptureService>();
 		this.AddRelation<ServerInfoRequest, LoadTechPointsRequest>();
+		this.AddRelation<SellRequest, SellCubesService, Dictionary<uint, uint>>();
 		this.AddRelation<ServiceRequest, ReportWinRequest, LoseGameData>();
+		this.AddRelation<UnlockCubeRequest, UnlockTechTreeNodeService, uint[]>();
 	}
 
 	public RequestInterface Create<RequestInterface>() where RequestInterface : class, IServiceRequest
