@@ -97,7 +97,7 @@ sealed class LoadTechTreeService : BaseService, IAnswerOnComplete<Dictionary<Cub
                int y = m.GetInt (messagePosition++);
                cube.position = new Int3 (x, y, 0);
                CubeAssetData match = null;
-               cube.isInFirstLayer = false;
+               cube.isInFirstLayer = true;
                if (techTreePosition.TryGetValue (cube.position, out match)) {
                   throw new ResourceException (
                      "1st Layer items overlapping: " + cube.typeId + " and " + match.typeId
@@ -105,7 +105,7 @@ sealed class LoadTechTreeService : BaseService, IAnswerOnComplete<Dictionary<Cub
                }
                techTreePosition.Add (cube.position, cube);
             } else {
-               cube.isInFirstLayer = true;
+               cube.isInFirstLayer = false;
             }
 
             cube.prerequisites = m.GetUInt (messagePosition++);

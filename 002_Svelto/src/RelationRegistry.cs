@@ -63,6 +63,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<ServerInfoRequest, LoadTechPointsRequest>();
 		this.AddRelation<SellRequest, SellCubesService, Dictionary<uint, uint>>();
 		this.AddRelation<ServiceRequest, ReportWinRequest, LoseGameData>();
+		this.AddRelation<TotalRPEarnedRequest, LoadTotalRPEarnedService>();
 		this.AddRelation<UnlockCubeRequest, UnlockTechTreeNodeService, uint[]>();
 	}
 

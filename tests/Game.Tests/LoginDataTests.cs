@@ -5,6 +5,7 @@
 using System.Collections.Generic;
 using System.IO;
 using PlayerIOClient;
+using Svelto.IoC;
 using Svelto.ServiceLayer;
 using UnityEngine;
 using Xunit;
@@ -80,6 +81,24 @@ public class LoginDataTests
         Assert.Equal(1000u, levels[0].cpuPower);
         Assert.Equal(42u, online);
         Assert.Equal(new float[] { 12.5f, 3600f }, time);
+    }
+
+    [Fact]
+    public void PlayerLevelAndTotalRPLoadIntoTheirModels()
+    {
+        SignIn();
+        ContextContainer container = new ContextContainer();
+        container.Bind<IServiceRequestFactory>().AsSingle<RelationRegistry>();
+        container.Bind<IPlayerLevel>().AsSingle<PlayerLevelModel>();
+        container.Bind<ITotalRPEarned>().AsSingle<TotalRPEarnedModel>();
+        uint level = 0;
+        uint totalRP = 0;
+        container.Build<IPlayerLevel>().OnPlayerLevelChanged(delegate(uint value) { level = value; });
+        container.Build<ITotalRPEarned>().OnTotalRPEarnedLoaded(delegate(uint value) { totalRP = value; });
+        Frames(4);
+
+        Assert.Equal(3u, level);
+        Assert.Equal(1500u, totalRP);
     }
 
     [Fact]
