@@ -15,7 +15,7 @@ public class CubeColorUpdater : MonoBehaviour
 		{
 			foreach (Material material in renderer.materials)
 			{
-				if (material.HasProperty(StringDecoder.GetString(-62500006)))
+				if (material.HasProperty(StringDecoder.GetString(-62500024)))
 				{
 					// _materials and _originalColors are filled together, so one index refers to
 					// the same material in both.

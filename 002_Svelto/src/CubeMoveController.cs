@@ -35,9 +35,9 @@ internal sealed class CubeMoveController : ControllerBase
         {
             Int3 newLocation = cube.Position + dirtyBits;
 
-            if (!GridService.IsBlockFree(newLocation))
+            if (!GridService.IsBlockFree(newLocation) && !(GridService.HasBlockAt(newLocation) && modifiedCubeLocations.Contains(GridService.GetBlockAt(newLocation).GetCube())))
             {
-                // A cube would be written on top of an existing cube.  We just have to delete this one entirely.
+                // A cube would be written on top of a cube that stays, or off the grid.  We just have to delete this one entirely.
                 CubeRemovalService.UnregisterCube(cube);
                 continue;
             }

@@ -6,24 +6,24 @@ using UnityEngine;
 internal sealed class DrivingSeatConnectionHandler : ControllerBase, IWaitForFrameworkDestruction
 {
     [Inject]
-    internal CubeGroupTracker ob2 { private get; set; }
+    internal CubeGroupTracker CubeGroups { private get; set; }
 
     [Inject]
-    internal ChunkStorage akm2 { private get; set; }
+    internal ChunkStorage Storage { private get; set; }
 
     public void OnDependenciesInjected()
     {
-        akm2.AddBlockAddedListener(OnCellAdded);
-        akm2.AddBlockRemovedListener(OnCellRemoved);
+        Storage.AddBlockAddedListener(OnCellAdded);
+        Storage.AddBlockRemovedListener(OnCellRemoved);
     }
 
     void OnCellRemoved(Byte3 location, Cell cell)
     {
         if (cell.GetCube().GetData().cubeType == CubeTypeID.DrivingSeatCubeID)
         {
-            ob2.RemoveGroupMergedListener(MarkConnected);
-            ob2.RemoveGroupUpdatedListener(MarkDisconnected);
-            MarkConnected(ob2.GetCubeGroup());
+            CubeGroups.RemoveGroupMergedListener(MarkConnected);
+            CubeGroups.RemoveGroupUpdatedListener(MarkDisconnected);
+            MarkConnected(CubeGroups.GetCubeGroup());
         }
     }
 
@@ -31,9 +31,9 @@ internal sealed class DrivingSeatConnectionHandler : ControllerBase, IWaitForFra
     {
         if (cell.GetCube().GetData().cubeType == CubeTypeID.DrivingSeatCubeID)
         {
-            ob2.AddGroupMergedListener(MarkConnected);
-            ob2.AddGroupUpdatedListener(MarkDisconnected);
-            MarkDisconnected(ob2.GetCubeGroup());
+            CubeGroups.AddGroupMergedListener(MarkConnected);
+            CubeGroups.AddGroupUpdatedListener(MarkDisconnected);
+            MarkDisconnected(CubeGroups.GetCubeGroup());
         }
     }
 
@@ -51,7 +51,7 @@ internal sealed class DrivingSeatConnectionHandler : ControllerBase, IWaitForFra
     {
         for (int i = 0; i < cubes.Count; i++)
         {
-            GameObject cubeObject = akm2.GetObjectAtIndex(cubes[i].Position);
+            GameObject cubeObject = Storage.GetObjectAtIndex(cubes[i].Position);
 
             if (cubeObject != null)
                 cubeObject.GetComponent<CubeColorUpdater>().isConnected = isConnected;
@@ -60,9 +60,9 @@ internal sealed class DrivingSeatConnectionHandler : ControllerBase, IWaitForFra
 
     public void OnFrameworkDestroyed()
     {
-        ob2.RemoveGroupMergedListener(MarkConnected);
-        ob2.RemoveGroupUpdatedListener(MarkDisconnected);
-        akm2.RemoveCellAddedListener(OnCellAdded);
-        akm2.RemoveCellRemovedListener(OnCellRemoved);
+        CubeGroups.RemoveGroupMergedListener(MarkConnected);
+        CubeGroups.RemoveGroupUpdatedListener(MarkDisconnected);
+        Storage.RemoveCellAddedListener(OnCellAdded);
+        Storage.RemoveCellRemovedListener(OnCellRemoved);
     }
 }

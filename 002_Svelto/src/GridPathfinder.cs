@@ -63,7 +63,7 @@ internal sealed class GridPathfinder
                     PathNode2 node = new PathNode2(neighbour);
                     node.Parent = current;
                     node.Cost = current.Cost + 1f;
-                    node.Estimate = node.Cost + GetDistance(neighbour, current.GetOccupant());
+                    node.Estimate = node.Cost + GetDistance(neighbour, goal);
                     open.Add(neighbour.GetHashCode(), node);
                 }
                 else

@@ -1,7 +1,7 @@
 /*
  * Contract for the player's per-cube-type counts: how many of a type are left to place, changed by
- * adding or setting; listeners receive a cube type and an unsigned count, or hear when the counts
- * are first ready.
+ * adding or setting, and by counting one of a type placed or taken back; listeners receive a cube
+ * type and an unsigned count, or hear when the counts are first ready.
  */
 using System;
 using System.Collections.Generic;
@@ -12,6 +12,8 @@ internal interface IGarageSlotStore {
     uint GetCubeCount(CubeTypeID cubeType);
     void AddCube(CubeTypeID cubeType, uint count);
     void SetCubeCount(CubeTypeID cubeType, uint count);
+    void AddCount(CubeTypeID cubeType);
+    void RemoveCount(CubeTypeID cubeType);
     bool HasCube(CubeTypeID cubeType);
     void WhenReady(Action listener);
 }

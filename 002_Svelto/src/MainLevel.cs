@@ -62,6 +62,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Bind<ICubeHolder>().AsSingle<CubeSelection>();
 		this.container.Bind<ICursorMode>().AsSingle<CursorModeController>();
 		this.container.Bind<IWeaponHitState>().AsSingle<WeaponHitState>();
+		this.container.Bind<IRaycastState>().AsSingle<WeaponHitState>();
 		this.container.Bind<IGarageSlotStore>().AsSingle<CubeCountTracker>();
 		this.container.Bind<ICubeDepotData>().AsSingle<CubeDepot>();
 		this.container.Bind<Mothership.IWallet>().AsSingle<Wallet>();
@@ -102,6 +103,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Bind<HintController>().AsSingle();
 		this.container.Bind<TutorialService>().AsSingle();
 		this.container.Bind<WeaponHitState>().AsSingle();
+		this.container.Bind<CubePlacementController>().AsSingle();
 		this.container.Bind<CubeMoveController>().AsSingle();
 		this.container.Bind<PlayerCube>().AsSingle();
 		this.container.Bind<LaunchValidator>().AsSingle();

@@ -2,7 +2,7 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using Svelto.DataStructures;
 using UnityEngine;
 
-internal sealed class WeaponHitState : IWeaponHitState
+internal sealed class WeaponHitState : IWeaponHitState, IRaycastState
 {
     public ObscuredFloat exposure = 0f;
 
@@ -26,7 +26,7 @@ internal sealed class WeaponHitState : IWeaponHitState
     {
     }
 
-    public RaycastHit LastRaycastHit()
+    public RaycastHit GetHit()
     {
         return this.lastRaycastHit;
     }
@@ -36,17 +36,17 @@ internal sealed class WeaponHitState : IWeaponHitState
         this.lastRaycastHit = hit;
     }
 
-    public bool HasValidHit()
+    public bool IsHitValid()
     {
         return ( this.hasHit && (float)this.exposure == 0f );
     }
 
-    public bool IsExposed()
+    public bool IsTargetLocked()
     {
-        return ( !this.IsAiming() && (float)this.exposure == 0f );
+        return ( !this.IsGroundHit() && (float)this.exposure == 0f );
     }
 
-    public bool IsAiming()
+    public bool IsGroundHit()
     {
         return this.isAiming;
     }
@@ -56,7 +56,7 @@ internal sealed class WeaponHitState : IWeaponHitState
         this.isAiming = aiming;
     }
 
-    public bool IsCrouching()
+    public bool IsSelectionValid()
     {
         return this.isCrouching;
     }
@@ -66,7 +66,7 @@ internal sealed class WeaponHitState : IWeaponHitState
         this.isCrouching = crouching;
     }
 
-    public bool IsOnTarget()
+    public bool IsCubeHit()
     {
         return this.isOnTarget;
     }
@@ -76,7 +76,7 @@ internal sealed class WeaponHitState : IWeaponHitState
         this.isOnTarget = onTarget;
     }
 
-    public Int3 GridPosition()
+    public Int3 GetTargetPosition()
     {
         return this.gridPosition;
     }
@@ -86,17 +86,17 @@ internal sealed class WeaponHitState : IWeaponHitState
         this.gridPosition = position;
     }
 
-    public bool IsOccupied()
+    public bool HasTarget()
     {
         return this.isOccupied;
     }
 
-    public void SetOccupied(bool occupied)
+    public void SetEnabled(bool occupied)
     {
         this.isOccupied = occupied;
     }
 
-    public Cube CurrentItem()
+    public Cube GetTargetCube()
     {
         return this.currentItem;
     }
@@ -114,7 +114,7 @@ internal sealed class WeaponHitState : IWeaponHitState
         this.SetCrouching(crouching);
     }
 
-    public void SetExposure(bool exposed, bool aiming)
+    public void SetFlags(bool exposed, bool aiming)
     {
         this.exposure = ( !exposed ? 0f : 1f );
         this.SetAiming(aiming);
