@@ -54,7 +54,7 @@ sealed class CubeSelectorScreen : ScreenBase, Framework.ES.IComponent
 	{
 	    this.CubeSelectorView.Show();
 		this.onPaused();
-		return ScreenResult.None;
+		return ScreenResult.Opened;
 	}
 
 	public bool HideScreen()

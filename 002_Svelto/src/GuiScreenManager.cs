@@ -84,6 +84,9 @@ sealed class GuiScreenManager
             RequestScreen (GuiScreens.PauseMenu, GuiInputType.Show);
          }
       } else if (screen == GuiScreens.None || input == GuiInputType.Hide || (input == GuiInputType.Toggle && guiShortCuts [screen].IsScreenActive ())) {
+         foreach (ScreenBase shown in guiShortCuts.Values)
+            if (shown.IsScreenActive () && !shown.RequestsOnlyTopBarFill () && (screen == GuiScreens.None || shown.GetScreen () == screen))
+               shown.HideScreen ();
          if (FreeCursorRequested (GuiScreens.None) || GetOpenScreen () == GuiScreens.None) {
             if (TopBarStylerProperty != null)
                TopBarStylerProperty.SetBarStyle (TopBarStyle.Default);
