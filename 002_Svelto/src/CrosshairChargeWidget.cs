@@ -9,11 +9,11 @@ internal sealed class CrosshairChargeWidget : IWeaponListener
             _plasmaChargeCrosshair = widget.PlasmaCrosshair;
         }
         
-        internal override void __ndcb2be9be63222debe460046()
+        internal override void UpdateCrosshairView()
         {
             if (_plasmaChargeCrosshair.ChargeScale != null)
             {
-                float i = mqf.GetChargeLevel();
+                float i = mRailGunCrosshair.GetChargeLevel();
                 i = Mathf.Clamp(i, 0.0001f, 1);
 
                 if (!_plasmaChargeCrosshair.isCharging)

@@ -6,9 +6,9 @@ internal sealed class CubeStateData : ByteSerializable
 
     public Byte3 Position;
 
-    public WeaponCharger.ChargeState Kind;
+    public ChargeState Kind;
 
-    public CubeStateData(int rank, Byte3 position, WeaponCharger.ChargeState kind)
+    public CubeStateData(int rank, Byte3 position, ChargeState kind)
     {
         Rank = rank;
         Position = position;
@@ -48,7 +48,7 @@ internal sealed class CubeStateData : ByteSerializable
                 Position.x = binaryReader.ReadByte();
                 Position.y = binaryReader.ReadByte();
                 Position.z = binaryReader.ReadByte();
-                Kind = (WeaponCharger.ChargeState)binaryReader.ReadByte();
+                Kind = (ChargeState)binaryReader.ReadByte();
             }
         }
     }

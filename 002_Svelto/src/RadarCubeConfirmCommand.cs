@@ -7,7 +7,7 @@ internal sealed class RadarCubeConfirmCommand : CommandBase, ICommand
 
     private NetworkEventDispatcher messageSender;
 
-    private nj detector;
+    private RadarDetectionController detector;
 
     [Inject]
     public NetworkEventDispatcher MessageSender
@@ -23,7 +23,7 @@ internal sealed class RadarCubeConfirmCommand : CommandBase, ICommand
     }
 
     [Inject]
-    public nj Detector
+    public RadarDetectionController Detector
     {
         private get
         {
@@ -43,7 +43,7 @@ internal sealed class RadarCubeConfirmCommand : CommandBase, ICommand
 
     public void Execute()
     {
-        if (!Detector.fpb(state.GetValue()))
+        if (!Detector.IsFirstDetection(state.GetValue()))
             return;
         MessageSender.SendData(NetworkEvents.NetworkEvent.ConfirmFirstRadarDetection, state.revision, new IntPayload2(state.GetValue()));
     }

@@ -109,7 +109,7 @@ internal sealed class RailGunCrosshairView : IWeaponListener
 		Quaternion chargeRotation = chargeTransform.localRotation;																
 		float angleStip = Mathf.PI * 0.5f * Mathf.Clamp(1 - chargeInTicks, 0, 1);
 		Vector3 defaultRotation = chargeRotation.eulerAngles;
-		chargeRotation = Quaternion.EulerAngles(defaultRotation.x, chargeRotation.eulerAngles.y, angleStip);
+		chargeRotation = Quaternion.Euler(defaultRotation.x, chargeRotation.eulerAngles.y, angleStip * Mathf.Rad2Deg);
 		chargeTransform.localRotation = chargeRotation;
 	}
 

@@ -68,6 +68,8 @@ internal sealed class WeaponTracker {
             listener.SetCharge(charge);
             listener.SetFiring(firing);
             listener.SetHit(hit);
+            listener.UpdateCrosshairView();
+            listener.UpdateMovables();
         }
         if (firing) {
             firingCallbacks.Invoke(hit);
