@@ -76,9 +76,9 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
     void setInternalFields(InstantProjectileWeapon source)
     {
-        minDamageDistance = source.MaxDamageDistance;
+        minDamageDistance = source.MinDamageDistance;
         minDamage = source.MinDamage;
-        maxDamageDistance = source.MinDamageDistance;
+        maxDamageDistance = source.MaxDamageDistance;
 
         projectilePrefab = source.ProjectilePrefab;
         projectilePrefab_E = source.ProjectilePrefab_E;
@@ -167,7 +167,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
         {
             Vector3 cubePosition = CubeGeometry.GetCubeWorldPosition(cubeLocation.Position, volume, Inventory);
             Vector3 hitOffset = destination - cubePosition;
-            int damage = getDamageByDistance(cubePosition, cubeLocation);
+            int damage = getDamageByDistance(fireOrigin, cubePosition);
             if (damage > 0)
             {
                 PlayerBodyData bodyData = ComputeDamage(volume, cubeLocation, damage, damageSelector, Inventory);
@@ -190,9 +190,8 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
         RaiseFired(locationCode);
     }
 
-    int getDamageByDistance(Vector3 impactPoint, Cube cube)
+    int getDamageByDistance(Vector3 impactPoint, Vector3 cubePosition)
     {
-        Vector3 cubePosition = CubeGeometry.GetCubeWorldPosition(cube.Position, SlotIndex, Inventory);
         float sqrDistance = (impactPoint - cubePosition).sqrMagnitude;
 
         if (sqrDistance < minDamageDistance * minDamageDistance)

@@ -71,7 +71,7 @@ internal sealed class MachineDamageVisualizer : ControllerBase, IWaitForFramewor
 			if (cubes[i].GetData().category != CubeCategory.Chassis)
 			{
 				GameObject gameObject = this.machinesCreated[machineId].GetObjectAtIndex(cubes[i].Position);
-				float num = Math.Min((float)cubes[i].Health / (float)cubes[i].MaxHealth, 0.2f);
+				float num = Math.Max((float)cubes[i].Health / (float)cubes[i].MaxHealth, 0.2f);
 				gameObject.GetComponent<MachinePartDarkener>().SetHealth(num);
 			}
 		}
@@ -84,7 +84,7 @@ internal sealed class MachineDamageVisualizer : ControllerBase, IWaitForFramewor
 			if (cubes[i].GetData().category != CubeCategory.Chassis)
 			{
 				GameObject gameObject = this.ViewFactory.GetObjectAtIndex(cubes[i].Position);
-				float num = Math.Min((float)cubes[i].Health / (float)cubes[i].MaxHealth, 0.2f);
+				float num = Math.Max((float)cubes[i].Health / (float)cubes[i].MaxHealth, 0.2f);
 				gameObject.GetComponent<MachinePartDarkener>().SetHealth(num);
 			}
 		}

@@ -25,6 +25,6 @@ internal sealed class RailGunAudio {
         Fabric.EventManager.Instance.PostEvent(chargeCompleteSound, Fabric.EventAction.PlaySound, null, source);
     }
     public void PlayFullyCharged(UnityEngine.GameObject source) {
-        Fabric.EventManager.Instance.PostEvent(fullyChargedSound, Fabric.EventAction.StopSound, null, source);
+        Fabric.EventManager.Instance.PostEvent(fullyChargedSound, Fabric.EventAction.PlaySound, null, source);
     }
 }

@@ -47,7 +47,7 @@ internal sealed class ShieldRechargeController {
                 electroplate.StartRechargingSound();
                 electroplate.StopZeroShieldWarningLoop();
                 isRecharging = true;
-            } else {
+            } else if (total >= maxShield) {
                 isRecharging = false;
             }
         }

@@ -652,8 +652,8 @@ internal abstract class WeaponBase
 	
 	internal virtual void ApplyImpact(Rigidbody rigidbody, Vector3 position, Vector3 direction)
 	{	
-		ApplyImpactForceToRigidBodyCommand command = new ApplyImpactForceToRigidBodyCommand(rigidbody, position,
-			Stats.ProjectileImpactForce, direction);
+		ApplyImpactForceToRigidBodyCommand command = new ApplyImpactForceToRigidBodyCommand(rigidbody, direction,
+			Stats.ProjectileImpactForce, position);
 		command.Execute ();
 	}
 	
