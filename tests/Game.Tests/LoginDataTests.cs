@@ -62,7 +62,7 @@ public class LoginDataTests
     }
 
     [Fact]
-    public void GameDataLoadsCubeStatsLevelTableOnlineCountAndServerTime()
+    public void GameDataLoadsCubeStatsLevelTableOnlineCountServerTimeAndUnlockedCubes()
     {
         SignIn();
         IServiceRequestFactory factory = new RelationRegistry();
@@ -70,10 +70,12 @@ public class LoginDataTests
         List<LevelUpData> levels = null;
         uint online = 0;
         float[] time = null;
+        List<uint> unlocked = null;
         factory.Create<CubeTypeRequest>().SetAnswer(new ServiceAnswer<Dictionary<CubeTypeID, CubeData>>(delegate(Dictionary<CubeTypeID, CubeData> result) { cubes = result; })).Execute();
         factory.Create<ILevelDataRequest>().SetAnswer(new ServiceAnswer<List<LevelUpData>>(delegate(List<LevelUpData> result) { levels = result; })).Execute();
         factory.Create<IOnlinePlayerCountRequest>().SetAnswer(new ServiceAnswer<uint>(delegate(uint result) { online = result; })).Execute();
         factory.Create<IServerTimeRequest>().SetAnswer(new ServiceAnswer<float[]>(delegate(float[] result) { time = result; })).Execute();
+        factory.Create<ICubeUnlockSource>().SetAnswer(new ServiceAnswer<List<uint>>(delegate(List<uint> result) { unlocked = result; })).Execute();
         Frames(6);
 
         Assert.Equal(25u, cubes[(CubeTypeID)1].price);
@@ -81,6 +83,7 @@ public class LoginDataTests
         Assert.Equal(1000u, levels[0].cpuPower);
         Assert.Equal(42u, online);
         Assert.Equal(new float[] { 12.5f, 3600f }, time);
+        Assert.Equal(new uint[] { 1, 2 }, unlocked.ToArray());
     }
 
     [Fact]
