@@ -140,7 +140,7 @@ public class LoginDataTests
     }
 
     [Fact]
-    public void TheLastRobotLoadsAndASaveUpdatesItsSlot()
+    public void TheLastAndASlotsRobotLoadAndASaveUpdatesTheSlot()
     {
         SignIn();
         GameDataCache.pendingIds = null;
@@ -151,6 +151,10 @@ public class LoginDataTests
         Frames(4);
         Assert.Equal(1u, slot.Count);
         Assert.Equal(2, slot.Model.GetCubeMap().GetCubeCount());
+        MachineSlot second = null;
+        factory.Create<ProfileLoadRequest, IdHolder>(new IdHolder(2)).SetAnswer(new ServiceAnswer<MachineSlot>(delegate(MachineSlot loaded) { second = loaded; })).Execute();
+        Frames(4);
+        Assert.Equal(1, second.Model.GetCubeMap().GetCubeCount());
 
         MachineModel edited = new MachineModel(slot.Model);
         edited.GetCubeMap().Add(new CubeOrientationState { Id = 1, Position = new Byte3(10, 2, 10) });
@@ -175,9 +179,16 @@ public class LoginDataTests
         ServiceBehaviour refused = null;
         LobbyInvite purchase = new LobbyInvite(LobbyInvite.InviteKind.GC_PURCHASE, "500", "4.99", "1");
         factory.Create<IBuyCoinsRequest, LobbyInvite>(purchase).SetAnswer(new ServiceAnswer<SteamPurchaseOrder>(delegate(SteamPurchaseOrder order) { Assert.Fail("paid"); }, delegate(ServiceBehaviour behaviour) { refused = behaviour; })).Execute();
+        ServiceBehaviour steamRefused = null;
+        LobbyInvite steamPurchase = new LobbyInvite(LobbyInvite.InviteKind.Steam, "500", "4.99", "1");
+        factory.Create<IBuyCoinsRequest, LobbyInvite>(steamPurchase).SetAnswer(new ServiceAnswer<SteamPurchaseOrder>(delegate(SteamPurchaseOrder order) { Assert.Fail("paid"); }, delegate(ServiceBehaviour behaviour) { steamRefused = behaviour; })).Execute();
+        ServiceBehaviour notFinalised = null;
+        factory.Create<IFinaliseSteamTransactionRequest, ulong>(7ul).SetAnswer(new ServiceAnswer(delegate { Assert.Fail("finalised"); }, delegate(ServiceBehaviour behaviour) { notFinalised = behaviour; })).Execute();
         Frames(6);
 
         Assert.Equal("4.99", prices.table["1"][StringDecoder.GetString(-62506538)]);
         Assert.NotNull(refused);
+        Assert.NotNull(steamRefused);
+        Assert.NotNull(notFinalised);
     }
 }
