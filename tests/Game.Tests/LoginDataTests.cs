@@ -62,7 +62,7 @@ public class LoginDataTests
     }
 
     [Fact]
-    public void GameDataLoadsCubeStatsLevelTableOnlineCountServerTimeAndUnlockedCubes()
+    public void GameDataLoadsCubeStatsLevelTableOnlineCountServerTimeUnlockedCubesAndDailyBonus()
     {
         SignIn();
         IServiceRequestFactory factory = new RelationRegistry();
@@ -71,10 +71,14 @@ public class LoginDataTests
         uint online = 0;
         float[] time = null;
         List<uint> unlocked = null;
+        BalanceUpdate bonus = null;
+        bool reset = false;
         factory.Create<CubeTypeRequest>().SetAnswer(new ServiceAnswer<Dictionary<CubeTypeID, CubeData>>(delegate(Dictionary<CubeTypeID, CubeData> result) { cubes = result; })).Execute();
         factory.Create<ILevelDataRequest>().SetAnswer(new ServiceAnswer<List<LevelUpData>>(delegate(List<LevelUpData> result) { levels = result; })).Execute();
         factory.Create<IOnlinePlayerCountRequest>().SetAnswer(new ServiceAnswer<uint>(delegate(uint result) { online = result; })).Execute();
         factory.Create<IServerTimeRequest>().SetAnswer(new ServiceAnswer<float[]>(delegate(float[] result) { time = result; })).Execute();
+        factory.Create<IDailyBonusRequest>().SetAnswer(new ServiceAnswer<BalanceUpdate>(delegate(BalanceUpdate result) { bonus = result; })).Execute();
+        factory.Create<IResetDemoAccountRequest>().SetAnswer(new ServiceAnswer(delegate { reset = true; }, null)).Execute();
         factory.Create<ICubeUnlockSource>().SetAnswer(new ServiceAnswer<List<uint>>(delegate(List<uint> result) { unlocked = result; })).Execute();
         Frames(6);
 
@@ -84,6 +88,9 @@ public class LoginDataTests
         Assert.Equal(42u, online);
         Assert.Equal(new float[] { 12.5f, 3600f }, time);
         Assert.Equal(new uint[] { 1, 2 }, unlocked.ToArray());
+        Assert.Equal(100u, bonus.Change.softCurrency);
+        Assert.Equal(5u, bonus.Change.hardCurrency);
+        Assert.True(reset);
     }
 
     [Fact]
