@@ -76,9 +76,9 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
     void setInternalFields(InstantProjectileWeapon source)
     {
-        minDamageDistance = source.MaxDamageDistance;
+        minDamageDistance = source.MinDamageDistance;
         minDamage = source.MinDamage;
-        maxDamageDistance = source.MinDamageDistance;
+        maxDamageDistance = source.MaxDamageDistance;
 
         projectilePrefab = source.ProjectilePrefab;
         projectilePrefab_E = source.ProjectilePrefab_E;
@@ -167,7 +167,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
         {
             Vector3 cubePosition = CubeGeometry.GetCubeWorldPosition(cubeLocation.Position, volume, Inventory);
             Vector3 hitOffset = destination - cubePosition;
-            int damage = getDamageByDistance(cubePosition, cubeLocation);
+            int damage = getDamageByDistance(fireOrigin, cubePosition);
             if (damage > 0)
             {
                 PlayerBodyData bodyData = ComputeDamage(volume, cubeLocation, damage, damageSelector, Inventory);
@@ -183,16 +183,15 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
         if (!damageSent)
         {
-            hz missCommand = commandFactory.CreateWithArgs<hz>(new object[] { destination, didHit, this, locationCode, playerHit });
+            FireMissCommand missCommand = commandFactory.CreateWithArgs<FireMissCommand>(new object[] { destination, didHit, this, locationCode, playerHit });
             missCommand.Execute();
         }
 
         RaiseFired(locationCode);
     }
 
-    int getDamageByDistance(Vector3 impactPoint, Cube cube)
+    int getDamageByDistance(Vector3 impactPoint, Vector3 cubePosition)
     {
-        Vector3 cubePosition = CubeGeometry.GetCubeWorldPosition(cube.Position, SlotIndex, Inventory);
         float sqrDistance = (impactPoint - cubePosition).sqrMagnitude;
 
         if (sqrDistance < minDamageDistance * minDamageDistance)
@@ -369,7 +368,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
     {
         if (GetCubeInput().Fire || IsArmed)
         {
-            if (Holder != null && Holder.__n516d1488f94fe430174f5b1f(this))
+            if (Holder != null && Holder.TryFire(this))
             {
                 IsArmed = false;
                 InvokeActionCommand command = commandFactory.CreateWithArgs<InvokeActionCommand>(new object[] { this });
@@ -433,8 +432,9 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
             if (((1 << hit.collider.gameObject.layer) & this.GetCubeLayerMask()) != 0)
             {
-                _success = hw.dkz(hit.collider.transform, hit.point, pos, fwd,
-                    Stats.ProjectileRange, Inventory, GetSavedPosition(), ref vtci, out volume);
+                ChunkStorage hitGrid = null;
+                _success = VoxelRaycaster.TryRaycastVoxel(hit, pos, fwd,
+                    Stats.ProjectileRange, Inventory, GetSavedPosition(), ref vtci, ref volume, ref hitGrid);
             }
             else
             {
