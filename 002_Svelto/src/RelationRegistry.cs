@@ -60,6 +60,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<ProfileRequest, LoadLastMachineRequest>();
 		this.AddRelation<PurchaseRequest, BuyPremiumRequest, uint>();
 		this.AddRelation<ReportRoomRequest, AwardBaseCaptureService>();
+		this.AddRelation<RoomSettingsRequest, LoadRoomSettingsService>();
 		this.AddRelation<ServerInfoRequest, LoadTechPointsRequest>();
 		this.AddRelation<SellRequest, SellCubesService, Dictionary<uint, uint>>();
 		this.AddRelation<ServiceRequest, ReportWinRequest, LoseGameData>();
