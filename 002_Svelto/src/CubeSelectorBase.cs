@@ -208,7 +208,7 @@ static class MachineAssembler
 	static ChunkPart BuildMachineModelData(MachineContext machineContext, FasterList<Transform> factTransforms, FasterList<Cube> factCubes, 
 	                                     Transform[] cubesPaintingParents, bool useGravity, bool isKinematic, GameObject constructionGameObject, ChunkStorage chunkStorage)
 	{
-	    var machine = new ChunkPart(factTransforms, constructionGameObject.transform.parent.gameObject);
+	    var machine = new ChunkPart(factTransforms, constructionGameObject);
 		
 		machine.rigidbody = constructionGameObject.AddComponent<Rigidbody>();
 

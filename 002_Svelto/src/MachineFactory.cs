@@ -66,7 +66,7 @@ internal sealed class MachineFactory
             else
                 Spawner.SpawnDummyVehicle(ref context, Vector3.zero, Quaternion.identity, out traversal, out part);
             context.Slots = new List<ChunkPart> { part };
-            context.Root = part.skin.gameObject;
+            context.Root = TransformUtility.FindRootGameObject(part.skin);
             context.Controller = traversal.context;
             context.Root.SetActive(false);
             _machines[playerId] = context;
