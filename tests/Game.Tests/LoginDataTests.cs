@@ -5,6 +5,7 @@
 using System.Collections.Generic;
 using System.IO;
 using PlayerIOClient;
+using Svelto.IoC;
 using Svelto.ServiceLayer;
 using UnityEngine;
 using Xunit;
@@ -61,7 +62,7 @@ public class LoginDataTests
     }
 
     [Fact]
-    public void GameDataLoadsCubeStatsLevelTableOnlineCountAndServerTime()
+    public void GameDataLoadsCubeStatsLevelTableOnlineCountServerTimeUnlockedCubesAndDailyBonus()
     {
         SignIn();
         IServiceRequestFactory factory = new RelationRegistry();
@@ -69,10 +70,16 @@ public class LoginDataTests
         List<LevelUpData> levels = null;
         uint online = 0;
         float[] time = null;
+        List<uint> unlocked = null;
+        BalanceUpdate bonus = null;
+        bool reset = false;
         factory.Create<CubeTypeRequest>().SetAnswer(new ServiceAnswer<Dictionary<CubeTypeID, CubeData>>(delegate(Dictionary<CubeTypeID, CubeData> result) { cubes = result; })).Execute();
         factory.Create<ILevelDataRequest>().SetAnswer(new ServiceAnswer<List<LevelUpData>>(delegate(List<LevelUpData> result) { levels = result; })).Execute();
         factory.Create<IOnlinePlayerCountRequest>().SetAnswer(new ServiceAnswer<uint>(delegate(uint result) { online = result; })).Execute();
         factory.Create<IServerTimeRequest>().SetAnswer(new ServiceAnswer<float[]>(delegate(float[] result) { time = result; })).Execute();
+        factory.Create<IDailyBonusRequest>().SetAnswer(new ServiceAnswer<BalanceUpdate>(delegate(BalanceUpdate result) { bonus = result; })).Execute();
+        factory.Create<IResetDemoAccountRequest>().SetAnswer(new ServiceAnswer(delegate { reset = true; }, null)).Execute();
+        factory.Create<ICubeUnlockSource>().SetAnswer(new ServiceAnswer<List<uint>>(delegate(List<uint> result) { unlocked = result; })).Execute();
         Frames(6);
 
         Assert.Equal(25u, cubes[(CubeTypeID)1].price);
@@ -80,6 +87,28 @@ public class LoginDataTests
         Assert.Equal(1000u, levels[0].cpuPower);
         Assert.Equal(42u, online);
         Assert.Equal(new float[] { 12.5f, 3600f }, time);
+        Assert.Equal(new uint[] { 1, 2 }, unlocked.ToArray());
+        Assert.Equal(100u, bonus.Change.softCurrency);
+        Assert.Equal(5u, bonus.Change.hardCurrency);
+        Assert.True(reset);
+    }
+
+    [Fact]
+    public void PlayerLevelAndTotalRPLoadIntoTheirModels()
+    {
+        SignIn();
+        ContextContainer container = new ContextContainer();
+        container.Bind<IServiceRequestFactory>().AsSingle<RelationRegistry>();
+        container.Bind<IPlayerLevel>().AsSingle<PlayerLevelModel>();
+        container.Bind<ITotalRPEarned>().AsSingle<TotalRPEarnedModel>();
+        uint level = 0;
+        uint totalRP = 0;
+        container.Build<IPlayerLevel>().OnPlayerLevelChanged(delegate(uint value) { level = value; });
+        container.Build<ITotalRPEarned>().OnTotalRPEarnedLoaded(delegate(uint value) { totalRP = value; });
+        Frames(4);
+
+        Assert.Equal(3u, level);
+        Assert.Equal(1500u, totalRP);
     }
 
     [Fact]
@@ -118,7 +147,7 @@ public class LoginDataTests
     }
 
     [Fact]
-    public void TheLastRobotLoadsAndASaveUpdatesItsSlot()
+    public void TheLastAndASlotsRobotLoadAndASaveUpdatesTheSlot()
     {
         SignIn();
         GameDataCache.pendingIds = null;
@@ -129,6 +158,10 @@ public class LoginDataTests
         Frames(4);
         Assert.Equal(1u, slot.Count);
         Assert.Equal(2, slot.Model.GetCubeMap().GetCubeCount());
+        MachineSlot second = null;
+        factory.Create<ProfileLoadRequest, IdHolder>(new IdHolder(2)).SetAnswer(new ServiceAnswer<MachineSlot>(delegate(MachineSlot loaded) { second = loaded; })).Execute();
+        Frames(4);
+        Assert.Equal(1, second.Model.GetCubeMap().GetCubeCount());
 
         MachineModel edited = new MachineModel(slot.Model);
         edited.GetCubeMap().Add(new CubeOrientationState { Id = 1, Position = new Byte3(10, 2, 10) });
@@ -153,9 +186,16 @@ public class LoginDataTests
         ServiceBehaviour refused = null;
         LobbyInvite purchase = new LobbyInvite(LobbyInvite.InviteKind.GC_PURCHASE, "500", "4.99", "1");
         factory.Create<IBuyCoinsRequest, LobbyInvite>(purchase).SetAnswer(new ServiceAnswer<SteamPurchaseOrder>(delegate(SteamPurchaseOrder order) { Assert.Fail("paid"); }, delegate(ServiceBehaviour behaviour) { refused = behaviour; })).Execute();
+        ServiceBehaviour steamRefused = null;
+        LobbyInvite steamPurchase = new LobbyInvite(LobbyInvite.InviteKind.Steam, "500", "4.99", "1");
+        factory.Create<IBuyCoinsRequest, LobbyInvite>(steamPurchase).SetAnswer(new ServiceAnswer<SteamPurchaseOrder>(delegate(SteamPurchaseOrder order) { Assert.Fail("paid"); }, delegate(ServiceBehaviour behaviour) { steamRefused = behaviour; })).Execute();
+        ServiceBehaviour notFinalised = null;
+        factory.Create<IFinaliseSteamTransactionRequest, ulong>(7ul).SetAnswer(new ServiceAnswer(delegate { Assert.Fail("finalised"); }, delegate(ServiceBehaviour behaviour) { notFinalised = behaviour; })).Execute();
         Frames(6);
 
         Assert.Equal("4.99", prices.table["1"][StringDecoder.GetString(-62506538)]);
         Assert.NotNull(refused);
+        Assert.NotNull(steamRefused);
+        Assert.NotNull(notFinalised);
     }
 }
