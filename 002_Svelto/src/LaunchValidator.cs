@@ -46,10 +46,14 @@ internal sealed class LaunchValidator : ControllerBase, IWaitForFrameworkDestruc
 	[Inject]
 	internal WrongPlacementTracker PlayerStatusService { private get; set; }
 
+	[Inject]
+	internal HintController HintDisplay { private get; set; }
+
     public void OnDependenciesInjected()
     {
         CubeEvents.AddBlockAddedListener(OnPluggedIn);
         CubeEvents.AddBlockRemovedListener(OnPluggedOut);
+        AddHintListener(HintDisplay.TriggerEvent);
     }
 
     public void OnFrameworkDestroyed()
