@@ -248,7 +248,7 @@ sealed class RobotShopPresenter
         CpuBonuses.SetValue(response._cpuBonus);
         PlayerWallet.RefreshBalance();
 
-        GameDataCache.serverTime.remainingTime = TimeSpan.MaxValue;
+        GameDataCache.serverTime.Timeout = TimeSpan.MaxValue;
         ProgressTracker.RequestRemainingTime();
 
         ShortCuts.OnShortCutPressed(GuiScreens.None);
