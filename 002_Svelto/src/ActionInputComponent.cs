@@ -1,6 +1,6 @@
 /// <summary>
-/// Input component on an entity that receives a confirm action.
+/// Input component on an entity told when the fire button is released.
 /// </summary>
 internal interface ActionInputComponent : Framework.ES.IComponent, IInputComponent {
-    void Confirm();
+    void OnFire();
 }

@@ -13,31 +13,31 @@ sealed class InputRouter : Framework.ES.IComponent, IInputPlugin
     public void RegisterComponent(IInputComponent component)
     {
         if (component is ToggleInputComponent)
-            _nitroed += (component as ToggleInputComponent).SetEnabled;
+            _nitroed += (component as ToggleInputComponent).OnNitro;
 
         if (component is ActionInputComponent)
-            _launchSetPiecePressed += (component as ActionInputComponent).Confirm;
+            _launchSetPiecePressed += (component as ActionInputComponent).OnFire;
 
         if (component is SecondaryInputComponent)
-            _resetMovementPressed += (component as SecondaryInputComponent).Trigger;
+            _resetMovementPressed += (component as SecondaryInputComponent).OnResetMovement;
 
         if (component is TertiaryInputComponent)
-            _launchSetPieceReleased += (component as TertiaryInputComponent).Activate;
+            _launchSetPieceReleased += (component as TertiaryInputComponent).OnFire;
     }
 
     public void UnregisterComponent(IInputComponent component)
     {
         if (component is ToggleInputComponent)
-            _nitroed -= (component as ToggleInputComponent).SetEnabled;
+            _nitroed -= (component as ToggleInputComponent).OnNitro;
 
         if (component is ActionInputComponent)
-            _launchSetPiecePressed -= (component as ActionInputComponent).Confirm;
+            _launchSetPiecePressed -= (component as ActionInputComponent).OnFire;
 
         if (component is SecondaryInputComponent)
-            _resetMovementPressed -= (component as SecondaryInputComponent).Trigger;
+            _resetMovementPressed -= (component as SecondaryInputComponent).OnResetMovement;
 
         if (component is TertiaryInputComponent)
-            _launchSetPieceReleased -= (component as TertiaryInputComponent).Activate;
+            _launchSetPieceReleased -= (component as TertiaryInputComponent).OnFire;
     }
 
     public void Execute()

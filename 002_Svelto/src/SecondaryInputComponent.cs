@@ -1,6 +1,6 @@
 /// <summary>
-/// Input component on an entity that reacts to a parameterless trigger.
+/// Input component on an entity told to reset its movement.
 /// </summary>
 internal interface SecondaryInputComponent : Framework.ES.IComponent, IInputComponent {
-    void Trigger();
+    void OnResetMovement();
 }

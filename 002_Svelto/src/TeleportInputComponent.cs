@@ -13,7 +13,7 @@ internal sealed class TeleportInputComponent : ToggleInputComponent, IComponent,
         _teleportCooldown = teleportCooldown;
     }
 
-    public void SetEnabled(bool held)
+    public void OnNitro(bool held)
     {
         if (held)
         {

@@ -2,5 +2,5 @@
 /// Input component on an entity that reacts to a parameterless activation.
 /// </summary>
 internal interface TertiaryInputComponent : Framework.ES.IComponent, IInputComponent {
-    void Activate();
+    void OnFire();
 }

@@ -1,6 +1,6 @@
 /// <summary>
-/// Input component on an entity that can be switched on or off.
+/// Input component on an entity told when the nitro button goes down (true) or up (false).
 /// </summary>
 internal interface ToggleInputComponent : Framework.ES.IComponent, IInputComponent {
-    void SetEnabled(bool enabled);
+    void OnNitro(bool enabled);
 }

@@ -373,7 +373,7 @@ public class AudioInputTests
     {
         public bool enabled;
 
-        public void SetEnabled(bool enabled)
+        public void OnNitro(bool enabled)
         {
             this.enabled = enabled;
         }
