@@ -1,12 +1,16 @@
 /*
  * Building a robot from cubes in the garage (JOBS area 2): one short test a job. The garage's cube
  * services are bound as MainLevel binds them; the cube catalog is filled with two small cube types
- * (the build's cube list is not part of the source), whose prefab is a 0.2 box with one part.
+ * (the build's cube list is not part of the source), whose prefab is a 0.2 box with one part. The
+ * owned counts come from the Player.IO stand-in, answering from a small room file the test writes.
  * The engine stand-in makes no first material, so a cube's red tint is read from its CubeColorUpdater.
  */
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using PlayerIOClient;
 using Svelto.IoC;
+using Svelto.ServiceLayer;
 using UnityEngine;
 using Xunit;
 
@@ -160,5 +164,102 @@ public class GarageBuildTests
         Assert.Equal(Vector3.zero, part.transform.position);
         Assert.Equal(Vector3.one, part.transform.localScale);
         Assert.Null(part.GetComponent<CubeLaunchTween>());
+    }
+
+    // The player owns 5 standard cubes and 1 seat: loaded through the garage's request factory.
+    static IGarageSlotStore OwnedCubes(ContextContainer garage)
+    {
+        string room = Path.Combine(Path.GetTempPath(), "garage-build-room.json");
+        File.WriteAllText(room, "{ \"replies\": { \"GetFirstDetectionModIds\": { \"type\": \"GetFirstDetectionModIds\", \"values\": [ 2, " + Standard.cubeID + ", 5, " + Seat.cubeID + ", 1 ] } } }");
+        Multiplayer.RoomFile = room;
+        MainThreadCaller.Init();
+        ConnectionManager.GetInstance().Authenticate("pilot", "secret", delegate(Client client) { }, delegate(PlayerIOError error) { Assert.Fail(error.Message); });
+        Engine.RunFrame();
+        garage.Bind<IServiceRequestFactory>().AsSingle<RelationRegistry>();
+        garage.Bind<IGarageSlotStore>().AsSingle<CubeCountTracker>();
+        IGarageSlotStore owned = garage.Build<IGarageSlotStore>();
+        for (int i = 0; i < 6; i++)
+            Engine.RunFrame();
+        Multiplayer.RoomFile = null;
+        return owned;
+    }
+
+    [Fact]
+    public void OwnedCubeCountsLoadAndCountPlacedAndReturnedCubes()
+    {
+        ContextContainer garage = Garage();
+        IGarageSlotStore owned = OwnedCubes(garage);
+        uint heard = 0;
+        owned.AddCountChangedListener((type, count) => heard = count);
+
+        Assert.Equal(5u, owned.GetCubeCount(Standard));
+        Assert.Equal(1u, owned.GetCubeCount(Seat));
+        owned.AddCount(Standard);
+        Assert.Equal(4u, owned.GetCubeCount(Standard));
+        Assert.Equal(4u, heard);
+        owned.RemoveCount(Standard);
+        Assert.Equal(5u, owned.GetCubeCount(Standard));
+    }
+
+    sealed class Scene : Svelto.Context.IUnityContext
+    {
+        public ContextContainer container;
+        public void OnFrameworkInitialized() { }
+        public void OnFrameworkDestroyed() { }
+        public void OnMonobehaviourAdded(MonoBehaviour component) { container.Inject(component); }
+        public void OnMonobehaviourRemoved(MonoBehaviour component) { }
+    }
+
+    [Fact]
+    public void CategoryTabRebuildsTheSelectorWithTheOwnedCubesOfThatCategory()
+    {
+        ContextContainer garage = Garage();
+        Scene scene = new Scene { container = garage };
+        garage.Bind<Svelto.Context.GameObjectFactory>().AsSingle(new Svelto.Context.GameObjectFactory(scene));
+        garage.Bind<Svelto.Context.MonoBehaviourFactory>().AsSingle(new Svelto.Context.MonoBehaviourFactory(scene));
+        garage.Bind<CategoryHolder>().AsSingle();
+        garage.Build<ICubeCatalog>().CubeTypeDataOf(Seat).cubeData.category = CubeCategory.Driving;
+        OwnedCubes(garage);
+        // the selector panel as the scene holds it: a hidden cube button template and two tabs
+        GameObject layoutObject = new GameObject("layout");
+        GameObject panel = new GameObject("panel");
+        panel.transform.parent = layoutObject.transform;
+        panel.AddComponent<UIPanel>();
+        panel.AddComponent<UISliderPanelMover>();
+        GameObject widget = new GameObject("widget");
+        widget.transform.parent = panel.transform;
+        SelectorCubeButton button = widget.AddComponent<SelectorCubeButton>();
+        button.nameLabel = widget.AddComponent<UILabel>();
+        button.numberOwnesLabel = new GameObject("count").AddComponent<UILabel>();
+        button.numberOwnesLabel.transform.parent = widget.transform;
+        button.cubeSprite = widget.AddComponent<UISprite>();
+        button.buttonRoot = widget;
+        GameObject tabs = new GameObject("tabs");
+        tabs.transform.parent = layoutObject.transform;
+        foreach (CubeCategory category in new[] { CubeCategory.None, CubeCategory.Driving })
+        {
+            GameObject tab = new GameObject("tab" + category);
+            tab.transform.parent = tabs.transform;
+            tab.AddComponent<UICubeCategoryButton>().cubeCategory = category;
+            tab.AddComponent<UIToggleButtonBroadcaster>();
+        }
+        CubeSelectorLayout layout = layoutObject.AddComponent<CubeSelectorLayout>();
+        layout.cubeWidget = widget;
+        layout.panel = panel;
+        layout.slider = layoutObject.AddComponent<UISlider>();
+        layout.toggleButtonGroup = tabs.AddComponent<UIToggleButtonGroup>();
+        layout.cubeWidgetSize = new Vector2(100f, 100f);
+        garage.Inject(layout);
+        Engine.RunFrame();
+
+        GameObject.Find("layout/tabs/tabDriving").SendMessage("OnClick");
+        Engine.RunFrame();
+
+        Assert.Equal(CubeCategory.Driving, garage.Build<CategoryHolder>().Category);
+        Assert.Null(GameObject.Find("layout/panel/cube" + Standard.cubeID));
+        GameObject seatButton = GameObject.Find("layout/panel/cube" + Seat.cubeID);
+        Assert.Equal("1", seatButton.GetComponent<SelectorCubeButton>().numberOwnesLabel.text);
+        seatButton.SendMessage("OnClick");
+        Assert.Equal(Seat, garage.Build<ICubeHolder>().selectedCubeID);
     }
 }
