@@ -236,12 +236,15 @@ public class GarageBuildTests
         button.buttonRoot = widget;
         GameObject tabs = new GameObject("tabs");
         tabs.transform.parent = layoutObject.transform;
+        GameObject indicator = new GameObject("indicator");
         foreach (CubeCategory category in new[] { CubeCategory.None, CubeCategory.Driving })
         {
             GameObject tab = new GameObject("tab" + category);
             tab.transform.parent = tabs.transform;
             tab.AddComponent<UICubeCategoryButton>().cubeCategory = category;
             tab.AddComponent<UIToggleButtonBroadcaster>();
+            tab.AddComponent<CubeSelectorCategoryButton>().categoryIndicator = indicator;
+            tab.transform.position = new Vector3(0f, category == CubeCategory.Driving ? 2f : 1f, 0f);
         }
         CubeSelectorLayout layout = layoutObject.AddComponent<CubeSelectorLayout>();
         layout.cubeWidget = widget;
@@ -252,10 +255,13 @@ public class GarageBuildTests
         garage.Inject(layout);
         Engine.RunFrame();
 
+        GameObject.Find("layout/tabs/tabDriving").SendMessage("OnHover", true);
         GameObject.Find("layout/tabs/tabDriving").SendMessage("OnClick");
-        Engine.RunFrame();
+        for (int i = 0; i < 20; i++)
+            Engine.RunFrame();
 
         Assert.Equal(CubeCategory.Driving, garage.Build<CategoryHolder>().Category);
+        Assert.Equal(2f, indicator.transform.position.y, 3);
         Assert.Null(GameObject.Find("layout/panel/cube" + Standard.cubeID));
         GameObject seatButton = GameObject.Find("layout/panel/cube" + Seat.cubeID);
         Assert.Equal("1", seatButton.GetComponent<SelectorCubeButton>().numberOwnesLabel.text);
