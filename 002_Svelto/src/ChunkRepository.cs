@@ -4,7 +4,7 @@
  */
 using System.Collections.Generic;
 
-internal sealed class ChunkRepository
+internal sealed partial class ChunkRepository
 {
     private readonly Dictionary<int, ChunkStorage> storages = new Dictionary<int, ChunkStorage>();
     private readonly Dictionary<int, List<ChunkPart>> parts = new Dictionary<int, List<ChunkPart>>();

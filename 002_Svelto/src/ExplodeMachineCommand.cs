@@ -85,7 +85,7 @@ internal sealed class ExplodeMachineCommand : ICommand
 
     public void Execute()
     {
-        if (this.Machines.jgm(this.machineId))
+        if (this.Machines.HasMachine(this.machineId))
             this.ExplodeMachine(this.machineId);
     }
 
@@ -93,7 +93,7 @@ internal sealed class ExplodeMachineCommand : ICommand
     {
         Debug.Log(StringDecoder.GetString(-62466168) + machineId);
         ChunkStorage storage = this.Machines.GetChunkStorage(machineId);
-        Transform transform1 = this.Machines.jfz(machineId).transform;
+        Transform transform1 = this.Machines.GetMachineObject(machineId).transform;
         List<ChunkPart> parts = this.Machines.GetParts(machineId);
         Transform transform2 = TransformUtility.FindRootGameObject(transform1).transform;
         this.Machines.jgh(machineId).ghu(this.Pool);

@@ -73,7 +73,7 @@ internal sealed partial class FireWeaponCommand : CommandBase, ICommand
 	public void Execute()
 	{
 		DispatchFireWeapon();
-		IWeaponTargetFilter targetFilter = chunkRepository.GetPlayerCubes(_weaponData.playerId)[_weaponData.Orientation.GridKey()];
+		IWeaponTargetFilter targetFilter = chunkRepository.GetWeaponFilters(_weaponData.playerId)[_weaponData.Orientation.GridKey()];
 		bool isValidHit = weaponFireValidator.ValidateFireRequest(_weaponData.playerId, targetFilter, _weaponData.origin, _weaponData.direction, _weaponData.items, _weaponData.GetServerTime());
 		if (isValidHit)
 		{
@@ -101,7 +101,7 @@ internal sealed partial class FireWeaponCommand : CommandBase, ICommand
 		for (int i = 0; i < _weaponData.items.Count; i++)
 		{
 			int targetPlayerId = _weaponData.items[i].targetId;
-			if (chunkRepository.HasPlayer(targetPlayerId))
+			if (chunkRepository.HasMachine(targetPlayerId))
 			{
 				chunkRepository.ApplyDamage(targetPlayerId, _weaponData.items[i].gridLocation.GridKey(), _weaponData.items[i].damage);
 				if (!notifiedPlayers.Contains(targetPlayerId))

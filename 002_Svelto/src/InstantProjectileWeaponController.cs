@@ -97,9 +97,9 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
         GameObject weaponOwner = TransformUtility.FindRootGameObject(weaponTransform);
 
-        SlotIndex = Inventory.jge(weaponOwner);
-        IsEquipped = Inventory.jfs(SlotIndex);
-        UsesAlternateEffect = !Inventory.jhs(SlotIndex);
+        SlotIndex = Inventory.GetMachineId(weaponOwner);
+        IsEquipped = Inventory.IsLocalPlayer(SlotIndex);
+        UsesAlternateEffect = !Inventory.IsAlly(SlotIndex);
 
         isAIControlled = AIMindManager.HasMindAncestor(weaponTransform);
 
@@ -144,7 +144,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
         var destination = fireOrigin;
         Vector3 hitObjectNormal = Vector3.up;
         GameObject hitObject = TransformUtility.FindRootGameObject(WeaponTransform);
-        int locationCode = Inventory.jge(hitObject);
+        int locationCode = Inventory.GetMachineId(hitObject);
 
         Byte3 vtci = default(Byte3);
         bool playerHit = false, hitCube = false;
@@ -218,7 +218,7 @@ internal sealed class InstantProjectileWeaponController : WeaponBase
 
         if (hitDetection(pos, fwd, ref vtci, ref destination, ref destinationNormal, ref volume, out hitCube))
         {
-            if (hitCube && Inventory.jhr(volume) == Inventory.jhr(SlotIndex))
+            if (hitCube && Inventory.GetTeamOf(volume) == Inventory.GetTeamOf(SlotIndex))
             {
                 isSelf = true;
             }

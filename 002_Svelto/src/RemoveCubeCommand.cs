@@ -93,19 +93,19 @@ internal sealed class RemoveCubeCommand : CommandBase, ICommand
 
     private void RemovePlayer(int playerId)
     {
-        string playerName = CubeStore.jgd(playerId);
+        string playerName = CubeStore.GetPlayerName(playerId);
         JammerView.RaiseMessageEvent(playerId, playerName);
         CubeStore.jgo(playerId);
         CubeStore.jhj(playerId);
-        CubeStore.jfv(playerId);
-        CubeStore.jgv(playerId);
+        CubeStore.RemoveMachineObject(playerId);
+        CubeStore.RemoveParts(playerId);
         CubeStore.jgz(playerId);
-        CubeStore.jhc(playerId);
-        CubeStore.jhf(playerId);
-        CubeStore.jgb(playerId);
+        CubeStore.RemoveWeaponFilters(playerId);
+        CubeStore.RemoveWeaponRaycast(playerId);
+        CubeStore.RemovePlayerName(playerId);
         CubeStore.jhm(playerId);
         CubeStore.jhq(playerId);
-        CubeStore.jgr(playerId);
+        CubeStore.RemoveChunkStorage(playerId);
         Inventory.RemoveMachine(playerId);
         CubeNetwork.UnregisterMachine(playerId);
         GameObject gameObject = GameObject.Find("[ActiveRadar]" + playerId);

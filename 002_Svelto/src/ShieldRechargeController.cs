@@ -81,7 +81,7 @@ internal sealed class ShieldRechargeController {
         shieldAtLastHit = chargedTime;
         float afterTime = CalculateShield(MachineCatalog.GetElapsedSeconds());
         if (cube.GetTag() > 0 && afterTime <= 0f) {
-            if (chunkRepository.jfp() == damage.DamageKind) {
+            if (chunkRepository.GetLocalPlayerId() == damage.DamageKind) {
                 electroplate.PlayZeroShieldsSoundFeedback();
             } else {
                 electroplate.PlayZeroShieldsSound();

@@ -33,13 +33,13 @@ internal sealed class ShotEffectsCommand : CommandBase, ICommand
 
 	public void Execute()
 	{
-		if (WeaponRegistry.jgm(setFireRate.ShotType))
+		if (WeaponRegistry.HasMachine(setFireRate.ShotType))
 		{
 			GameObject current_robot = WeaponPrefabs.FindWeaponObject(setFireRate.Coordinates, setFireRate.ShotType);
 			if (!isRemovedObject(current_robot))
 			{
 				BaseWeapon weapon_script = current_robot.GetComponentInChildren<BaseWeapon>();
-				IWeaponTargetFilter robotStatsData = WeaponRegistry.jhd(setFireRate.ShotType)[setFireRate.Coordinates.GridKey()];
+				IWeaponTargetFilter robotStatsData = WeaponRegistry.GetWeaponFilters(setFireRate.ShotType)[setFireRate.Coordinates.GridKey()];
 				Vector3 barrel_position = weapon_script.GetWeaponView().GetMuzzlePosition();
 				Vector3 direction = setFireRate.MissOffset - barrel_position;
 				switch (robotStatsData.GetCategory())

@@ -28,7 +28,7 @@ sealed class VoxelRaycaster
 
 		var shootDirection = shootVector.normalized;
 		GameObject machineObject = TransformUtility.FindRootGameObject(machineBody.transform);
-		machineUniqueID = cubeHolder.jge(machineObject);
+		machineUniqueID = cubeHolder.GetMachineId(machineObject);
 
 		//using this trick of the grid we can avoid querying floats, as float == float is slow and error prone
 		//this way we can use only integers, if the grids coincide, the tracing hits the same cube

@@ -212,8 +212,8 @@ internal abstract class WeaponBase
 	internal void Equip(int id)
 	{
 		SlotIndex = id;
-		IsEquipped = Inventory.IsPlayerTryingToCommit(SlotIndex);
-		UsesAlternateEffect = !Inventory.DoesPlayerHaveAnyAmmunitionCubes(SlotIndex);
+		IsEquipped = Inventory.IsLocalPlayer(SlotIndex);
+		UsesAlternateEffect = !Inventory.IsAlly(SlotIndex);
 
 	}
 	
@@ -740,7 +740,7 @@ internal abstract class WeaponBase
 	internal PlayerBodyData ComputeDamage(int playerId, Cube SelectedCube, int damage, CubeDamageSelector BallisticRulebook, 
 	                                           ChunkRepository AmmoCommandExecutor) 
 	{
-		ChunkStorage inventory = AmmoCommandExecutor.GetAmmoTypesReserveForPlayer (playerId);
+		ChunkStorage inventory = AmmoCommandExecutor.GetChunkStorage (playerId);
 		HashSet<Cube> inventoryCopy = inventory.GetCubeSet();
 
 		Cube currentCube = SelectedCube;

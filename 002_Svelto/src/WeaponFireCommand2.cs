@@ -28,7 +28,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
         {
             try
             {
-                if (Targeting.IsMachineRegistered(entry.targetId))
+                if (Targeting.HasMachine(entry.targetId))
                 {
                     CollectDamage(entry, ref damagedPlayers, _snapshot.GetServerTime(), _snapshot.PlayerId);
                 }
@@ -44,7 +44,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
 
     void PlayHitEffects(DamageEntry entry, bool isLocalShooter, bool hitLocalPlayer)
     {
-        if (!isLocalShooter && !Targeting.IsMachineDestroyed(entry.targetId))
+        if (!isLocalShooter && Targeting.HasMachine(entry.targetId))
         {
             try
             {
@@ -61,7 +61,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
                 {
                     BaseWeapon weapon = shooter.GetComponentInChildren<BaseWeapon>();
                     IWeaponTargetFilter filter = Targeting.GetWeaponFilters(_snapshot.PlayerId)[_snapshot.Orientation.GridKey()];
-                    Rigidbody body = Targeting.GetRigidbodies(entry.targetId)[0].rigidbody;
+                    Rigidbody body = Targeting.GetParts(entry.targetId)[0].rigidbody;
                     Vector3 localHit = CubeGeometry.TransformGridPoint(body.transform, entry.gridLocation);
                     Vector3 hitPoint = localHit + _snapshot.Position;
 

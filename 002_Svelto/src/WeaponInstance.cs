@@ -23,9 +23,9 @@ internal sealed class WeaponInstance
 	public WeaponInstance(int weaponId, ChunkRepository repository)
 	{
 		this.SetWeaponId(weaponId);
-		this.SetUnlocked(repository.jfs(this.GetWeaponId()));
-		this.SetEquipped(repository.jhs(this.GetWeaponId()));
-		this.SetRaycast(repository.jhg(this.GetWeaponId()));
+		this.SetUnlocked(repository.IsLocalPlayer(this.GetWeaponId()));
+		this.SetEquipped(repository.IsAlly(this.GetWeaponId()));
+		this.SetRaycast(repository.GetWeaponRaycast(this.GetWeaponId()));
 		System.Collections.Generic.List<ChunkPart> matchingMachinesInfo = repository.GetParts(weaponId);
 		this.SetBody(matchingMachinesInfo[0].rigidbody);
 	}

@@ -388,9 +388,9 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
 
     void OnMachineDisabled(int machineId, string reason)
     {
-        if (ChunkRepository.Contains(machineId))
+        if (ChunkRepository.HasMachine(machineId))
         {
-            GameObject machine = ChunkRepository.GetGameObject(machineId);
+            GameObject machine = ChunkRepository.GetMachineObject(machineId);
 
             if (machine != null)
             {

@@ -1,0 +1,145 @@
+/*
+ * The players behind the machines in play, by machine id: the local player, each player's name and
+ * team, the machine's root object, model, weapon filters (by weapon cell) and weapon raycaster.
+ * The weapons ask it who fired, whose robot was hit and whether shooter and target are allies.
+ */
+using System.Collections.Generic;
+using UnityEngine;
+
+internal sealed partial class ChunkRepository
+{
+    private int localPlayerId = -1;
+    private readonly Dictionary<int, string> playerNames = new Dictionary<int, string>();
+    private readonly Dictionary<int, int> teams = new Dictionary<int, int>();
+    private readonly Dictionary<int, GameObject> machineObjects = new Dictionary<int, GameObject>();
+    private readonly Dictionary<int, MachineModel> machineModels = new Dictionary<int, MachineModel>();
+    private readonly Dictionary<int, Dictionary<uint, IWeaponTargetFilter>> weaponFilters = new Dictionary<int, Dictionary<uint, IWeaponTargetFilter>>();
+    private readonly Dictionary<int, WeaponRaycast> weaponRaycasts = new Dictionary<int, WeaponRaycast>();
+
+    public void SetLocalPlayerId(int machineId)
+    {
+        localPlayerId = machineId;
+    }
+
+    public int GetLocalPlayerId()
+    {
+        return localPlayerId;
+    }
+
+    public bool IsLocalPlayer(int machineId)
+    {
+        return machineId == localPlayerId;
+    }
+
+    public void SetPlayerName(int machineId, string name)
+    {
+        playerNames[machineId] = name;
+    }
+
+    public string GetPlayerName(int machineId)
+    {
+        string name;
+        return playerNames.TryGetValue(machineId, out name) ? name : null;
+    }
+
+    public void SetTeam(int machineId, int team)
+    {
+        teams[machineId] = team;
+    }
+
+    public int GetTeamOf(int machineId)
+    {
+        int team;
+        return teams.TryGetValue(machineId, out team) ? team : -1;
+    }
+
+    public bool IsAlly(int machineId)
+    {
+        return GetTeamOf(machineId) == GetTeamOf(localPlayerId);
+    }
+
+    public void SetMachineObject(int machineId, GameObject machine)
+    {
+        machineObjects[machineId] = machine;
+    }
+
+    public GameObject GetMachineObject(int machineId)
+    {
+        return machineObjects[machineId];
+    }
+
+    public bool HasMachine(int machineId)
+    {
+        return machineObjects.ContainsKey(machineId);
+    }
+
+    public int GetMachineId(GameObject machine)
+    {
+        foreach (KeyValuePair<int, GameObject> pair in machineObjects)
+        {
+            if (pair.Value == machine)
+                return pair.Key;
+        }
+        return -1;
+    }
+
+    public void SetMachineModel(int machineId, MachineModel model)
+    {
+        machineModels[machineId] = model;
+    }
+
+    public MachineModel GetMachineModel(int machineId)
+    {
+        return machineModels[machineId];
+    }
+
+    public void SetWeaponFilters(int machineId, Dictionary<uint, IWeaponTargetFilter> filters)
+    {
+        weaponFilters[machineId] = filters;
+    }
+
+    public Dictionary<uint, IWeaponTargetFilter> GetWeaponFilters(int machineId)
+    {
+        return weaponFilters[machineId];
+    }
+
+    public void SetWeaponRaycast(int machineId, WeaponRaycast raycast)
+    {
+        weaponRaycasts[machineId] = raycast;
+    }
+
+    public WeaponRaycast GetWeaponRaycast(int machineId)
+    {
+        return weaponRaycasts[machineId];
+    }
+
+    public void RemovePlayerName(int machineId)
+    {
+        playerNames.Remove(machineId);
+    }
+
+    public void RemoveMachineObject(int machineId)
+    {
+        machineObjects.Remove(machineId);
+    }
+
+    public void RemoveWeaponFilters(int machineId)
+    {
+        weaponFilters.Remove(machineId);
+    }
+
+    public void RemoveWeaponRaycast(int machineId)
+    {
+        weaponRaycasts.Remove(machineId);
+    }
+
+    public void RemoveChunkStorage(int machineId)
+    {
+        storages.Remove(machineId);
+    }
+
+    public void RemoveParts(int machineId)
+    {
+        parts.Remove(machineId);
+    }
+}
