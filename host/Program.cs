@@ -85,6 +85,8 @@ public static class Program
                 string path = line.Trim().Substring(words[0].Length).Trim();
                 GameObject target = GameObject.Find(path);
                 if (target == null) return "No active object at '" + path + "'.";
+                Collider hitBox = target.GetComponent<Collider>();
+                if (hitBox != null && !hitBox.enabled) return "'" + path + "' takes no clicks now.";
                 target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                 break;
             case "frames":
