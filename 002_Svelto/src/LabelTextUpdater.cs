@@ -22,13 +22,13 @@ internal sealed class LabelTextUpdater : LabelUpdaterBase
 
     public IEnumerator UpdateLabel(GameObject target, UILabel label)
     {
-        while (!Store.jfy(target))
+        while (!Store.HasMachine(target))
         {
             yield return null;
         }
 
-        int itemId = Store.jge(target);
-        string rawName = Store.jgd(itemId);
+        int itemId = Store.GetMachineId(target);
+        string rawName = Store.GetPlayerName(itemId);
         string displayName = MachineCatalog.GetDisplayName(rawName);
         label.text = displayName;
     }
