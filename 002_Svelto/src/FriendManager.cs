@@ -61,7 +61,7 @@ sealed class FriendManager : ControllerBase, IWaitForFrameworkDestruction
 
 	#region Injection & initialization
 	[Inject] public ConfigStore Storage { private get; set; }
-	[Inject] public PublicationSystem SceneEvents { private get; set; }
+	[Inject] public SocialScreen SceneEvents { private get; set; }
 
 	public void OnDependenciesInjected()
 	{ 

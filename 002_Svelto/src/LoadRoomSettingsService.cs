@@ -8,6 +8,10 @@ using Svelto.ServiceLayer;
 
 internal sealed class LoadRoomSettingsService : BaseService, RoomSettingsRequest
 {
+	public LoadRoomSettingsService() : base(ServiceCodes.LOAD_LOADBALANCING)
+	{
+	}
+
 	public IServiceRequest SetAnswer(IServiceAnswer<RoomSettingsAnswer> answer)
 	{
 		_answer = answer;

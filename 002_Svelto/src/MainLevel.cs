@@ -145,6 +145,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Bind<ConfirmationPrompt>().AsSingle();
 		this.container.Bind<FrameworkStateTracker>().AsSingle();
 		this.container.Bind<FriendManager>().AsSingle();
+		this.container.Bind<SocialScreen>().AsSingle();
 		this.container.Bind<MusicService>().AsSingle();
 		this.container.Bind<VolumeSettings>().AsSingle();
 		this.container.Bind<AudioSettings>().AsSingle();
