@@ -51,6 +51,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IServerTimeRequest, RetrieveServerTimeService>();
 		this.AddRelation<IServiceTaskSource, LoadPlayerLevelService>();
 		this.AddRelation<IWinReportable, WinReportService>();
+		this.AddRelation<LevelRequest, LoadPremiumPackService, int>();
 		this.AddRelation<LoadPriceRequest, PlayerLevelLoader>();
 		this.AddRelation<LoadWalletRequest, LoadWalletService>();
 		this.AddRelation<PlayerSettingsRequest, AssistBonusRequest, List<string>>();
