@@ -1,6 +1,7 @@
 /*
  * The players behind the machines in play, by machine id: the local player, each player's name and
- * team, the machine's root object, model, weapon filters (by weapon cell) and weapon raycaster.
+ * team, the machine's root object, model, weapon filters (by weapon cell), weapon raycaster and the
+ * spawner of its collider fragments.
  * The weapons ask it who fired, whose robot was hit and whether shooter and target are allies.
  */
 using System.Collections.Generic;
@@ -15,6 +16,7 @@ internal sealed partial class ChunkRepository
     private readonly Dictionary<int, MachineModel> machineModels = new Dictionary<int, MachineModel>();
     private readonly Dictionary<int, Dictionary<uint, IWeaponTargetFilter>> weaponFilters = new Dictionary<int, Dictionary<uint, IWeaponTargetFilter>>();
     private readonly Dictionary<int, WeaponRaycast> weaponRaycasts = new Dictionary<int, WeaponRaycast>();
+    private readonly Dictionary<int, BoundsColliderSpawner> boundsSpawners = new Dictionary<int, BoundsColliderSpawner>();
 
     public void SetLocalPlayerId(int machineId)
     {
@@ -141,5 +143,15 @@ internal sealed partial class ChunkRepository
     public void RemoveParts(int machineId)
     {
         parts.Remove(machineId);
+    }
+
+    public void SetBoundsSpawner(int machineId, BoundsColliderSpawner spawner)
+    {
+        boundsSpawners[machineId] = spawner;
+    }
+
+    public BoundsColliderSpawner GetBoundsSpawner(int machineId)
+    {
+        return boundsSpawners[machineId];
     }
 }

@@ -35,7 +35,7 @@ internal sealed class ClientKickCommand : CommandBase, ICommand
 			yield return null;
 		}
 		NetworkPlayer networkPlayer = PlayerRegistry.GetObject<NetworkPlayer>(playerId);
-		ConnectionManager.GetInstance().GetClient().ErrorLog.WriteError(StringDecoder.GetString(-62499203) + dependency.Reason, SessionService.jgd(playerId), null, null);
+		ConnectionManager.GetInstance().GetClient().ErrorLog.WriteError(StringDecoder.GetString(-62499203) + dependency.Reason, SessionService.GetPlayerName(playerId), null, null);
 		Network.CloseConnection(networkPlayer, true);
 	}
 }

@@ -202,8 +202,8 @@ public sealed class CubeAerofoil : MonoBehaviour
 			this._generatesLift = false;
 		}
 		GameObject rootGameObject = TransformUtility.FindRootGameObject(base.transform);
-		int cubeId = this.OwnershipTracker.jge(rootGameObject);
-		this.SetOwnedByPlayer(this.OwnershipTracker.jfs(cubeId));
+		int cubeId = this.OwnershipTracker.GetMachineId(rootGameObject);
+		this.SetOwnedByPlayer(this.OwnershipTracker.IsLocalPlayer(cubeId));
 		// FixedUpdate and OnDestroy repeat this ownership check, so other wings never apply
 		// forces.
 		if (this.isOwnedByPlayer)

@@ -22,7 +22,7 @@ sealed class EnemySpottedCommand : CommandBase, ICommand
 
     public void Execute()
     {
-        int groupId = TeamRegistry.jhr(m_message.revision);
+        int groupId = TeamRegistry.GetTeamOf(m_message.revision);
         var nearbyPeers = new System.Collections.Generic.List<int>(TeamRegistry.jhw(groupId));
 
         nearbyPeers.Remove(m_message.revision);

@@ -96,7 +96,7 @@ internal sealed class ExplodeMachineCommand : ICommand
         Transform transform1 = this.Machines.GetMachineObject(machineId).transform;
         List<ChunkPart> parts = this.Machines.GetParts(machineId);
         Transform transform2 = TransformUtility.FindRootGameObject(transform1).transform;
-        this.Machines.jgh(machineId).ghu(this.Pool);
+        this.Machines.GetBoundsSpawner(machineId).ReleaseSpawned(this.Pool);
         GameObject go = this.Explosions.SpawnChunkEffect(parts[0].rigidbody.worldCenterOfMass);
         this.TeleportAudio.PlayExplodeRobotSound(go);
         SignalChain signalChain = new SignalChain(transform2);

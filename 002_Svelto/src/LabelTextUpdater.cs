@@ -27,8 +27,8 @@ internal sealed class LabelTextUpdater : LabelUpdaterBase
             yield return null;
         }
 
-        int itemId = Store.jge(target);
-        string rawName = Store.jgd(itemId);
+        int itemId = Store.GetMachineId(target);
+        string rawName = Store.GetPlayerName(itemId);
         string displayName = MachineCatalog.GetDisplayName(rawName);
         label.text = displayName;
     }

@@ -18,11 +18,11 @@ sealed class MachineLabelUpdater : LabelUpdaterBase
 		while (NameResolver.gqf() == false)
 			yield return null;
 
-		var machineUniqueID = Localizer.jge(machineToRefresh);
-		var machineName     = Localizer.jgd(machineUniqueID);
+		var machineUniqueID = Localizer.GetMachineId(machineToRefresh);
+		var machineName     = Localizer.GetPlayerName(machineUniqueID);
 		var displayName     = MachineCatalog.GetDisplayName(machineName);
 
-		if (Localizer.jfs(machineUniqueID) == false)
+		if (Localizer.IsLocalPlayer(machineUniqueID) == false)
 			displayName = NameResolver.gqm(displayName);
 
 		label.text = displayName;

@@ -121,8 +121,8 @@ internal sealed class PlayerCleanupCommand : CommandBase, ICommand
 		this.ClientManager.DisableBounds(id);
 		this.PlayerStore.jih(id);
 		this.PlayerStore.jgo(id);
-		this.PlayerStore.jhc(id);
-		this.PlayerStore.jgb(id);
+		this.PlayerStore.RemoveWeaponFilters(id);
+		this.PlayerStore.RemovePlayerName(id);
 		this.PlayerStore.jhm(id);
 		this.PlayerStore.jhq(id);
 		this.PlayerStore.jhy(id);

@@ -200,7 +200,7 @@ internal class RemoteMachineSpawner
         this.ConfigureMachineView(machineId, ownerId, context, machineName, extra);
         context.Root.SetActive(true);
         this.PlaceMachine(machineId, context, position, rotation);
-        MachineFactory2.ApplyTeamColors(!this.Machines.jhs(machineId), context.Root);
+        MachineFactory2.ApplyTeamColors(!this.Machines.IsAlly(machineId), context.Root);
         this.Lobby.RaiseCubeEvent(machineId, machineName, context);
         Print.Log(StringDecoder.GetString(-62471230));
     }
@@ -271,14 +271,14 @@ internal class RemoteMachineSpawner
     protected void ConfigureMachineView(int machineId, int ownerId, MachineContext context, string machineName, int extra)
     {
         context.Root.name = context.Root.name + StringDecoder.GetString(-62519900) + machineId.ToString();
-        this.Machines.jgg(machineId, context.Controller);
-        this.Machines.jfu(machineId, context.Root);
+        this.Machines.SetBoundsSpawner(machineId, context.Controller);
+        this.Machines.SetMachineObject(machineId, context.Root);
         this.Machines.SetParts(machineId, context.Slots);
-        this.Machines.jgi(machineId, context.Model);
+        this.Machines.SetMachineModel(machineId, context.Model);
         this.Machines.jgy(machineId, context.RemoteInputs);
-        this.Machines.jhb(machineId, context.ChildrenById);
-        this.Machines.jhe(machineId, context.Raycaster);
-        this.Machines.jga(machineId, machineName);
+        this.Machines.SetWeaponFilters(machineId, context.ChildrenById);
+        this.Machines.SetWeaponRaycast(machineId, context.Raycaster);
+        this.Machines.SetPlayerName(machineId, machineName);
         this.Machines.jhl(machineId, extra);
         this.Machines.jhp(machineId, ownerId);
         this.Machines.SetChunkStorage(machineId, context.Setup);

@@ -175,7 +175,7 @@ sealed class VoxelRaycaster
 		int dx, dy, dz, l, m, n;
 		int dealtDamage = 0;
 
-		var rangeEndPosition   = grid.gridKey.ToVector3() + direction * distance;
+		var rangeEndPosition   = new Vector3(grid.gridKey.x, grid.gridKey.y, grid.gridKey.z) + direction * distance;
 		var rangeEnd           = new Int3(Mathf.FloorToInt(rangeEndPosition.x), Mathf.FloorToInt(rangeEndPosition.y), Mathf.FloorToInt(rangeEndPosition.z));
 		var currentMachineGrid = new Int3((int) grid.gridKey.x, (int) grid.gridKey.y, (int) grid.gridKey.z);
 

@@ -70,15 +70,15 @@ internal sealed class WeaponSpawnCommand : ICommand
 	{
 		System.Collections.Generic.Dictionary<uint, IWeaponTargetFilter> blockProgressBehaviourCache = this.WeaponMaps.fox(this.machineConstructionCoordinateLogic.Model);
 		WeaponRaycast componentRef = this.machineConstructionCoordinateLogic.Root.GetComponent<WeaponRaycast>();
-		this.WeaponStore.jhb(this.mEntityId, blockProgressBehaviourCache);
-		this.WeaponStore.jhe(this.mEntityId, componentRef);
-		this.WeaponStore.jfu(this.mEntityId, this.machineConstructionCoordinateLogic.Root);
+		this.WeaponStore.SetWeaponFilters(this.mEntityId, blockProgressBehaviourCache);
+		this.WeaponStore.SetWeaponRaycast(this.mEntityId, componentRef);
+		this.WeaponStore.SetMachineObject(this.mEntityId, this.machineConstructionCoordinateLogic.Root);
 		this.WeaponStore.SetParts(this.mEntityId, this.machineConstructionCoordinateLogic.Slots);
-		this.WeaponStore.jgi(this.mEntityId, this.machineConstructionCoordinateLogic.Model);
-		this.WeaponStore.jga(this.mEntityId, this.mPlayerName);
+		this.WeaponStore.SetMachineModel(this.mEntityId, this.machineConstructionCoordinateLogic.Model);
+		this.WeaponStore.SetPlayerName(this.mEntityId, this.mPlayerName);
 		this.WeaponStore.jhl(this.mEntityId, 0);
 		this.WeaponStore.jhp(this.mEntityId, this.mPlayerId);
-		this.WeaponStore.jgg(this.mEntityId, this.machineConstructionCoordinateLogic.Controller);
+		this.WeaponStore.SetBoundsSpawner(this.mEntityId, this.machineConstructionCoordinateLogic.Controller);
 		this.WeaponStore.SetChunkStorage(this.mEntityId, this.machineConstructionCoordinateLogic.Setup);
 		this.WeaponStore.jgj(this.mEntityId);
 		MachineFactory2.ApplyTeamColors(true, this.machineConstructionCoordinateLogic.Root);

@@ -55,12 +55,12 @@ internal sealed class WeaponSpawnCommand2 : CommandBase
             WeaponRaycast weaponRaycast = crosshair.GetComponent<WeaponRaycast>();
 
             SpawnRegistry.SetParts(playerNumber, machine.Slots);
-            SpawnRegistry.jhe(playerNumber, weaponRaycast);
-            SpawnRegistry.jgg(playerNumber, machine.Controller);
-            SpawnRegistry.jgi(playerNumber, machine.Model);
-            SpawnRegistry.jfu(playerNumber, machine.Root);
-            SpawnRegistry.jhb(playerNumber, machine.ChildrenById);
-            SpawnRegistry.jga(playerNumber, userId);
+            SpawnRegistry.SetWeaponRaycast(playerNumber, weaponRaycast);
+            SpawnRegistry.SetBoundsSpawner(playerNumber, machine.Controller);
+            SpawnRegistry.SetMachineModel(playerNumber, machine.Model);
+            SpawnRegistry.SetMachineObject(playerNumber, machine.Root);
+            SpawnRegistry.SetWeaponFilters(playerNumber, machine.ChildrenById);
+            SpawnRegistry.SetPlayerName(playerNumber, userId);
             SpawnRegistry.jhl(playerNumber, _playerShootingStateParameters.Sequence);
             SpawnRegistry.jhp(playerNumber, machineIndex);
             SpawnRegistry.SetChunkStorage(playerNumber, machine.Setup);

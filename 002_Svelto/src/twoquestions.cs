@@ -122,7 +122,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
         }
         else
         {
-            ChunkRepository.GetBuilder(chunkId).Recycle(EffectPool);
+            ChunkRepository.GetBoundsSpawner(chunkId).ReleaseSpawned(EffectPool);
             SpawnChunkEffect(bodyData.Body.worldCenterOfMass);
 
             Transform root = TransformUtility.FindRootGameObject(rigidbodyTransform).transform;
@@ -209,7 +209,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
             int layer = !isStatic ? (GameSettings.IsSinglePlayer() ? PhysicsLayers.LayerIndexNine : PhysicsLayers.LayerIndexEleven) : PhysicsLayers.LayerIndexSeven;
             float mass = !isStatic ? (GameSettings.IsSinglePlayer() ? 3f : 10f) : 1.5f;
 
-            Transform[] fragments = ChunkRepository.GetBuilder(chunkId).BuildFragments(addedCubes, layer, mass, EffectPool);
+            Transform[] fragments = ChunkRepository.GetBoundsSpawner(chunkId).ResolveColliders(addedCubes, layer, mass, EffectPool);
 
             if (fragments != null)
                 MachineAssembler.ReattachParts(body.transform, fragments);
@@ -394,7 +394,7 @@ internal sealed class ChunkDestructionController : ControllerBase, IWaitForFrame
 
             if (machine != null)
             {
-                ChunkRepository.GetBuilder(machineId).Recycle(EffectPool);
+                ChunkRepository.GetBoundsSpawner(machineId).ReleaseSpawned(EffectPool);
 
                 ExplodeMachineCommand command = CommandFactory.CreateWithArgs<ExplodeMachineCommand>(new object[] { machineId });
                 command.Execute();
