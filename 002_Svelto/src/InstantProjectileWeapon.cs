@@ -1,7 +1,8 @@
 /*
  * A laser weapon cube: the damage it deals at the ends of its damage range and its projectile and
  * impact prefabs (for the player's and the enemy's shots), set on the cube's prefab. Its view is
- * an InstantProjectileWeaponController.
+ * an InstantProjectileWeaponController: bound to its robot at Start, updated (aim, and a shot when
+ * its fire timing lets it) every frame, and taken off its fire timing when the cube goes.
  */
 using CodeStage.AntiCheat.ObscuredTypes;
 using Svelto.IoC;
@@ -34,5 +35,21 @@ public sealed class InstantProjectileWeapon : BaseWeapon
         if (_view == null)
             _view = new InstantProjectileWeaponController(CommandFactory, WeaponData, DamageSelector, this);
         return _view;
+    }
+
+    void Start()
+    {
+        ((InstantProjectileWeaponController)GetWeaponView()).BindWeapon(this);
+    }
+
+    void Update()
+    {
+        GetWeaponView().UpdateWeapon();
+    }
+
+    void OnDestroy()
+    {
+        if (_view != null)
+            _view.Deactivate();
     }
 }
