@@ -22,7 +22,7 @@ internal sealed class LabelTextUpdater : LabelUpdaterBase
 
     public IEnumerator UpdateLabel(GameObject target, UILabel label)
     {
-        while (!Store.jfy(target))
+        while (!Store.HasMachine(target))
         {
             yield return null;
         }
