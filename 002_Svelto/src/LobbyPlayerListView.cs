@@ -19,6 +19,10 @@ public class LobbyPlayerListView : MonoBehaviour
         _players.Remove(slotId);
     }
 
+    protected virtual void AddPlayer(uint level, string name, string robotName, uint tier, bool isMe, bool isMyTeam, int platoonId)
+    {
+    }
+
     public void Close()
     {
         gameObject.SetActive(false);

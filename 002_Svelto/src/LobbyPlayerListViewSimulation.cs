@@ -1,5 +1,4 @@
 using UnityEngine;
-using HotUI;
 using Fabric;
 using Svelto.IoC;
 
