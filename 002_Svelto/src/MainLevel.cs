@@ -152,6 +152,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Bind<GarageResetTrigger>().AsSingle();
 		this.container.Bind<SharedHudScreen>().AsSingle();
 		this.container.Bind<InfoDialogController>().AsSingle();
+		this.container.Bind<SocialScreen>().AsSingle();
 		this.container.Bind<TechTreeController>().AsSingle();
 		this.container.Bind<ActionBroadcaster>().AsSingle();
 		this.container.Bind<FirstVictoryBonusPresenter>().AsSingle();
@@ -204,7 +205,8 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 			this.container.Build<TopBarScreen>(),
 			this.container.Build<CubeInfoScreen>(),
 			this.container.Build<SharedHudScreen>(),
-			this.container.Build<InfoDialogController>()
+			this.container.Build<InfoDialogController>(),
+			this.container.Build<SocialScreen>()
 		});
 		this.AddEngine(new InputEngine(this.container.Build<ToggleOptions>(), new IInputPlugin[]
 		{

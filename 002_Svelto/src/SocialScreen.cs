@@ -33,7 +33,7 @@ internal sealed class SocialScreen : ScreenBase, IComponent
 	{
 		SocialPanel.Show();
 		onTabChanged();
-		return ScreenResult.None;
+		return ScreenResult.Opened;
 	}
 
 	public bool HideScreen()
