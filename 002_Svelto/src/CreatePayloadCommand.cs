@@ -1,15 +1,15 @@
 internal sealed class CreatePayloadCommand : RemoteMachineSpawner, CommandBase, ICommand
 {
-    aix payload;
+    SpawnMachinePayload payload;
 
     public ICommand Chain<T>(T argument)
     {
-        payload = (object)argument as aix;
+        payload = (object)argument as SpawnMachinePayload;
         return this;
     }
 
     public void Execute()
     {
-        SpawnMachine(payload.mrd, payload.mre, payload.mrc, payload.mrf, payload.mrg, payload.mrh, payload.mri);
+        SpawnMachine(payload.MachineId, payload.OwnerId, payload.CubeData, payload.Position, payload.Rotation, payload.MachineName, payload.Extra);
     }
 }

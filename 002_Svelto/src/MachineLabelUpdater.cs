@@ -1,7 +1,7 @@
 /*
- * Coroutine that yields one frame at a time until Localizer.jfy accepts the machine and
- * NameResolver.gqf is true. It then writes the machine's catalog display name into the label,
- * first passing it through gqm when jfs is false for its id.
+ * Coroutine that yields one frame at a time until the repository holds the machine and
+ * NameResolver is ready. It then writes the machine's catalog display name into the label,
+ * first passing it through ResolveName when the machine is not the local player's.
  */
 using System.Collections;
 using UnityEngine;
@@ -10,20 +10,20 @@ using Svelto.IoC;
 
 sealed class MachineLabelUpdater : LabelUpdaterBase
 {
-	public IEnumerator RefreshMachineLabel(GameObject machineToRefresh, UILabel label)
+	public IEnumerator UpdateLabel(GameObject machineToRefresh, UILabel label)
 	{
-		while (Localizer.jfy(machineToRefresh) == false)
+		while (Localizer.HasMachine(machineToRefresh) == false)
 			yield return null;
 
-		while (NameResolver.gqf() == false)
+		while (NameResolver.IsReady() == false)
 			yield return null;
 
-		var machineUniqueID = Localizer.jge(machineToRefresh);
-		var machineName     = Localizer.jgd(machineUniqueID);
+		var machineUniqueID = Localizer.GetMachineId(machineToRefresh);
+		var machineName     = Localizer.GetPlayerName(machineUniqueID);
 		var displayName     = MachineCatalog.GetDisplayName(machineName);
 
-		if (Localizer.jfs(machineUniqueID) == false)
-			displayName = NameResolver.gqm(displayName);
+		if (Localizer.IsLocalPlayer(machineUniqueID) == false)
+			displayName = NameResolver.ResolveName(displayName);
 
 		label.text = displayName;
 	}

@@ -104,7 +104,7 @@ internal sealed class PlayerCleanupCommand : CommandBase, ICommand
 
 	public void Execute()
 	{
-		int id = this.payload.iez;
+		int id = this.payload.ClientId;
 		if (this.PlayerStore.jfx(id))
 		{
 			this.UnregisterClient(id);

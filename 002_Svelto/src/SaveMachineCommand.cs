@@ -1,5 +1,5 @@
 /*
- * Chain must pass a FloatPayload before Execute. Execute then feeds its value to mfs, calls mfq
+ * Chain must pass a FloatPayload before Execute. Execute then feeds its value to SetTime, calls Start
  * and stops the lobby countdown.
  */
 using Svelto.IoC;
@@ -22,8 +22,8 @@ sealed class SaveMachineCommand : CommandBase, ICommand
 
 	public void Execute()
 	{
-		MachineStore.mfs(payload.Value);
-		MachineStore.mfq();
+		MachineStore.SetTime(payload.Value);
+		MachineStore.Start();
 		SaveService.StopCountdown();
 	}
 }
