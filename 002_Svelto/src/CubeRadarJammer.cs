@@ -42,7 +42,7 @@ public class CubeRadarJammer : MonoBehaviour,ControllerBase {
 			enemyFixedInRadarCount++;
 			// The count must be exactly 1, so the sound plays only on the change from no fixed
 			// enemies to one.
-			if(enemyFixedInRadarCount == 1 && RadarLookup.IsEnemyFaction(faction)){
+			if(enemyFixedInRadarCount == 1 && RadarLookup.IsEnemy(faction)){
 		        EventManager.Instance.PostEvent("EnemyRadarJamming", EventAction.PlaySound, null, gameObject);
 			}
 			GetCorrectSpeed();
@@ -59,9 +59,9 @@ public class CubeRadarJammer : MonoBehaviour,ControllerBase {
 	void Start () {
 		jammerPower = (ObscuredFloat) power;
 		var shipRoot = TransformUtility.FindRootGameObject(transform);
-		faction = RadarLookup.GetFaction(shipRoot);
+		faction = RadarLookup.GetMachineId(shipRoot);
 
-		isEnemyFaction = RadarLookup.IsHostileFaction(faction);
+		isEnemyFaction = RadarLookup.IsEnemy(faction);
 
 		speed = 0;
 		// Nine steps between min and max: with the default values each extra enemy adds 100

@@ -34,10 +34,10 @@ public sealed class CubeRadarReceiver : MonoBehaviour {
 		radarRange =  (ObscuredFloat)range;
 
 		var shipRoot = TransformUtility.FindRootGameObject(transform);
-		faction = ReceiverRadarLookup.GetFaction(shipRoot);
+		faction = ReceiverRadarLookup.GetMachineId(shipRoot);
 		spinSpeed = new Vector3(0,-rotatingSpeed,0);		
-		if(ReceiverRadarLookup.IsEnemyFaction(faction)){
-			ReceiverRegistry.Add(this);
+		if(ReceiverRadarLookup.IsEnemy(faction)){
+			ReceiverRegistry.RegisterReceiver(this);
 		}else{
 			Destroy(this);
 		}
@@ -54,7 +54,7 @@ public sealed class CubeRadarReceiver : MonoBehaviour {
 
 	void UpdateReceivingSignal(){
 		if(CUBEID > 30){
-			var enemyRadars = ReceiverRegistry.GetListeners();
+			var enemyRadars = ReceiverRegistry.GetEnemyRadars();
 			
 			for (int i = 0; i < enemyRadars.Count; i++) {
 				var sqrDistance = (transform.position - enemyRadars[i].vertTrans.position).sqrMagnitude;
@@ -92,8 +92,8 @@ public sealed class CubeRadarReceiver : MonoBehaviour {
 	}
 
 	void OnDestroy(){
-		if(ReceiverRadarLookup.IsEnemyFaction(faction)){
-			ReceiverRegistry.Remove(this);
+		if(ReceiverRadarLookup.IsEnemy(faction)){
+			ReceiverRegistry.UnregisterReceiver(this);
 		}
 	}
 }

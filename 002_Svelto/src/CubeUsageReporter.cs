@@ -120,7 +120,7 @@ internal sealed class CubeUsageReporter : ControllerBase, Framework.Tick.ITickab
     {
         if (this.isReportingEnabled)
         {
-            this.CountCubes(cubes, this.PlayerIds.jgd(playerId));
+            this.CountCubes(cubes, this.PlayerIds.GetPlayerName(playerId));
         }
 
         if ((flush && this.cubeCounts.Count > 0))

@@ -22,11 +22,11 @@ sealed class EnemySpottedCommand : CommandBase, ICommand
 
     public void Execute()
     {
-        int groupId = TeamRegistry.jhr(m_message.revision);
-        var nearbyPeers = new System.Collections.Generic.List<int>(TeamRegistry.jhw(groupId));
+        int groupId = TeamRegistry.GetTeamOf(m_message.revision);
+        var nearbyPeers = new System.Collections.Generic.List<int>(TeamRegistry.GetTeamMembers(groupId));
 
         nearbyPeers.Remove(m_message.revision);
-        nearbyPeers.Add(m_message.jwq);
+        nearbyPeers.Add(m_message.Value);
 
         NetworkDispatcher.SendDataArray(NetworkEvents.NetworkEvent.RemoteEnemySpotted, nearbyPeers.ToArray(), m_message);
     }

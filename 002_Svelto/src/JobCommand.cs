@@ -27,6 +27,6 @@ sealed class JobCommand : CommandBase, ICommand
 
     public void Execute()
     {
-        JobService.Bind(_orientation);
+        JobService.ApplyInputSnapshot(_orientation);
     }
 }

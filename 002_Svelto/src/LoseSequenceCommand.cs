@@ -14,7 +14,7 @@ internal sealed class LoseSequenceCommand : ICommand
 	{
 		LoseGameCommand loseGameCommand = CommandFactory.CreateWithArgs<LoseGameCommand>(new object[] { LoseType.TeleportOut });
 		loseGameCommand.Execute();
-		ExplodeMachineCommand explodeMachineCommand = CommandFactory.CreateWithArgs<ExplodeMachineCommand>(new object[] { PlayerData.jfp() });
+		ExplodeMachineCommand explodeMachineCommand = CommandFactory.CreateWithArgs<ExplodeMachineCommand>(new object[] { PlayerData.GetLocalPlayerId() });
 		explodeMachineCommand.Execute();
 		DismissErrorCommand dismissErrorCommand = CommandFactory.Create<DismissErrorCommand>();
 		dismissErrorCommand.Execute();

@@ -32,7 +32,7 @@ sealed class MachineInputBinder
 	{
 		foreach (KeyValuePair<int, OrientationStore.OrientationState> simulatedMachineControllerData in simulationData.Orientations)
 		{
-			if (!MachineLookup.jfs(simulatedMachineControllerData.Key))
+			if (!MachineLookup.IsLocalPlayer(simulatedMachineControllerData.Key))
 			{
 				StoreValuesInBaseMachineControllers(simulatedMachineControllerData.Key, simulatedMachineControllerData.Value);
 

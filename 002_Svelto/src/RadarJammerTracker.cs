@@ -105,7 +105,7 @@ internal sealed class RadarJammerTracker : ControllerBase, Svelto.Context.IWaitF
 
     public void AddJammer(int id, CubeRadarJammer jammer)
     {
-        if (!CubeGrid.jhs(id) || CubeGrid.jfs(id))
+        if (!CubeGrid.IsAlly(id) || CubeGrid.IsLocalPlayer(id))
             if (jammers.ContainsKey(id))
             {
                 RadarJammerTracker.JammerEntry entry = this.jammers[id];
@@ -144,7 +144,7 @@ internal sealed class RadarJammerTracker : ControllerBase, Svelto.Context.IWaitF
 
     public void RemoveJammer(int id, bool checkGrid, CubeRadarJammer jammer)
     {
-        if (!checkGrid || CubeGrid.jfs(id) && jammers.ContainsKey(id))
+        if (!checkGrid || CubeGrid.IsLocalPlayer(id) && jammers.ContainsKey(id))
         {
             RadarJammerTracker.JammerEntry entry = this.jammers[id];
             --entry.JammerCount;

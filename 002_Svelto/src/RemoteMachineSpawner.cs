@@ -254,7 +254,7 @@ internal class RemoteMachineSpawner
         {
             MachineInputWrapperRemoteClient c = ViewFactory.Build<MachineInputWrapperRemoteClient>(() => mc.rigidbody.gameObject.AddComponent<MachineInputWrapperRemoteClient>());
             machineInputWrapperRemoteClientList.Add(c);
-            this.InputBinder.joa(machineId, c);
+            this.InputBinder.RegisterRemoteClient(machineId, c);
         }
         return machineInputWrapperRemoteClientList;
     }

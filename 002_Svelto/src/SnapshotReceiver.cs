@@ -21,7 +21,7 @@ internal sealed class SnapshotReceiver
                 MovementSnapshot.PhysicsState receiveData = new MovementSnapshot.PhysicsState();
                 receiveData.position = data.Position;
                 MovementSnapshot pm;
-                if (!Registry.jfs(i) && Registry.jgm(i))
+                if (!Registry.IsLocalPlayer(i) && Registry.HasMachine(i))
                 {
                     pm = new MovementSnapshot(1, receiveData);
                     pm.stateList[0].position = data.Physics.position;
