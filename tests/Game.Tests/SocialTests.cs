@@ -1,8 +1,10 @@
 /*
- * Social and rooms: the player's own room on the Player.IO stand-in and the social screen.
+ * Social and rooms: the player's own room on the Player.IO stand-in, the social screen and the
+ * chat warning dialog.
  */
 using System.Collections.Generic;
 using PlayerIOClient;
+using Svelto.Context;
 using Svelto.IoC;
 using UnityEngine;
 using Xunit;
@@ -65,5 +67,46 @@ public class SocialTests
 
         screens.OnShortCutPressed(GuiScreens.Social);
         Assert.False(social.SocialPanel.IsActive());
+    }
+
+    sealed class NoContext : IUnityContext
+    {
+        public void OnFrameworkInitialized() { }
+        public void OnFrameworkDestroyed() { }
+        public void OnMonobehaviourAdded(MonoBehaviour component) { }
+        public void OnMonobehaviourRemoved(MonoBehaviour component) { }
+    }
+
+    [Fact]
+    public void ChatWarningShowsOneDialogAtATimeAndOkClosesIt()
+    {
+        Engine.Reset();
+        ContextContainer container = new ContextContainer();
+        container.Bind<ICursorMode>().AsSingle<CursorModeController>();
+        container.Bind<BlurEffectController>().AsSingle();
+        container.Bind<GuiScreenManager>().AsSingle();
+        GameObjectFactory factory = new GameObjectFactory(new NoContext());
+        GameObject prefab = new GameObject("ChatWarningDialog");
+        prefab.AddComponent<GenericErrorDialogue>();
+        factory.AddPrefab(prefab, Prefabs.ChatWarningDialog, null);
+        container.Bind<GameObjectFactory>().AsSingle(factory);
+        container.Bind<ChatWarningDialogController>().AsSingle();
+        container.Build<GuiScreenManager>().RegisterScreens(new ScreenBase[0]);
+        ChatWarningDialogController warnings = container.Build<ChatWarningDialogController>();
+        int closed = 0;
+
+        warnings.ShowWarning("1", "first", () => closed++);
+        warnings.ShowWarning("2", "second", () => closed += 10);
+        GenericErrorDialogue[] open = Object.FindObjectsOfType<GenericErrorDialogue>();
+        GenericErrorDialogue dialogue = System.Array.Find(open, d => d.shownData != null);
+
+        Assert.Equal("first", dialogue.shownData.body);
+        Assert.Equal(2, open.Length);
+        dialogue.shownData.onOkClicked();
+        Engine.RunFrame();
+        Assert.Equal(1, closed);
+        Assert.Single(Object.FindObjectsOfType<GenericErrorDialogue>());
+        warnings.ShowWarning("3", "third", () => { });
+        Assert.Equal(2, Object.FindObjectsOfType<GenericErrorDialogue>().Length);
     }
 }
