@@ -131,12 +131,12 @@ internal sealed class CubeUnlockService: IUnlockedCubesData, ControllerBase
 		return _unlockedCubes.Contains(cubeID.cubeID) || _catalog.IsCubeAlwaysInlocked(cubeID);
 	}
 
-	public void RequestUnlockCube(uint cubeType, uint cubeLocation, Action<uint[], Dictionary<uint, uint>> onSuccessAction
+	public void RequestUnlockCube(uint cubeType, uint tier, Action<uint[], Dictionary<uint, uint>> onSuccessAction
 	                              , Action onErrorAction
 	                              , Action<ServiceBehaviour> onServiceFailure)
 	{
 		UnlockCubeRequest unlockFactory = _serviceRequestFactory.Create<UnlockCubeRequest, uint[]>(
-			new uint[] { cubeType, cubeLocation });
+			new uint[] { cubeType, tier });
 
 		unlockFactory.SetAnswer(new ServiceAnswer<SaveState>(
 			delegate(SaveState r)

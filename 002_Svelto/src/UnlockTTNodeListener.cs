@@ -97,7 +97,8 @@ public sealed class UnlockTTNodeListener : MonoBehaviour, IChainListener
 	}
 
 	/// <summary>
-	/// tps is the cost chosen through the controller and is sent unchanged with the cube ID.
+	/// tps is the tier whose tech points pay, chosen through the controller (0 for uber points),
+	/// and is sent unchanged with the cube ID.
 	/// </summary>
 	void UnlockCube(uint tps)
 	{
