@@ -7,6 +7,7 @@ internal static class GameDataCache {
 	internal static byte[] blob = null;
 	internal static uint[] statIds = null;
 	internal static Dictionary<CubeTypeID, Balance> balancesByCubeType = null;
+	internal static float sellScale = 0f;
 	internal static Dictionary<CubeTypeID, CubeData> aiByCubeType = null;
 	internal static Dictionary<CubeTypeID, CubeAssetData> cubeInfoByType = null;
 	internal static uint[] levelIds = null;
