@@ -1,7 +1,7 @@
 /*
  * The depot's buy/sell cart: one line per cube in the cart (bought with RP, with GC, or sold) and
  * the cart's totals, redrawn on UpdateCartLayout. The cart's Purchase button checks the cart out
- * (CubeSaleInventory.SubmitSale), after which the emptied cart is redrawn.
+ * (CubeSaleInventory.SubmitSale), after which the emptied cart and the depot are redrawn.
  */
 using UnityEngine;
 using Svelto.Communication.SignalChain;
@@ -27,7 +27,14 @@ public sealed class DepotCartLayout : MonoBehaviour, IChainListener
 	public void Listen<T>(T message)
 	{
 		if (message is ButtonType && (ButtonType)System.Convert.ToInt32(message) == ButtonType.Purchase)
-			Cart.SubmitSale(UpdateCartLayout);
+			Cart.SubmitSale(OnSaleCompleted);
+	}
+
+	//the emptied cart is redrawn, and the depot too, for the owned counts the sale changed
+	void OnSaleCompleted()
+	{
+		UpdateCartLayout();
+		new BubbleSignal<CubeDepot2>(transform).DeepDispatch(typeof(CubeDepotMessage.UpdateMe));
 	}
 
 	public void UpdateCartLayout()
