@@ -19,6 +19,8 @@ public class GarageBuildTests
 {
     static readonly CubeTypeID Standard = new CubeTypeID(CubeTypeID.StandardCubeID);
     static readonly CubeTypeID Seat = new CubeTypeID(CubeTypeID.DrivingSeatCubeID);
+    static readonly CubeTypeID Laser = new CubeTypeID(4);
+    static readonly CubeTypeID Plasma = new CubeTypeID(5);
 
     static ContextContainer Garage(float boxSize = 0.2f)
     {
@@ -35,10 +37,12 @@ public class GarageBuildTests
         garage.Bind<CubeMoveController>().AsSingle();
         garage.Bind<DrivingSeatTracker>().AsSingle();
         garage.Bind<WrongPlacementTracker>().AsSingle();
+        garage.Bind<WeaponCategoryTracker>().AsSingle();
+        garage.Bind<CubeTypeCounter>().AsSingle();
 
         Dictionary<CubeTypeID, CubeTypeData> types = (Dictionary<CubeTypeID, CubeTypeData>)typeof(CubeCatalog)
             .GetField("_cubeTypes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(garage.Build<ICubeCatalog>());
-        foreach (CubeTypeID type in new[] { Standard, Seat })
+        foreach (CubeTypeID type in new[] { Standard, Seat, Laser, Plasma })
         {
             GameObject prefab = new GameObject("cube" + type.cubeID);
             prefab.transform.position = new Vector3(100f, 100f, 100f);
@@ -48,6 +52,11 @@ public class GarageBuildTests
             part.transform.parent = prefab.transform;
             part.transform.localPosition = Vector3.zero;
             types[type] = new CubeTypeData { name = prefab.name, active = true, prefab = prefab, cubeData = new PersistentCubeData { cubeType = type } };
+            if (type == Laser || type == Plasma)
+            {
+                types[type].cubeData.category = CubeCategory.Hardware;
+                types[type].cubeData.weaponCategory = type == Laser ? WeaponCategory.LaserCannon : WeaponCategory.PlasmaCannon;
+            }
         }
         return garage;
     }
@@ -79,6 +88,27 @@ public class GarageBuildTests
         Assert.True(hover.IsHitValid());
         Assert.False(hover.IsSelectionValid());
         Assert.Equal(new Int3(10, 10, 9), garage.Build<ChunkStorage>().GetHitPosition(hover.GetHit(), 1));
+    }
+
+    [Fact]
+    public void PlacementChecksAllowOneWeaponCategoryAndTellASecondSeat()
+    {
+        ContextContainer garage = Garage();
+        WeaponCategoryTracker weapons = garage.Build<WeaponCategoryTracker>();
+        CubeTypeCounter counter = garage.Build<CubeTypeCounter>();
+        garage.NotifyFrameworkInitialized();
+        Assert.True(weapons.CanPlace(Plasma));
+
+        Place(garage, Laser, 10, 10, 10);
+        Place(garage, Seat, 11, 10, 10);
+
+        Assert.True(weapons.CanPlace(Laser));
+        Assert.False(weapons.CanPlace(Plasma));
+        Assert.True(weapons.CanPlace(Standard));
+        Assert.Equal(WeaponCategory.LaserCannon, weapons.GetActiveWeaponCategory());
+        Assert.Equal(1u, counter.GetCount(Seat));
+        garage.Build<CubeRegistry>().UnregisterCube(garage.Build<ChunkStorage>().GetBlockAtIndex(new Byte3(10, 10, 10)).GetCube());
+        Assert.True(weapons.CanPlace(Plasma));
     }
 
     [Fact]
