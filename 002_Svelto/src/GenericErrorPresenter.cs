@@ -4,7 +4,7 @@ internal sealed class GenericErrorPresenter : CommandBase, ICommand {
     private GenericErrorRequest request;
     private bool isDismissed;
     private GenericErrorData errorData;
-    private GenericErrorDialogueController errorDialogueController;
+    private GenericErrorDialogue errorDialogueController;
     private Svelto.Context.GameObjectFactory factory;
     private CommandFactory commandFactory;
     private GuiScreenManager screenManager;

@@ -28,7 +28,6 @@ public sealed partial class LevelUpWidget : MonoBehaviour, ControllerBase
 
     public void OnDependenciesInjected()
     {
-        playerLevel.OnPlayerLevelChangedAfterLoading(onLevelUp);
         m_animation = GetComponentInChildren<Animation>();
         // An empty name marks a missing clip, and showForLevel checks for it.
         if (m_animation.GetClip(levelUpAnimName) == null)
