@@ -1,7 +1,8 @@
 /*
- * The players behind the machines in play, by machine id: the local player, each player's name and
- * team, the machine's root object, model, weapon filters (by weapon cell), weapon raycaster and the
- * spawner of its collider fragments.
+ * The players behind the machines in play, by machine id: the local player, each player's name,
+ * team and board number, whether its machine is registered, the machine's root object, model,
+ * remote inputs, weapon filters (by weapon cell), weapon raycaster and the spawner of its collider
+ * fragments.
  * The weapons ask it who fired, whose robot was hit and whether shooter and target are allies.
  */
 using System.Collections.Generic;
@@ -12,6 +13,9 @@ internal sealed partial class ChunkRepository
     private int localPlayerId = -1;
     private readonly Dictionary<int, string> playerNames = new Dictionary<int, string>();
     private readonly Dictionary<int, int> teams = new Dictionary<int, int>();
+    private readonly HashSet<int> registeredMachines = new HashSet<int>();
+    private readonly Dictionary<int, int> boardNumbers = new Dictionary<int, int>();
+    private readonly Dictionary<int, List<MachineInputWrapperRemoteClient>> remoteInputs = new Dictionary<int, List<MachineInputWrapperRemoteClient>>();
     private readonly Dictionary<int, GameObject> machineObjects = new Dictionary<int, GameObject>();
     private readonly Dictionary<int, MachineModel> machineModels = new Dictionary<int, MachineModel>();
     private readonly Dictionary<int, Dictionary<uint, IWeaponTargetFilter>> weaponFilters = new Dictionary<int, Dictionary<uint, IWeaponTargetFilter>>();
@@ -49,6 +53,11 @@ internal sealed partial class ChunkRepository
         teams[machineId] = team;
     }
 
+    public void RemoveTeam(int machineId)
+    {
+        teams.Remove(machineId);
+    }
+
     public int GetTeamOf(int machineId)
     {
         int team;
@@ -70,9 +79,29 @@ internal sealed partial class ChunkRepository
         return machineObjects[machineId];
     }
 
-    public bool HasMachine(int machineId)
+    public bool IsMachineHidden(int machineId)
+    {
+        return !machineObjects[machineId].activeSelf;
+    }
+
+    public bool HasMachineObject(int machineId)
     {
         return machineObjects.ContainsKey(machineId);
+    }
+
+    public void RegisterMachine(int machineId)
+    {
+        registeredMachines.Add(machineId);
+    }
+
+    public void UnregisterMachine(int machineId)
+    {
+        registeredMachines.Remove(machineId);
+    }
+
+    public bool HasMachine(int machineId)
+    {
+        return registeredMachines.Contains(machineId);
     }
 
     public int GetMachineId(GameObject machine)
@@ -153,5 +182,30 @@ internal sealed partial class ChunkRepository
     public BoundsColliderSpawner GetBoundsSpawner(int machineId)
     {
         return boundsSpawners[machineId];
+    }
+
+    public void SetBoardNumber(int machineId, int boardNumber)
+    {
+        boardNumbers[machineId] = boardNumber;
+    }
+
+    public int GetBoardNumber(int machineId)
+    {
+        return boardNumbers[machineId];
+    }
+
+    public void RemoveBoardNumber(int machineId)
+    {
+        boardNumbers.Remove(machineId);
+    }
+
+    public void SetRemoteInputs(int machineId, List<MachineInputWrapperRemoteClient> inputs)
+    {
+        remoteInputs[machineId] = inputs;
+    }
+
+    public void RemoveRemoteInputs(int machineId)
+    {
+        remoteInputs.Remove(machineId);
     }
 }

@@ -23,7 +23,7 @@ internal sealed class ClientKickCommand : CommandBase, ICommand
 
 	public void Execute()
 	{
-		SessionService.jgk(dependency.playerId);
+		SessionService.UnregisterMachine(dependency.playerId);
 		NetworkDispatcher.SendData(NetworkEvents.NetworkEvent.WarnPlayer, dependency.playerId, new GenericErrorRequest(dependency.Reason));
 		TaskRunner.Instance.Run(KickAfterDelay(1f, dependency.playerId));
 	}

@@ -24,6 +24,17 @@ internal sealed class Cube
     /// </summary>
     public bool IsConnected;
     public bool HasAntiGravity;
+    /// <summary>
+    /// In a battle: damage taken since the chunk's mesh was last updated, damage waiting to be
+    /// applied, and the power, reward and bonus points the cube counts for.
+    /// </summary>
+    public int damage, pendingDamage, powerValue, rewardPoints, bonusPoints;
+    public bool IsMirrored;
+    private readonly CubeView view = new CubeView();
+    public CubeView GetView()
+    {
+        return view;
+    }
     private PersistentCubeData data;
     /// <summary>
     /// Chains to the instance constructor first, so data and physics values are set before the

@@ -122,8 +122,8 @@ internal sealed class MachineCubeSpawner
             {
                 Cube currentCube = cubes[order[cursor]];
                 updatedCubes.Add(currentCube);
-                currentCube.GetCubeData().visible = true;
-                currentCube.GetCubeData().Refresh();
+                currentCube.GetView().visible = true;
+                currentCube.GetView().Refresh();
                 GameObject spawnedCube = storage.GetObjectAtIndex(currentCube.Position);
                 if (spawnedCube != null)
                 {

@@ -105,7 +105,7 @@ internal sealed class PlayerCleanupCommand : CommandBase, ICommand
 	public void Execute()
 	{
 		int id = this.payload.ClientId;
-		if (this.PlayerStore.jfx(id))
+		if (this.PlayerStore.HasMachineObject(id))
 		{
 			this.UnregisterClient(id);
 			this.NotifyClientUnregistered(id);
@@ -123,10 +123,10 @@ internal sealed class PlayerCleanupCommand : CommandBase, ICommand
 		this.PlayerStore.jgo(id);
 		this.PlayerStore.RemoveWeaponFilters(id);
 		this.PlayerStore.RemovePlayerName(id);
-		this.PlayerStore.jhm(id);
-		this.PlayerStore.jhq(id);
+		this.PlayerStore.RemoveBoardNumber(id);
+		this.PlayerStore.RemoveTeam(id);
 		this.PlayerStore.jhy(id);
-		this.PlayerStore.jgk(id);
+		this.PlayerStore.UnregisterMachine(id);
 		this.SessionLinks.UnregisterMachine(id);
 		Print.Log(StringDecoder.GetString(-62474393) + id);
 	}

@@ -275,13 +275,13 @@ internal class RemoteMachineSpawner
         this.Machines.SetMachineObject(machineId, context.Root);
         this.Machines.SetParts(machineId, context.Slots);
         this.Machines.SetMachineModel(machineId, context.Model);
-        this.Machines.jgy(machineId, context.RemoteInputs);
+        this.Machines.SetRemoteInputs(machineId, context.RemoteInputs);
         this.Machines.SetWeaponFilters(machineId, context.ChildrenById);
         this.Machines.SetWeaponRaycast(machineId, context.Raycaster);
         this.Machines.SetPlayerName(machineId, machineName);
-        this.Machines.jhl(machineId, extra);
-        this.Machines.jhp(machineId, ownerId);
+        this.Machines.SetBoardNumber(machineId, extra);
+        this.Machines.SetTeam(machineId, ownerId);
         this.Machines.SetChunkStorage(machineId, context.Setup);
-        this.Machines.jgj(machineId);
+        this.Machines.RegisterMachine(machineId);
     }
 }

@@ -99,12 +99,12 @@ internal sealed class RemoveCubeCommand : CommandBase, ICommand
         CubeStore.jhj(playerId);
         CubeStore.RemoveMachineObject(playerId);
         CubeStore.RemoveParts(playerId);
-        CubeStore.jgz(playerId);
+        CubeStore.RemoveRemoteInputs(playerId);
         CubeStore.RemoveWeaponFilters(playerId);
         CubeStore.RemoveWeaponRaycast(playerId);
         CubeStore.RemovePlayerName(playerId);
-        CubeStore.jhm(playerId);
-        CubeStore.jhq(playerId);
+        CubeStore.RemoveBoardNumber(playerId);
+        CubeStore.RemoveTeam(playerId);
         CubeStore.RemoveChunkStorage(playerId);
         Inventory.RemoveMachine(playerId);
         CubeNetwork.UnregisterMachine(playerId);

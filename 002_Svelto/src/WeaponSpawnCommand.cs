@@ -76,11 +76,11 @@ internal sealed class WeaponSpawnCommand : ICommand
 		this.WeaponStore.SetParts(this.mEntityId, this.machineConstructionCoordinateLogic.Slots);
 		this.WeaponStore.SetMachineModel(this.mEntityId, this.machineConstructionCoordinateLogic.Model);
 		this.WeaponStore.SetPlayerName(this.mEntityId, this.mPlayerName);
-		this.WeaponStore.jhl(this.mEntityId, 0);
-		this.WeaponStore.jhp(this.mEntityId, this.mPlayerId);
+		this.WeaponStore.SetBoardNumber(this.mEntityId, 0);
+		this.WeaponStore.SetTeam(this.mEntityId, this.mPlayerId);
 		this.WeaponStore.SetBoundsSpawner(this.mEntityId, this.machineConstructionCoordinateLogic.Controller);
 		this.WeaponStore.SetChunkStorage(this.mEntityId, this.machineConstructionCoordinateLogic.Setup);
-		this.WeaponStore.jgj(this.mEntityId);
+		this.WeaponStore.RegisterMachine(this.mEntityId);
 		MachineFactory2.ApplyTeamColors(true, this.machineConstructionCoordinateLogic.Root);
 		this.machineConstructionCoordinateLogic.Root.SetActive(true);
 		this.WeaponEvents.RaiseCubeEvent(this.mEntityId, this.mPlayerName, this.machineConstructionCoordinateLogic);

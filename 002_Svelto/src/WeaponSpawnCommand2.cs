@@ -38,7 +38,7 @@ internal sealed class WeaponSpawnCommand2 : CommandBase
         public void Execute()
         {
             int playerNumber = _playerShootingStateParameters.Kind;
-            SpawnRegistry.jfr(playerNumber);
+            SpawnRegistry.SetLocalPlayerId(playerNumber);
 
             string userId = ConnectionManager.GetInstance().GetUserId();
             MachineContext machine = PrefabProvider.GetMachine(userId);
@@ -61,10 +61,10 @@ internal sealed class WeaponSpawnCommand2 : CommandBase
             SpawnRegistry.SetMachineObject(playerNumber, machine.Root);
             SpawnRegistry.SetWeaponFilters(playerNumber, machine.ChildrenById);
             SpawnRegistry.SetPlayerName(playerNumber, userId);
-            SpawnRegistry.jhl(playerNumber, _playerShootingStateParameters.Sequence);
-            SpawnRegistry.jhp(playerNumber, machineIndex);
+            SpawnRegistry.SetBoardNumber(playerNumber, _playerShootingStateParameters.Sequence);
+            SpawnRegistry.SetTeam(playerNumber, machineIndex);
             SpawnRegistry.SetChunkStorage(playerNumber, machine.Setup);
-            SpawnRegistry.jgj(playerNumber);
+            SpawnRegistry.RegisterMachine(playerNumber);
 
             MachineFactory2.ApplyTeamColors(false, machine.Root);
             StatsBinder.RaiseCubeEvent(playerNumber, ConnectionManager.GetInstance().GetUserId(), machine);
