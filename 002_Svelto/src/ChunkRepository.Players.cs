@@ -194,6 +194,16 @@ internal sealed partial class ChunkRepository
         return boardNumbers[machineId];
     }
 
+    public void RemoveMachineModel(int machineId)
+    {
+        machineModels.Remove(machineId);
+    }
+
+    public void RemoveBoundsSpawner(int machineId)
+    {
+        boundsSpawners.Remove(machineId);
+    }
+
     public void RemoveBoardNumber(int machineId)
     {
         boardNumbers.Remove(machineId);

@@ -120,7 +120,7 @@ internal sealed class PlayerCleanupCommand : CommandBase, ICommand
 	{
 		this.ClientManager.DisableBounds(id);
 		this.PlayerStore.jih(id);
-		this.PlayerStore.jgo(id);
+		this.PlayerStore.RemoveMachineModel(id);
 		this.PlayerStore.RemoveWeaponFilters(id);
 		this.PlayerStore.RemovePlayerName(id);
 		this.PlayerStore.RemoveBoardNumber(id);

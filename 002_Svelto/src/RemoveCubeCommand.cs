@@ -95,8 +95,8 @@ internal sealed class RemoveCubeCommand : CommandBase, ICommand
     {
         string playerName = CubeStore.GetPlayerName(playerId);
         JammerView.RaiseMessageEvent(playerId, playerName);
-        CubeStore.jgo(playerId);
-        CubeStore.jhj(playerId);
+        CubeStore.RemoveMachineModel(playerId);
+        CubeStore.RemoveBoundsSpawner(playerId);
         CubeStore.RemoveMachineObject(playerId);
         CubeStore.RemoveParts(playerId);
         CubeStore.RemoveRemoteInputs(playerId);
