@@ -75,6 +75,11 @@ internal sealed partial class ChunkRepository
         return machineObjects.ContainsKey(machineId);
     }
 
+    public bool HasMachine(GameObject machine)
+    {
+        return GetMachineId(machine) != -1;
+    }
+
     public int GetMachineId(GameObject machine)
     {
         foreach (KeyValuePair<int, GameObject> pair in machineObjects)
