@@ -104,6 +104,11 @@ internal sealed partial class ChunkRepository
         return registeredMachines.Contains(machineId);
     }
 
+    public bool HasMachine(GameObject machine)
+    {
+        return GetMachineId(machine) != -1;
+    }
+
     public int GetMachineId(GameObject machine)
     {
         foreach (KeyValuePair<int, GameObject> pair in machineObjects)
