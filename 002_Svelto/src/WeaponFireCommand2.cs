@@ -5,7 +5,7 @@ using UnityEngine;
 
 sealed class WeaponFireCommand2 : CommandBase, ICommand
 {
-    PlayerStateSnapshot _snapshot;
+    WeaponData _snapshot;
 
     [Inject] public ChunkDestructionController HitResolver { private get; set; }
     [Inject] public CubeDamageSelector ShotBuilder { private get; set; }
@@ -15,14 +15,14 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
 
     public ICommand Chain<T>(T payload)
     {
-        _snapshot = payload as PlayerStateSnapshot;
+        _snapshot = payload as WeaponData;
         return this;
     }
 
     public void Execute()
     {
         Dictionary<int, PlayerBodyData> damagedPlayers = new Dictionary<int, PlayerBodyData>();
-        bool isLocalShooter = Targeting.IsLocalPlayer(_snapshot.PlayerId);
+        bool isLocalShooter = Targeting.IsLocalPlayer(_snapshot.playerId);
 
         foreach (DamageEntry entry in _snapshot.items)
         {
@@ -30,7 +30,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
             {
                 if (Targeting.HasMachine(entry.targetId))
                 {
-                    CollectDamage(entry, ref damagedPlayers, _snapshot.GetServerTime(), _snapshot.PlayerId);
+                    CollectDamage(entry, ref damagedPlayers, _snapshot.GetServerTime(), _snapshot.playerId);
                 }
             }
             catch (Exception)
@@ -38,7 +38,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
             }
         }
 
-        bool hitLocalPlayer = ApplyDestruction(damagedPlayers, isLocalShooter, _snapshot.PlayerId);
+        bool hitLocalPlayer = ApplyDestruction(damagedPlayers, isLocalShooter, _snapshot.playerId);
         PlayHitEffects(_snapshot.items[0], isLocalShooter, hitLocalPlayer);
     }
 
@@ -56,11 +56,11 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
                     hitCube = cell.GetCube();
                 }
 
-                GameObject shooter = SpawnLocator.FindWeaponObject(_snapshot.Orientation, _snapshot.PlayerId);
+                GameObject shooter = SpawnLocator.FindWeaponObject(_snapshot.Orientation, _snapshot.playerId);
                 if (!IsMissing(shooter))
                 {
                     BaseWeapon weapon = shooter.GetComponentInChildren<BaseWeapon>();
-                    IWeaponTargetFilter filter = Targeting.GetWeaponFilters(_snapshot.PlayerId)[_snapshot.Orientation.GridKey()];
+                    IWeaponTargetFilter filter = Targeting.GetWeaponFilters(_snapshot.playerId)[_snapshot.Orientation.GridKey()];
                     Rigidbody body = Targeting.GetParts(entry.targetId)[0].rigidbody;
                     Vector3 localHit = CubeGeometry.TransformGridPoint(body.transform, entry.gridLocation);
                     Vector3 hitPoint = localHit + _snapshot.Position;
