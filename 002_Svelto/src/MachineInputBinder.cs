@@ -1,8 +1,7 @@
 /*
  * Routes remote input snapshots to machines. Each snapshot entry, keyed by machine id, is pushed
  * as an InputFrame into that machine's input queue from SessionMachines, then copied onto every
- * wrapper registered for that id. Entries for which MachineLookup.jfs returns true are skipped
- * entirely.
+ * wrapper registered for that id. The local player's own entry is skipped entirely.
  */
 using System.Collections.Generic;
 
