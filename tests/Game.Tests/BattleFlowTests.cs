@@ -4,6 +4,7 @@
  */
 using System.Collections;
 using System.Collections.Generic;
+using Svelto.DataStructures;
 using Svelto.IoC;
 using UnityEngine;
 using Xunit;
@@ -19,6 +20,7 @@ public class BattleFlowTests
         container.Bind<SessionMachines>().AsSingle();
         container.Bind<MachineInputBinder>().AsSingle();
         container.Bind<LabelUpdaterBase>().AsSingle<BattleLabelUpdater>();
+        container.Bind<SnapshotReceiver>().AsSingle();
         return container;
     }
 
@@ -66,5 +68,35 @@ public class BattleFlowTests
         players.SetMachineObject(7, robot);
         Assert.False(update.MoveNext());
         Assert.Equal(MachineCatalog.GetDisplayName("Rover"), label.text);
+    }
+
+    [Fact]
+    public void RemoteRobotsSnapshotGoesIntoItsMovementHistory()
+    {
+        Engine.Reset();
+        ContextContainer container = Battle();
+        ChunkRepository players = container.Build<ChunkRepository>();
+        SessionMachines machines = container.Build<SessionMachines>();
+        players.SetLocalPlayerId(1);
+        GameObject robot = new GameObject("Remote");
+        players.SetMachineObject(2, robot);
+        machines.RegisterMachine(2, new List<ChunkPart>());
+        Rigidbody body = robot.AddComponent<Rigidbody>();
+        body.position = new Vector3(10f, 2f, -4f);
+        ChunkPart part = new ChunkPart(new FasterList<Transform>(), robot);
+        part.rigidbody = body;
+        byte[] state = new MachineState(new List<ChunkPart> { part }, Vector3.zero, body.position, 3f).Serialize();
+        byte[] packet = new byte[state.Length + 1];
+        packet[0] = 2;
+        state.CopyTo(packet, 1);
+
+        container.Build<SnapshotReceiver>().ReceiveSnapshot(packet);
+
+        // The remote robot's history holds the received state at its time stamp.
+        PlayerHistoryBuffer<MovementSnapshot> history = machines.GetMovementHistory(2);
+        MovementSnapshot received = history.GetFrame(history.GetLastWriteIndex());
+        Assert.Equal(1, history.GetFilledCount());
+        Assert.Equal(3f, received.timeStamp);
+        Assert.True(Vector3.Distance(body.position, received.stateList[0].position) < 0.1f);
     }
 }
