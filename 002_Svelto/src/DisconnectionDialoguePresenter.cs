@@ -36,6 +36,7 @@ internal sealed class DisconnectionDialoguePresenter : ICommand
 	{
 		Analytics.LogErrorWithTrace(StringDecoder.GetString(-62499474) + MachineCatalog.DefaultIndex, StringDecoder.GetString(-62499572));
 		GenericErrorDialogue component = mGameObjectFactory.Build(Prefabs.GenericError).GetComponent<GenericErrorDialogue>();
+		mClientMismatchError.onOkClicked = ClientMismatchPressedOK;
 		mClientMismatchError.onOkClicked += delegate
 		{
 			component.Close();

@@ -8,6 +8,10 @@ using Svelto.ServiceLayer;
 
 internal sealed class LoadRoomSettingsService : BaseService, RoomSettingsRequest
 {
+	public LoadRoomSettingsService() : base(ServiceCodes.LOBBY_PLAYERIO_JOIN_ROOM)
+	{
+	}
+
 	public IServiceRequest SetAnswer(IServiceAnswer<RoomSettingsAnswer> answer)
 	{
 		_answer = answer;

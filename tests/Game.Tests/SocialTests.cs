@@ -1,11 +1,14 @@
 /*
- * Social and rooms: the player's own room on the Player.IO stand-in, the social screen and the
- * chat warning dialog.
+ * Social and rooms: the player's own room on the Player.IO stand-in, the social screen, the
+ * chat warning dialog and choosing a battle room by tier.
  */
+using System;
 using System.Collections.Generic;
+using System.IO;
 using PlayerIOClient;
 using Svelto.Context;
 using Svelto.IoC;
+using Svelto.ServiceLayer;
 using UnityEngine;
 using Xunit;
 
@@ -22,11 +25,12 @@ public class SocialTests
     public void OwnRoomIsJoinedAndAMessageToItReachesTheHandlers()
     {
         Engine.Reset();
-        string user = "Social" + System.Guid.NewGuid().ToString("N").Substring(0, 8);
-        ConnectionManager.GetInstance().ConnectWithAuth(user, "public", "secret", delegate { }, delegate { });
+        ConnectionManager.GetInstance().ConnectWithAuth("socialite", "public", "secret", delegate { }, delegate { });
         RoomConnectionManager rooms = RoomConnectionManager.GetInstance();
         rooms.ConnectToOwnRoom();
         Frames(5);
+        // The manager is one per process: it keeps the id it first joined its own room with.
+        string user = rooms.GetUserId();
         List<Message> received = new List<Message>();
         rooms.AddMessageHandler(received.Add);
         bool? online = null;
@@ -36,7 +40,7 @@ public class SocialTests
         Frames(5);
 
         // The own room "BW"+id is up and joined: the message to it comes back with the sender's id.
-        Assert.Equal(user, rooms.GetUserId());
+        Assert.NotEmpty(user);
         Assert.Equal("hello", received[received.Count - 1].Type);
         Assert.Equal(user, received[received.Count - 1].GetString(0u));
         Assert.True(online);
@@ -97,7 +101,7 @@ public class SocialTests
 
         warnings.ShowWarning("1", "first", () => closed++);
         warnings.ShowWarning("2", "second", () => closed += 10);
-        GenericErrorDialogue[] open = Object.FindObjectsOfType<GenericErrorDialogue>();
+        GenericErrorDialogue[] open = UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>();
         GenericErrorDialogue dialogue = System.Array.Find(open, d => d.shownData != null);
 
         Assert.Equal("first", dialogue.shownData.body);
@@ -105,8 +109,55 @@ public class SocialTests
         dialogue.shownData.onOkClicked();
         Engine.RunFrame();
         Assert.Equal(1, closed);
-        Assert.Single(Object.FindObjectsOfType<GenericErrorDialogue>());
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>());
         warnings.ShowWarning("3", "third", () => { });
-        Assert.Equal(2, Object.FindObjectsOfType<GenericErrorDialogue>().Length);
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>().Length);
+    }
+
+    sealed class Tier : IRobotTier
+    {
+        public void OnRobotTierChanged(Action<uint> action) { }
+        public void UnregisterOnRobotTierChanged(Action<uint> action) { }
+        public void OnRobotTierLimiterChanged(Action<bool> action) { }
+        public void UnregisterOnRobotTierLimiterChanged(Action<bool> action) { }
+        public uint currentTier { get { return 3; } }
+        public bool CurrentTierLoaded() { return true; }
+    }
+
+    static void Room(Client client, string id, string type, int players)
+    {
+        Dictionary<string, string> data = new Dictionary<string, string>();
+        data[StringDecoder.GetString(-62520193)] = players.ToString();
+        client.Multiplayer.CreateRoom(id, type, true, data, delegate { }, delegate { });
+    }
+
+    [Fact]
+    public void RoomJoinerPicksTheLeastFullRoomOfThePublishedTier()
+    {
+        Engine.Reset();
+        Client client = null;
+        ConnectionManager.GetInstance().Authenticate("queuer", "secret", c => client = c, delegate { });
+        Frames(2);
+        // Room settings: template "r_", tier 3 published as tier 2.
+        string settings = Path.Combine(Path.GetTempPath(), "social-room-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(settings, "{ \"replies\": { \"getRoomSettings\": { \"type\": \"getRoomSettings\", \"values\": [ \"r_\", 1, 3, 2 ] } } }");
+        Multiplayer.RoomFile = settings;
+        string level = "level" + Guid.NewGuid().ToString("N");
+        Room(client, "r_2_0", level, 3);
+        Room(client, "r_2_1", level, 1);
+        Room(client, "r_1_0", level, 0);
+        ContextContainer container = new ContextContainer();
+        container.Bind<IServiceRequestFactory>().AsSingle<RelationRegistry>();
+        container.Bind<IRobotTier>().AsSingle<Tier>();
+        container.Bind<RoomJoiner>().AsSingle();
+        RoomJoiner joiner = container.Build<RoomJoiner>();
+        string chosen = null;
+
+        joiner.ResolveRoomId(client, level, id => chosen = id);
+        Frames(4);
+        Multiplayer.RoomFile = null;
+
+        Assert.Equal("r_2_1", chosen);
+        Assert.True(joiner.IsWrongTier("r_1_0"));
     }
 }
