@@ -22,6 +22,7 @@ internal sealed class FriendListStore {
                 acceptMsg.Add(roomId);
                 inviteMsg.Add(friendName);
                 acceptMsg.Add(localName);
+                RoomConnectionManager.GetInstance().SendToRoom(localName, inviteMsg);
                 RoomConnectionManager.GetInstance().SendToRoom(friendName, acceptMsg);
                 onSuccess(roomId);
             }

@@ -1,6 +1,6 @@
 /*
- * Social and rooms: the player's own room on the Player.IO stand-in, the social screen, the
- * chat warning dialog and choosing a battle room by tier.
+ * Social and rooms: the player's own room on the Player.IO stand-in, the shared room with
+ * a friend, the social screen, the chat warning dialog and choosing a battle room by tier.
  */
 using System;
 using System.Collections.Generic;
@@ -159,5 +159,36 @@ public class SocialTests
 
         Assert.Equal("r_2_1", chosen);
         Assert.True(joiner.IsWrongTier("r_1_0"));
+    }
+
+    [Fact]
+    public void ConfirmedFriendGetsASharedRoomAndTheInviteReachesTheOwnRoom()
+    {
+        Engine.Reset();
+        ConnectionManager.GetInstance().ConnectWithAuth("socialite", "public", "secret", delegate { }, delegate { });
+        RoomConnectionManager rooms = RoomConnectionManager.GetInstance();
+        rooms.ConnectToOwnRoom();
+        Frames(5);
+        string me = rooms.GetUserId();
+        string friends = Path.Combine(Path.GetTempPath(), "social-bigdb-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(friends, "{ \"-62498361\": { \"" + me + "\": { \"-62498731\": [ { \"-62498387\": 2, \"-62498398\": \"pal\" } ] } } }");
+        BigDB.DataFile = friends;
+        List<Message> received = new List<Message>();
+        rooms.AddMessageHandler(received.Add);
+        string shared = null;
+        string failed = null;
+
+        FriendListStore.RequestFriendConfirmation(me, "pal", id => shared = id, id => failed = id);
+        FriendListStore.RequestFriendConfirmation(me, "stranger", id => { }, id => failed = id);
+        Frames(5);
+        rooms.RemoveMessageHandler(received.Add);
+        BigDB.DataFile = null;
+
+        string expected = (me.CompareTo("pal") > 0 ? me + "pal" : "pal" + me) + "-62498374";
+        Assert.Equal(expected, shared);
+        Assert.Equal("-62498320", failed);
+        Message invite = received.Find(m => m.Type == "-62498409");
+        Assert.Equal(expected, invite.GetString(0u));
+        Assert.Equal("pal", invite.GetString(1u));
     }
 }
