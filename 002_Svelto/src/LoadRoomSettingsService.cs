@@ -8,7 +8,7 @@ using Svelto.ServiceLayer;
 
 internal sealed class LoadRoomSettingsService : BaseService, RoomSettingsRequest
 {
-	public LoadRoomSettingsService() : base(ServiceCodes.LOBBY_PLAYERIO_JOIN_ROOM)
+	public LoadRoomSettingsService() : base(ServiceCodes.LOAD_LOADBALANCING)
 	{
 	}
 
