@@ -640,7 +640,11 @@ sealed partial class PlatoonSession : IWaitForFrameworkDestruction
 	void SendRoomToMembers()
 	{
 		Message message = Message.Create(StringDecoder.GetString(-62462423), RoomJoiner.forcedRoomId);
-		message.Add(members.Count + 1);
+		int tiered = 1;
+		foreach (string member in members)
+			if (tiersById.ContainsKey(member))
+				tiered++;
+		message.Add(tiered);
 
 		foreach (string member in members)
 		{
