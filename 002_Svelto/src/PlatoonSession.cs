@@ -642,8 +642,12 @@ sealed partial class PlatoonSession : IWaitForFrameworkDestruction
 		Message message = Message.Create(StringDecoder.GetString(-62462423), RoomJoiner.forcedRoomId);
 		int tiered = 1;
 		foreach (string member in members)
+		{
 			if (tiersById.ContainsKey(member))
+			{
 				tiered++;
+			}
+		}
 		message.Add(tiered);
 
 		foreach (string member in members)
