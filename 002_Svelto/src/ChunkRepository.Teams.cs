@@ -3,7 +3,6 @@
  * and who plays in a team.
  */
 using System.Collections.Generic;
-using UnityEngine;
 
 internal sealed partial class ChunkRepository
 {
