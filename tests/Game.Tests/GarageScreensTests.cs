@@ -1,0 +1,74 @@
+/*
+ * Garage screens II: each job driven through the project's classes, bound as MainLevel binds them
+ * (the garage context itself does not compile yet).
+ */
+using PlayerIOClient;
+using Svelto.IoC;
+using Svelto.ServiceLayer;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class GarageScreensTests
+{
+    [Fact]
+    public void PauseMenuPausesShowsTheQuitConfirmationAndQuits()
+    {
+        Engine.Reset();
+        ContextContainer container = new ContextContainer();
+        container.Bind<ListenerBase>().AsSingle<NoOpListener>();
+        container.Bind<GuiScreenManager>().AsSingle();
+        container.Bind<ApplicationQuitter>().AsSingle();
+        container.Bind<IPauseMenuController>().AsSingle<PauseMenuPresenter>();
+        PauseMenuWidget widget = new GameObject("PauseMenu").AddComponent<PauseMenuWidget>();
+        container.Inject(widget);
+        Engine.RunFrame();
+        PauseMenuPresenter presenter = (PauseMenuPresenter)container.Build<IPauseMenuController>();
+        Assert.False(presenter.IsScreenActive());
+
+        presenter.ShowScreen();
+        Assert.True(presenter.IsScreenActive());
+        presenter.Clicked(ButtonType.QuitGame);
+        Assert.True(widget.confirmQuitShown);
+        presenter.Clicked(ButtonType.Cancel);
+        Assert.False(widget.confirmQuitShown);
+        Assert.False(Engine.QuitRequested);
+        presenter.Clicked(ButtonType.Confirm);
+        Assert.True(Engine.QuitRequested);
+        presenter.HideScreen();
+        Assert.False(presenter.IsScreenActive());
+    }
+
+    [Fact]
+    public void LevelUpPopupWritesTheNewLevel()
+    {
+        // Signed in as Login does, so that the player level loads (level 3).
+        Engine.Reset();
+        MainThreadCaller.Init();
+        CheckGameVersion.Instance.CheckUpdateNeeded(delegate { }, delegate
+        {
+            ConnectionManager.GetInstance().Authenticate("pilot", "secret", delegate(Client client) { }, delegate(PlayerIOError error) { Assert.Fail(error.Message); });
+        });
+        Engine.RunFrame();
+        Engine.RunFrame();
+        ContextContainer container = new ContextContainer();
+        container.Bind<IServiceRequestFactory>().AsSingle<RelationRegistry>();
+        container.Bind<IPlayerLevel>().AsSingle<PlayerLevelModel>();
+        GameObject root = new GameObject("LevelUp");
+        GameObject popup = new GameObject("Popup");
+        popup.transform.parent = root.transform;
+        popup.AddComponent<Animation>();
+        LevelUpWidget widget = root.AddComponent<LevelUpWidget>();
+        widget.levelLabel = root.AddComponent<UILabel>();
+        container.Inject(widget);
+        Assert.False(popup.activeSelf);
+        IPlayerLevel level = container.Build<IPlayerLevel>();
+        for (int i = 0; i < 4; i++)
+            Engine.RunFrame();
+
+        level.SetPlayerLevelAfterLoad(7u);
+        Assert.Equal("7", widget.levelLabel.text);
+        // The stand-in's Animation holds no clips, so the popup itself stays hidden.
+        Assert.False(popup.activeSelf);
+    }
+}
