@@ -113,7 +113,7 @@ internal sealed class RobotTierTracker : ControllerBase, IRobotTier
 			int nextIndex = tierIndex + 1;
 			if (nextIndex >= this.rankingThresholds.Count)
 			{
-				limiter = (this.currentRanking - this.rankingThresholds[tierIndex] > (float)(this.currentSecondary - this.secondaryThresholds[tierIndex]));
+				limiter = (this.currentRanking - this.rankingThresholds[tierIndex] > ((float)this.currentSecondary - this.secondaryThresholds[tierIndex]));
 			}
 			else
 			{
@@ -129,7 +129,7 @@ internal sealed class RobotTierTracker : ControllerBase, IRobotTier
 				float secondaryProgress = 0f;
 				if (this.secondaryThresholds[previousIndex] != this.secondaryThresholds[tierIndex])
 				{
-					secondaryProgress = (this.currentSecondary - this.secondaryThresholds[previousIndex]) / (float)(this.secondaryThresholds[tierIndex] - this.secondaryThresholds[previousIndex]);
+					secondaryProgress = ((float)this.currentSecondary - this.secondaryThresholds[previousIndex]) / (float)(this.secondaryThresholds[tierIndex] - this.secondaryThresholds[previousIndex]);
 				}
 				else if (this.secondaryThresholds[0] > 0u)
 				{

@@ -2,6 +2,8 @@
  * Garage screens II: each job driven through the project's classes, bound as MainLevel binds them
  * (the garage context itself does not compile yet).
  */
+using System;
+using System.Collections.Generic;
 using PlayerIOClient;
 using Svelto.IoC;
 using Svelto.ServiceLayer;
@@ -70,5 +72,52 @@ public class GarageScreensTests
         Assert.Equal("7", widget.levelLabel.text);
         // The stand-in's Animation holds no clips, so the popup itself stays hidden.
         Assert.False(popup.activeSelf);
+    }
+
+    [Fact]
+    public void RobotTierLimiterComparesProgressBelowTheThresholds()
+    {
+        Engine.Reset();
+        ContextContainer container = new ContextContainer();
+        TierSource tiers = new TierSource();
+        RankingSource rankings = new RankingSource();
+        container.Bind<IRobotTier>().AsSingle<RobotTierTracker>();
+        container.Bind<ITierData>().AsSingle(tiers);
+        container.Bind<IRobotRanking>().AsSingle(rankings);
+        IRobotTier tracker = container.Build<IRobotTier>();
+        uint tier = 0;
+        bool limited = false;
+        tracker.OnRobotTierChanged(delegate(uint value) { tier = value; });
+        tracker.OnRobotTierLimiterChanged(delegate(bool value) { limited = value; });
+        tiers.onLoaded(new List<float> { 10f, 20f }, new List<uint> { 5u, 10u });
+
+        // Last tier: the ranking is 1 short of its threshold, the secondary value 4 short.
+        rankings.onChanged(12f, 9u);
+        Assert.Equal(2u, tier);
+        Assert.False(limited);
+        rankings.onChanged(19f, 6u);
+        Assert.True(limited);
+    }
+
+    class TierSource : ITierData
+    {
+        public Action<List<float>, List<uint>> onLoaded;
+
+        public void OnTierDataLoaded(Action<List<float>, List<uint>> action)
+        {
+            onLoaded = action;
+        }
+    }
+
+    class RankingSource : IRobotRanking
+    {
+        public Action<float, uint> onChanged;
+
+        public void AddCurrentRankingChangedListener(Action<float, uint> action)
+        {
+            onChanged = action;
+        }
+
+        public void RemoveCurrentRankingChangedListener(Action<float, uint> action) { }
     }
 }
