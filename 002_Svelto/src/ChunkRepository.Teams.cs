@@ -1,17 +1,12 @@
 /*
- * The battle's questions about players by team: whether a machine object is registered, whether a
- * player is an enemy of the local player, and who plays in a team.
+ * The battle's questions about players by team: whether a player is an enemy of the local player,
+ * and who plays in a team.
  */
 using System.Collections.Generic;
 using UnityEngine;
 
 internal sealed partial class ChunkRepository
 {
-    public bool HasMachine(GameObject machine)
-    {
-        return machineObjects.ContainsValue(machine);
-    }
-
     public bool IsEnemy(int machineId)
     {
         return !IsAlly(machineId);
