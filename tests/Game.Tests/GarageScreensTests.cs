@@ -44,15 +44,8 @@ public class GarageScreensTests
     [Fact]
     public void LevelUpPopupWritesTheNewLevel()
     {
-        // Signed in as Login does, so that the player level loads (level 3).
-        Engine.Reset();
-        MainThreadCaller.Init();
-        CheckGameVersion.Instance.CheckUpdateNeeded(delegate { }, delegate
-        {
-            ConnectionManager.GetInstance().Authenticate("pilot", "secret", delegate(Client client) { }, delegate(PlayerIOError error) { Assert.Fail(error.Message); });
-        });
-        Engine.RunFrame();
-        Engine.RunFrame();
+        // Signed in, so that the player level loads (level 3).
+        SignIn();
         ContextContainer container = new ContextContainer();
         container.Bind<IServiceRequestFactory>().AsSingle<RelationRegistry>();
         container.Bind<IPlayerLevel>().AsSingle<PlayerLevelModel>();
@@ -97,6 +90,46 @@ public class GarageScreensTests
         Assert.False(limited);
         rankings.onChanged(19f, 6u);
         Assert.True(limited);
+    }
+
+    [Fact]
+    public void LastBattleScoreLoadsAndShowsTheRangeUp()
+    {
+        SignIn();
+        Multiplayer.RoomFile = System.IO.Path.Combine(AppContext.BaseDirectory, "GarageScreensRoom.json");
+        ContextContainer container = new ContextContainer();
+        container.Bind<IServiceRequestFactory>().AsSingle<RelationRegistry>();
+        container.Bind<GuiScreenManager>().AsSingle();
+        container.Bind<ICursorMode>().AsSingle<CursorModeController>();
+        container.Bind<BlurEffectController>().AsSingle();
+        container.Bind<LastBattleScoreScreen>().AsSingle();
+        LastBattleScoreScreen screen = container.Build<LastBattleScoreScreen>();
+        container.Build<GuiScreenManager>().RegisterScreens(new ScreenBase[] { screen });
+        RangeUpWidget widget = new GameObject("RangeUp").AddComponent<RangeUpWidget>();
+        container.Inject(widget);
+        Engine.RunFrame();
+
+        screen.RequestScore();
+        for (int i = 0; i < 4 && !screen.IsScoreReady(); i++)
+            Engine.RunFrame();
+        Assert.True(screen.IsScoreReady());
+        screen.ShowScore();
+        Assert.Equal(40u, widget.from);
+        Assert.Equal(60u, widget.to);
+        Assert.True(screen.IsScreenActive());
+    }
+
+    // What Login does on the login button: version check, then Player.IO sign-in.
+    static void SignIn()
+    {
+        Engine.Reset();
+        MainThreadCaller.Init();
+        CheckGameVersion.Instance.CheckUpdateNeeded(delegate { }, delegate
+        {
+            ConnectionManager.GetInstance().Authenticate("pilot", "secret", delegate(Client client) { }, delegate(PlayerIOError error) { Assert.Fail(error.Message); });
+        });
+        Engine.RunFrame();
+        Engine.RunFrame();
     }
 
     class TierSource : ITierData
