@@ -119,6 +119,33 @@ public class GarageScreensTests
         Assert.True(screen.IsScreenActive());
     }
 
+    [Fact]
+    public void SettingsScreenOpensAndClosesThroughTheScreenManager()
+    {
+        Engine.Reset();
+        ContextContainer container = new ContextContainer();
+        container.Bind<GuiScreenManager>().AsSingle();
+        container.Bind<ICursorMode>().AsSingle<CursorModeController>();
+        container.Bind<BlurEffectController>().AsSingle();
+        container.Bind<SettingsScreenComponent>().AsSingle();
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
+        SettingsScreenComponent settings = container.Build<SettingsScreenComponent>();
+        screens.RegisterScreens(new ScreenBase[] { settings });
+        SettingsScreen panel = new GameObject("Settings").AddComponent<SettingsScreen>();
+        container.Inject(panel);
+        Engine.RunFrame();
+        int shown = 0;
+        settings.AddOnShown(delegate { shown++; });
+
+        screens.RequestScreen(GuiScreens.SettingsScreen, GuiInputType.Toggle);
+        Assert.True(panel.IsActive());
+        Assert.Equal(1, shown);
+        Assert.Equal(ShortCutMode.OnlyEsc, screens.GetShortCutMode());
+        screens.RequestScreen(GuiScreens.SettingsScreen, GuiInputType.Toggle);
+        Assert.False(panel.IsActive());
+        Assert.Equal(ShortCutMode.AllShortCuts, screens.GetShortCutMode());
+    }
+
     // What Login does on the login button: version check, then Player.IO sign-in.
     static void SignIn()
     {
