@@ -81,7 +81,7 @@ internal sealed class HintController : ControllerBase, ITickable
 	{
 		_hintsLoaded = true;
 		_completedHints = a;
-		if (_completedHints.Count < Hints.Count)
+		if (Hints != null && _completedHints.Count < Hints.Count)
 		{
 			_completedHints.AddRange(new byte[Hints.Count - _completedHints.Count]);
 		}

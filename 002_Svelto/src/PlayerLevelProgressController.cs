@@ -174,7 +174,7 @@ internal sealed class PlayerLevelProgressController : ControllerBase, IPlayerLev
 
     private void CheckLevelUp()
     {
-        while (totalRP >= levelData[(int)playerLevel].pointsRequiredToGetNextLevel && playerLevel <= levelData.Count)
+        while (playerLevel < levelData.Count && totalRP >= levelData[(int)playerLevel].pointsRequiredToGetNextLevel)
         {
             playerLevel += 1u;
             PlayerLevelSource.SetPlayerLevelAfterLoad(playerLevel);
