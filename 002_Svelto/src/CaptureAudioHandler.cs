@@ -64,6 +64,6 @@ internal sealed class CaptureAudioHandler : ControllerBase
 
     private bool IsAlone()
     {
-        return this.TeamRegistry.GetUserIds().Count <= 2;
+        return this.TeamRegistry.GetPlayerIDs().Count <= 2;
     }
 }

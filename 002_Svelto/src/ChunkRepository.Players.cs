@@ -32,6 +32,11 @@ internal sealed partial class ChunkRepository
         return localPlayerId;
     }
 
+    public bool HasLocalPlayer()
+    {
+        return localPlayerId != -1;
+    }
+
     public bool IsLocalPlayer(int machineId)
     {
         return machineId == localPlayerId;
@@ -77,6 +82,11 @@ internal sealed partial class ChunkRepository
     public GameObject GetMachineObject(int machineId)
     {
         return machineObjects[machineId];
+    }
+
+    public List<int> GetPlayerIDs()
+    {
+        return new List<int>(machineObjects.Keys);
     }
 
     public bool IsMachineHidden(int machineId)

@@ -61,8 +61,8 @@ public class CubeEnemyRadar : MonoBehaviour, ControllerBase
         }
 
         GameObject parentGameObject = TransformUtility.FindRootGameObject(transform);
-        _ownerID = PlayerLookup.GetOwnerIDFromCubeID(parentGameObject);
-        owningTeamID = PlayerLookup.IsPlayerFriendOrFoe(ownerId);
+        _ownerID = PlayerLookup.GetMachineId(parentGameObject);
+        owningTeamID = PlayerLookup.IsAlly(ownerId);
 
         RadarHub.RegisterCubeRadar(ownerId, this);
         EventManager.Instance.PostEvent(StringDecoder.GetString(-62499953), EventAction.PlaySound, null, gameObject);
@@ -113,7 +113,7 @@ public class CubeEnemyRadar : MonoBehaviour, ControllerBase
                 }
             }
 
-            if (oldTargetRigidbody != targetRb && PlayerLookup.IsPlayerLocal(ownerId))
+            if (oldTargetRigidbody != targetRb && PlayerLookup.IsLocalPlayer(ownerId))
             {
                 if (targetRb == null)
                 {
@@ -137,7 +137,7 @@ public class CubeEnemyRadar : MonoBehaviour, ControllerBase
 
     bool IsPlayerNotFriendly(int playerID)
     {
-        return PlayerLookup.IsPlayerFriendOrFoe(playerID) != owningTeamID;
+        return PlayerLookup.IsAlly(playerID) != owningTeamID;
     }
 
     void SetPlayerRange(bool inRange, int id)

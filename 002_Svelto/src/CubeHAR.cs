@@ -79,8 +79,8 @@ public class CubeHAR : MonoBehaviour
         }
         
         GameObject parentGameObject = TransformUtility.FindRootGameObject(transform);
-        int ownerID = PlayerLookup.GetOwnerIDFromCubeID(parentGameObject);
-        ownedByPlayer = PlayerLookup.IsPlayerLocal(ownerID);
+        int ownerID = PlayerLookup.GetMachineId(parentGameObject);
+        ownedByPlayer = PlayerLookup.IsLocalPlayer(ownerID);
 
         // if the cube is owned by the player then communication is enabled
         if (ownedByPlayer)

@@ -164,14 +164,14 @@ internal sealed class EnemySpotter : CharacterInputComponent, ControllerBase, IC
 			_localPlayerTransform = Camera.main.transform;
 		}
 		Vector3 playerPosition = _localPlayerTransform.position;
-		foreach (var entityId in TargetingState.GetAllEntityIds())
+		foreach (var entityId in TargetingState.GetPlayerIDs())
 		{
-			GameObject enemyGameObject = TargetingState.GetEntityGameObject(entityId);
+			GameObject enemyGameObject = TargetingState.GetMachineObject(entityId);
 			if (enemyGameObject == null)
 			{
 				continue;
 			}
-			var enemyRigidBody = TargetingState.GetEntityParts(entityId)[0].rigidbody;
+			var enemyRigidBody = TargetingState.GetParts(entityId)[0].rigidbody;
 			var enemyRenderer = enemyGameObject.GetComponentInChildren<Renderer>();
 			if (enemyRenderer == null)
 			{
