@@ -80,6 +80,7 @@ public class BattleFlowTests
         players.SetLocalPlayerId(1);
         GameObject robot = new GameObject("Remote");
         players.SetMachineObject(2, robot);
+        players.RegisterMachine(2);
         machines.RegisterMachine(2, new List<ChunkPart>());
         Rigidbody body = robot.AddComponent<Rigidbody>();
         body.position = new Vector3(10f, 2f, -4f);
