@@ -28,4 +28,19 @@ internal sealed partial class ChunkRepository
     {
         parts[machineId] = machineParts;
     }
+
+    public void ApplyDamage(int machineId, uint gridKey, int damage)
+    {
+        Cell cell = storages[machineId].GetBlockAtIndex(Byte3.KeyGrid(gridKey));
+        if (cell != null)
+        {
+            cell.GetCube().Health = System.Math.Max(0, cell.GetCube().Health - damage);
+        }
+    }
+
+    public bool DoesPlayerHaveAnyAmmunitionCubes(int machineId)
+    {
+        ChunkStorage storage;
+        return storages.TryGetValue(machineId, out storage) && storage.GetBlockCount() > 0;
+    }
 }

@@ -213,7 +213,7 @@ internal abstract class WeaponBase
 	{
 		SlotIndex = id;
 		IsEquipped = Inventory.IsLocalPlayer(SlotIndex);
-		UsesAlternateEffect = !Inventory.IsAlly(SlotIndex);
+		UsesAlternateEffect = !Inventory.DoesPlayerHaveAnyAmmunitionCubes(SlotIndex);
 
 	}
 	

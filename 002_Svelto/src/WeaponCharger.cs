@@ -136,7 +136,7 @@ internal sealed partial class WeaponCharger : FireTiming
 	public void SetOwnerId(int slot)
 	{
 		_slot = slot;
-		_canRecharge = _chunkRepository.HasReserve(_slot);
+		_canRecharge = _chunkRepository.DoesPlayerHaveAnyAmmunitionCubes(_slot);
 		_inventory.RegisterDurationProvider(this, _slot);
 	}
 
