@@ -1,42 +1,10 @@
 /*
  * The machine stats screen, registered as the BuyPremium screen. It has no view in this source, so it never shows.
  */
-using Framework.ES;
-
-internal sealed class MachineStatsScreen : ScreenBase, IComponent
+internal sealed class MachineStatsScreen : ViewlessScreen
 {
-    public GuiScreens GetScreen()
+    public override GuiScreens GetScreen()
     {
         return GuiScreens.BuyPremium;
-    }
-
-    public TopBarStyle GetTopBarStyle()
-    {
-        return TopBarStyle.Default;
-    }
-
-    public ShortCutMode GetShortCutMode()
-    {
-        return ShortCutMode.OnlyEsc;
-    }
-
-    public bool IsModal()
-    {
-        return true;
-    }
-
-    public ScreenResult ShowScreen()
-    {
-        return ScreenResult.NotShown;
-    }
-
-    public bool HideScreen()
-    {
-        return false;
-    }
-
-    public bool IsScreenActive()
-    {
-        return false;
     }
 }
