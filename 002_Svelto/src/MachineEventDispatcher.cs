@@ -189,7 +189,7 @@ sealed class MachineEventDispatcher
 
     void DestroyMachine(Rigidbody _rigidbody, int _playerID, int _otherPlayerID, Transform _source, FasterList<Cube> _voxelPos)
     {
-        MachineRegistry.RemoveMachine(_playerID);
+        MachineRegistry.UnregisterMachine(_playerID);
         _onMachineDisabled(_playerID);
         _onMachineAttached(_playerID, _otherPlayerID);
         MachineRegistry.IncrementScore(_otherPlayerID);
@@ -231,7 +231,7 @@ sealed class MachineEventDispatcher
     {
         if (MachineRegistry.HasMachine(_playerID))
         {
-            MachineRegistry.RemoveMachine(_playerID);
+            MachineRegistry.UnregisterMachine(_playerID);
             _onMachineDisabled(_playerID);
         }
     }

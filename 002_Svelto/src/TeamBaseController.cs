@@ -205,7 +205,7 @@ internal sealed class TeamBaseController : ControllerBase, Framework.Tick.ITicka
 
     public void HandleCaptureZone(int userId)
     {
-        int teamFromId = this.TeamLookup.GetTeamFromId(userId);
+        int teamFromId = this.TeamLookup.GetTeamOf(userId);
         TeamBaseBehaviourServer teamBaseBehaviourServer = this._bases[teamFromId];
         CaptureProgress progress = this._progress[teamFromId];
         Vector3 vector = this.CaptureZones.ToLocalPosition(userId, teamBaseBehaviourServer.transform.position + teamBaseBehaviourServer.center);

@@ -138,7 +138,7 @@ internal sealed class WeaponFireValidator
         if (!tracker.HasEnoughSamples())
             return true;
 
-        int weaponCount = MachineDataStore.GetWeapons(playerId).Count;
+        int weaponCount = MachineDataStore.GetWeaponFilters(playerId).Count;
         float averageInterval = tracker.GetAverageInterval();
         float expectedInterval = weapon.GetAverageDamage(weaponCount);
 
