@@ -42,6 +42,11 @@ internal sealed partial class ChunkRepository
         return machineId == localPlayerId;
     }
 
+    public bool IsLocalPlayerDead()
+    {
+        return !HasMachine(localPlayerId);
+    }
+
     public void SetPlayerName(int machineId, string name)
     {
         playerNames[machineId] = name;

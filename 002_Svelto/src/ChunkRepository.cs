@@ -21,7 +21,8 @@ internal sealed partial class ChunkRepository
 
     public List<ChunkPart> GetParts(int machineId)
     {
-        return parts[machineId];
+        List<ChunkPart> machineParts;
+        return parts.TryGetValue(machineId, out machineParts) ? machineParts : null;
     }
 
     public void SetParts(int machineId, List<ChunkPart> machineParts)

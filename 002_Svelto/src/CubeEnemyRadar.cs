@@ -84,7 +84,7 @@ public class CubeEnemyRadar : MonoBehaviour, ControllerBase
                 if (!IsPlayerNotFriendly(playerIDs[i]))
                     continue;
 
-                List<ChunkPart> cubesAlive = PlayerLookup.GetPlayerAliveCubes(playerIDs[i]);
+                List<ChunkPart> cubesAlive = PlayerLookup.GetParts(playerIDs[i]);
                 if (cubesAlive != null && cubesAlive.Count > 0)
                 {
                     target = cubesAlive[0].rigidbody;

@@ -62,7 +62,7 @@ internal sealed class DamagedCubesTracker : ControllerBase, ITickable, IWaitForF
 	{
 		if (pendingMothetershipData != null && pendingMothetershipData.GetWorldId() != teamID && (DateTime.Now - pendingMothetershipData.GetStartTime()).TotalSeconds < 10.0)
 		{
-			AddCubeStats(cubes, GameStateService.GetTeamTextForTeamId(teamID));
+			AddCubeStats(cubes, GameStateService.GetPlayerName(teamID));
 		}
 		if (setTick && cubesStats.Count > 0)
 		{
@@ -85,7 +85,7 @@ internal sealed class DamagedCubesTracker : ControllerBase, ITickable, IWaitForF
 
 	private void OnTeamsDataUpdated(int teamID, int sourceID)
 	{
-		if (GameStateService.IsEmployee(teamID))
+		if (GameStateService.IsLocalPlayer(teamID))
 		{
 			if (pendingMothetershipData == null)
 			{

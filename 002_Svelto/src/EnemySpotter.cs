@@ -258,7 +258,7 @@ internal sealed class EnemySpotter : CharacterInputComponent, ControllerBase, IC
 	{
 		if (!Fabric.EventManager.Instance.IsEventActive(_destroyAnnoucnerEvent, (GameObject)null))
 		{
-			_destroyAnnoucnerEvent = GetDestroyAudioEvent(MachineCatalog.GetRobotClass(TargetingState.GetMachineName(entityId)));
+			_destroyAnnoucnerEvent = GetDestroyAudioEvent(MachineCatalog.GetRobotClass(TargetingState.GetPlayerName(entityId)));
 			Fabric.EventManager.Instance.PostEvent(_destroyAnnoucnerEvent, Fabric.EventAction.PlaySound);
 		}
 	}

@@ -36,7 +36,7 @@ internal sealed class LevelCompletedListener : ControllerBase, IWaitForFramework
 
 	private void OnTeamsDataUpdated(int teamID)
 	{
-		if (GameStateService.IsEmployee(teamID))
+		if (GameStateService.IsLocalPlayer(teamID))
 		{
 			DismissErrorCommand dismissErrorCommand = CommandFactory.Create<DismissErrorCommand>();
 			dismissErrorCommand.Execute();

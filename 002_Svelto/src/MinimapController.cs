@@ -150,7 +150,7 @@ sealed class MinimapController : ControllerBase
 		_mainPlayerData = new PlayerRadarEntry();
 		_mainPlayerData.playerId = playerID;
 
-		var players = PlayerData.GetPlayerRigidBodies(playerID);
+		var players = PlayerData.GetParts(playerID);
 		if(players != null && players.Count > 0)
 		{
 			_mainPlayerData.body = players[0].rigidbody;
@@ -300,7 +300,7 @@ sealed class MinimapController : ControllerBase
 		PlayerRadarEntry entry = new PlayerRadarEntry();
 		entry.playerId = playerID;
 
-		List<ChunkPart> players = PlayerData.GetPlayerRigidBodies(playerID);
+		List<ChunkPart> players = PlayerData.GetParts(playerID);
 		if (players != null && players.Count > 0) 
 		{			
 			entry.body = players[0].rigidbody;
@@ -309,7 +309,7 @@ sealed class MinimapController : ControllerBase
 		_players.Add(playerID, entry);
 
 		string gameMode = string.Empty;
-        		PlayerData.GetPlayerGameMode(playerID, out gameMode);
+        		gameMode = PlayerData.GetPlayerName(playerID);
 
         		int currentPrice = MachineCatalog.GetCurrentPrice();
         		int playerPrice = MachineCatalog.GetPrice(gameMode);

@@ -42,7 +42,7 @@ internal sealed class RetryScheduler : ControllerBase, IWaitForFrameworkDestruct
     }
 
     private void DelegateUpdate (int oldLevel, int newLevel) {
-        if (WorldState.IsLockedOut (oldLevel)) {
+        if (WorldState.IsLocalPlayer (oldLevel)) {
             TaskRunner.Instance.Run (DelayedCheck (3f, newLevel));
         }
     }
@@ -60,9 +60,9 @@ internal sealed class RetryScheduler : ControllerBase, IWaitForFrameworkDestruct
     }
 
     private bool HasLoadedChunk () {
-        List<int> ids = WorldState.GetChunkIds ();
+        List<int> ids = WorldState.GetPlayerIDs ();
         for (int i = 0; i < ids.Count; i++) {
-            if (WorldState.IsChunkLoaded (ids [i])) {
+            if (WorldState.HasMachine (ids [i])) {
                 return true;
             }
         }

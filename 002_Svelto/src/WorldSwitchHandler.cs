@@ -23,7 +23,7 @@ internal sealed class WorldSwitchHandler : ControllerBase {
 	}
 
 	private void DelegateUpdate (int oldLevel, int newLevel) {
-		if (WorldState.IsLockedOut (newLevel) && oldLevel != newLevel) {
+		if (WorldState.IsLocalPlayer (newLevel) && oldLevel != newLevel) {
 			Dispatcher.RequestFlush (() => {
 				IServiceRequest request = ServiceRequests.Create <IBonusRequest>().SetAnswer (new ServiceAnswer (delegate (ServiceBehaviour behaviour) {
 					ErrorWindow.ShowStandardErrorWindow (behaviour);
