@@ -35,9 +35,13 @@ public static class Program
         GameObject root = new GameObject(mode);
         switch (mode)
         {
-            // Each mode adds its context to the root here, e.g.
-            //   case "garage": root.AddComponent<EditorContext>(); return root;
             case "garage":
+                if (!SignIn()) return null;
+                GarageBuildViews.Add(root);
+                GarageShopViews.Add(root);
+                GarageViews.Add(root);
+                root.AddComponent<EditorContext>();
+                return root;
             case "battle":
             case "server":
                 Console.WriteLine("'" + mode + "' waits for its context to come into the build.");
@@ -46,6 +50,20 @@ public static class Program
                 Console.WriteLine("Unknown mode '" + mode + "': use garage, battle or server.");
                 return null;
         }
+    }
+
+    // Signs in with the player's name and password (HOST_USER, HOST_PASSWORD; pilot, secret when
+    // not set) as the login screen does before the garage; false, with the error, when refused.
+    static bool SignIn()
+    {
+        string user = Environment.GetEnvironmentVariable("HOST_USER") ?? "pilot";
+        string password = Environment.GetEnvironmentVariable("HOST_PASSWORD") ?? "secret";
+        bool done = false;
+        string error = null;
+        ConnectionManager.GetInstance().Authenticate(user, password, delegate { done = true; }, delegate (PlayerIOClient.PlayerIOError e) { error = e.Message; done = true; });
+        while (!done) Engine.RunFrame();
+        if (error != null) Console.WriteLine("Sign-in refused: " + error);
+        return error == null;
     }
 
     // Carries out one typed line, then runs a frame ('frames <n>' runs n); returns an error text or null.

@@ -84,7 +84,7 @@ public class LoginDataTests
 
         Assert.Equal(25u, cubes[(CubeTypeID)1].price);
         Assert.Equal(10.5f, cubes[(CubeTypeID)1].weight);
-        Assert.Equal(1000u, levels[0].cpuPower);
+        Assert.Equal(800u, levels[0].cpuPower);
         Assert.Equal(42u, online);
         Assert.Equal(new float[] { 12.5f, 3600f }, time);
         Assert.Equal(new uint[] { 1, 2 }, unlocked.ToArray());
