@@ -1,0 +1,32 @@
+/*
+ * The scenes as `host` builds them (Program.CreateScene), for the tests that drive a job from the
+ * program's start: a fresh engine and sign-in, the scene, its first frames, and the container of
+ * the context's composition root.
+ */
+using System.Reflection;
+using Svelto.IoC;
+using UnityEngine;
+
+static class Scenes
+{
+    public static IContainer Garage()
+    {
+        return Build<MainLevel>("garage");
+    }
+
+    static IContainer Build<T>(string mode) where T : class, Svelto.Context.IUnityContext, new()
+    {
+        Engine.Reset();
+        typeof(ConnectionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        GameObject root = Program.CreateScene(mode);
+        object context = typeof(UnityContext<T>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.GetComponent<UnityContext<T>>());
+        RunFrames(5);
+        return (IContainer)typeof(T).GetProperty("container").GetValue(context);
+    }
+
+    public static void RunFrames(int count)
+    {
+        for (int i = 0; i < count; i++)
+            Engine.RunFrame();
+    }
+}
