@@ -40,6 +40,7 @@ public static class Program
                 GarageBuildViews.Add(root);
                 GarageShopViews.Add(root);
                 GarageViews.Add(root);
+                GarageDeviceViews.Add(root);
                 root.AddComponent<EditorContext>();
                 return root;
             case "battle":

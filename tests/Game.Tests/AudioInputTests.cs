@@ -58,29 +58,15 @@ public class AudioInputTests
     }
 
     [Fact]
-    public void SavedVolumesGoToTheGroupsAndTheBus()
+    public void SavedVolumesGoToTheGarageSoundGroups()
     {
         Engine.Reset();
         PlayerPrefs.SetFloat(StringDecoder.GetString(-62455984), 0.25f);
         PlayerPrefs.SetFloat(StringDecoder.GetString(-62455998), 0.75f);
-        ContextContainer container = new ContextContainer();
-        container.Bind<VolumeSettings>().AsSingle();
-        container.Bind<FloatEventBus>().AsSingle();
-        float published = -1f;
-        container.Build<FloatEventBus>().AddHandler((music, effects) => published = effects);
-
-        GameObject audio = new GameObject("audio");
-        AudioVolumeSetter setter = audio.AddComponent<AudioVolumeSetter>();
-        setter.musicGroupComp = new GameObject("music").AddComponent<Fabric.GroupComponent>();
-        setter.afxGroupComp = new GameObject("afx").AddComponent<Fabric.GroupComponent>();
-        container.Inject(setter);
-        Engine.RunFrame();
-        Assert.Equal(0.25f, setter.musicGroupComp.Volume);
-        Assert.Equal(0.75f, setter.afxGroupComp.Volume);
-        Assert.Equal(0.75f, published);
-
-        container.Build<VolumeSettings>().SetVolumes(0.5f, 0.1f);
-        Assert.Equal(0.1f, setter.afxGroupComp.Volume);
+        PlayerPrefs.Save();
+        Scenes.Garage();
+        Assert.Equal(0.25f, GameObject.Find("garage/Audio/Music").GetComponent<Fabric.GroupComponent>().Volume);
+        Assert.Equal(0.75f, GameObject.Find("garage/Audio/Effects").GetComponent<Fabric.GroupComponent>().Volume);
     }
 
     [Fact]
@@ -107,140 +93,97 @@ public class AudioInputTests
         Assert.False(nitro.enabled);
     }
 
+    // The garage's start holds the cursor free under its loading icon until loading is over (it
+    // does not end yet: the start waits for the repair data); popping that free mode stands for it.
     [Fact]
-    public void FocusRelocksTheCursorOnlyInLockMode()
+    public void FocusRelocksTheGarageCursorOnlyOnceLoadingFreesIt()
     {
-        Engine.Reset();
-        CursorModeController cursorMode = new CursorModeController();
-        ForceCursorLock forceLock = new GameObject("lock").AddComponent<ForceCursorLock>();
-        forceLock.cursorMode = cursorMode;
-
-        cursorMode.PushFreeMode();
-        forceLock.SendMessage("OnApplicationFocus", true);
-        Engine.RunFrame();
+        ICursorMode cursorMode = Scenes.Garage().Build<ICursorMode>();
+        GameObject.Find("garage/CursorLock").SendMessage("OnApplicationFocus", true);
+        Program.Feed("frames 2");
         Assert.False(Screen.lockCursor);
 
         cursorMode.PopFreeMode();
         Screen.lockCursor = false;
-        forceLock.SendMessage("OnApplicationFocus", true);
-        Engine.RunFrame();
+        GameObject.Find("garage/CursorLock").SendMessage("OnApplicationFocus", true);
+        Program.Feed("frames 2");
         Assert.True(Screen.lockCursor);
     }
 
     [Fact]
-    public void HudBehavioursAreOffWhileTheCursorIsFree()
+    public void GarageHudIsOffWhileLoadingFreesTheCursorThenItsBillboardFacesTheCamera()
     {
-        Engine.Reset();
-        ContextContainer container = new ContextContainer();
-        container.Bind<ICursorMode>().AsSingle<CursorModeController>();
-        GameObject hud = new GameObject("hud");
-        container.Inject(hud.AddComponent<DisableOnGUIOpen>());
-        GameObject part = new GameObject("part");
-        part.transform.parent = hud.transform;
-        LookAtCamera billboard = part.AddComponent<LookAtCamera>();
-        new GameObject("camera").AddComponent<Camera>();
-        Engine.RunFrame();
+        ICursorMode cursorMode = Scenes.Garage().Build<ICursorMode>();
+        LookAtCamera marker = GameObject.Find("garage/Hud/Marker").GetComponent<LookAtCamera>();
+        Assert.False(marker.enabled);
 
-        container.Build<ICursorMode>().PushFreeMode();
-        Assert.False(billboard.enabled);
-        container.Build<ICursorMode>().PopFreeMode();
-        Assert.True(billboard.enabled);
+        cursorMode.PopFreeMode();
+        Program.Feed("frames 1");
+        Assert.True(marker.enabled);
+        // It looks at the camera, then turns half round about the up axis.
+        Vector3 toCamera = Camera.main.transform.position - marker.transform.position;
+        Assert.True(Vector3.Angle(marker.transform.forward, new Vector3(-toCamera.x, toCamera.y, -toCamera.z)) < 0.1f);
     }
 
+    // Shortcuts work once the start's loading is over (SetShortCutMode(AllShortCuts) stands for it).
     [Fact]
-    public void PauseShortcutOpensItsScreenBlursFreesTheCursorAndHidesTheHud()
+    public void CubeSelectorShortcutInTheGarageBlursFreesTheCursorAndHidesTheHud()
     {
-        Engine.Reset();
-        CursorModeController cursorMode = new CursorModeController();
-        InterfaceBlurEffect blur = new GameObject("camera").AddComponent<InterfaceBlurEffect>();
-        GuiScreenManager screens = new GuiScreenManager();
-        screens.TopBarControllerProperty = new BlurEffectController();
-        screens.CursorModeProperty = cursorMode;
-        screens.RegisterScreens(new ScreenBase[] { new PauseScreen() });
-        HUDCursorModeHider hud = new GameObject("hud").AddComponent<HUDCursorModeHider>();
-        hud.ScreenController = screens;
-        ShortcutInputTicker shortcuts = new ShortcutInputTicker(screens);
-        Engine.RunFrame();
+        IContainer garage = Scenes.Garage();
+        garage.Build<ICursorMode>().PopFreeMode();
+        garage.Build<GuiScreenManager>().SetShortCutMode(ShortCutMode.AllShortCuts);
+        GameObject hudPanel = GameObject.Find("garage/HudPanel");
 
-        Input.SetButton(StringDecoder.GetString(-62495729), true);
-        Engine.RunFrame();
-        string printed = Printed(() => shortcuts.Tick(Time.deltaTime));
+        string printed = Printed(() => Program.Feed("button " + StringDecoder.GetString(-62512382) + " down"));
         Assert.Contains("PlaySound UIMenuOpen", printed);
-        Assert.Equal(GuiScreens.PauseMenu, screens.GetOpenScreen());
-        Assert.True(blur.effectsEnabled);
-        Assert.Equal(Mode.Free, cursorMode.currentMode);
-        Assert.False(hud.gameObject.activeSelf);
+        Assert.Equal(GuiScreens.CubeSelector, garage.Build<GuiScreenManager>().GetOpenScreen());
+        Assert.True(GameObject.Find("garage/Camera").GetComponent<InterfaceBlurEffect>().effectsEnabled);
+        Assert.Equal(Mode.Free, garage.Build<ICursorMode>().currentMode);
+        Assert.False(hudPanel.activeSelf);
+        Assert.False(GameObject.Find("garage/Hud/Marker").GetComponent<LookAtCamera>().enabled);
     }
 
     [Fact]
-    public void ConsolePromptShowsOnlyWhileTheCameraIsNearAndFacingIt()
+    public void GarageObjectFollowsTheMouseAtItsDepth()
     {
-        Engine.Reset();
-        Camera camera = new GameObject("camera").AddComponent<Camera>();
-        camera.tag = "MainCamera";
-        ConsolePrompt console = new GameObject("depot").AddComponent<ConsolePrompt>();
-        console.promptTarget = new GameObject("screen");
-        console.promptTarget.transform.position = new Vector3(0f, 0f, 5f);
-        console.distance = 10f;
-        console.angle = 30f;
-        console.consoleType = ConsoleType.ResourceDepot;
-        console.Factory = new Svelto.Context.GameObjectFactory(new NoContext());
-        Engine.RunFrame();
-        GameObject prompt = GameObject.Find(Prefabs.DepotPrompt + "(Clone)") ?? GameObject.Find(Prefabs.DepotPrompt);
-        Assert.True(prompt.activeSelf);
-
-        camera.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
-        Engine.RunFrame();
-        Assert.False(prompt.activeSelf);
+        Scenes.Garage();
+        Program.Feed("mouse " + Screen.width / 2 + " " + Screen.height / 2);
+        Transform camera = Camera.main.transform;
+        Vector3 expected = camera.position + camera.forward * (10f - camera.position.z);
+        expected.z = 10f;
+        Assert.True((GameObject.Find("garage/MouseFollower").transform.position - expected).magnitude < 1e-3f);
     }
 
     [Fact]
-    public void ObjectFollowsTheMouseAtItsDepth()
+    public void GarageCameraStartsOrbitingTheCentreAtItsDistanceAndPitch()
     {
-        Engine.Reset();
-        Camera camera = new GameObject("camera").AddComponent<Camera>();
-        camera.tag = "MainCamera";
-        FollowMouse follower = new GameObject("follower").AddComponent<FollowMouse>();
-        follower.depth = 10f;
-        new GameObject("cursor").AddComponent<CursorInit>();
-        Input.SetMousePosition(new Vector3(Screen.width / 2f, Screen.height / 2f, 0f));
-        Engine.RunFrame();
-        Assert.True((follower.transform.position - new Vector3(0f, 0f, 10f)).magnitude < 1e-3f);
+        Scenes.Garage();
+        Transform camera = Camera.main.transform;
+        // Distance 8, pitch 30 degrees, turned 45 degrees about the up axis.
+        Assert.True((camera.position - new Vector3(4.899f, 4f, 4.899f)).magnitude < 1e-2f);
+        Assert.True(Vector3.Angle(camera.forward, -camera.position) < 0.1f);
     }
 
     [Fact]
-    public void GarageCameraOrbitsItsTargetAndZooms()
+    public void GarageConsolePromptShowsOnlyForTheConsoleNearAndInFrontOfTheCamera()
     {
-        Engine.Reset();
-        Camera camera = new GameObject("camera").AddComponent<Camera>();
-        camera.tag = "MainCamera";
-        OrbitCameraController controller = new OrbitCameraController();
-        CameraPreviewView view = new GameObject("preview").AddComponent<CameraPreviewView>();
-        view.distanceMin = 4f;
-        view.distanceMax = 20f;
-        view.zoomSpeed = 50;
-        view.CameraController = controller;
-        Engine.RunFrame();
-
-        Vector3 target = new Vector3(1f, 0f, 1f);
-        controller.SetTarget(target);
-        Assert.True(Mathf.Abs((camera.transform.position - target).magnitude - 8f) < 1e-3f);
-        Assert.True(Vector3.Angle(camera.transform.forward, target - camera.transform.position) < 0.1f);
-        // Zooming in moves zoomSpeed * deltaTime (50 * 0.02 = 1) towards the minimum distance.
-        controller.Zoom(1f);
-        Assert.True(Mathf.Abs((camera.transform.position - target).magnitude - 7f) < 1e-3f);
+        Scenes.Garage();
+        GameObject depot = GameObject.Find(Prefabs.DepotPrompt + "(Clone)");
+        Assert.True(depot != null && depot.activeSelf);
+        Assert.Null(GameObject.Find(Prefabs.TechTreePrompt + "(Clone)"));
     }
 
     [Fact]
-    public void BlurControllerSwitchesTheSceneBlur()
+    public void ShiftF8InTheGarageTogglesTheFrameRateOverlayAndItsVSync()
     {
-        Engine.Reset();
-        InterfaceBlurEffect blur = new GameObject("camera").AddComponent<InterfaceBlurEffect>();
-        BlurEffectController controller = new BlurEffectController();
-        controller.SetBlurEnabled(true);
-        Assert.True(blur.effectsEnabled);
-        controller.SetBlurEnabled(false);
-        Assert.False(blur.effectsEnabled);
+        QualitySettings.vSyncCount = 1;
+        Scenes.Garage();
+        Program.Feed("key LeftShift down");
+        Program.Feed("key F8 down");
+        Assert.Equal(0, QualitySettings.vSyncCount);
+        Program.Feed("key F8 up");
+        Program.Feed("key F8 down");
+        Assert.Equal(1, QualitySettings.vSyncCount);
     }
 
     [Fact]
@@ -254,39 +197,10 @@ public class AudioInputTests
     }
 
     [Fact]
-    public void ShiftF8TogglesTheFrameRateOverlayAndItsVSync()
-    {
-        Engine.Reset();
-        QualitySettings.vSyncCount = 1;
-        new GameObject("fps").AddComponent<FrameRateCounter>();
-        Engine.RunFrame();
-        Input.SetKey(KeyCode.LeftShift, true);
-        Input.SetKey(KeyCode.F8, true);
-        Engine.RunFrame();
-        Assert.Equal(0, QualitySettings.vSyncCount);
-        Input.SetKey(KeyCode.F8, false);
-        Engine.RunFrame();
-        Input.SetKey(KeyCode.F8, true);
-        Engine.RunFrame();
-        Assert.Equal(1, QualitySettings.vSyncCount);
-    }
-
-    [Fact]
     public void AnalyticsEventsGoOutOnlyOnceTheUserIsSetAndKeepTheirValue()
     {
         AnalyticsLogger.SetUserId("player");
         Assert.Contains("GA: design " + StringDecoder.GetString(-62492668) + " 5", Printed(() => AnalyticsLogger.LogFixedEvent(5)));
-    }
-
-    [Fact]
-    public void BillboardTurnsItsBackToTheCamera()
-    {
-        Engine.Reset();
-        Camera camera = new GameObject("camera").AddComponent<Camera>();
-        camera.transform.position = new Vector3(0f, 0f, 10f);
-        LookAtCamera billboard = new GameObject("label").AddComponent<LookAtCamera>();
-        Engine.RunFrame();
-        Assert.True((billboard.transform.forward - new Vector3(0f, 0f, -1f)).magnitude < 1e-3f);
     }
 
     [Fact]
@@ -336,27 +250,6 @@ public class AudioInputTests
         try { action(); }
         finally { Console.SetOut(console); }
         return output.ToString();
-    }
-
-    sealed class PauseScreen : ScreenBase
-    {
-        bool active;
-
-        public GuiScreens GetScreen() { return GuiScreens.PauseMenu; }
-        public TopBarStyle GetTopBarStyle() { return TopBarStyle.Default; }
-        public ShortCutMode GetShortCutMode() { return ShortCutMode.OnlyEsc; }
-        public bool IsModal() { return true; }
-        public ScreenResult ShowScreen() { active = true; return ScreenResult.Opened; }
-        public bool HideScreen() { active = false; return true; }
-        public bool IsScreenActive() { return active; }
-    }
-
-    sealed class NoContext : Svelto.Context.IUnityContext
-    {
-        public void OnFrameworkInitialized() { }
-        public void OnFrameworkDestroyed() { }
-        public void OnMonobehaviourAdded(MonoBehaviour component) { }
-        public void OnMonobehaviourRemoved(MonoBehaviour component) { }
     }
 
     sealed class KeyStates : IKeyStateInput

@@ -1,0 +1,62 @@
+/*
+ * The garage scene's audio, cursor, camera, HUD and debug behaviours, as the scene holds them
+ * under the context: the host adds them to the garage root after the other views (the main camera
+ * from GarageBuildViews gets the menu blur; the orbit camera's settings go on GarageViews'
+ * CameraPreviewView). The music and effects groups, the custom cursor and the object following
+ * the mouse, the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
+ * free), a HUD panel hidden while a menu is open, the frame-rate overlay and tracker with the
+ * on-screen console, the depot console in front of the camera and the tech-tree console behind
+ * it.
+ */
+using Fabric;
+using UnityEngine;
+
+public static class GarageDeviceViews
+{
+    public static void Add(GameObject root)
+    {
+        root.transform.Find("Camera").gameObject.AddComponent<InterfaceBlurEffect>();
+        CameraPreviewView preview = root.transform.Find("CameraPreviewView").GetComponent<CameraPreviewView>();
+        preview.distanceMin = 4f;
+        preview.distanceMax = 20f;
+        preview.pitchMin = 10f;
+        preview.pitchMax = 60f;
+        preview.rotationSpeed = 90f;
+        preview.zoomSpeed = 50;
+
+        AudioVolumeSetter audio = Add<AudioVolumeSetter>(root, "Audio");
+        audio.musicGroupComp = Add<GroupComponent>(audio.gameObject, "Music");
+        audio.afxGroupComp = Add<GroupComponent>(audio.gameObject, "Effects");
+
+        Add<CursorInit>(root, "Cursor").cursorTexture = new Texture();
+        Add<FollowMouse>(root, "MouseFollower").depth = 10f;
+        Add<ForceCursorLock>(root, "CursorLock");
+        Add<LookAtCamera>(Add<DisableOnGUIOpen>(root, "Hud").gameObject, "Marker");
+        Add<HUDCursorModeHider>(root, "HudPanel");
+
+        GameObject debug = Add<FrameRateCounter>(root, "Debug").gameObject;
+        debug.AddComponent<FrameRateTracker>();
+        debug.AddComponent<PellelixConsoleRender>();
+
+        Console(root, "DepotConsole", ConsoleType.ResourceDepot, Vector3.zero);
+        Console(root, "TechTreeConsole", ConsoleType.TechTree, new Vector3(0f, 0f, -30f));
+    }
+
+    static void Console(GameObject root, string name, ConsoleType type, Vector3 screen)
+    {
+        ConsolePrompt console = Add<ConsolePrompt>(root, name);
+        console.consoleType = type;
+        console.distance = 15f;
+        console.angle = 30f;
+        console.promptTarget = new GameObject("Screen");
+        console.promptTarget.transform.parent = console.transform;
+        console.promptTarget.transform.position = screen;
+    }
+
+    static T Add<T>(GameObject parent, string name) where T : Component
+    {
+        GameObject child = new GameObject(name);
+        child.transform.parent = parent.transform;
+        return child.AddComponent<T>();
+    }
+}
