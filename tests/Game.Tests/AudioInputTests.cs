@@ -125,22 +125,39 @@ public class AudioInputTests
         Assert.True(Vector3.Angle(marker.transform.forward, new Vector3(-toCamera.x, toCamera.y, -toCamera.z)) < 0.1f);
     }
 
-    // Shortcuts work once the start's loading is over (SetShortCutMode(AllShortCuts) stands for it).
+    // Shortcuts work once the start's loading is over (SetShortCutMode(AllShortCuts) stands for it);
+    // analytics events go out once the login has set the user (SetUserId stands for it).
     [Fact]
-    public void CubeSelectorShortcutInTheGarageBlursFreesTheCursorAndHidesTheHud()
+    public void CubeSelectorShortcutInTheGarageBlursFreesTheCursorHidesTheHudAndIsTracked()
     {
         IContainer garage = Scenes.Garage();
+        AnalyticsLogger.SetUserId("pilot");
         garage.Build<ICursorMode>().PopFreeMode();
         garage.Build<GuiScreenManager>().SetShortCutMode(ShortCutMode.AllShortCuts);
         GameObject hudPanel = GameObject.Find("garage/HudPanel");
 
         string printed = Printed(() => Program.Feed("button " + StringDecoder.GetString(-62512382) + " down"));
         Assert.Contains("PlaySound UIMenuOpen", printed);
+        Assert.Contains("GA: design " + StringDecoder.GetString(-62491932), printed);
         Assert.Equal(GuiScreens.CubeSelector, garage.Build<GuiScreenManager>().GetOpenScreen());
         Assert.True(GameObject.Find("garage/Camera").GetComponent<InterfaceBlurEffect>().effectsEnabled);
         Assert.Equal(Mode.Free, garage.Build<ICursorMode>().currentMode);
         Assert.False(hudPanel.activeSelf);
         Assert.False(GameObject.Find("garage/Hud/Marker").GetComponent<LookAtCamera>().enabled);
+    }
+
+    // The reload request itself has no class yet (RelationRegistry throws for it), so only the
+    // cheat's loading screen is checked.
+    [Fact]
+    public void CtrlShiftJReleasedInTheGarageShowsTheReloadScreen()
+    {
+        Scenes.Garage();
+        Program.Feed("key LeftControl down");
+        Program.Feed("key LeftShift down");
+        Program.Feed("key J down");
+        Assert.Null(GameObject.Find("CheatLoadingBackground"));
+        Program.Feed("key J up");
+        Assert.Equal("RELOADING DATA", GameObject.Find("CheatLoadingBackground").GetComponent<GenericLoadingScreen>().text);
     }
 
     [Fact]
