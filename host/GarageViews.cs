@@ -15,7 +15,8 @@ public static class GarageViews
         typeof(GenericInfoDialogue), typeof(RangeUpWidget), typeof(BuyPremiumView), typeof(GarageView),
         typeof(GaragePropActivator), typeof(CameraPreviewView), typeof(MothershipHealthBarView),
         typeof(RepairTimerDisplay), typeof(SellRobotDialog), typeof(SellRobotListener), typeof(FriendLayout),
-        typeof(FriendsLeaderboardView), typeof(PlatoonLayout), typeof(PlatoonPlayerList), typeof(FirstVictoryBonusView)
+        typeof(FriendsLeaderboardView), typeof(PlatoonLayout), typeof(PlatoonPlayerList), typeof(FirstVictoryBonusView),
+        typeof(HintSystemData)
     };
 
     public static void Add(GameObject root)

@@ -3,10 +3,15 @@
  * then runs frames, reading typed input lines between them (a frame runs after each line;
  * 'frames <n>' runs n):
  *   key <KeyCode> down|up, button <name> down|up, axis <name> <value>, mouse <x> <y>,
- *   mousebutton <n> down|up, click <object path>, frames <n>, quit
+ *   mousebutton <n> down|up, click <object path>, screen <GuiScreens name>, frames <n>, quit
+ * ('screen' requests a garage screen as the button of a view that the scene would hold does).
+ * When the garage's world switch leaves the menus, the host builds the battle scene in its place,
+ * and the garage again when the battle switches back, as a level load would.
  */
 using System;
 using System.Globalization;
+using System.Reflection;
+using Svelto.IoC;
 using UnityEngine;
 
 public static class Program
@@ -16,7 +21,7 @@ public static class Program
         string mode = args.Length > 0 ? args[0] : "garage";
         GameObject root = CreateScene(mode);
         if (root == null) return 1;
-        Engine.RunFrame();
+        Frame();
         string line;
         while (!quitTyped && !Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -28,11 +33,26 @@ public static class Program
     }
 
     static bool quitTyped;
+    static GameObject scene;
 
     // Builds the root object with the context of the mode, as the scene would; null for an unknown mode.
     public static GameObject CreateScene(string mode)
     {
+        scene = null;
+        if (mode == "battle")
+        {
+            // A practice battle starts in the garage: the practice screen checks, saves and
+            // registers the robot, then the world switch brings the battle scene in.
+            if (CreateScene("garage") == null) return null;
+            for (int i = 0; i < 30; i++) Frame();
+            Garage().Build<GuiScreenManager>().RequestScreen(GuiScreens.PracticeMode, GuiInputType.Show);
+            for (int i = 0; i < 600 && scene.name == "garage"; i++) Frame();
+            if (scene.name == "battle") return scene;
+            Console.WriteLine("The garage did not launch the robot into a battle.");
+            return null;
+        }
         GameObject root = new GameObject(mode);
+        scene = root;
         switch (mode)
         {
             case "garage":
@@ -42,7 +62,6 @@ public static class Program
                 GarageViews.Add(root);
                 root.AddComponent<EditorContext>();
                 return root;
-            case "battle":
             case "server":
                 Console.WriteLine("'" + mode + "' waits for its context to come into the build.");
                 return null;
@@ -50,6 +69,31 @@ public static class Program
                 Console.WriteLine("Unknown mode '" + mode + "': use garage, battle or server.");
                 return null;
         }
+    }
+
+    // The battle scene, built when the garage has switched to a battle world.
+    static GameObject BattleScene()
+    {
+        GameObject root = new GameObject("battle");
+        global::BattleScene.Add(root);
+        root.AddComponent<SimulationContext>();
+        return root;
+    }
+
+    // Runs a frame, then swaps the scene when the world has switched between garage and battle.
+    static void Frame()
+    {
+        Engine.RunFrame();
+        if (scene == null || scene.name == "garage" == GameSettings.inMenus) return;
+        UnityEngine.Object.Destroy(scene);
+        scene = GameSettings.inMenus ? CreateScene("garage") : BattleScene();
+    }
+
+    // The container of the garage context that the host built.
+    static IContainer Garage()
+    {
+        object context = typeof(UnityContext<MainLevel>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene.GetComponent<EditorContext>());
+        return ((MainLevel)context).container;
     }
 
     // Signs in with the player's name and password (HOST_USER, HOST_PASSWORD; pilot, secret when
@@ -107,6 +151,11 @@ public static class Program
                 if (hitBox != null && !hitBox.enabled) return "'" + path + "' takes no clicks now.";
                 target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
                 break;
+            case "screen":
+                GuiScreens screen;
+                if (words.Length != 2 || !Enum.TryParse(words[1], true, out screen) || scene == null || scene.GetComponent<EditorContext>() == null) return bad;
+                Garage().Build<GuiScreenManager>().RequestScreen(screen, GuiInputType.Show);
+                break;
             case "frames":
                 if (words.Length != 2 || !int.TryParse(words[1], out frames) || frames < 0) return bad;
                 break;
@@ -116,7 +165,7 @@ public static class Program
             default:
                 return bad;
         }
-        for (int i = 0; i < frames && !Engine.QuitRequested; i++) Engine.RunFrame();
+        for (int i = 0; i < frames && !Engine.QuitRequested; i++) Frame();
         return null;
     }
 
