@@ -14,6 +14,12 @@ static class Scenes
         return Build<MainLevel>("garage");
     }
 
+    // The battle as `host battle` starts it: the garage launches a practice battle.
+    public static IContainer Battle()
+    {
+        return Build<MainSimulation>("battle");
+    }
+
     static IContainer Build<T>(string mode) where T : class, Svelto.Context.IUnityContext, new()
     {
         Engine.Reset();
