@@ -56,7 +56,7 @@ public static class Program
         switch (mode)
         {
             case "garage":
-                if (!SignIn()) return null;
+                if (ConnectionManager.GetInstance().GetClient() == null && !SignIn()) return null;
                 GarageBuildViews.Add(root);
                 GarageShopViews.Add(root);
                 GarageViews.Add(root);
