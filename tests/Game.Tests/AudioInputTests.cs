@@ -1,7 +1,9 @@
 /*
  * Audio, input, cursor, camera, console, analytics and small visuals (JOBS area 10, 1.13): one
- * short test a job, through the project's classes. The audio and analytics stand-ins print what
- * they are asked to send, so those tests read the printed lines.
+ * short test a job. Jobs of the garage run in the garage as host builds it (Scenes.Garage(), its
+ * device views from GarageDeviceViews) and are driven by typed lines; the battle's jobs (sounds,
+ * nitro, pooled effects) and the unreached parts go through their classes. The audio and analytics
+ * stand-ins print what they are asked to send, so those tests read the printed lines.
  */
 using System;
 using System.Collections.Generic;
