@@ -95,6 +95,26 @@ public class AudioInputTests
         Assert.False(nitro.enabled);
     }
 
+    // Platoon messages come from the other players' clients; here the own room gets them.
+    [Fact]
+    public void JoiningAndLeavingAPlatoonInTheGaragePlayItsConnectionSounds()
+    {
+        Scenes.Garage();
+        RoomConnectionManager rooms = RoomConnectionManager.GetInstance();
+        string joined = Printed(() =>
+        {
+            rooms.SendToRoom(rooms.GetUserId(), PlayerIOClient.Message.Create(StringDecoder.GetString(-62461955), 1, "leader", 3u, 0, 0, "leader"));
+            Program.Feed("frames 2");
+        });
+        string kicked = Printed(() =>
+        {
+            rooms.SendToRoom(rooms.GetUserId(), PlayerIOClient.Message.Create(StringDecoder.GetString(-62462400)));
+            Program.Feed("frames 2");
+        });
+        Assert.Contains("PlaySound " + StringDecoder.GetString(-62467463), joined);
+        Assert.Contains("PlaySound " + StringDecoder.GetString(-62467575), kicked);
+    }
+
     // The garage's start holds the cursor free under its loading icon until loading is over (it
     // does not end yet: the start waits for the repair data); popping that free mode stands for it.
     [Fact]
@@ -148,18 +168,18 @@ public class AudioInputTests
         Assert.False(GameObject.Find("garage/Hud/Marker").GetComponent<LookAtCamera>().enabled);
     }
 
-    // The reload request itself has no class yet (RelationRegistry throws for it), so only the
-    // cheat's loading screen is checked.
+    // The reload that follows runs the level-load tasks again (their asset bundles are not here).
     [Fact]
-    public void CtrlShiftJReleasedInTheGarageShowsTheReloadScreen()
+    public void CtrlShiftJReleasedInTheGarageShowsTheReloadScreenAndReloadsTheData()
     {
         Scenes.Garage();
         Program.Feed("key LeftControl down");
         Program.Feed("key LeftShift down");
         Program.Feed("key J down");
         Assert.Null(GameObject.Find("CheatLoadingBackground"));
-        Program.Feed("key J up");
+        string printed = Printed(() => Program.Feed("key J up"));
         Assert.Equal("RELOADING DATA", GameObject.Find("CheatLoadingBackground").GetComponent<GenericLoadingScreen>().text);
+        Assert.Contains("Data loaded", printed + Printed(() => Program.Feed("frames 3")));
     }
 
     [Fact]
