@@ -5,8 +5,10 @@
  * CameraPreviewView). The music and effects groups, the custom cursor and the object following
  * the mouse, the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
  * free), a HUD panel hidden while a menu is open, the frame-rate overlay and tracker with the
- * on-screen console, the depot console in front of the camera and the tech-tree console behind
- * it.
+ * on-screen console, a lamp whose light or projector stays by quality level, the depot console in
+ * front of the camera and the tech-tree console behind it. The image-effect quality setter is left
+ * out: the layers it sets cull distances for are found by hidden names, which the engine stand-in
+ * does not know.
  */
 using Fabric;
 using UnityEngine;
@@ -37,6 +39,10 @@ public static class GarageDeviceViews
         GameObject debug = Add<FrameRateCounter>(root, "Debug").gameObject;
         debug.AddComponent<FrameRateTracker>();
         debug.AddComponent<PellelixConsoleRender>();
+
+        GameObject lamp = Add<LightSwitcher>(root, "Lamp").gameObject;
+        Add<Light>(lamp, "Light");
+        Add<Projector>(lamp, "Projector");
 
         Console(root, "DepotConsole", ConsoleType.ResourceDepot, Vector3.zero);
         Console(root, "TechTreeConsole", ConsoleType.TechTree, new Vector3(0f, 0f, -30f));

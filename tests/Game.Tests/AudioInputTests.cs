@@ -204,6 +204,15 @@ public class AudioInputTests
     }
 
     [Fact]
+    public void GarageLampKeepsItsLightAtHighQuality()
+    {
+        Scenes.Garage();
+        // The engine stand-in runs at quality level 3: above 2, the projector goes.
+        Assert.NotNull(GameObject.Find("garage/Lamp/Light").GetComponent<Light>());
+        Assert.Null(GameObject.Find("garage/Lamp/Projector").GetComponent<Projector>());
+    }
+
+    [Fact]
     public void GarageConsolePromptShowsOnlyForTheConsoleNearAndInFrontOfTheCamera()
     {
         Scenes.Garage();
