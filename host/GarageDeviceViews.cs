@@ -5,8 +5,9 @@
  * CameraPreviewView). The music and effects groups, the custom cursor and the object following
  * the mouse, the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
  * free), a HUD panel hidden while a menu is open, the frame-rate overlay and tracker with the
- * on-screen console, a lamp whose light or projector stays by quality level, the depot console in
- * front of the camera and the tech-tree console behind it. The image-effect quality setter is left
+ * on-screen console, a lamp whose light or projector stays by quality level, a spinning turntable,
+ * a button playing its pressed animation when clicked, the depot console in front of the camera
+ * and the tech-tree console behind it. The image-effect quality setter is left
  * out: the layers it sets cull distances for are found by hidden names, which the engine stand-in
  * does not know.
  */
@@ -43,6 +44,10 @@ public static class GarageDeviceViews
         GameObject lamp = Add<LightSwitcher>(root, "Lamp").gameObject;
         Add<Light>(lamp, "Light");
         Add<Projector>(lamp, "Projector");
+
+        Add<ContinuousRotation>(root, "Turntable");
+        CubeTypeSelectorButton button = Add<CubeTypeSelectorButton>(root, "CubeTypeButton");
+        button.AnimationContainer = Add<Animation>(button.gameObject, "Animation").gameObject;
 
         Console(root, "DepotConsole", ConsoleType.ResourceDepot, Vector3.zero);
         Console(root, "TechTreeConsole", ConsoleType.TechTree, new Vector3(0f, 0f, -30f));

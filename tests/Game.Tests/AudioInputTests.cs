@@ -213,6 +213,17 @@ public class AudioInputTests
     }
 
     [Fact]
+    public void GarageTurntableSpinsAtItsRateWhateverTheFrames()
+    {
+        Scenes.Garage();
+        Transform turntable = GameObject.Find("garage/Turntable").transform;
+        float before = turntable.eulerAngles.y;
+        Program.Feed("frames 50");
+        // 30 degrees a second over 50 frames of 0.02 s.
+        Assert.True(Mathf.Abs((turntable.eulerAngles.y - before + 360f) % 360f - 30f) < 1e-2f);
+    }
+
+    [Fact]
     public void GarageConsolePromptShowsOnlyForTheConsoleNearAndInFrontOfTheCamera()
     {
         Scenes.Garage();
