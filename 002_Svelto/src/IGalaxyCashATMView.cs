@@ -2,7 +2,7 @@
 /// View that shows GalaxyCash entry points from a table with currency labels, switches between two
 /// modes, and shows or hides itself.
 /// </summary>
-public interface IGalaxyCashATMView
+internal interface IGalaxyCashATMView
 {
     void DisplayGalaxyCashEntryPoints(GalaxyCashEntryPointTable table, string currencyView, string currency);
 
