@@ -1,7 +1,7 @@
 /*
- * Builds the lobby and game service objects. An OperationRouter2 becomes the remote router of a
- * network client component fetched or added on the network view holder. A DefaultLobbyHandler gets
- * the new IdPool as its operation router.
+ * Builds the lobby and game service objects, as NetworkBootstrapper does: a SpawnPointHandler
+ * becomes the remote router of a network client component fetched or added on the network view
+ * holder. A NetworkEventBroker gets the new NetworkEventDispatcher2 as its event dispatcher.
  */
 using Svelto.ES.Legacy;
 using UnityEngine;
@@ -11,19 +11,19 @@ public sealed class LobbyGameClient : MonoBehaviour
 {
     private EventDispatcher2 m_lobbyRequestingService;
     private IMessageSender m_lobbyServerC;
-    private IdPool m_gameClientClient;
+    private NetworkEventDispatcher m_gameClientClient;
     private EventDispatcher m_clientGameRouter;
 
     private void setupLobbyAndGameService()
     {
-        m_gameClientClient = new IdPool();
-        m_lobbyServerC = new OperationRouter2();
+        m_gameClientClient = new NetworkEventDispatcher2();
+        m_lobbyServerC = new SpawnPointHandler();
 
         UnityNetworkOperationRouterClient client = NetworkViewHolder.GetInstance().GetOrAddComponent<UnityNetworkOperationRouterClient>();
         client.RemoteRouter = m_lobbyServerC;
 
-        m_lobbyRequestingService = new DefaultLobbyHandler();
-        (m_lobbyRequestingService as DefaultLobbyHandler).OperationRouter = m_gameClientClient;
+        m_lobbyRequestingService = new NetworkEventBroker();
+        (m_lobbyRequestingService as NetworkEventBroker).EventDispatcher = m_gameClientClient;
     }
 
     private void PrintLobbyAndGameServiceDone()
