@@ -1,7 +1,8 @@
 /*
  * Helpers on the transform hierarchy: the root object of the robot (or other object) a transform
- * belongs to, the nearest rigidbody at or above a transform, a transition object placed at a
- * transform, the offset of a point from a line segment, and removals from lists.
+ * belongs to, the nearest rigidbody at or above a transform, the joint socket under a transform, a
+ * transition object placed at a transform, the offset of a point from a line segment, and removals
+ * from lists.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -21,6 +22,11 @@ internal static class TransformUtility
                 return transform.rigidbody;
         }
         return null;
+    }
+
+    public static Transform GetJointSocket(Transform transform)
+    {
+        return transform != null ? transform.Find("JointSocket") : null;
     }
 
     public static GameObject CreateTransitionObject(Transform target)
