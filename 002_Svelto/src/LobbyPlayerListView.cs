@@ -1,6 +1,7 @@
 /*
  * The lobby's list of players: players join and leave it by name and slot, and it closes when
- * the battle starts.
+ * the battle starts. It holds the list of the player's team and of the enemy team, and the colours
+ * for the player, team mates and enemies, each present or absent.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,6 +9,10 @@ using UnityEngine;
 public class LobbyPlayerListView : MonoBehaviour
 {
     readonly Dictionary<int, string> _players = new Dictionary<int, string>();
+
+    internal LobbyTeamList myTeam;
+    internal LobbyTeamList enemyTeam;
+    public Color mePresentColour, meAbsentColour, teamPresentColour, teamAbsentColour, enemyPresentColour, enemyAbsentColour;
 
     public void PlayerJoined(string playerName, int slotId)
     {
