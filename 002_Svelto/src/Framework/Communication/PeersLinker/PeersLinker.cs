@@ -92,7 +92,7 @@ namespace Framework.Communication.PeersLinker
                 {
                     // Reaching into the subscriber's dictionary is possible because both objects
                     // are PeerWirer, and CanExecute has just confirmed the key exists.
-                    _notificationBroadcaster.RegisterListener(type, subscriber._listeningNotifications[type]);
+                    _notificationBroadcaster.Route(type, subscriber._listeningNotifications[type]);
                 }else
                 {
                     Debug.Log(StringDecoder.GetString(-62498303) + subscriber._peer.ToString() + StringDecoder.GetString(-62498253) + type.ToString());
@@ -146,7 +146,7 @@ namespace Framework.Communication.PeersLinker
             if(IsDispatchable(notification.GetType()))
             {
                 Debug.Log(StringDecoder.GetString(-62498168) + _peer.ToString() + StringDecoder.GetString(-62498118) + notification.ToString());
-                _notificationBroadcaster.Broadcast(notification);
+                _notificationBroadcaster.DispatchPair(notification.GetType(), notification);
             }else
             {
                 Debug.Log(StringDecoder.GetString(-62498168) + _peer.ToString() + StringDecoder.GetString(-62498473) + notification.ToString());
