@@ -15,6 +15,6 @@ internal sealed class CubeCommand : CommandBase, ICommand
 
 	public void Execute()
 	{
-		CubeEnsurer.InvokeReset(mItem.jrw);
+		CubeEnsurer.InvokeReset(mItem.Index);
 	}
 }

@@ -1,9 +1,9 @@
 /*
  * Kicks a player as AFK when no update arrives for longer than the configured time. The
  * collaborators come in through the internal setters, which must all be called before the first
- * Update. Update grows _timeout only while the timeout checker reports IsFolliwingClient for the
- * stored player id, and NotifyUpdateRecieved sets it back to zero. Crossing the limit builds and
- * runs a ClientKickCommand from the CommandFactory.
+ * Update. Update grows _timeout only while the timeout checker reports HasMachine (a robot in
+ * play) for the stored player id, and NotifyUpdateRecieved sets it back to zero. Crossing the
+ * limit builds and runs a ClientKickCommand from the CommandFactory.
  */
 using UnityEngine;
 
@@ -90,7 +90,7 @@ public sealed class DisconnectClientOnTimeoutServerUnity : MonoBehaviour, IDisco
 
 	public void Update()
 	{
-		if (GetTimeoutChecker().IsFolliwingClient(GetPlayerId()))
+		if (GetTimeoutChecker().HasMachine(GetPlayerId()))
 		{
 			_timeout += Time.deltaTime;
 

@@ -64,7 +64,7 @@ public sealed class DrawLag : MonoBehaviour
                 continue;
             }
 
-            List<ChunkPart> fastList = PlayerStates.GetFastList(i);
+            List<ChunkPart> fastList = PlayerStates.GetParts(i);
 
             if (fastList == null) continue;
 
@@ -120,12 +120,12 @@ public sealed class DrawLag : MonoBehaviour
         // check covers every frame being earlier.
         if (latestPosFL == null && earliestPosFL != null)
         {
-            return earliestPosFL.fastFloat[velo].fastPos;
+            return earliestPosFL.stateList[velo].position;
         }
 
         if (latestPosFL != null && earliestPosFL == null)
         {
-            return latestPosFL.fastFloat[velo].fastPos;
+            return latestPosFL.stateList[velo].position;
         }
 
         if (earliestPosFL == null && latestPosFL == null)
@@ -135,7 +135,7 @@ public sealed class DrawLag : MonoBehaviour
 
         // A frame stamped exactly at time counts as latestPosFL, giving diff 0 and that frame's
         // own position.
-        return Vector3.Lerp(latestPosFL.fastFloat[velo].fastPos, earliestPosFL.fastFloat[velo].fastPos, diff);
+        return Vector3.Lerp(latestPosFL.stateList[velo].position, earliestPosFL.stateList[velo].position, diff);
     }
 
     /// <summary>
@@ -179,12 +179,12 @@ public sealed class DrawLag : MonoBehaviour
 
         if (latestPosFL == null && earliestPosFL != null)
         {
-            return earliestPosFL.fastFloat[velo].fastAngle;
+            return earliestPosFL.stateList[velo].rotation;
         }
 
         if (latestPosFL != null && earliestPosFL == null)
         {
-            return latestPosFL.fastFloat[velo].fastAngle;
+            return latestPosFL.stateList[velo].rotation;
         }
 
         if (earliestPosFL == null && latestPosFL == null)
@@ -192,7 +192,7 @@ public sealed class DrawLag : MonoBehaviour
             return Quaternion.identity;
         }
 
-        return Quaternion.Slerp(latestPosFL.fastFloat[velo].fastAngle, earliestPosFL.fastFloat[velo].fastAngle, diff);
+        return Quaternion.Slerp(latestPosFL.stateList[velo].rotation, earliestPosFL.stateList[velo].rotation, diff);
     }
 
     sealed class MatrixBuffer

@@ -183,11 +183,11 @@ internal sealed class LagCompensatedBody : IMachineUpdater {
         Vector3 target = v3Target;
         target = PhysCorrect(this.position_actual, this.rotation_actual, v3Target);
         this.position_networkLast = this.position_actual + deltaTimeSec * target;
-        this.rotation_networkLast = Quaternion.Euler(this.bufferPacks[0].stateList[0].angVelocity * Mathf.Rad2Deg * deltaTimeSec) * this.rotation_actual;
+        this.rotation_networkLast = Quaternion.Euler(this.bufferPacks[0].stateList[0].angularVelocity * Mathf.Rad2Deg * deltaTimeSec) * this.rotation_actual;
 
         target = PhysCorrect(this.position_render, this.rotation_render, v3Target);
         this.position_render += deltaTimeSec * target;
-        this.rotation_render = Quaternion.Euler(this.bufferPacks[0].stateList[0].angVelocity * Mathf.Rad2Deg * deltaTimeSec) * this.rotation_render;
+        this.rotation_render = Quaternion.Euler(this.bufferPacks[0].stateList[0].angularVelocity * Mathf.Rad2Deg * deltaTimeSec) * this.rotation_render;
 
         this.position_render = Vector3.Lerp(this.position_render, this.position_networkLast, this.smoothing);
         this.rotation_render = Quaternion.Slerp(this.rotation_render, this.rotation_networkLast, this.smoothing);

@@ -1,6 +1,6 @@
 /*
  * A remote robot's movement at one time: the physics state of each of its rigid parts (made with
- * a part count and the first part's state). A physics
+ * a part count and the weapon's state, its aim point). A physics
  * state holds a body's position, rotation, velocity and angular velocity, read from the body or
  * filled from the network.
  */
@@ -10,16 +10,22 @@ using UnityEngine;
 internal sealed class MovementSnapshot : PlayerHistoryFrame
 {
     public List<PhysicsState> stateList = new List<PhysicsState>();
+    public WeaponState weaponState;
 
     public MovementSnapshot()
     {
     }
 
-    public MovementSnapshot(int partCount, PhysicsState first)
+    public MovementSnapshot(int partCount, WeaponState weapon)
     {
-        stateList.Add(first);
-        for (int i = 1; i < partCount; i++)
+        weaponState = weapon;
+        for (int i = 0; i < partCount; i++)
             stateList.Add(new PhysicsState());
+    }
+
+    public sealed class WeaponState
+    {
+        public Vector3 aimPoint;
     }
 
     public sealed class PhysicsState

@@ -16,16 +16,16 @@ internal sealed class RepeatCommand : CommandBase, ICommand
 	
 	public void Execute()
 	{
-		Sequencer.InvokeFloat(_item.jrw, _item.jrx);
-		for (int i = (int)_item.jrx, j = 1; j <= i; j++)
+		Sequencer.InvokeFloat(_item.Index, _item.Pitch);
+		for (int i = (int)_item.Pitch, j = 1; j <= i; j++)
 		{
 			if (j == i)
 			{
-				Sequencer.InvokeStart(_item.jrw);
+				Sequencer.InvokeStart(_item.Index);
 			}
 			else
 			{
-				Sequencer.InvokeReset(_item.jrw);
+				Sequencer.InvokeReset(_item.Index);
 			}
 		}
 	}

@@ -42,8 +42,8 @@ internal sealed class RigidbodyInterpolator : IMachineUpdater
             {
                 if (part.rigidbody != null)
                 {
-                    Vector3 position = Vector3.Lerp(from.dnv[bodyIndex].dnx, to.dnv[bodyIndex].dnx, this.t / duration);
-                    Quaternion rotation = Quaternion.Slerp(from.dnv[bodyIndex].dny, to.dnv[bodyIndex].dny, this.t / duration);
+                    Vector3 position = Vector3.Lerp(from.stateList[bodyIndex].position, to.stateList[bodyIndex].position, this.t / duration);
+                    Quaternion rotation = Quaternion.Slerp(from.stateList[bodyIndex].rotation, to.stateList[bodyIndex].rotation, this.t / duration);
                     part.rigidbody.MovePosition(position);
                     part.rigidbody.MoveRotation(rotation);
                     bodyIndex = bodyIndex + 1;

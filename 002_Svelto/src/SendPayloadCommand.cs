@@ -15,6 +15,6 @@ internal sealed class SendPayloadCommand : CommandBase, ICommand {
         return this;
     }
     public void Execute() {
-        Transport.InvokeFloat(payload.eventId, payload.value);
+        Transport.InvokeFloat(payload.Index, payload.Pitch);
     }
 }

@@ -57,14 +57,14 @@ internal sealed class SnapshotInterpolator : IMachineUpdater
             if (part.rigidbody == null)
                 continue;
 
-            Vector3 position = Vector3.Lerp(from.dnv[partIndex].dnx, to.dnv[partIndex].dnx, _elapsed / span);
-            Quaternion rotation = Quaternion.Slerp(from.dnv[partIndex].dny, to.dnv[partIndex].dny, _elapsed / span);
+            Vector3 position = Vector3.Lerp(from.stateList[partIndex].position, to.stateList[partIndex].position, _elapsed / span);
+            Quaternion rotation = Quaternion.Slerp(from.stateList[partIndex].rotation, to.stateList[partIndex].rotation, _elapsed / span);
             part.rigidbody.position = position;
             part.rigidbody.rotation = rotation;
             partIndex++;
         }
 
-        Vector3 aimPoint = Vector3.Lerp(from.dnw.nnr, to.dnw.nnr, _elapsed / span);
+        Vector3 aimPoint = Vector3.Lerp(from.weaponState.aimPoint, to.weaponState.aimPoint, _elapsed / span);
         _weaponRaycast.aimPoint = aimPoint;
 
         _currentTime = from.timeStamp + _elapsed;

@@ -18,8 +18,8 @@ internal sealed class SnapshotReceiver
                 int i = (int)reader.ReadByte();
 
                 MachineState data = new MachineState(reader.ReadBytes(MachineState.GetVersion()));
-                MovementSnapshot.PhysicsState receiveData = new MovementSnapshot.PhysicsState();
-                receiveData.position = data.Position;
+                MovementSnapshot.WeaponState receiveData = new MovementSnapshot.WeaponState();
+                receiveData.aimPoint = data.Position;
                 MovementSnapshot pm;
                 if (!Registry.IsLocalPlayer(i) && Registry.HasMachine(i))
                 {

@@ -21,7 +21,7 @@ internal sealed class WeaponFireCommand : CommandBase, ICommand
 
     public void Execute()
     {
-        bool flag = this.HitTracker.DoesWeaponExist(this.request.Index);
+        bool flag = this.HitTracker.IsLocalPlayer(this.request.Index);
         if (!flag)
         {
             try
@@ -31,7 +31,7 @@ internal sealed class WeaponFireCommand : CommandBase, ICommand
                 {
                     BaseWeapon baseWeapon = go.GetComponentInChildren<BaseWeapon>();
                     Vector3 position = baseWeapon.GetWeaponView().GetMuzzlePosition();
-                    this.ApplyHit(baseWeapon.GetWeaponView(), position, this.request.Target, this.HitTracker.DoesWeaponExist(this.request.Index));
+                    this.ApplyHit(baseWeapon.GetWeaponView(), position, this.request.Target, this.HitTracker.IsLocalPlayer(this.request.Index));
                 }
             }
             catch (Exception exception)
