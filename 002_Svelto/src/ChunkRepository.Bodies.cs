@@ -1,7 +1,8 @@
 /*
  * Where each machine in play is and how it moves, as the server's checks ask it: the body's
- * position, velocity and centre (the capture zones measure from it), whether a chunk stands still,
- * whether a machine has left the scene, each player's score and the times of its last shots.
+ * position (on the server, which builds no robot object, the one its client last reported),
+ * velocity and centre (the capture zones measure from it), whether a chunk stands still, whether a
+ * machine has left the scene, each player's score and the times of its last shots.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -13,7 +14,8 @@ internal sealed partial class ChunkRepository
 
     public Vector3 GetPosition(int machineId)
     {
-        return machineObjects[machineId].transform.position;
+        GameObject machine;
+        return machineObjects.TryGetValue(machineId, out machine) ? machine.transform.position : positions[machineId];
     }
 
     public Vector3 GetVelocity(int machineId)

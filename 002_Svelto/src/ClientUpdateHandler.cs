@@ -1,5 +1,4 @@
 using System;
-using LansaZo;
 using System.IO;
 using System.Text;
 
@@ -32,13 +31,13 @@ sealed class ClientUpdateHandler
 			if (buffer.Length == MachineState.GetVersion ()) {
 				
 				MachineState compressed = new MachineState (buffer);
-				AmmoCommandExecutor.PerformCommitOnWeaponPosition (BoardId, compressed.Physics.Position);
-				AmmoCommandExecutor.PerformCommitOnWeaponRotation (BoardId, compressed.Physics.Rotation);
-				AmmoCommandExecutor.PerformCommitOnWeaponRotationalMovement (BoardId, compressed.Physics.AngularVelocity);
+				AmmoCommandExecutor.SetPosition (BoardId, compressed.Physics.position);
+				AmmoCommandExecutor.SetRotation (BoardId, compressed.Physics.rotation);
+				AmmoCommandExecutor.SetAngularVelocity (BoardId, compressed.Physics.angularVelocity);
 			
 			} else {
 			
-				string currentMemberWalletAddress = AmmoCommandExecutor.GetCurrentMemberWalletAddress (BoardId);
+				string currentMemberWalletAddress = AmmoCommandExecutor.GetPlayerName (BoardId);
 				SerializeDataAndDisconnectConnectionWithWarning (currentMemberWalletAddress, buffer.Length);
 				ConnectionManager.GetInstance ().GetClient ().ErrorLog.WriteError (StringDecoder.GetString (-62500490), currentMemberWalletAddress, null, null);
 				AbortAllTasksWithWarningAndDisconnect (ServiceCodes.HAX_TELEPORT);

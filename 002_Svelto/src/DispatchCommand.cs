@@ -6,10 +6,10 @@ using Svelto.IoC;
 internal sealed class DispatchCommand : CommandBase, ICommand
     {
         InputStatePacket _packet;
-        iy _dispatcher;
+        ClientInputDispatcher _dispatcher;
 
-        public void SetDispatcher(iy dispatcher) { _dispatcher = dispatcher; }
-        iy GetDispatcher() { return _dispatcher; }
+        public void SetDispatcher(ClientInputDispatcher dispatcher) { _dispatcher = dispatcher; }
+        ClientInputDispatcher GetDispatcher() { return _dispatcher; }
 
         public ICommand Chain<T>(T payload)
         {
@@ -19,6 +19,6 @@ internal sealed class DispatchCommand : CommandBase, ICommand
 
         public void Execute()
         {
-            GetDispatcher().dre(_packet);
+            GetDispatcher().Dispatch(_packet);
         }
     }

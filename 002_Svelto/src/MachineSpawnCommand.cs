@@ -176,7 +176,7 @@ sealed class MachineSpawnCommand : CommandBase, ICommand
 
         MachineRegistry.SetMachineModel(_playerID, _machineModel);
 
-        MachineRegistry.SetPredictions(_playerID, _machinePredictions);
+        MachineRegistry.SetWeaponFilters(_playerID, _machinePredictions);
 
         MachineRegistry.SetMachineString(_playerID, _machineString);
 
@@ -186,7 +186,7 @@ sealed class MachineSpawnCommand : CommandBase, ICommand
 
         MachineRegistry.SetFlags(_playerID, new MachineFlags(18));
 
-        MachineRegistry.NotifyMachineCreated(_playerID);
+        MachineRegistry.RegisterMachine(_playerID);
     }
 
     void DisableSpawnMarker(int _playerID)
@@ -205,7 +205,7 @@ sealed class MachineSpawnCommand : CommandBase, ICommand
         ReadOnlyCollection<int> connectionPlayerIDs = PlayerConnections.GetUsedIds();
         foreach (int playerID in connectionPlayerIDs)
         {
-            if (MachineRegistry.IsCreated(playerID))
+            if (MachineRegistry.HasMachine(playerID))
             {
                 if (playerID == _networkPlayerID)
                     continue;

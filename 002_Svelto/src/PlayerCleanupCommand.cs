@@ -119,13 +119,13 @@ internal sealed class PlayerCleanupCommand : CommandBase, ICommand
 	private void UnregisterClient(int id)
 	{
 		this.ClientManager.DisableBounds(id);
-		this.PlayerStore.jih(id);
+		this.PlayerStore.RemovePlacement(id);
 		this.PlayerStore.RemoveMachineModel(id);
 		this.PlayerStore.RemoveWeaponFilters(id);
 		this.PlayerStore.RemovePlayerName(id);
 		this.PlayerStore.RemoveBoardNumber(id);
 		this.PlayerStore.RemoveTeam(id);
-		this.PlayerStore.jhy(id);
+		this.PlayerStore.RemoveSpawnData(id);
 		this.PlayerStore.UnregisterMachine(id);
 		this.SessionLinks.UnregisterMachine(id);
 		Print.Log(StringDecoder.GetString(-62474393) + id);

@@ -5,7 +5,7 @@ using Svelto.IoC;
 
 internal sealed class ServerHostCommand : CommandBase, ICommand
     {
-        ur _mr;
+        InstantiatePlayerInputCommand _mr;
 
         [Inject]
         public IdPool ServerSession { private get; set; }
@@ -23,14 +23,14 @@ internal sealed class ServerHostCommand : CommandBase, ICommand
         public CombatBalance ReceiverSetup { private get; set; }
 
         [Inject]
-        public iy MachineRegistry { private get; set; }
+        public ClientInputDispatcher MachineRegistry { private get; set; }
 
         [Inject]
         public CommandFactory NetworkBinder { private get; set; }
 
         public ICommand Chain<T>(T data)
         {
-            _mr = data as ur;
+            _mr = data as InstantiatePlayerInputCommand;
             return this;
         }
 
@@ -42,22 +42,22 @@ internal sealed class ServerHostCommand : CommandBase, ICommand
             GameObject go = new GameObject("NetworkPredictionServer" + _mr.revision);
 
             serverConnection = go.AddComponent<DisconnectClientOnTimeoutServerUnity>();
-            serverConnection.piv(ReceiverSetup);
-            serverConnection.piz(_mr.revision);
-            serverConnection.pix(ServerSession);
-            serverConnection.pjb(NetworkBinder);
-            serverConnection.pjd(Registry);
-            MachineRegistry.drd(_mr.revision, serverConnection);
+            serverConnection.SetTimeoutConfig(ReceiverSetup);
+            serverConnection.SetPlayerId(_mr.revision);
+            serverConnection.SetConnections(ServerSession);
+            serverConnection.SetContainer(NetworkBinder);
+            serverConnection.SetTimeoutChecker(Registry);
+            MachineRegistry.RegisterClient(_mr.revision, serverConnection);
 
             DataReceiverServerUnity dataReceiverServerUnity = go.AddComponent<DataReceiverServerUnity>();
-            dataReceiverServerUnity.pfx(ServerSession);
+            dataReceiverServerUnity.SetConnections(ServerSession);
 
-            dataReceiverServerUnity.pfz(new ClientUpdateHandler(_mr.revision, NetworkViewHolder.GetInstance().GetOrAddComponent<NetworkMachineSyncUnityServer>(), NetworkBinder, Registry));
+            dataReceiverServerUnity.SetUpdateHandler(new ClientUpdateHandler(_mr.revision, NetworkViewHolder.GetInstance().GetOrAddComponent<NetworkMachineSyncUnityServer>(), NetworkBinder, Registry));
 
             networkView = go.AddComponent<NetworkView>();
             networkView.observed = dataReceiverServerUnity;
             networkView.stateSynchronization = NetworkStateSynchronization.Unreliable;
-            networkView.viewID = _mr.kuq;
+            networkView.viewID = _mr.ViewId;
 
             System.Collections.ObjectModel.ReadOnlyCollection<int> connections = ServerSession.GetUsedIds();
             foreach (int conn in connections)
