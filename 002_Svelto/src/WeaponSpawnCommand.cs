@@ -68,7 +68,7 @@ internal sealed class WeaponSpawnCommand : ICommand
 
 	private void Spawn()
 	{
-		System.Collections.Generic.Dictionary<uint, IWeaponTargetFilter> blockProgressBehaviourCache = this.WeaponMaps.fox(this.machineConstructionCoordinateLogic.Model);
+		System.Collections.Generic.Dictionary<uint, IWeaponTargetFilter> blockProgressBehaviourCache = this.machineConstructionCoordinateLogic.ChildrenById;
 		WeaponRaycast componentRef = this.machineConstructionCoordinateLogic.Root.GetComponent<WeaponRaycast>();
 		this.WeaponStore.SetWeaponFilters(this.mEntityId, blockProgressBehaviourCache);
 		this.WeaponStore.SetWeaponRaycast(this.mEntityId, componentRef);

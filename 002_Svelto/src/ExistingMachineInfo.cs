@@ -1,0 +1,64 @@
+/*
+ * A robot already in the match, as the server tells a player who joins later: the id of each of
+ * its weapon cells (by grid key), its player's id, score, position and rotation, the machine
+ * string it was built from and its board number. Bytes: the id count and each key and id, the
+ * player id, the score, position and rotation (floats), the string's length and ASCII bytes, then
+ * the board number.
+ */
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+sealed class ExistingMachineInfo : ByteSerializable
+{
+    public Dictionary<uint, int> PredictionIds;
+    public int PlayerId;
+    public int Score;
+    public Vector3 Position;
+    public Quaternion Rotation;
+    public string MachineString;
+    public int BoardNumber;
+
+    public ExistingMachineInfo(Dictionary<uint, int> predictionIds, int playerId, int score, Vector3 position,
+        Quaternion rotation, string machineString, int boardNumber)
+    {
+        PredictionIds = predictionIds;
+        PlayerId = playerId;
+        Score = score;
+        Position = position;
+        Rotation = rotation;
+        MachineString = machineString;
+        BoardNumber = boardNumber;
+    }
+
+    public override byte[] Serialize()
+    {
+        using (var memoryStream = new MemoryStream())
+        {
+            using (var writer = new BinaryWriter(memoryStream))
+            {
+                writer.Write(PredictionIds.Count);
+                foreach (KeyValuePair<uint, int> pair in PredictionIds)
+                {
+                    writer.Write(pair.Key);
+                    writer.Write(pair.Value);
+                }
+                writer.Write(PlayerId);
+                writer.Write(Score);
+                writer.Write(Position.x);
+                writer.Write(Position.y);
+                writer.Write(Position.z);
+                writer.Write(Rotation.x);
+                writer.Write(Rotation.y);
+                writer.Write(Rotation.z);
+                writer.Write(Rotation.w);
+                byte[] machineString = new ASCIIEncoding().GetBytes(MachineString);
+                writer.Write(machineString.Length);
+                writer.Write(machineString);
+                writer.Write(BoardNumber);
+                return memoryStream.ToArray();
+            }
+        }
+    }
+}
