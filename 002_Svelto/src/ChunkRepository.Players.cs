@@ -58,6 +58,12 @@ internal sealed partial class ChunkRepository
         return playerNames.TryGetValue(machineId, out name) ? name : null;
     }
 
+    // A player is in the battle from its robot's spawn until it leaves, when its name is removed.
+    public bool IsPlayerOnline(string name)
+    {
+        return playerNames.ContainsValue(name);
+    }
+
     public void SetTeam(int machineId, int team)
     {
         teams[machineId] = team;
