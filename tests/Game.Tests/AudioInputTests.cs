@@ -62,6 +62,7 @@ public class AudioInputTests
     [Fact]
     public void SavedVolumesGoToTheGarageSoundGroups()
     {
+        // Reset first: a garage left by another test saves its own volumes when it goes.
         Engine.Reset();
         PlayerPrefs.SetFloat(StringDecoder.GetString(-62455984), 0.25f);
         PlayerPrefs.SetFloat(StringDecoder.GetString(-62455998), 0.75f);
@@ -71,6 +72,7 @@ public class AudioInputTests
         Assert.Equal(0.75f, GameObject.Find("garage/Audio/Effects").GetComponent<Fabric.GroupComponent>().Volume);
     }
 
+    // Nitro is the battle's; the key plugin's receivers (IKeyStateInput) are nowhere in the game.
     [Fact]
     public void PressedKeysAndNitroReachTheirInputComponents()
     {
