@@ -1,16 +1,52 @@
 /*
  * The cube types the client knows, each with its catalog entry (name, sprite, prefab, persistent
  * data). The entries are the build's cube list, which is set up in the editor and is not part of
- * this source, so the catalog holds none; it is ready from the start and runs the callers' ready
- * callbacks at once. No cube type here is marked as always unlocked.
+ * this source: the catalog reads them from CubeList.txt beside the program (none when it is
+ * absent), one cube type a line: id, name (also the sprite's), category, weapon category and the
+ * mask of faces that connect (bit n for CubeFace n). Each prefab is a blank placeholder, the art
+ * being missing: a body filling one grid cell, its physics values and one part. The catalog is
+ * ready from the start and runs the callers' ready callbacks at once. No cube type here is marked
+ * as always unlocked.
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 
 internal sealed class CubeCatalog : ICubeCatalog
 {
     Dictionary<CubeTypeID, CubeTypeData> _cubeTypes = new Dictionary<CubeTypeID, CubeTypeData>();
+
+    public CubeCatalog()
+    {
+        string path = Path.Combine(AppContext.BaseDirectory, "CubeList.txt");
+        if (!File.Exists(path))
+            return;
+        foreach (string line in File.ReadAllLines(path))
+        {
+            string[] column = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (column.Length < 5 || column[0].StartsWith("#"))
+                continue;
+            CubeTypeID type = new CubeTypeID(uint.Parse(column[0]));
+            uint faces = uint.Parse(column[4]);
+            PersistentCubeData data = new PersistentCubeData { cubeType = type, category = (CubeCategory)Enum.Parse(typeof(CubeCategory), column[2]), weaponCategory = (WeaponCategory)Enum.Parse(typeof(WeaponCategory), column[3]) };
+            data.selectableFaces = new CubeFaces { up = (faces & 1) != 0, down = (faces & 2) != 0, front = (faces & 4) != 0, back = (faces & 8) != 0, right = (faces & 16) != 0, left = (faces & 32) != 0 };
+            _cubeTypes[type] = new CubeTypeData { name = column[1], spriteName = column[1], active = true, prefab = Placeholder(column[1]), cubeData = data };
+        }
+    }
+
+    static GameObject Placeholder(string name)
+    {
+        GameObject prefab = (GameObject)Resources.Load("Cubes/" + name);
+        if (prefab.GetComponent<BoxCollider>() == null)
+        {
+            prefab.AddComponent<BoxCollider>().size = Vector3.one * CubeGeometry.ScaleFloatToCell(1f);
+            prefab.AddComponent<Rigidbody>().isKinematic = true;
+            prefab.AddComponent<CubeInstance>();
+            new GameObject("Part").transform.parent = prefab.transform;
+        }
+        return prefab;
+    }
 
     public List<CubeTypeID> cubeKeys
     {

@@ -23,6 +23,9 @@ static class Scenes
     static IContainer Build<T>(string mode) where T : class, Svelto.Context.IUnityContext, new()
     {
         Engine.Reset();
+        // A fresh program: the game's static caches and the selected cube as at start.
+        typeof(GameDataCache).TypeInitializer.Invoke(null, null);
+        typeof(CubeSelection).TypeInitializer.Invoke(null, null);
         typeof(ConnectionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         GameObject root = Program.CreateScene(mode);
         object context = typeof(UnityContext<T>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.GetComponent<UnityContext<T>>());
