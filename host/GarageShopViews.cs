@@ -1,11 +1,9 @@
 /*
  * The views of the garage's shop screens that the scene holds under the context, for the host to
- * add to the garage root before EditorContext: the loading-icon and error prefabs, the top bar,
+ * add to the garage root before EditorContext: the loading-icon, loading-dialog and error prefabs, the top bar,
  * the wallet totals, the cube depot with its category tabs, widget template and cart, the tech
  * tree with its node template, state prefabs and tech-point trade panel, the unlock dialog, the
  * hint popup and the insufficient-funds dialog.
- * Kept as GarageShopViews.cs.pending until EditorContext and MainLevel compile: rename it to .cs
- * then, and call GarageShopViews.Add(root) in Program.CreateScene("garage").
  */
 using UnityEngine;
 
@@ -30,11 +28,14 @@ public static class GarageShopViews
         LoadingScreenSelector prefabs = Add<LoadingScreenSelector>(root, "Prefabs");
         GameObject loading = new GameObject(global::Prefabs.ServiceLoadingIcon);
         loading.AddComponent<GenericLoadingScreen>();
+        GameObject dialog = new GameObject(global::Prefabs.GenericLoadingDialog);
+        dialog.AddComponent<GenericLoadingScreen>();
         GameObject error = new GameObject(global::Prefabs.GenericError);
         error.AddComponent<GenericErrorDialogue>();
         loading.SetActive(false);
+        dialog.SetActive(false);
         error.SetActive(false);
-        prefabs.loadingScreens = new GameObject[] { loading, error };
+        prefabs.loadingScreens = new GameObject[] { loading, dialog, error };
     }
 
     static void Depot(GameObject root)

@@ -43,6 +43,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IRequestAnswer, AssetBundleLoadRequest, string>();
 		this.AddRelation<IRequestInjectable, SaveMachineService, SaveMachineRequest>();
 		this.AddRelation<IResetDemoAccountRequest, ResetDemoAccountService>();
+		this.AddRelation<IRetrieveDamagedCubesRequest, RetrieveDamagedCubesService2, uint>();
 		this.AddRelation<IRobotPurchaseRequest, RobotShopPurchaseService, uint>();
 		this.AddRelation<IRobotSelectRequest, LoadItemDataService, uint>();
 		this.AddRelation<IRobotShopRequest, RobotShopItemLoadService>();
@@ -52,6 +53,8 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IServiceTaskSource, LoadPlayerLevelService>();
 		this.AddRelation<IWinReportable, WinReportService>();
 		this.AddRelation<LevelRequest, LoadPremiumPackService, int>();
+		this.AddRelation<GetLevelRewardsRequest, GetLevelRewardsService>();
+		this.AddRelation<LoadGarageRequest, LoadGarageService>();
 		this.AddRelation<LoadPriceRequest, PlayerLevelLoader>();
 		this.AddRelation<LoadWalletRequest, LoadWalletService>();
 		this.AddRelation<PlayerSettingsRequest, AssistBonusRequest, List<string>>();

@@ -2,11 +2,20 @@ using PlayerIOClient;
 using Services.Web;
 using Svelto.ServiceLayer;
 
-internal sealed class RetrieveDamagedCubesService2 : BaseService, IAnswerOnComplete<DamagedCubesResponse>, IEmptyRequest, IServiceRequest
+internal sealed class RetrieveDamagedCubesService2 : BaseService, IAnswerOnComplete<DamagedCubesResponse>, IEmptyRequest, IRetrieveDamagedCubesRequest, IServiceRequest
 {
+	// Set when a slot's robot is asked for (IRetrieveDamagedCubesRequest); else the current robot.
+	uint[] _robotId = new uint[0];
+
+
 	public RetrieveDamagedCubesService2()
 		: base(ServiceCodes.RETRIEVE_DAMAGED_CUBES)
 	{
+	}
+
+	public void Inject(uint robotId)
+	{
+		_robotId = new uint[] { robotId };
 	}
 
 	public IServiceRequest SetAnswer(IServiceAnswer<DamagedCubesResponse> answer)
@@ -17,7 +26,10 @@ internal sealed class RetrieveDamagedCubesService2 : BaseService, IAnswerOnCompl
 
 	protected override Message SetupMessage()
 	{
-		return Message.Create(StringDecoder.GetString(-62465572));
+		Message message = Message.Create(StringDecoder.GetString(-62465572));
+		foreach (uint robotId in _robotId)
+			message.Add(robotId);
+		return message;
 	}
 
 	protected override void ParseData(Message message)

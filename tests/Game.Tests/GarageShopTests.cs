@@ -1,11 +1,8 @@
 /*
  * Garage screens I (JOBS area 3): the cube depot and its cart, the tech tree, tech points, the
- * wallet and the top bar, each driven through the garage as the host builds it: the scene's views
- * under the root (GarageShopViews, host/), then EditorContext, typed input and clicks. The server answers from
- * GarageShopRoom.json (GarageShopRefusals.json where it refuses).
- * Kept as GarageShopTests.cs.pending until EditorContext and MainLevel compile: rename it (and
- * host/GarageShopViews.cs.pending) to .cs then. The pause menu, settings and info dialogue views stand in the scene for the other
- * registered screens until the host adds the garage's views.
+ * wallet and the top bar, each driven through the garage as the host builds it (Scenes.Garage),
+ * typed input and clicks. The server answers from GarageShopRoom.json (GarageShopRefusals.json
+ * where it refuses).
  */
 using System;
 using System.IO;
@@ -213,24 +210,12 @@ public class GarageShopTests : IDisposable
 
     static void BuildGarage()
     {
-        Engine.Reset();
         GameDataCache.uniqueIds = null;
         GameDataCache.cubeInfoByType = null;
         GameDataCache.idLookup = null;
         GameDataCache.balancesByCubeType = null;
         Multiplayer.RoomFile = DataPath("GarageShopRoom.json");
-        // A new start signs in and joins its room again, as the host does.
-        typeof(ConnectionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        ConnectionManager.GetInstance().Authenticate("tester", "secret", delegate { }, delegate { });
-
-        GameObject root = new GameObject("garage");
-        Add<PauseMenuWidget>(root, "PauseMenu");
-        Add<SettingsScreen>(root, "Settings");
-        Add<GenericInfoDialogue>(root, "InfoDialog");
-        GarageShopViews.Add(root);
-
-        EditorContext context = root.AddComponent<EditorContext>();
-        container = (typeof(UnityContext<MainLevel>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(context) as MainLevel).container;
+        container = Scenes.Garage();
         CubeList();
         RunFrames(30);
     }
@@ -270,18 +255,6 @@ public class GarageShopTests : IDisposable
             if (dialogue.isOpen)
                 return dialogue;
         return null;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
-    }
-
-    static T Add<T>(GameObject parent, string name) where T : Component
-    {
-        return Child(parent, name).AddComponent<T>();
     }
 
     static void RunFrames(int frames)
