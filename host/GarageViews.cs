@@ -1,9 +1,11 @@
 /*
  * The garage scene's other view behaviours under the context, one child each, that the garage's
  * screens and presenters look up: the host adds them to the garage root before EditorContext, as
- * the scene would hold them.
+ * the scene would hold them. The rewards widget gets its panel animation and a child for each of
+ * its labels, sprites and panels.
  */
 using System;
+using System.Reflection;
 using UnityEngine;
 
 public static class GarageViews
@@ -26,5 +28,20 @@ public static class GarageViews
             child.transform.parent = root.transform;
             child.AddComponent(view);
         }
+        Parts(root.transform.Find("LevelRewardsWidget").gameObject);
+        new GameObject("Panel").AddComponent<Animation>().transform.parent = root.transform.Find("LevelRewardsWidget");
+    }
+
+    // A child, named as the field, for each label, sprite and panel field of the view.
+    static void Parts(GameObject view)
+    {
+        foreach (Component component in view.GetComponents<MonoBehaviour>())
+            foreach (FieldInfo field in component.GetType().GetFields())
+            {
+                if (field.FieldType != typeof(GameObject) && field.FieldType != typeof(UILabel) && field.FieldType != typeof(UISprite)) continue;
+                GameObject part = new GameObject(field.Name);
+                part.transform.parent = view.transform;
+                field.SetValue(component, field.FieldType == typeof(GameObject) ? part : (object)part.AddComponent(field.FieldType));
+            }
     }
 }

@@ -1,6 +1,7 @@
 /*
  * The top bar of the scene: it registers itself with the TopBarScreen on Start and shows the
- * display style it is given.
+ * display style it is given. As a screen it is the expanded bar, so it begins hidden until the
+ * screen manager shows it; while it is shown, it is the only screen open.
  */
 using Svelto.IoC;
 using UnityEngine;
@@ -15,6 +16,7 @@ public sealed class TopBar : MonoBehaviour
     void Start()
     {
         Screen.TopBarWidget = this;
+        Hide();
     }
 
     public void SetDisplayStyle(TopBarStyle style)

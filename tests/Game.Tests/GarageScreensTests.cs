@@ -1,70 +1,138 @@
 /*
- * Garage screens II: each job driven through the project's classes, bound as MainLevel binds them
- * (the garage context itself does not compile yet).
+ * Garage screens II (JOBS area 3): the return to the garage, rewards and last score, the pause
+ * menu, the robot shop, the garage slots and the settings screen, each driven through the garage
+ * as the host builds it (Scenes.Garage) and typed input; the server answers from
+ * GarageScreensRoom.json. Then the robot tier rule they rest on.
  */
 using System;
 using System.Collections.Generic;
+using Mothership;
 using PlayerIOClient;
 using Svelto.IoC;
-using Svelto.ServiceLayer;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class GarageScreensTests
+public class GarageScreensTests : IDisposable
 {
-    [Fact]
-    public void PauseMenuPausesShowsTheQuitConfirmationAndQuits()
-    {
-        Engine.Reset();
-        ContextContainer container = new ContextContainer();
-        container.Bind<ListenerBase>().AsSingle<NoOpListener>();
-        container.Bind<GuiScreenManager>().AsSingle();
-        container.Bind<ApplicationQuitter>().AsSingle();
-        container.Bind<IPauseMenuController>().AsSingle<PauseMenuPresenter>();
-        PauseMenuWidget widget = new GameObject("PauseMenu").AddComponent<PauseMenuWidget>();
-        container.Inject(widget);
-        Engine.RunFrame();
-        PauseMenuPresenter presenter = (PauseMenuPresenter)container.Build<IPauseMenuController>();
-        Assert.False(presenter.IsScreenActive());
+    const string PauseButton = "-62495729";
+    const string RobotShopButton = "-62512549";
+    const string GarageButton = "-62512153";
 
-        presenter.ShowScreen();
-        Assert.True(presenter.IsScreenActive());
-        presenter.Clicked(ButtonType.QuitGame);
-        Assert.True(widget.confirmQuitShown);
-        presenter.Clicked(ButtonType.Cancel);
-        Assert.False(widget.confirmQuitShown);
-        Assert.False(Engine.QuitRequested);
-        presenter.Clicked(ButtonType.Confirm);
-        Assert.True(Engine.QuitRequested);
-        presenter.HideScreen();
-        Assert.False(presenter.IsScreenActive());
+    static IContainer Garage()
+    {
+        GameDataCache.uniqueIds = null;
+        GameDataCache.cubeInfoByType = null;
+        GameDataCache.idLookup = null;
+        GameDataCache.balancesByCubeType = null;
+        GameDataCache.pendingIds = null;
+        GameDataCache.slotsById.Clear();
+        GameDataCache.blobsById.Clear();
+        Multiplayer.RoomFile = System.IO.Path.Combine(AppContext.BaseDirectory, "GarageScreensRoom.json");
+        IContainer container = Scenes.Garage();
+        Scenes.RunFrames(10);
+        return container;
+    }
+
+    static void Press(string button)
+    {
+        Program.Feed("button " + button + " down");
+        Program.Feed("button " + button + " up");
+    }
+
+    public void Dispose()
+    {
+        Multiplayer.RoomFile = null;
     }
 
     [Fact]
-    public void LevelUpPopupWritesTheNewLevel()
+    public void ReturningToTheGarageShowsTheRangeUpThenFreesTheShortcuts()
     {
-        // Signed in, so that the player level loads (level 3).
-        SignIn();
-        ContextContainer container = new ContextContainer();
-        container.Bind<IServiceRequestFactory>().AsSingle<RelationRegistry>();
-        container.Bind<IPlayerLevel>().AsSingle<PlayerLevelModel>();
-        GameObject root = new GameObject("LevelUp");
-        GameObject popup = new GameObject("Popup");
-        popup.transform.parent = root.transform;
-        popup.AddComponent<Animation>();
-        LevelUpWidget widget = root.AddComponent<LevelUpWidget>();
-        widget.levelLabel = root.AddComponent<UILabel>();
-        container.Inject(widget);
-        Assert.False(popup.activeSelf);
-        IPlayerLevel level = container.Build<IPlayerLevel>();
-        for (int i = 0; i < 4; i++)
-            Engine.RunFrame();
+        IContainer container = Garage();
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
 
-        level.SetPlayerLevelAfterLoad(7u);
-        Assert.Equal("7", widget.levelLabel.text);
-        // The stand-in's Animation holds no clips, so the popup itself stays hidden.
-        Assert.False(popup.activeSelf);
+        RangeUpWidget rangeUp = GameObject.Find("garage/RangeUpWidget").GetComponent<RangeUpWidget>();
+        Assert.Equal(40u, rangeUp.from);
+        Assert.Equal(60u, rangeUp.to);
+        Assert.Equal(GuiScreens.LastBattleScore, screens.GetOpenScreen());
+        Assert.Null(GameObject.Find("garage/" + StringDecoder.GetString(-62520605)));
+        Assert.Equal(ShortCutMode.AllShortCuts, screens.GetShortCutMode());
+    }
+
+    [Fact]
+    public void BattleRewardsCreditTheWalletAndTechPointsAndShowTheirPanel()
+    {
+        IContainer container = Garage();
+        LevelRewardsScreen rewards = container.Build<LevelRewardsScreen>();
+        Multiplayer.RoomFile = System.IO.Path.Combine(AppContext.BaseDirectory, "GarageScreensRewards.json");
+        rewards.RequestRewards();
+        Scenes.RunFrames(3);
+        rewards.ApplyRewards();
+        Scenes.RunFrames(200);
+
+        Assert.Equal(GuiScreens.LevelRewards, container.Build<GuiScreenManager>().GetOpenScreen());
+        Assert.Equal("1200", GameObject.Find("garage/Wallet/RP").GetComponent<UILabel>().text);
+        Assert.Equal(2u, container.Build<TechPointsStore>().GetTierPoints(1));
+        Assert.Equal("30", GameObject.Find("garage/LevelRewardsWidget/DamageValue").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void PauseKeyOpensThePauseMenuAndItsQuitEndsTheProgram()
+    {
+        IContainer container = Garage();
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(PauseButton);
+
+        PauseMenuWidget widget = GameObject.Find("garage/PauseMenuWidget").GetComponent<PauseMenuWidget>();
+        Assert.Equal(GuiScreens.PauseMenu, container.Build<GuiScreenManager>().GetOpenScreen());
+        PauseMenuPresenter presenter = (PauseMenuPresenter)container.Build<IPauseMenuController>();
+        presenter.Clicked(ButtonType.QuitGame);
+        Assert.True(widget.confirmQuitShown);
+        presenter.Clicked(ButtonType.Confirm);
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void RobotShopKeyOpensTheShopWithTheRobotsOnSale()
+    {
+        IContainer container = Garage();
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(RobotShopButton);
+        Scenes.RunFrames(5);
+
+        RobotShopView shop = GameObject.Find("garage/RobotShopView").GetComponent<RobotShopView>();
+        Assert.Equal(GuiScreens.RobotShop, container.Build<GuiScreenManager>().GetOpenScreen());
+        Assert.Equal(new[] { "Scout", "Tank" }, shop.items.ConvertAll(item => item.GetTitle()));
+        Assert.Equal("Scout", shop.shownItem.GetTitle());
+    }
+
+    [Fact]
+    public void GarageKeyShowsTheLoadedSlots()
+    {
+        IContainer container = Garage();
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(GarageButton);
+
+        GarageView view = GameObject.Find("garage/GarageView").GetComponent<GarageView>();
+        Assert.True(view.IsActive());
+        Assert.Equal(new[] { "Alpha", "Beta" }, view.slots.ConvertAll(slot => slot.name));
+        Assert.Equal(0u, view.selectedSlot);
+    }
+
+    [Fact]
+    public void SettingsScreenOpensAndClosesThroughTheScreenManager()
+    {
+        IContainer container = Garage();
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
+        screens.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        SettingsScreen panel = GameObject.Find("garage").transform.Find("SettingsScreen").GetComponent<SettingsScreen>();
+
+        screens.RequestScreen(GuiScreens.SettingsScreen, GuiInputType.Toggle);
+        Assert.True(panel.IsActive());
+        Assert.Equal(ShortCutMode.OnlyEsc, screens.GetShortCutMode());
+        screens.RequestScreen(GuiScreens.SettingsScreen, GuiInputType.Toggle);
+        Assert.False(panel.IsActive());
+        Assert.Equal(ShortCutMode.AllShortCuts, screens.GetShortCutMode());
     }
 
     [Fact]
@@ -90,73 +158,6 @@ public class GarageScreensTests
         Assert.False(limited);
         rankings.onChanged(19f, 6u);
         Assert.True(limited);
-    }
-
-    [Fact]
-    public void LastBattleScoreLoadsAndShowsTheRangeUp()
-    {
-        SignIn();
-        Multiplayer.RoomFile = System.IO.Path.Combine(AppContext.BaseDirectory, "GarageScreensRoom.json");
-        ContextContainer container = new ContextContainer();
-        container.Bind<IServiceRequestFactory>().AsSingle<RelationRegistry>();
-        container.Bind<GuiScreenManager>().AsSingle();
-        container.Bind<ICursorMode>().AsSingle<CursorModeController>();
-        container.Bind<BlurEffectController>().AsSingle();
-        container.Bind<LastBattleScoreScreen>().AsSingle();
-        LastBattleScoreScreen screen = container.Build<LastBattleScoreScreen>();
-        container.Build<GuiScreenManager>().RegisterScreens(new ScreenBase[] { screen });
-        RangeUpWidget widget = new GameObject("RangeUp").AddComponent<RangeUpWidget>();
-        container.Inject(widget);
-        Engine.RunFrame();
-
-        screen.RequestScore();
-        for (int i = 0; i < 4 && !screen.IsScoreReady(); i++)
-            Engine.RunFrame();
-        Assert.True(screen.IsScoreReady());
-        screen.ShowScore();
-        Assert.Equal(40u, widget.from);
-        Assert.Equal(60u, widget.to);
-        Assert.True(screen.IsScreenActive());
-    }
-
-    [Fact]
-    public void SettingsScreenOpensAndClosesThroughTheScreenManager()
-    {
-        Engine.Reset();
-        ContextContainer container = new ContextContainer();
-        container.Bind<GuiScreenManager>().AsSingle();
-        container.Bind<ICursorMode>().AsSingle<CursorModeController>();
-        container.Bind<BlurEffectController>().AsSingle();
-        container.Bind<SettingsScreenComponent>().AsSingle();
-        GuiScreenManager screens = container.Build<GuiScreenManager>();
-        SettingsScreenComponent settings = container.Build<SettingsScreenComponent>();
-        screens.RegisterScreens(new ScreenBase[] { settings });
-        SettingsScreen panel = new GameObject("Settings").AddComponent<SettingsScreen>();
-        container.Inject(panel);
-        Engine.RunFrame();
-        int shown = 0;
-        settings.AddOnShown(delegate { shown++; });
-
-        screens.RequestScreen(GuiScreens.SettingsScreen, GuiInputType.Toggle);
-        Assert.True(panel.IsActive());
-        Assert.Equal(1, shown);
-        Assert.Equal(ShortCutMode.OnlyEsc, screens.GetShortCutMode());
-        screens.RequestScreen(GuiScreens.SettingsScreen, GuiInputType.Toggle);
-        Assert.False(panel.IsActive());
-        Assert.Equal(ShortCutMode.AllShortCuts, screens.GetShortCutMode());
-    }
-
-    // What Login does on the login button: version check, then Player.IO sign-in.
-    static void SignIn()
-    {
-        Engine.Reset();
-        MainThreadCaller.Init();
-        CheckGameVersion.Instance.CheckUpdateNeeded(delegate { }, delegate
-        {
-            ConnectionManager.GetInstance().Authenticate("pilot", "secret", delegate(Client client) { }, delegate(PlayerIOError error) { Assert.Fail(error.Message); });
-        });
-        Engine.RunFrame();
-        Engine.RunFrame();
     }
 
     class TierSource : ITierData

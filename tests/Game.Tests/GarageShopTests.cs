@@ -188,17 +188,18 @@ public class GarageShopTests : IDisposable
     public void TopBarTakesTheOpenScreensStyleAndShowsAsAScreen()
     {
         BuildGarage();
-        TopBar bar = GameObject.Find("garage/TopBar").GetComponent<TopBar>();
+        TopBar bar = GameObject.Find("garage").transform.Find("TopBar").GetComponent<TopBar>();
         Press(DepotButton);
         Assert.Equal(TopBarStyle.FullScreenInterface, bar.displayStyle);
         Press(DepotButton);
         Assert.Equal(TopBarStyle.Default, bar.displayStyle);
 
-        container.Build<TopBarScreen>().HideScreen();
         Assert.False(bar.gameObject.activeSelf);
         container.Build<GuiScreenManager>().RequestScreen(GuiScreens.TopBar, GuiInputType.Show);
         Assert.True(bar.gameObject.activeSelf);
         Assert.Equal(TopBarStyle.Expanded, bar.displayStyle);
+        container.Build<TopBarScreen>().HideScreen();
+        Assert.False(bar.gameObject.activeSelf);
     }
 
     public void Dispose()
@@ -214,6 +215,9 @@ public class GarageShopTests : IDisposable
         GameDataCache.cubeInfoByType = null;
         GameDataCache.idLookup = null;
         GameDataCache.balancesByCubeType = null;
+        GameDataCache.pendingIds = null;
+        GameDataCache.slotsById.Clear();
+        GameDataCache.blobsById.Clear();
         Multiplayer.RoomFile = DataPath("GarageShopRoom.json");
         container = Scenes.Garage();
         CubeList();
