@@ -62,6 +62,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<ProfileDataRequest, LoadCubeDepotService>();
 		this.AddRelation<ProfileLoadRequest, LoadMachineRequest, IdHolder>();
 		this.AddRelation<ProfileRequest, LoadLastMachineRequest>();
+		this.AddRelation<RenameRequest, RenameRobotService, TierInfo>();
 		this.AddRelation<PurchaseRequest, BuyPremiumRequest, uint>();
 		this.AddRelation<ReportRoomRequest, AwardBaseCaptureService>();
 		this.AddRelation<RoomSettingsRequest, LoadRoomSettingsService>();

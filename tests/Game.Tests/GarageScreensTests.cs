@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Mothership;
 using PlayerIOClient;
 using Svelto.IoC;
@@ -117,6 +118,50 @@ public class GarageScreensTests : IDisposable
         Assert.True(view.IsActive());
         Assert.Equal(new[] { "Alpha", "Beta" }, view.slots.ConvertAll(slot => slot.name));
         Assert.Equal(0u, view.selectedSlot);
+    }
+
+    [Fact]
+    public void SwitchingAndRenamingASlotLoadsItsRobotAndKeepsTheName()
+    {
+        IContainer container = Garage();
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(GarageButton);
+        GarageController garage = container.Build<GarageController>();
+        GarageView view = GameObject.Find("garage/GarageView").GetComponent<GarageView>();
+        GaragePresenter presenter = (GaragePresenter)typeof(GarageView).GetField("_presenter", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+
+        presenter.RequestUpgrade(1);
+        Scenes.RunFrames(5);
+        Assert.Equal(1u, garage.SelectedSlot);
+        Assert.False(garage.IsInteractionLocked());
+        Assert.Equal("Beta", GameObject.Find("garage/GaragePropActivator").GetComponent<GaragePropActivator>().robotName);
+
+        presenter.RequestRename("Gamma");
+        Scenes.RunFrames(2);
+        Assert.Equal("Gamma", view.slots[1].name);
+    }
+
+    [Fact]
+    public void PremiumOffersLoadAndAPurchaseAnswersUnpaid()
+    {
+        IContainer container = Garage();
+        PremiumPresenter premium = container.Build<PremiumPresenter>();
+        BuyPremiumView view = GameObject.Find("garage/BuyPremiumView").GetComponent<BuyPremiumView>();
+        Assert.Equal("Pack2", premium.PremiumTiers[1].playerName);
+
+        // The offer is checked against the wallet's next change: 500 GC pays for 200.
+        premium.SelectTier(1);
+        container.Build<IWallet>().RefreshBalance();
+        Scenes.RunFrames(2);
+        Assert.True(view.confirmationShown);
+        Assert.Equal(200u, view.confirmationPrice);
+
+        // The server takes no payment: an error, and no premium time.
+        premium.RequestPurchase();
+        Scenes.RunFrames(2);
+        Assert.False(premium.IsCountingDown());
+        Assert.Equal(TimeSpan.Zero, premium.GetRemainingTime());
+        Assert.True(GameObject.Find("garage/Prefabs").GetComponentInChildren<GenericErrorDialogue>().isOpen);
     }
 
     [Fact]
