@@ -34,11 +34,13 @@ public static class Program
 
     static bool quitTyped;
     static GameObject scene;
+    static bool? switchedToMenus;
 
     // Builds the root object with the context of the mode, as the scene would; null for an unknown mode.
     public static GameObject CreateScene(string mode)
     {
         scene = null;
+        switchedToMenus = null;
         if (mode == "battle")
         {
             // A practice battle starts in the garage: the practice screen checks, saves and
@@ -61,7 +63,7 @@ public static class Program
                 GarageShopViews.Add(root);
                 GarageViews.Add(root);
                 GarageDeviceViews.Add(root);
-                root.AddComponent<EditorContext>();
+                Listen(Container(root.AddComponent<EditorContext>()));
                 return root;
             case "server":
                 Console.WriteLine("'" + mode + "' waits for its context to come into the build.");
@@ -77,7 +79,7 @@ public static class Program
     {
         GameObject root = new GameObject("battle");
         global::BattleScene.Add(root);
-        root.AddComponent<SimulationContext>();
+        Listen(Container(root.AddComponent<SimulationContext>()));
         return root;
     }
 
@@ -85,16 +87,30 @@ public static class Program
     static void Frame()
     {
         Engine.RunFrame();
-        if (scene == null || scene.name == "garage" == GameSettings.inMenus) return;
+        if (switchedToMenus == null || scene == null || scene.name == "garage" == switchedToMenus) return;
+        bool toMenus = switchedToMenus.Value;
         UnityEngine.Object.Destroy(scene);
-        scene = GameSettings.inMenus ? CreateScene("garage") : BattleScene();
+        scene = toMenus ? CreateScene("garage") : BattleScene();
+    }
+
+    // Notes each world switch of the scene's context, for the next frame to swap the scene.
+    static void Listen(IContainer container)
+    {
+        switchedToMenus = null;
+        container.Build<IDispatchWorldSwitching>().OnWorldJustSwitched += delegate (bool toMenus) { switchedToMenus = toMenus; };
     }
 
     // The container of the garage context that the host built.
     static IContainer Garage()
     {
-        object context = typeof(UnityContext<MainLevel>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene.GetComponent<EditorContext>());
-        return ((MainLevel)context).container;
+        return Container(scene.GetComponent<EditorContext>());
+    }
+
+    // The container of a context's composition root.
+    static IContainer Container<T>(UnityContext<T> context) where T : class, Svelto.Context.IUnityContext, new()
+    {
+        object root = typeof(UnityContext<T>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(context);
+        return (IContainer)typeof(T).GetProperty("container").GetValue(root);
     }
 
     // Signs in with the player's name and password (HOST_USER, HOST_PASSWORD; pilot, secret when
