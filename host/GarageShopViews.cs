@@ -50,6 +50,7 @@ public static class GarageShopViews
         layout.toggleButtonGroup = Add<UIToggleButtonGroup>(layout.gameObject, "Tabs");
         Tab(layout.toggleButtonGroup.gameObject, "Chassis", CubeCategory.Chassis);
         Tab(layout.toggleButtonGroup.gameObject, "Driving", CubeCategory.Driving);
+        Tab(layout.toggleButtonGroup.gameObject, "Hardware", CubeCategory.Hardware);
         DepotCubeButton widget = Add<DepotCubeButton>(layout.panel, "Widget");
         widget.nameLabel = Add<UILabel>(widget.gameObject, "Name");
         widget.softCurrencyLabel = Add<UILabel>(widget.gameObject, "RPPrice");

@@ -22,17 +22,22 @@ public class GarageScreensTests : IDisposable
 
     static IContainer Garage()
     {
-        GameDataCache.uniqueIds = null;
-        GameDataCache.cubeInfoByType = null;
-        GameDataCache.idLookup = null;
-        GameDataCache.balancesByCubeType = null;
-        GameDataCache.pendingIds = null;
-        GameDataCache.slotsById.Clear();
-        GameDataCache.blobsById.Clear();
+        ClearLoadedData();
         Multiplayer.RoomFile = System.IO.Path.Combine(AppContext.BaseDirectory, "GarageScreensRoom.json");
         IContainer container = Scenes.Garage();
         Scenes.RunFrames(10);
         return container;
+    }
+
+    // The data the garage loads and caches, which Scenes' cache reset leaves (the fields that start
+    // null); cleared before and after each test.
+    internal static void ClearLoadedData()
+    {
+        GameDataCache.idLookup = null;
+        GameDataCache.balancesByCubeType = null;
+        GameDataCache.cubeInfoByType = null;
+        GameDataCache.uniqueIds = null;
+        GameDataCache.pendingIds = null;
     }
 
     static void Press(string button)
@@ -43,6 +48,7 @@ public class GarageScreensTests : IDisposable
 
     public void Dispose()
     {
+        ClearLoadedData();
         Multiplayer.RoomFile = null;
     }
 
@@ -162,6 +168,15 @@ public class GarageScreensTests : IDisposable
         Assert.False(premium.IsCountingDown());
         Assert.Equal(TimeSpan.Zero, premium.GetRemainingTime());
         Assert.True(GameObject.Find("garage/Prefabs").GetComponentInChildren<GenericErrorDialogue>().isOpen);
+    }
+
+    [Fact]
+    public void PlayerLevelAndItsProgressShowInTheHud()
+    {
+        Garage();
+
+        Assert.Equal("3", GameObject.Find("garage/HUDPlayerLevelUpdater/playerLevelValueLabel").GetComponent<UILabel>().text);
+        Assert.Equal(0.5f, GameObject.Find("garage/HUDPlayerLevelProgress/playerLevelProgressBar").GetComponent<UISlider>().value);
     }
 
     [Fact]

@@ -29,17 +29,17 @@ public class GarageShopTests : IDisposable
         Press(DepotButton);
 
         Assert.True(GameObject.Find("garage/Depot").activeSelf);
-        // Chassis tab: the chassis cube (the armour is not unlocked, the wheel is a driving cube).
-        DepotCubeButton chassis = Widget("chassis");
-        Assert.Equal("5", chassis.numberOwnesLabel.text);
-        Assert.Equal("100", chassis.softCurrencyLabel.text);
-        Assert.Equal("100", chassis.hardCurrencyLabel.text);
-        Assert.Null(GameObject.Find("garage/Depot/Layout/Panel/armour"));
-        Assert.Null(GameObject.Find("garage/Depot/Layout/Panel/wheel"));
+        // Chassis tab: the standard cube (the seat is a driving cube, and not unlocked).
+        DepotCubeButton standard = Widget("Standard");
+        Assert.Equal("5", standard.numberOwnesLabel.text);
+        Assert.Equal("100", standard.softCurrencyLabel.text);
+        Assert.Equal("100", standard.hardCurrencyLabel.text);
+        Assert.Null(GameObject.Find("garage/Depot/Layout/Panel/Seat"));
 
-        Program.Feed("click garage/Depot/Layout/Tabs/Driving");
-        Assert.Equal("50", Widget("wheel").softCurrencyLabel.text);
-        Assert.Null(GameObject.Find("garage/Depot/Layout/Panel/chassis"));
+        // Hardware tab: the laser is on sale but not unlocked.
+        Program.Feed("click garage/Depot/Layout/Tabs/Hardware");
+        Assert.Null(GameObject.Find("garage/Depot/Layout/Panel/Standard"));
+        Assert.Null(GameObject.Find("garage/Depot/Layout/Panel/Laser"));
     }
 
     [Fact]
@@ -49,19 +49,19 @@ public class GarageShopTests : IDisposable
         Press(DepotButton);
         CubeSaleInventory cart = container.Build<CubeSaleInventory>();
 
-        Program.Feed("click garage/Depot/Layout/Panel/chassis/RP");
-        Program.Feed("click garage/Depot/Layout/Panel/chassis/RP");
-        Assert.Equal(2u, cart.GetBuyData(1).firstCounter);
+        Program.Feed("click garage/Depot/Layout/Panel/Standard/RP");
+        Program.Feed("click garage/Depot/Layout/Panel/Standard/RP");
+        Assert.Equal(2u, cart.GetBuyData(2295832800).firstCounter);
         Assert.Equal("200", GameObject.Find("garage/Depot/Cart/TotalRP").GetComponent<UILabel>().text);
 
         // 100 GC is more than the wallet's 50: the change is undone.
-        Program.Feed("click garage/Depot/Layout/Panel/chassis/GC");
-        Assert.Equal(0u, cart.GetBuyData(1).secondCounter);
+        Program.Feed("click garage/Depot/Layout/Panel/Standard/GC");
+        Assert.Equal(0u, cart.GetBuyData(2295832800).secondCounter);
 
-        // Five owned chassis cubes: five may be sold, not a sixth.
+        // Five owned standard cubes: five may be sold, not a sixth.
         for (int i = 0; i < 6; i++)
-            Program.Feed("click garage/Depot/Layout/Panel/chassis/Sell");
-        Assert.Equal(5u, cart.GetSellData(1).firstCounter);
+            Program.Feed("click garage/Depot/Layout/Panel/Standard/Sell");
+        Assert.Equal(5u, cart.GetSellData(2295832800).firstCounter);
         Assert.Equal("250", GameObject.Find("garage/Depot/Cart/TotalSell").GetComponent<UILabel>().text);
     }
 
@@ -70,20 +70,20 @@ public class GarageShopTests : IDisposable
     {
         BuildGarage();
         Press(DepotButton);
-        Program.Feed("click garage/Depot/Layout/Panel/chassis/RP");
+        Program.Feed("click garage/Depot/Layout/Panel/Standard/RP");
 
         // The server has no checkout: a retry window, nothing changed.
         Multiplayer.RoomFile = DataPath("GarageShopRefusals.json");
         Program.Feed("click garage/Depot/Cart/Purchase");
         RunFrames(10);
         Assert.True(OpenError().isOpen);
-        Assert.Equal(5u, container.Build<IGarageSlotStore>().GetCubeCount(1));
+        Assert.Equal(5u, container.Build<IGarageSlotStore>().GetCubeCount(2295832800));
 
         Multiplayer.RoomFile = DataPath("GarageShopRoom.json");
         Program.Feed("click garage/Depot/Cart/Purchase");
         RunFrames(10);
-        Assert.Equal(7u, container.Build<IGarageSlotStore>().GetCubeCount(1));
-        Assert.Equal("7", Widget("chassis").numberOwnesLabel.text);
+        Assert.Equal(7u, container.Build<IGarageSlotStore>().GetCubeCount(2295832800));
+        Assert.Equal("7", Widget("Standard").numberOwnesLabel.text);
         Assert.Empty(container.Build<CubeSaleInventory>().GetBuyCubeTypes());
         Assert.Equal("0", GameObject.Find("garage/Depot/Cart/TotalRP").GetComponent<UILabel>().text);
         Assert.Equal("800", GameObject.Find("garage/Wallet/RP").GetComponent<UILabel>().text);
@@ -108,12 +108,12 @@ public class GarageShopTests : IDisposable
         BuildGarage();
         Press(TechTreeButton);
 
-        Assert.Equal("Purchased(Clone)", State("chassis").name);
-        Assert.Equal("Unlockable(Clone)", State("armour").name);
-        Assert.Equal("Locked(Clone)", State("laser").name);
-        Assert.Equal("Countdown(Clone)", State("rotor").name);
-        Assert.StartsWith("00:01:", State("rotor").premiumCountdown.text);
-        Assert.Equal("armour", State("armour").nameLabel.text);
+        Assert.Equal("Purchased(Clone)", State("Standard").name);
+        Assert.Equal("Unlockable(Clone)", State("Laser").name);
+        Assert.Equal("Locked(Clone)", State("Plasma").name);
+        Assert.Equal("Countdown(Clone)", State("Seat").name);
+        Assert.StartsWith("00:01:", State("Seat").premiumCountdown.text);
+        Assert.Equal("Laser", State("Laser").nameLabel.text);
     }
 
     [Fact]
@@ -124,20 +124,20 @@ public class GarageShopTests : IDisposable
 
         // Refused: the not-premium error, the node stays unlockable.
         Multiplayer.RoomFile = DataPath("GarageShopRefusals.json");
-        Program.Feed("click garage/TechTree/Layout/armour/Unlockable(Clone)");
+        Program.Feed("click garage/TechTree/Layout/Laser/Unlockable(Clone)");
         Assert.True(GameObject.Find("garage/UnlockDialog").activeSelf);
         Program.Feed("click garage/UnlockDialog/Uber");
         RunFrames(10);
         Assert.Equal(StringTable.Instance.GetTitle(ServiceCodes.UNLOCK_CUBE_ERROR_NOT_PREMIUM), OpenError().shownData.header);
-        Assert.Equal("Unlockable(Clone)", State("armour").name);
+        Assert.Equal("Unlockable(Clone)", State("Laser").name);
 
         Multiplayer.RoomFile = DataPath("GarageShopRoom.json");
-        Program.Feed("click garage/TechTree/Layout/armour/Unlockable(Clone)");
+        Program.Feed("click garage/TechTree/Layout/Laser/Unlockable(Clone)");
         Program.Feed("click garage/UnlockDialog/Tier");
         RunFrames(10);
         Assert.Null(GameObject.Find("garage/UnlockDialog"));
-        Assert.Equal("Purchased(Clone)", State("armour").name);
-        Assert.Equal("Unlockable(Clone)", State("laser").name);
+        Assert.Equal("Purchased(Clone)", State("Laser").name);
+        Assert.Equal("Unlockable(Clone)", State("Plasma").name);
         Assert.Equal(3u, container.Build<TechPointsStore>().GetTierPoints(1));
     }
 
@@ -204,6 +204,7 @@ public class GarageShopTests : IDisposable
 
     public void Dispose()
     {
+        GarageScreensTests.ClearLoadedData();
         Multiplayer.RoomFile = null;
     }
 
@@ -211,27 +212,10 @@ public class GarageShopTests : IDisposable
 
     static void BuildGarage()
     {
-        GameDataCache.uniqueIds = null;
-        GameDataCache.cubeInfoByType = null;
-        GameDataCache.idLookup = null;
-        GameDataCache.balancesByCubeType = null;
-        GameDataCache.pendingIds = null;
-        GameDataCache.slotsById.Clear();
-        GameDataCache.blobsById.Clear();
+        GarageScreensTests.ClearLoadedData();
         Multiplayer.RoomFile = DataPath("GarageShopRoom.json");
         container = Scenes.Garage();
-        CubeList();
         RunFrames(30);
-    }
-
-    // The editor's cube list, which the scene gives the catalog.
-    static void CubeList()
-    {
-        Dictionary<CubeTypeID, CubeTypeData> cubeTypes = (Dictionary<CubeTypeID, CubeTypeData>)typeof(CubeCatalog).GetField("_cubeTypes", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(container.Build<ICubeCatalog>());
-        string[] names = { "chassis", "armour", "wheel", "laser", "rotor" };
-        CubeCategory[] categories = { CubeCategory.Chassis, CubeCategory.Chassis, CubeCategory.Driving, CubeCategory.Hardware, CubeCategory.Driving };
-        for (uint id = 1; id <= 5; id++)
-            cubeTypes[id] = new CubeTypeData { name = names[id - 1], spriteName = names[id - 1], active = true, cubeData = new PersistentCubeData { cubeType = id, category = categories[id - 1] } };
     }
 
     // ---------------------------------------------------------------- helpers
