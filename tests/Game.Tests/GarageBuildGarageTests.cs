@@ -3,8 +3,7 @@
  * (Scenes.Garage): typed input, clicks and frames. The player owns 20 standard cubes, a driving
  * seat, 2 lasers and 2 plasma cannons, and the saved robot is the seat at (10, 0, 10) with a
  * standard cube on it (room.json); the cube types are the build's cube list (CubeList.txt).
- * The garage's start waits for the garage bays (LoadGarageRequest has no service yet), so Ready
- * takes its two steps that follow: the saved robot is loaded and input is unlocked.
+ * Ready waits for the garage's start, which loads the saved robot and unlocks input.
  */
 using System.Reflection;
 using Svelto.IoC;
@@ -24,8 +23,6 @@ public class GarageBuildGarageTests
         PlayerIOClient.Multiplayer.RoomFile = null;
         PlayerIOClient.BigDB.DataFile = null;
         IContainer garage = Scenes.Garage();
-        garage.Build<GarageController>().RemoveRobot();
-        garage.Build<GarageController>().SetInteractionLocked(false);
         Scenes.RunFrames(5);
         return garage;
     }
