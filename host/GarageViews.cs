@@ -2,7 +2,8 @@
  * The garage scene's other view behaviours under the context, one child each, that the garage's
  * screens and presenters look up: the host adds them to the garage root before EditorContext, as
  * the scene would hold them. The rewards and level-up widgets get their panel animation, and each
- * view but the social ones a child for each of its labels, sliders, sprites and panels.
+ * view but the social ones a child for each of its widgets and panels; the auto-repair dialog
+ * gets its RP, GC and cancel buttons.
  */
 using System;
 using System.Reflection;
@@ -37,14 +38,28 @@ public static class GarageViews
             if (Array.IndexOf(Social, view) < 0)
                 Parts(added);
         }
+        Buttons(root.transform.Find("AutoRepairDialog"), ButtonType.BuyRP, ButtonType.BuyGC, ButtonType.Cancel);
     }
 
-    // A child, named as the field, for each label, slider, sprite and panel field of the view.
+    // A child button for each button type, sending it to the view on a click.
+    static void Buttons(Transform view, params ButtonType[] buttons)
+    {
+        foreach (ButtonType button in buttons)
+        {
+            GameObject child = new GameObject(button.ToString());
+            child.transform.parent = view;
+            child.AddComponent<UIGenericButtonBroadcaster>().buttonType = button;
+        }
+    }
+
+    static readonly Type[] Widgets = { typeof(UILabel), typeof(UISlider), typeof(UISprite), typeof(UIToggle), typeof(UIButton) };
+
+    // A child, named as the field, for each widget and panel field of the view.
     static void Parts(Component view)
     {
         foreach (FieldInfo field in view.GetType().GetFields())
         {
-            if (field.FieldType != typeof(GameObject) && field.FieldType != typeof(UILabel) && field.FieldType != typeof(UISlider) && field.FieldType != typeof(UISprite)) continue;
+            if (field.FieldType != typeof(GameObject) && Array.IndexOf(Widgets, field.FieldType) < 0) continue;
             GameObject part = new GameObject(field.Name);
             part.transform.parent = view.transform;
             field.SetValue(view, field.FieldType == typeof(GameObject) ? part : (object)part.AddComponent(field.FieldType));

@@ -19,6 +19,7 @@ public class GarageScreensTests : IDisposable
     const string PauseButton = "-62495729";
     const string RobotShopButton = "-62512549";
     const string GarageButton = "-62512153";
+    const string AutoRepairButton = "-62512215";
 
     static IContainer Garage()
     {
@@ -177,6 +178,33 @@ public class GarageScreensTests : IDisposable
 
         Assert.Equal("3", GameObject.Find("garage/HUDPlayerLevelUpdater/playerLevelValueLabel").GetComponent<UILabel>().text);
         Assert.Equal(0.5f, GameObject.Find("garage/HUDPlayerLevelProgress/playerLevelProgressBar").GetComponent<UISlider>().value);
+    }
+
+    [Fact]
+    public void AutoRepairKeyShowsTheDamagedRobotsRepairCostsAndCancelCloses()
+    {
+        IContainer container = Garage();
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
+        screens.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(AutoRepairButton);
+
+        AutoRepairDialog dialog = GameObject.Find("garage/AutoRepairDialog").GetComponent<AutoRepairDialog>();
+        Assert.Equal(GuiScreens.AutoRepairDialogue, screens.GetOpenScreen());
+        Assert.Equal("Cost: 30", dialog.repairCostLabel.text);
+        Assert.Equal("Cost: 5", dialog.repairCostGCLabel.text);
+        Assert.False(dialog.RPInActiveObj.activeSelf);
+        Program.Feed("click garage/AutoRepairDialog/Cancel");
+        Assert.Equal(GuiScreens.None, screens.GetOpenScreen());
+        Assert.True(container.Build<AutoRepairModel>().HasPartsToRepair());
+    }
+
+    [Fact]
+    public void CpuGaugeShowsThePlacedCubesAgainstTheLevelsPowerAndTheBonus()
+    {
+        Garage();
+
+        // Level 3 gives 1400 CPU, the bonus 10; the seat and the standard cube use 60.
+        Assert.Equal("60/1410 CPU", GameObject.Find("garage/HUDCPUPowerGauge/cpuPowerLabel").GetComponent<UILabel>().text);
     }
 
     [Fact]
