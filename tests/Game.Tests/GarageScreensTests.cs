@@ -115,6 +115,41 @@ public class GarageScreensTests : IDisposable
     }
 
     [Fact]
+    public void RobotShopBuysTheSelectedRobotOnlyWhenTheWalletPays()
+    {
+        IContainer container = Garage();
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(RobotShopButton);
+        Scenes.RunFrames(3);
+        RobotShopPresenter shop = container.Build<RobotShopPresenter>();
+        RobotShopView view = GameObject.Find("garage/RobotShopView").GetComponent<RobotShopView>();
+
+        // 900 GC for the tank is more than the wallet's 500.
+        shop.SelectRobot(1);
+        Scenes.RunFrames(3);
+        shop.WatchWalletChanges();
+        container.Build<IWallet>().RefreshBalance();
+        Scenes.RunFrames(3);
+        Assert.Equal("Tank", view.shownItem.GetTitle());
+        Assert.True(view.notEnoughMoneyShown);
+
+        shop.SelectRobot(0);
+        Scenes.RunFrames(3);
+        shop.WatchWalletChanges();
+        container.Build<IWallet>().RefreshBalance();
+        Scenes.RunFrames(3);
+        Assert.Equal(300u, view.confirmationPrice);
+        shop.PurchaseRobot();
+        Scenes.RunFrames(3);
+
+        GarageView garage = GameObject.Find("garage").transform.Find("GarageView").GetComponent<GarageView>();
+        Assert.Equal("Scout", garage.slots[2].name);
+        // The robot's CPU bonus (20) replaces the loaded one (10).
+        Assert.EndsWith("/1420 CPU", GameObject.Find("garage/HUDCPUPowerGauge/cpuPowerLabel").GetComponent<UILabel>().text);
+        Assert.Equal(GuiScreens.None, container.Build<GuiScreenManager>().GetOpenScreen());
+    }
+
+    [Fact]
     public void GarageKeyShowsTheLoadedSlots()
     {
         IContainer container = Garage();
