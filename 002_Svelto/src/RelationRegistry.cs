@@ -46,6 +46,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IRetrieveDamagedCubesRequest, RetrieveDamagedCubesService2, uint>();
 		this.AddRelation<IRobotPurchaseRequest, RobotShopPurchaseService, uint>();
 		this.AddRelation<IRobotSelectRequest, LoadItemDataService, uint>();
+		this.AddRelation<IRobotSellRequest, SellRobotService, uint>();
 		this.AddRelation<IRobotShopRequest, RobotShopItemLoadService>();
 		this.AddRelation<ISaveChatSettingsRequest, SaveChatSettingsRequest, ProfileData>();
 		this.AddRelation<IScoreService, LastBattleScoreService>();

@@ -184,6 +184,26 @@ public class GarageScreensTests : IDisposable
     }
 
     [Fact]
+    public void SellingTheRobotOfASlotCreditsItsCubesAndEmptiesTheSlot()
+    {
+        IContainer container = Garage();
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
+        screens.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(GarageButton);
+        Press(GarageButton);
+
+        Program.Feed("click garage/SellRobotListener");
+        SellRobotDialog dialog = GameObject.Find("garage/SellRobotDialog").GetComponent<SellRobotDialog>();
+        Assert.Equal(75u, dialog.saleEarning);
+        Program.Feed("click garage/SellRobotDialog");
+        Scenes.RunFrames(60);
+
+        Assert.False(dialog.gameObject.activeSelf);
+        Assert.Equal("1075", GameObject.Find("garage/Wallet/RP").GetComponent<UILabel>().text);
+        Assert.Equal(0, GameDataCache.slotsById[0].numberCubes);
+    }
+
+    [Fact]
     public void PremiumOffersLoadAndAPurchaseAnswersUnpaid()
     {
         IContainer container = Garage();
