@@ -184,6 +184,24 @@ public class GarageScreensTests : IDisposable
     }
 
     [Fact]
+    public void BuyingTheSelectedSlotMakesItTheCurrentRobotsAndClosesTheGarage()
+    {
+        IContainer container = Garage();
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(GarageButton);
+        GarageController garage = container.Build<GarageController>();
+
+        garage.SelectSlot(1);
+        garage.BuySlot();
+        Assert.True(garage.IsInteractionLocked());
+        Scenes.RunFrames(3);
+
+        Assert.Equal(new uint[] { 1 }, GameDataCache.pendingIds);
+        Assert.False(garage.IsInteractionLocked());
+        Assert.Equal(GuiScreens.None, container.Build<GuiScreenManager>().GetOpenScreen());
+    }
+
+    [Fact]
     public void SellingTheRobotOfASlotCreditsItsCubesAndEmptiesTheSlot()
     {
         IContainer container = Garage();
