@@ -3,9 +3,7 @@
  * the garage root before EditorContext: the main camera with the build cursor (CubeRaycaster casts
  * from its centre), the cube selector with its layout, cube button template and category tabs
  * (each sliding the category indicator), the player's cube launcher and the seat chair that the
- * seat prompt measures.
- * Kept as GarageBuildViews.cs.pending until EditorContext and MainLevel compile: rename it to .cs
- * then, and call GarageBuildViews.Add(root) in Program.CreateScene("garage").
+ * seat prompt measures, and the build grid's size (33 cells a side).
  */
 using UnityEngine;
 
@@ -21,6 +19,7 @@ public static class GarageBuildViews
         chair.nearDistanceCheck = 1f;
         chair.farDistanceCheck = 3f;
         chair.cosineAngleCheck = 0.9f;
+        Add<GridSizeData>(root, "Grid");
         Selector(root);
     }
 

@@ -3,8 +3,8 @@
  * (Scenes.Garage): typed input, clicks and frames. The player owns 20 standard cubes, a driving
  * seat, 2 lasers and 2 plasma cannons, and the saved robot is the seat at (10, 0, 10) with a
  * standard cube on it (room.json); the cube types are the build's cube list (CubeList.txt).
- * The garage's start waits for the garage bays (LoadGarageRequest has no service yet), so Ready
- * takes its two steps that follow: the saved robot is loaded and input is unlocked.
+ * Ready lets the garage's start finish (robot loaded, input and shortcuts free); the camera is
+ * placed where the player would turn it.
  */
 using System.Reflection;
 using Svelto.IoC;
@@ -24,9 +24,7 @@ public class GarageBuildGarageTests
         PlayerIOClient.Multiplayer.RoomFile = null;
         PlayerIOClient.BigDB.DataFile = null;
         IContainer garage = Scenes.Garage();
-        garage.Build<GarageController>().RemoveRobot();
-        garage.Build<GarageController>().SetInteractionLocked(false);
-        Scenes.RunFrames(5);
+        Scenes.RunFrames(30);
         return garage;
     }
 
@@ -70,6 +68,7 @@ public class GarageBuildGarageTests
     {
         IContainer garage = Ready();
         Assert.Equal(Seat, CubeAt(garage, 10, 0, 10).GetData().cubeType);
+        Assert.Equal(new Byte3(33, 33, 33), garage.Build<ChunkStorage>().GetSize());
         GameObject.Find("garage/Camera").transform.position = new Vector3(2.1f, 0.3f, 0.5f);
         garage.Build<ICubeHolder>().selectedCubeID = Standard;
         IGarageSlotStore owned = garage.Build<IGarageSlotStore>();

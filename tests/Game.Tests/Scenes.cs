@@ -3,6 +3,7 @@
  * program's start: a fresh engine and sign-in, the scene, its first frames, and the container of
  * the context's composition root.
  */
+using System.Collections.Generic;
 using System.Reflection;
 using Svelto.IoC;
 using UnityEngine;
@@ -23,9 +24,12 @@ static class Scenes
     static IContainer Build<T>(string mode) where T : class, Svelto.Context.IUnityContext, new()
     {
         Engine.Reset();
-        // A fresh program: the game's static caches and the selected cube as at start.
-        typeof(GameDataCache).TypeInitializer.Invoke(null, null);
-        typeof(CubeSelection).TypeInitializer.Invoke(null, null);
+        // A fresh program: the game's static caches empty and the selected cube as at start.
+        foreach (FieldInfo cache in typeof(GameDataCache).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            if (cache.FieldType.IsClass) cache.SetValue(null, null);
+        GameDataCache.slotsById = new Dictionary<uint, GarageSlotData>();
+        GameDataCache.blobsById = new Dictionary<uint, byte[]>();
+        typeof(CubeSelection).GetField("_selectedCubeID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new CubeTypeID(CubeTypeID.StandardCubeID));
         typeof(ConnectionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         GameObject root = Program.CreateScene(mode);
         object context = typeof(UnityContext<T>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.GetComponent<UnityContext<T>>());
