@@ -3,7 +3,8 @@
  * (Scenes.Garage): typed input, clicks and frames. The player owns 20 standard cubes, a driving
  * seat, 2 lasers and 2 plasma cannons, and the saved robot is the seat at (10, 0, 10) with a
  * standard cube on it (room.json); the cube types are the build's cube list (CubeList.txt).
- * Ready waits for the garage's start, which loads the saved robot and unlocks input.
+ * Ready lets the garage's start finish (robot loaded, input and shortcuts free); the camera is
+ * placed where the player would turn it.
  */
 using System.Reflection;
 using Svelto.IoC;
@@ -23,7 +24,7 @@ public class GarageBuildGarageTests
         PlayerIOClient.Multiplayer.RoomFile = null;
         PlayerIOClient.BigDB.DataFile = null;
         IContainer garage = Scenes.Garage();
-        Scenes.RunFrames(5);
+        Scenes.RunFrames(30);
         return garage;
     }
 
@@ -67,6 +68,7 @@ public class GarageBuildGarageTests
     {
         IContainer garage = Ready();
         Assert.Equal(Seat, CubeAt(garage, 10, 0, 10).GetData().cubeType);
+        Assert.Equal(new Byte3(33, 33, 33), garage.Build<ChunkStorage>().GetSize());
         GameObject.Find("garage/Camera").transform.position = new Vector3(2.1f, 0.3f, 0.5f);
         garage.Build<ICubeHolder>().selectedCubeID = Standard;
         IGarageSlotStore owned = garage.Build<IGarageSlotStore>();
