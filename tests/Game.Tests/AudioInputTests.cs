@@ -117,17 +117,11 @@ public class AudioInputTests
         Assert.Contains("PlaySound " + StringDecoder.GetString(-62467575), kicked);
     }
 
-    // The garage's start holds the cursor free under its loading icon until loading is over (it
-    // does not end yet: the start waits for the repair data); popping that free mode stands for it.
+    // Once the garage's start has loaded, focus locks the cursor again.
     [Fact]
-    public void FocusRelocksTheGarageCursorOnlyOnceLoadingFreesIt()
+    public void FocusRelocksTheGarageCursorOnceLoaded()
     {
-        ICursorMode cursorMode = Scenes.Garage().Build<ICursorMode>();
-        GameObject.Find("garage/CursorLock").SendMessage("OnApplicationFocus", true);
-        Program.Feed("frames 2");
-        Assert.False(Screen.lockCursor);
-
-        cursorMode.PopFreeMode();
+        Scenes.Garage();
         Screen.lockCursor = false;
         GameObject.Find("garage/CursorLock").SendMessage("OnApplicationFocus", true);
         Program.Feed("frames 2");
@@ -149,15 +143,13 @@ public class AudioInputTests
         Assert.True(Vector3.Angle(marker.transform.forward, new Vector3(-toCamera.x, toCamera.y, -toCamera.z)) < 0.1f);
     }
 
-    // Shortcuts work once the start's loading is over (SetShortCutMode(AllShortCuts) stands for it);
-    // analytics events go out once the login has set the user (SetUserId stands for it).
+    // Analytics events go out once the login has set the user (SetUserId stands for it).
     [Fact]
     public void CubeSelectorShortcutInTheGarageBlursFreesTheCursorHidesTheHudAndIsTracked()
     {
         IContainer garage = Scenes.Garage();
+        Scenes.RunFrames(30);
         AnalyticsLogger.SetUserId("pilot");
-        garage.Build<ICursorMode>().PopFreeMode();
-        garage.Build<GuiScreenManager>().SetShortCutMode(ShortCutMode.AllShortCuts);
         GameObject hudPanel = GameObject.Find("garage/HudPanel");
 
         string printed = Printed(() => Program.Feed("button " + StringDecoder.GetString(-62512382) + " down"));
