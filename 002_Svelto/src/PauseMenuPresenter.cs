@@ -86,7 +86,7 @@ internal sealed class PauseMenuPresenter : ScreenBase, IComponent, IPauseMenuCon
 		this.pauseMenuWidget.Show(MenuType.Mothership);
 		this.MenuVisibility.SetPaused(true);
 		this._pausedControllerStateWillChange();
-		return ScreenResult.None;
+		return ScreenResult.Opened;
 	}
 	public bool HideScreen()
 	{

@@ -85,14 +85,20 @@ public class GarageScreensTests : IDisposable
     }
 
     [Fact]
-    public void PauseKeyOpensThePauseMenuAndItsQuitEndsTheProgram()
+    public void PauseKeyOpensAndClosesThePauseMenuAndItsQuitEndsTheProgram()
     {
         IContainer container = Garage();
-        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
+        screens.RequestScreen(GuiScreens.None, GuiInputType.Hide);
         Press(PauseButton);
 
         PauseMenuWidget widget = GameObject.Find("garage/PauseMenuWidget").GetComponent<PauseMenuWidget>();
-        Assert.Equal(GuiScreens.PauseMenu, container.Build<GuiScreenManager>().GetOpenScreen());
+        Assert.Equal(GuiScreens.PauseMenu, screens.GetOpenScreen());
+        Assert.Equal(ShortCutMode.OnlyEsc, screens.GetShortCutMode());
+        Press(PauseButton);
+        Assert.Equal(GuiScreens.None, screens.GetOpenScreen());
+
+        Press(PauseButton);
         PauseMenuPresenter presenter = (PauseMenuPresenter)container.Build<IPauseMenuController>();
         presenter.Clicked(ButtonType.QuitGame);
         Assert.True(widget.confirmQuitShown);
@@ -278,6 +284,28 @@ public class GarageScreensTests : IDisposable
 
         // Level 3 gives 1400 CPU, the bonus 10; the seat and the standard cube use 60.
         Assert.Equal("60/1410 CPU", GameObject.Find("garage/HUDCPUPowerGauge/cpuPowerLabel").GetComponent<UILabel>().text);
+    }
+
+    [Fact]
+    public void FirstVictoryMarkerShowsOverTheSeatOnlyWhileNoMenuIsOpenAndTheRobotIsRepaired()
+    {
+        IContainer container = Garage();
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
+        GameObject marker = GameObject.Find("garage").transform.Find("FirstVictoryBonusView").gameObject;
+        screens.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        // The robot has a damaged cube.
+        Assert.False(marker.activeSelf);
+
+        // The shop tests' garage: its robot is not damaged.
+        ClearLoadedData();
+        Multiplayer.RoomFile = System.IO.Path.Combine(AppContext.BaseDirectory, "GarageShopRoom.json");
+        container = Scenes.Garage();
+        screens = container.Build<GuiScreenManager>();
+        marker = GameObject.Find("garage").transform.Find("FirstVictoryBonusView").gameObject;
+        screens.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Assert.True(marker.activeSelf);
+        Press(PauseButton);
+        Assert.False(marker.activeSelf);
     }
 
     [Fact]
