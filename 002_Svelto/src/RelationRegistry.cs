@@ -65,6 +65,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<ProfileRequest, LoadLastMachineRequest>();
 		this.AddRelation<RenameRequest, RenameRobotService, TierInfo>();
 		this.AddRelation<PurchaseRequest, BuyPremiumRequest, uint>();
+		this.AddRelation<ReloadDataRequest, ReloadDataService>();
 		this.AddRelation<ReportRoomRequest, AwardBaseCaptureService>();
 		this.AddRelation<RoomSettingsRequest, LoadRoomSettingsService>();
 		this.AddRelation<ServerInfoRequest, LoadTechPointsRequest>();
