@@ -3,8 +3,8 @@
  * (Scenes.Garage): typed input, clicks and frames. The player owns 20 standard cubes, a driving
  * seat, 2 lasers and 2 plasma cannons, and the saved robot is the seat at (10, 0, 10) with a
  * standard cube on it (room.json); the cube types are the build's cube list (CubeList.txt).
- * Ready lets the garage's start finish (robot loaded, input and shortcuts free); the camera is
- * placed where the player would turn it.
+ * Ready lets the garage's start finish (robot loaded, input and shortcuts free). The garage's
+ * orbit camera has no input yet, so AimAt places the camera where the player would turn it.
  */
 using System.Reflection;
 using Svelto.IoC;
@@ -69,7 +69,7 @@ public class GarageBuildGarageTests
         IContainer garage = Ready();
         Assert.Equal(Seat, CubeAt(garage, 10, 0, 10).GetData().cubeType);
         Assert.Equal(new Byte3(33, 33, 33), garage.Build<ChunkStorage>().GetSize());
-        GameObject.Find("garage/Camera").transform.position = new Vector3(2.1f, 0.3f, 0.5f);
+        AimAt(2.1f, 0.3f, 0.5f, Vector3.forward);
         garage.Build<ICubeHolder>().selectedCubeID = Standard;
         IGarageSlotStore owned = garage.Build<IGarageSlotStore>();
         uint left = owned.GetCubeCount(Standard);
