@@ -14,8 +14,7 @@ public static class GarageViews
         typeof(SettingsScreen), typeof(PauseMenuWidget), typeof(BattleCountdownScreen), typeof(RobotShopView),
         typeof(GenericInfoDialogue), typeof(RangeUpWidget), typeof(BuyPremiumView), typeof(GarageView),
         typeof(GaragePropActivator), typeof(CameraPreviewView), typeof(MothershipHealthBarView),
-        typeof(RepairTimerDisplay), typeof(SellRobotDialog), typeof(SellRobotListener), typeof(FriendLayout),
-        typeof(FriendsLeaderboardView), typeof(PlatoonLayout), typeof(PlatoonPlayerList), typeof(FirstVictoryBonusView),
+        typeof(RepairTimerDisplay), typeof(SellRobotDialog), typeof(SellRobotListener), typeof(FirstVictoryBonusView),
         typeof(HintSystemData)
     };
 

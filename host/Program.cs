@@ -60,6 +60,7 @@ public static class Program
                 GarageBuildViews.Add(root);
                 GarageShopViews.Add(root);
                 GarageViews.Add(root);
+                SocialViews.Add(root);
                 root.AddComponent<EditorContext>();
                 return root;
             case "server":

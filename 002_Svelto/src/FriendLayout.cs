@@ -1,19 +1,22 @@
 /*
  * The friends panel of the scene: it binds itself to the FriendManager on Start. It holds the
  * friend entries it last showed, the last feedback message (an error with its text, or info) and
- * the pending invite count with the callback its answer goes to.
+ * the pending invite count with the callback its answer goes to. Its InviteUser button sends a
+ * friend invite to the player named in the name input.
  */
 using System;
+using Svelto.Communication.SignalChain;
 using Svelto.IoC;
 using UnityEngine;
 
-internal sealed class FriendLayout : MonoBehaviour
+internal sealed class FriendLayout : MonoBehaviour, IChainListener
 {
     internal SavedEntries entries;
     internal FriendErrorCode lastError;
     internal string feedback;
     internal int pendingInvites;
     internal Action<bool> onPendingInvitesAnswered;
+    public UIInput nameInput;
 
     [Inject]
     internal FriendManager Friends { private get; set; }
@@ -43,5 +46,11 @@ internal sealed class FriendLayout : MonoBehaviour
     {
         pendingInvites = count;
         onPendingInvitesAnswered = onAnswer;
+    }
+
+    public void Listen<T>(T message)
+    {
+        if (message is ButtonType && (ButtonType)(object)message == ButtonType.InviteUser)
+            Friends.SendInvite(nameInput.value);
     }
 }

@@ -1,14 +1,17 @@
 /*
  * The platoon panel of the scene: it registers itself with the PlatoonSession on Start. It shows
  * the panel for a leader or a member, the leader, the members and invited players, the result of
- * the last action and the invite prompt, whose answer goes to the given callback.
+ * the last action and the invite prompt, whose answer goes to the given callback. Its buttons:
+ * InviteUser invites the player named in the name input, LeavePlatoon leaves the platoon, and
+ * Confirm or Cancel answers the invite prompt.
  */
 using System;
 using System.Collections.Generic;
+using Svelto.Communication.SignalChain;
 using Svelto.IoC;
 using UnityEngine;
 
-internal sealed class PlatoonLayout : MonoBehaviour
+internal sealed class PlatoonLayout : MonoBehaviour, IChainListener
 {
     public enum LayoutMode
     {
@@ -24,6 +27,7 @@ internal sealed class PlatoonLayout : MonoBehaviour
     internal PlatoonActionResult lastResult;
     internal string inviter;
     internal Action<bool> onInviteAnswered;
+    public UIInput nameInput;
 
     [Inject]
     internal PlatoonSession Platoon { private get; set; }
@@ -60,5 +64,22 @@ internal sealed class PlatoonLayout : MonoBehaviour
     {
         inviter = inviterName;
         onInviteAnswered = onAnswer;
+    }
+
+    public void Listen<T>(T message)
+    {
+        if (!(message is ButtonType))
+            return;
+        ButtonType button = (ButtonType)(object)message;
+        if (button == ButtonType.InviteUser)
+            Platoon.TryInvite(nameInput.value);
+        else if (button == ButtonType.LeavePlatoon)
+            Platoon.LeavePlatoon();
+        else if ((button == ButtonType.Confirm || button == ButtonType.Cancel) && onInviteAnswered != null)
+        {
+            Action<bool> answer = onInviteAnswered;
+            onInviteAnswered = null;
+            answer(button == ButtonType.Confirm);
+        }
     }
 }

@@ -18,6 +18,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<CubeAssetRequest, LoadTechTreeService>();
 		this.AddRelation<CubeCountsRequest, LoadInventoryService>();
 		this.AddRelation<CubeTypeRequest, CubeListLoadTask>();
+		this.AddRelation<FetchArrayRequest, LoadFriendsLeaderboardService, uint>();
 		this.AddRelation<GarageDataRequest, EmptyResultRequest>();
 		this.AddRelation<GetHintsRequest, LocalFileReadRequest>();
 		this.AddRelation<IAwardRequest, AwardProtectTeamMateRequest, NestedCountTable>();

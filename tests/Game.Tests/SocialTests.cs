@@ -1,10 +1,13 @@
 /*
- * Social and rooms: the player's own room on the Player.IO stand-in, the shared room with
- * a friend, the social screen, the chat warning dialog and choosing a battle room by tier.
+ * Social and rooms, driven in the garage as `host garage` builds it (JOBS area 5): the player's own
+ * room, the social screen, friend invites, the friends leaderboard and the platoon panel's
+ * invites; then the rules they rest on: the chat warning dialog, choosing a battle room by tier
+ * and the shared room with a friend.
  */
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using PlayerIOClient;
 using Svelto.Context;
 using Svelto.IoC;
@@ -17,19 +20,34 @@ public class SocialTests
 {
     static void Frames(int count)
     {
-        for (int i = 0; i < count; i++)
-            Engine.RunFrame();
+        Scenes.RunFrames(count);
+    }
+
+    // The garage's startup raises this once the robot has loaded: the lobby connection is made
+    // (friends load) and the friends leaderboard follows the robot's tier. The startup stops
+    // before it while the garage data (LoadGarageRequest) has no serving class. The lobby room is
+    // given (as a platoon's is): the tier in the name of a lobby room that an earlier garage of this
+    // process made cannot be read, since the name's separator is a hidden string.
+    static IContainer GarageWithRobotLoaded()
+    {
+        IContainer garage = Scenes.Garage();
+        RoomJoiner.forcedRoomId = "Lobby_social";
+        typeof(GarageController).GetMethod("onRobotRemoved", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(garage.Build<GarageController>(), null);
+        Frames(10);
+        RoomJoiner.forcedRoomId = string.Empty;
+        return garage;
+    }
+
+    static T View<T>(string path) where T : Component
+    {
+        return GameObject.Find(path).GetComponent<T>();
     }
 
     [Fact]
-    public void OwnRoomIsJoinedAndAMessageToItReachesTheHandlers()
+    public void GarageJoinsTheOwnRoomAndAMessageToItReachesTheHandlers()
     {
-        Engine.Reset();
-        ConnectionManager.GetInstance().ConnectWithAuth("socialite", "public", "secret", delegate { }, delegate { });
+        Scenes.Garage();
         RoomConnectionManager rooms = RoomConnectionManager.GetInstance();
-        rooms.ConnectToOwnRoom();
-        Frames(5);
-        // The manager is one per process: it keeps the id it first joined its own room with.
         string user = rooms.GetUserId();
         List<Message> received = new List<Message>();
         rooms.AddMessageHandler(received.Add);
@@ -38,39 +56,111 @@ public class SocialTests
         rooms.SendToRoom(user.ToUpper(), Message.Create("hello"));
         rooms.CheckRoomOnline(user, result => online = result);
         Frames(5);
+        rooms.RemoveMessageHandler(received.Add);
 
         // The own room "BW"+id is up and joined: the message to it comes back with the sender's id.
         Assert.NotEmpty(user);
         Assert.Equal("hello", received[received.Count - 1].Type);
         Assert.Equal(user, received[received.Count - 1].GetString(0u));
         Assert.True(online);
-        rooms.RemoveMessageHandler(received.Add);
     }
 
     [Fact]
-    public void SocialShortcutOpensTheSocialPanelAsAModalScreen()
+    public void SocialScreenShowsTheSocialPanel()
     {
-        Engine.Reset();
-        ContextContainer container = new ContextContainer();
-        container.Bind<ICursorMode>().AsSingle<CursorModeController>();
-        container.Bind<BlurEffectController>().AsSingle();
-        container.Bind<GuiScreenManager>().AsSingle();
-        container.Bind<SocialScreen>().AsSingle();
-        GuiScreenManager screens = container.Build<GuiScreenManager>();
-        SocialScreen social = container.Build<SocialScreen>();
-        social.SocialPanel = new GameObject("Social").AddComponent<Social>();
-        social.SocialPanel.Hide();
-        screens.RegisterScreens(new ScreenBase[] { social });
+        IContainer garage = Scenes.Garage();
+        Social panel = garage.Build<SocialScreen>().SocialPanel;
+        Assert.False(panel.IsActive());
 
-        screens.OnShortCutPressed(GuiScreens.Social);
+        Assert.Null(Program.Feed("screen Social"));
 
-        Assert.True(social.SocialPanel.IsActive());
-        Assert.Equal(GuiScreens.Social, screens.GetOpenScreen());
-        Assert.Equal(ShortCutMode.OnlyGUINoSwitching, screens.GetShortCutMode());
-        Assert.Equal(Mode.Free, container.Build<ICursorMode>().currentMode);
+        Assert.True(panel.IsActive());
+        Assert.True(garage.Build<SocialScreen>().IsScreenActive());
+    }
 
-        screens.OnShortCutPressed(GuiScreens.Social);
-        Assert.False(social.SocialPanel.IsActive());
+    [Fact]
+    public void FriendInviteTypedInTheFriendsPanelIsSentAndListed()
+    {
+        GarageWithRobotLoaded();
+        FriendLayout friends = View<FriendLayout>("garage/FriendLayout");
+        friends.nameInput.value = "pal";
+
+        Assert.Null(Program.Feed("click garage/FriendLayout/Invite"));
+        Frames(3);
+
+        // room.json answers the invite request as sent: the panel lists the invite.
+        RemoteValue entry = friends.entries.Entries.Find(e => e.GetKey() == "-62489476pal");
+        Assert.Equal(ConfigValue.InviteSent, entry.GetValue());
+    }
+
+    [Fact]
+    public void FriendsLeaderboardFollowsTheRobotTierAndLoadsAPageByTier()
+    {
+        IContainer garage = GarageWithRobotLoaded();
+        ArrayDataModel page = null;
+
+        // The robot is tier 1: the leaderboard starts at tier 2, so it is shown locked.
+        Assert.Equal(1u, garage.Build<IRobotTier>().currentTier);
+        Assert.True(View<FriendsLeaderboardView>("garage/FriendsLeaderboardView").IsLocked());
+        garage.Build<ArrayDataLoader>().FetchById(3, data => page = data, delegate { });
+        Frames(3);
+
+        Assert.Equal(3u, page.tier);
+        Assert.Equal(new[] { "pal", "mate" }, page.names);
+    }
+
+    [Fact]
+    public void PlatoonInviteTypedInThePlatoonPanelReachesOnlyAPlayerWhoExists()
+    {
+        Scenes.Garage();
+        PlatoonLayout platoon = View<PlatoonLayout>("garage/PlatoonLayout");
+        string name = "mate" + Guid.NewGuid().ToString("N");
+        string id = "-62489476" + name;
+        platoon.nameInput.value = name;
+
+        Program.Feed("click garage/PlatoonLayout/Invite");
+        Frames(3);
+        Assert.Equal(PlatoonActionResult.PlayerNotFound, platoon.lastResult);
+
+        // The player exists and is online (their own room is up): the invite is sent.
+        Client client = ConnectionManager.GetInstance().GetClient();
+        client.BigDB.LoadOrCreate("-62461270", id, delegate { }, delegate { });
+        client.Multiplayer.CreateRoom("BW" + id, "LotteryServer", true, null, delegate { }, delegate { });
+        Frames(2);
+        Program.Feed("click garage/PlatoonLayout/Invite");
+        Frames(5);
+        Assert.Contains(id, platoon.invited);
+        Assert.Equal(PlatoonLayout.LayoutMode.Leader, platoon.mode);
+
+        // Leaving as the leader disbands: the invite is withdrawn.
+        Program.Feed("click garage/PlatoonLayout/Leave");
+        Frames(3);
+        Assert.Empty(platoon.invited);
+    }
+
+    [Fact]
+    public void PlatoonInviteReceivedIsPromptedAndDeclined()
+    {
+        Scenes.Garage();
+        PlatoonLayout platoon = View<PlatoonLayout>("garage/PlatoonLayout");
+        RoomConnectionManager rooms = RoomConnectionManager.GetInstance();
+        List<Message> sent = new List<Message>();
+        rooms.AddMessageHandler(sent.Add);
+
+        // An invite arrives in the own room (here sent by the player to themselves).
+        rooms.SendToRoom(rooms.GetUserId(), Message.Create("-62462053"));
+        Frames(2);
+        Assert.Equal(rooms.GetUserId(), platoon.inviter);
+
+        Program.Feed("click garage/PlatoonLayout/Decline");
+        Frames(3);
+        rooms.RemoveMessageHandler(sent.Add);
+
+        // The answer goes back to the inviter: declined, with the robot's tier.
+        Message answer = sent.Find(m => m.Type == "-62462030");
+        Assert.False(answer.GetBoolean(0u));
+        Assert.Equal(1u, answer.GetUInt(1u));
+        Assert.Null(platoon.onInviteAnswered);
     }
 
     sealed class NoContext : IUnityContext
@@ -164,11 +254,8 @@ public class SocialTests
     [Fact]
     public void ConfirmedFriendGetsASharedRoomAndTheInviteReachesTheOwnRoom()
     {
-        Engine.Reset();
-        ConnectionManager.GetInstance().ConnectWithAuth("socialite", "public", "secret", delegate { }, delegate { });
+        Scenes.Garage();
         RoomConnectionManager rooms = RoomConnectionManager.GetInstance();
-        rooms.ConnectToOwnRoom();
-        Frames(5);
         string me = rooms.GetUserId();
         string friends = Path.Combine(Path.GetTempPath(), "social-bigdb-" + Guid.NewGuid() + ".json");
         File.WriteAllText(friends, "{ \"-62498361\": { \"" + me + "\": { \"-62498731\": [ { \"-62498387\": 2, \"-62498398\": \"pal\" } ] } } }");
