@@ -163,6 +163,31 @@ public class SocialTests
         Assert.Null(platoon.onInviteAnswered);
     }
 
+    [Fact]
+    public void MaintenanceMessageOpensOneDialogThatLocksTheGarageAndQuitsOnOk()
+    {
+        IContainer garage = Scenes.Garage();
+        // The server answers requests with the maintenance notice.
+        string notice = Path.Combine(Path.GetTempPath(), "social-room-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(notice, "{ \"replies\": { \"getFriendsLeaderboard\": { \"type\": \"-62457465\", \"values\": [ \"back at six\" ] } } }");
+        Multiplayer.RoomFile = notice;
+
+        garage.Build<ArrayDataLoader>().FetchById(3, delegate { }, delegate { });
+        garage.Build<ArrayDataLoader>().FetchById(4, delegate { }, delegate { });
+        Frames(3);
+        Multiplayer.RoomFile = null;
+
+        GenericErrorDialogue[] open = Array.FindAll(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), d => d.shownData != null && d.shownData.body == "back at six");
+        Assert.Single(open);
+        // Screens are locked behind it.
+        Program.Feed("screen Social");
+        Assert.False(garage.Build<SocialScreen>().IsScreenActive());
+        open[0].shownData.onOkClicked();
+        Assert.True(Engine.QuitRequested);
+        // The game has quit; the next sign-in here clears the flag as the login screen does.
+        ConnectionErrorHandler.Instance().ConfigureHandler(false, null);
+    }
+
     sealed class NoContext : IUnityContext
     {
         public void OnFrameworkInitialized() { }
