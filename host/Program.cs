@@ -56,11 +56,12 @@ public static class Program
         switch (mode)
         {
             case "garage":
-                if (!SignIn()) return null;
+                if (ConnectionManager.GetInstance().GetClient() == null && !SignIn()) return null;
                 GarageBuildViews.Add(root);
                 GarageShopViews.Add(root);
                 GarageViews.Add(root);
                 SocialViews.Add(root);
+                GarageDeviceViews.Add(root);
                 root.AddComponent<EditorContext>();
                 return root;
             case "server":
