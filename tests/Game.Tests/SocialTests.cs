@@ -7,7 +7,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using PlayerIOClient;
 using Svelto.Context;
 using Svelto.IoC;
@@ -23,17 +22,15 @@ public class SocialTests
         Scenes.RunFrames(count);
     }
 
-    // The garage's startup raises this once the robot has loaded: the lobby connection is made
-    // (friends load) and the friends leaderboard follows the robot's tier. The startup stops
-    // before it while the garage data (LoadGarageRequest) has no serving class. The lobby room is
-    // given (as a platoon's is): the tier in the name of a lobby room that an earlier garage of this
-    // process made cannot be read, since the name's separator is a hidden string.
+    // The garage once its startup has loaded the robot: the lobby connection is made (friends
+    // load) and the friends leaderboard follows the robot's tier. The lobby room is given (as a
+    // platoon's is): the tier in the name of a lobby room that an earlier garage of this process
+    // made cannot be read, since the name's separator is a hidden string.
     static IContainer GarageWithRobotLoaded()
     {
-        IContainer garage = Scenes.Garage();
         RoomJoiner.forcedRoomId = "Lobby_social";
-        typeof(GarageController).GetMethod("onRobotRemoved", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(garage.Build<GarageController>(), null);
-        Frames(10);
+        IContainer garage = Scenes.Garage();
+        Frames(30);
         RoomJoiner.forcedRoomId = string.Empty;
         return garage;
     }
