@@ -1,8 +1,8 @@
 /*
  * Social and rooms, driven in the garage as `host garage` builds it (JOBS area 5): the player's own
- * room, the social screen, friend invites, the friends leaderboard and the platoon panel's
- * invites; then the rules they rest on: the chat warning dialog, choosing a battle room by tier
- * and the shared room with a friend.
+ * room, the social shortcut, friend invites, the friends leaderboard, the platoon panel's invites
+ * and the server's maintenance notice; then the rules they rest on: the chat warning dialog,
+ * choosing a battle room by tier and the shared room with a friend.
  */
 using System;
 using System.Collections.Generic;
@@ -63,16 +63,19 @@ public class SocialTests
     }
 
     [Fact]
-    public void SocialScreenShowsTheSocialPanel()
+    public void SocialShortcutOpensAndClosesTheSocialPanel()
     {
-        IContainer garage = Scenes.Garage();
+        IContainer garage = GarageWithRobotLoaded();
         Social panel = garage.Build<SocialScreen>().SocialPanel;
         Assert.False(panel.IsActive());
 
-        Assert.Null(Program.Feed("screen Social"));
-
+        Program.Feed("button -62512194 down");
+        Program.Feed("button -62512194 up");
         Assert.True(panel.IsActive());
-        Assert.True(garage.Build<SocialScreen>().IsScreenActive());
+        Assert.Equal(ShortCutMode.OnlyGUINoSwitching, garage.Build<GuiScreenManager>().GetShortCutMode());
+
+        Program.Feed("button -62512194 down");
+        Assert.False(panel.IsActive());
     }
 
     [Fact]
