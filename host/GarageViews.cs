@@ -2,8 +2,8 @@
  * The garage scene's other view behaviours under the context, one child each, that the garage's
  * screens and presenters look up: the host adds them to the garage root before EditorContext, as
  * the scene would hold them. The rewards and level-up widgets get their panel animation, and each
- * view but the social ones a child for each of its widgets and panels; the auto-repair dialog
- * gets its RP, GC and cancel buttons.
+ * view a child for each of its widgets and panels; the auto-repair dialog gets its RP, GC and
+ * cancel buttons. The social views are in SocialViews.
  */
 using System;
 using System.Reflection;
@@ -17,14 +17,10 @@ public static class GarageViews
         typeof(SettingsScreen), typeof(PauseMenuWidget), typeof(BattleCountdownScreen), typeof(RobotShopView),
         typeof(GenericInfoDialogue), typeof(RangeUpWidget), typeof(BuyPremiumView), typeof(GarageView),
         typeof(GaragePropActivator), typeof(CameraPreviewView), typeof(MothershipHealthBarView),
-        typeof(RepairTimerDisplay), typeof(SellRobotDialog), typeof(SellRobotListener), typeof(FriendLayout),
-        typeof(FriendsLeaderboardView), typeof(PlatoonLayout), typeof(PlatoonPlayerList), typeof(FirstVictoryBonusView),
+        typeof(RepairTimerDisplay), typeof(SellRobotDialog), typeof(SellRobotListener), typeof(FirstVictoryBonusView),
         typeof(HintSystemData), typeof(LevelUpWidget), typeof(HUDPlayerLevelUpdater), typeof(HUDPlayerLevelProgress),
         typeof(HUDCPUPowerGauge)
     };
-
-    // The social views, whose parts the social screens set up themselves.
-    static readonly Type[] Social = { typeof(FriendLayout), typeof(FriendsLeaderboardView), typeof(PlatoonLayout), typeof(PlatoonPlayerList) };
 
     public static void Add(GameObject root)
     {
@@ -34,9 +30,7 @@ public static class GarageViews
             child.transform.parent = root.transform;
             if (view == typeof(LevelRewardsWidget) || view == typeof(LevelUpWidget))
                 new GameObject("Panel").AddComponent<Animation>().transform.parent = child.transform;
-            Component added = child.AddComponent(view);
-            if (Array.IndexOf(Social, view) < 0)
-                Parts(added);
+            Parts(child.AddComponent(view));
         }
         Buttons(root.transform.Find("AutoRepairDialog"), ButtonType.BuyRP, ButtonType.BuyGC, ButtonType.Cancel);
     }

@@ -62,6 +62,7 @@ public static class Program
                 GarageBuildViews.Add(root);
                 GarageShopViews.Add(root);
                 GarageViews.Add(root);
+                SocialViews.Add(root);
                 GarageDeviceViews.Add(root);
                 Listen(Container(root.AddComponent<EditorContext>()));
                 return root;
