@@ -63,8 +63,13 @@ public static class Program
                 root.AddComponent<EditorContext>();
                 return root;
             case "server":
-                Console.WriteLine("'" + mode + "' waits for its context to come into the build.");
-                return null;
+                // The server's root is not the players' scene: world switches leave it alone. It
+                // signs in as the garage does, for the error log of its kicks.
+                scene = null;
+                if (ConnectionManager.GetInstance().GetClient() == null && !SignIn()) return null;
+                ServerScene.Add(root);
+                root.AddComponent<ServerContext>();
+                return root;
             default:
                 Console.WriteLine("Unknown mode '" + mode + "': use garage, battle or server.");
                 return null;

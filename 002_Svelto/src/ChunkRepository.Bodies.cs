@@ -37,12 +37,14 @@ internal sealed partial class ChunkRepository
 
     public Quaternion GetIkHandRotation(int machineId)
     {
-        return machineObjects[machineId].transform.rotation;
+        return GetRotation(machineId);
     }
 
+    // The server holds no robot objects: its robots' hands sit at their positions.
     public Vector3 GetIkHandOffset(int machineId)
     {
-        Rigidbody body = machineObjects[machineId].GetComponent<Rigidbody>();
+        GameObject machine;
+        Rigidbody body = machineObjects.TryGetValue(machineId, out machine) ? machine.GetComponent<Rigidbody>() : null;
         return body != null ? body.centerOfMass : Vector3.zero;
     }
 

@@ -10,4 +10,8 @@ internal sealed class InstantiatePlayerInputCommand : NetworkViewPacket
     {
         ViewId = viewId;
     }
+
+    public InstantiatePlayerInputCommand(byte[] data) : base(data)
+    {
+    }
 }

@@ -4,7 +4,8 @@
  * the clients registered (through NetworkEventBroker) for that event. All players live in this
  * process, so the ids only name them. A command gets the payload chained before Execute; one
  * registered with a payload type gets that type, rebuilt from the payload's bytes when the sent
- * one differs; raw bytes are rebuilt the same way.
+ * one differs; raw bytes are rebuilt the same way. A payload from a known client carries that
+ * client's connection id in revision.
  */
 using System;
 using System.Collections.Generic;
@@ -66,6 +67,11 @@ internal sealed class NetworkEventDispatcher2 : NetworkEventDispatcher
         fromClients.Deliver(networkEvent, data, bytes);
     }
 
+    internal void SendFromClient(NetworkEvent networkEvent, int clientId, byte[] bytes)
+    {
+        fromClients.Deliver(networkEvent, null, bytes, clientId);
+    }
+
     private sealed class Registrations
     {
         private readonly Dictionary<NetworkEvent, List<KeyValuePair<ICommand, Type>>> commands = new Dictionary<NetworkEvent, List<KeyValuePair<ICommand, Type>>>();
@@ -81,7 +87,7 @@ internal sealed class NetworkEventDispatcher2 : NetworkEventDispatcher
             registered.Add(new KeyValuePair<ICommand, Type>(command, payloadType));
         }
 
-        public void Deliver(NetworkEvent networkEvent, ByteSerializable data, byte[] bytes)
+        public void Deliver(NetworkEvent networkEvent, ByteSerializable data, byte[] bytes, int clientId = 0)
         {
             List<KeyValuePair<ICommand, Type>> registered;
             if (!commands.TryGetValue(networkEvent, out registered))
@@ -91,6 +97,8 @@ internal sealed class NetworkEventDispatcher2 : NetworkEventDispatcher
                 ByteSerializable payload = data;
                 if (registration.Value != null && (data == null || !registration.Value.IsInstanceOfType(data)))
                     payload = (ByteSerializable)Activator.CreateInstance(registration.Value, new object[] { bytes ?? data.Serialize() });
+                if (payload != null && data == null)
+                    payload.revision = clientId;
                 if (payload != null && registration.Key is CommandBase)
                     (registration.Key as CommandBase).Chain(payload).Execute();
                 else

@@ -14,13 +14,22 @@ internal sealed class OnlineEventDispatcher : EventDispatcher2
     private readonly NetworkEventDispatcher2 registeredCommands = new NetworkEventDispatcher2();
     private readonly NetworkView view;
 
+    // The events view's id, the same at the server and every client.
+    internal static NetworkViewID EventsViewID
+    {
+        get
+        {
+            if (eventsViewID == default(NetworkViewID))
+                eventsViewID = Network.AllocateViewID();
+            return eventsViewID;
+        }
+    }
+
     public OnlineEventDispatcher()
     {
-        if (eventsViewID == default(NetworkViewID))
-            eventsViewID = Network.AllocateViewID();
         GameObject holder = new GameObject("OnlineEventDispatcher");
         view = holder.AddComponent<NetworkView>();
-        view.viewID = eventsViewID;
+        view.viewID = EventsViewID;
         holder.AddComponent<Receiver>().commands = registeredCommands;
     }
 

@@ -3,7 +3,10 @@
  * NetworkMessageInfo, NetworkPeerType, NetworkStateSynchronization, RPCMode, RPCAttribute,
  * HostData, BitStream): the legacy networking. Both ends live in this process: a server started
  * here accepts a Connect to its port, which makes this process its client as well; a Connect to
- * any other port finds no server and stays disconnected.
+ * any other port finds no server and stays disconnected. At the next frame, as Unity does at each
+ * peer, the behaviours of the active objects get OnPlayerConnected (the server's end) and
+ * OnConnectedToServer (the client's); CloseConnection sends OnPlayerDisconnected and
+ * OnDisconnectedFromServer.
  */
 using System;
 
@@ -135,6 +138,8 @@ namespace UnityEngine
             }
             s_client = true;
             s_clientPlayer = new NetworkPlayer(s_nextPlayer++);
+            NetworkPlayer player = s_clientPlayer;
+            Engine.Post(() => { Tell("OnPlayerConnected", player); Tell("OnConnectedToServer", null); });
         }
 
         public static void Disconnect()
@@ -145,8 +150,17 @@ namespace UnityEngine
 
         public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification)
         {
-            if (s_client && target == s_clientPlayer)
-                s_client = false;
+            if (!s_client || target != s_clientPlayer)
+                return;
+            s_client = false;
+            Engine.Post(() => { Tell("OnPlayerDisconnected", target); Tell("OnDisconnectedFromServer", null); });
+        }
+
+        // Sends a network message to the behaviours of the active objects.
+        static void Tell(string message, object value)
+        {
+            foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
+                if (!mb.destroyed && mb.gameObject.activeInHierarchy) Messages.Send(mb, message, value);
         }
 
         public static NetworkViewID AllocateViewID()

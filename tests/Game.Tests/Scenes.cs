@@ -20,6 +20,12 @@ static class Scenes
         return Build<MainSimulation>("battle");
     }
 
+    // The battle server as `host server` starts it, its server running.
+    public static IContainer Server()
+    {
+        return Build<MainServer>("server");
+    }
+
     static IContainer Build<T>(string mode) where T : class, Svelto.Context.IUnityContext, new()
     {
         Engine.Reset();

@@ -1,0 +1,130 @@
+/*
+ * The battle server's composition root, as MainSimulation is the battle's: binds the server's
+ * classes, routes the events the clients send to the server's commands, ticks the start
+ * countdown, the match timer, the base capture and the match-end check, and starts the server
+ * once the framework is initialized. A client connects to the port its connection uses (none is
+ * held anywhere, so 0). The team bases of the scene are registered with the capture controller.
+ */
+using Framework.ES;
+using Framework.Tick;
+using Svelto.Context;
+using Svelto.IoC;
+using UnityEngine;
+
+public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
+{
+	private const int MaxConnections = 16;
+
+	private const int ServerPort = 0;
+
+	private IContainer _container;
+
+	private NetworkServer _server;
+
+	public IContainer container
+	{
+		get
+		{
+			return this._container;
+		}
+		set
+		{
+			this._container = value;
+		}
+	}
+
+	public MainServer() : base(new UnityTicker())
+	{
+		this.SetupContainer();
+		this.SetupNetworkEvents();
+		this.Setup();
+	}
+
+	private void SetupContainer()
+	{
+		this.container = new ContextContainer();
+		this.container.Bind<IUnityContext>().AsSingle<MainServer>(this);
+		this.container.Bind<ITicker>().AsSingle<ITicker>(this.tickEngine);
+		this.container.Bind<CommandFactory>().AsSingle<CommandFactory2>();
+		this.container.Bind<NetworkEventDispatcher>().AsSingle<UnityNetworkEventDispatcherServer>();
+		this.container.Bind<CombatBalance>().AsSingle<CombatBalance>(CreateCombatBalance());
+		this.container.Bind<IdPool>().AsSingle();
+		this.container.Bind<ChunkRepository>().AsSingle();
+		this.container.Bind<MachineLookup>().AsSingle();
+		this.container.Bind<SaveDataProvider>().AsSingle();
+		this.container.Bind<ClientInputDispatcher>().AsSingle();
+		this.container.Bind<BoundsChecker>().AsSingle();
+		this.container.Bind<GameStartCountdown>().AsSingle();
+		this.container.Bind<ThreatStateTracker>().AsSingle();
+		this.container.Bind<TeamBaseController>().AsSingle();
+		this.container.Bind<MatchTimer>().AsSingle();
+		this.container.Bind<AutoCollectTrigger>().AsSingle();
+		this.container.Bind<WeaponFireValidator>().AsSingle();
+		this.container.Bind<KeyedEventHub>().AsSingle();
+	}
+
+	// The tree holds no source of the server's tuning: a 30 s start countdown and idle limit, base
+	// detection every second, capture at 1% a second and decay at half that.
+	private static CombatBalance CreateCombatBalance()
+	{
+		CombatBalance balance = new CombatBalance();
+		balance.MaxTargets = 30;
+		balance.ReloadTime = 30f;
+		balance.MissChance = 1f;
+		balance.BurstRatio = 1f;
+		balance.MagazineRatio = 0.5f;
+		return balance;
+	}
+
+	private void SetupNetworkEvents()
+	{
+		CommandFactory commandFactory = this.container.Build<CommandFactory>();
+		NetworkEventDispatcher networkEvents = this.container.Build<NetworkEventDispatcher>();
+		networkEvents.SendCommandOf<InstantiatePlayerInputCommand>(NetworkEvents.NetworkEvent.InstantiatePlayerInput, commandFactory.Create<ServerHostCommand>());
+		DispatchCommand dispatchCommand = commandFactory.Create<DispatchCommand>();
+		dispatchCommand.SetDispatcher(this.container.Build<ClientInputDispatcher>());
+		networkEvents.SendCommandOf<InputStatePacket>(NetworkEvents.NetworkEvent.OnPlayerInputChanged, dispatchCommand);
+		networkEvents.SendCommandOf<SingleByteMessage>(NetworkEvents.NetworkEvent.EnemySpotted, commandFactory.Create<EnemySpottedCommand>());
+		EventDispatcher localEvents = new EventRegistry();
+		localEvents.Route<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnPlayerDisconnectedFromServer, commandFactory.Create<PlayerCleanupCommand>());
+		this._server = new NetworkServer(localEvents, networkEvents);
+		ConnectionStatusServerUnity connectionStatus = NetworkViewHolder.GetInstance().GetOrAddComponent<ConnectionStatusServerUnity>();
+		connectionStatus.SetConnections(this.container.Build<IdPool>());
+		connectionStatus.SetHandler(this._server);
+	}
+
+	private void Setup()
+	{
+		this.AddTickable(this.container.Build<GameStartCountdown>());
+		this.AddTickable(this.container.Build<MatchTimer>());
+		this.AddTickable(this.container.Build<TeamBaseController>());
+		this.AddTickable(this.container.Build<AutoCollectTrigger>());
+	}
+
+	public override void OnFrameworkInitialized()
+	{
+		base.OnFrameworkInitialized();
+		(this.container as ContextContainer).NotifyFrameworkInitialized();
+		this._server.StartServer(MaxConnections, ServerPort, false);
+	}
+
+	public override void OnFrameworkDestroyed()
+	{
+		base.OnFrameworkDestroyed();
+		(this.container as ContextContainer).NotifyFrameworkDeinitialized();
+		this._server.StopServer();
+	}
+
+	public void OnMonobehaviourAdded(MonoBehaviour component)
+	{
+		this.container.Inject<MonoBehaviour>(component);
+		if (component is TeamBaseBehaviourServer)
+		{
+			this.container.Build<TeamBaseController>().RegisterBase(component as TeamBaseBehaviourServer);
+		}
+	}
+
+	public void OnMonobehaviourRemoved(MonoBehaviour component)
+	{
+	}
+}

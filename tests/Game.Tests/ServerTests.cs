@@ -1,0 +1,161 @@
+/*
+ * The battle server as `host server` starts it (Scenes.Server), reached by a client's end of the
+ * battle's networking in the same process: the online dispatcher and connection the battle uses.
+ */
+using System.Collections.Generic;
+using NetworkEvents;
+using Svelto.IoC;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class ServerTests
+{
+    // A command the client registers for an event: keeps each payload the server sends.
+    sealed class Received : CommandBase
+    {
+        public readonly List<ByteSerializable> payloads = new List<ByteSerializable>();
+
+        public ICommand Chain<T>(T value)
+        {
+            payloads.Add(value as ByteSerializable);
+            return this;
+        }
+
+        public void Execute()
+        {
+        }
+    }
+
+    static Received Listen<T>(OnlineEventDispatcher client, NetworkEvent networkEvent) where T : ByteSerializable
+    {
+        Received received = new Received();
+        client.HandleOf<T>(networkEvent, received);
+        return received;
+    }
+
+    // A server with one client connected as the battle's connection does (UnityNetworkConnection
+    // connects only from a disconnected peer, and this process is the server already).
+    static IContainer ServerWithClient(out OnlineEventDispatcher client, out Received room)
+    {
+        IContainer server = Scenes.Server();
+        client = new OnlineEventDispatcher();
+        room = Listen<SingleByteMessage>(client, NetworkEvent.OnConnectedToRoom);
+        Network.Connect(string.Empty, 0);
+        Scenes.RunFrames(3);
+        return server;
+    }
+
+    // What the server keeps of a player's robot once it is spawned (MachineSpawnCommand).
+    static void Spawn(IContainer server, int id, int team, Vector3 position)
+    {
+        ChunkRepository players = server.Build<ChunkRepository>();
+        players.SetTeam(id, team);
+        players.SetMachineModel(id, null);
+        players.SetPosition(id, position);
+        players.SetRotation(id, Quaternion.identity);
+        server.Build<BoundsChecker>().AddBounds(id, new List<CubeOrientationState>());
+        players.RegisterMachine(id);
+    }
+
+    static void RunSeconds(float seconds)
+    {
+        Engine.FrameDelta = 1f;
+        Scenes.RunFrames((int)seconds);
+        Engine.FrameDelta = 0.02f;
+    }
+
+    [Fact]
+    public void HostsABattleAndSetsUpEachPlayerWhoConnects()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+
+        client.HandleRequest(NetworkEvent.InstantiatePlayerInput, new InstantiatePlayerInputCommand(Network.AllocateViewID()));
+        Scenes.RunFrames(2);
+
+        Assert.True(Network.isServer);
+        Assert.Equal(0, ((SingleByteMessage)Assert.Single(room.payloads)).Value);
+        Assert.Equal(new[] { 0 }, server.Build<IdPool>().GetUsedIds());
+        GameObject prediction = GameObject.Find("NetworkPredictionServer0");
+        Assert.NotNull(prediction.GetComponent<DisconnectClientOnTimeoutServerUnity>());
+        Assert.NotNull(prediction.GetComponent<DataReceiverServerUnity>());
+    }
+
+    [Fact]
+    public void RelaysPlayersInputsAndKicksAPlayerWhoStopsSending()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+        Received inputs = Listen<OrientationStore>(client, NetworkEvent.OnServerReceivedInputChange);
+        Received warnings = Listen<GenericErrorRequest>(client, NetworkEvent.WarnPlayer);
+        Received unregistered = Listen<IntPayload>(client, NetworkEvent.ClientUnregistered);
+        client.HandleRequest(NetworkEvent.InstantiatePlayerInput, new InstantiatePlayerInputCommand(Network.AllocateViewID()));
+        Scenes.RunFrames(2);
+        server.Build<ChunkRepository>().RegisterMachine(0);
+
+        for (int i = 0; i < 20; i++)
+        {
+            client.HandlePayload(NetworkEvent.OnPlayerInputChanged, new InputStatePacket(0, new CubeOptions(1f, 0.5f, false, false, true), new FlagHolder(false)));
+            RunSeconds(2f);
+        }
+        Assert.Empty(warnings.payloads);
+        Assert.True(((OrientationStore)inputs.payloads[inputs.payloads.Count - 1]).Orientations.ContainsKey(0));
+
+        RunSeconds(33f);
+
+        Assert.Single(warnings.payloads);
+        Assert.Equal(NetworkPeerType.Server, Network.peerType);
+        Assert.Empty(server.Build<IdPool>().GetUsedIds());
+        Assert.False(server.Build<ChunkRepository>().HasMachine(0));
+    }
+
+    [Fact]
+    public void CountdownStartsTheMatchAndTheMatchEndsWhenOneTeamIsLeft()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+        Received countdown = Listen<FloatPayload>(client, NetworkEvent.TimeToGameStart);
+        Received won = Listen<SingleByteMessage>(client, NetworkEvent.GameWon);
+        Received lost = Listen<SingleByteMessage>(client, NetworkEvent.GameLost);
+        ChunkRepository players = server.Build<ChunkRepository>();
+        Spawn(server, 0, 0, Vector3.zero);
+        Spawn(server, 1, 1, Vector3.zero);
+
+        server.Build<GameStartCountdown>().OnPlayerJoined(0);
+        Scenes.RunFrames(2);
+        Assert.Equal(30f, ((FloatPayload)Assert.Single(countdown.payloads)).Value);
+        RunSeconds(31f);
+        Assert.InRange(server.Build<MatchTimer>().GetTimeLeft(), 400f, 449f);
+
+        players.UnregisterMachine(1);
+        Scenes.RunFrames(3);
+        Assert.Single(won.payloads);
+        Assert.Single(lost.payloads);
+        Assert.False(Engine.QuitRequested);
+        RunSeconds(6f);
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void MatchEndsWhenItsTimeRunsOut()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+        Received end = Listen<SingleByteMessage>(client, NetworkEvent.EndGame);
+        Spawn(server, 0, 0, Vector3.zero);
+
+        server.Build<GameStartCountdown>().OnPlayerJoined(0);
+        RunSeconds(30f + 440f);
+        Assert.Empty(end.payloads);
+        RunSeconds(15f);
+
+        Assert.Single(end.payloads);
+        RunSeconds(6f);
+        Assert.True(Engine.QuitRequested);
+    }
+}
