@@ -105,7 +105,7 @@ internal sealed class PlayerCleanupCommand : CommandBase, ICommand
 	public void Execute()
 	{
 		int id = this.payload.ClientId;
-		if (this.PlayerStore.HasMachineObject(id))
+		if (this.PlayerStore.GetAllIds().Contains(id))
 		{
 			this.UnregisterClient(id);
 			this.NotifyClientUnregistered(id);

@@ -1,11 +1,12 @@
 /*
  * A team's base on the server: its team, centre and capture radius (and the wider radius within
- * which an opponent threatens it), and the players of its team. Players found inside during a
- * detection pass are reported with PlayerEntered; EndDetection tells the listeners when a capture
- * starts (someone is inside) or stops (nobody is).
+ * which an opponent, a player of another team, threatens it). Players found inside during a
+ * detection pass are reported with PlayerEntered; EndDetection tells the listeners how many were
+ * inside over the pass's time, and when a capture starts (someone is inside) or stops (nobody is).
  */
 using System;
 using System.Collections.Generic;
+using Svelto.IoC;
 using UnityEngine;
 
 internal sealed class TeamBaseBehaviourServer : MonoBehaviour
@@ -14,11 +15,13 @@ internal sealed class TeamBaseBehaviourServer : MonoBehaviour
     public Vector3 center;
     public float radiusSquared;
     public float threateningRadiusSquared;
-    public List<int> teamPlayers = new List<int>();
 
     public Action<int, int, float> onBaseActivated = delegate { };
     public Action<int> onBaseCaptureStarted = delegate { };
     public Action<int> onBaseCaptureStopped = delegate { };
+
+    [Inject]
+    public ChunkRepository Players { private get; set; }
 
     readonly HashSet<int> _playersInside = new HashSet<int>();
     bool _capturing;
@@ -30,7 +33,7 @@ internal sealed class TeamBaseBehaviourServer : MonoBehaviour
 
     public bool IsPlayerOpponent(int playerId)
     {
-        return !teamPlayers.Contains(playerId);
+        return Players.GetTeamOf(playerId) != teamId;
     }
 
     public void PlayerEntered(int playerId)
@@ -40,6 +43,7 @@ internal sealed class TeamBaseBehaviourServer : MonoBehaviour
 
     public void EndDetection(float deltaTime)
     {
+        onBaseActivated(teamId, _playersInside.Count, deltaTime);
         bool capturing = _playersInside.Count > 0;
         if (capturing && !_capturing)
             onBaseCaptureStarted(teamId);

@@ -315,7 +315,7 @@ internal sealed class TeamBaseController : ControllerBase, Framework.Tick.ITicka
                     }
                     if (this.CaptureZones.IsWithinBounds(l[i], vector, team.radiusSquared))
                     {
-                        team.PlayerEntered(i);
+                        team.PlayerEntered(l[i]);
                     }
                 }
                 team.EndDetection(dt);

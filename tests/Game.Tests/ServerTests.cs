@@ -54,7 +54,7 @@ public class ServerTests
         players.SetMachineModel(id, null);
         players.SetPosition(id, position);
         players.SetRotation(id, Quaternion.identity);
-        server.Build<BoundsChecker>().AddBounds(id, new List<CubeOrientationState>());
+        server.Build<BoundsChecker>().AddBounds(id, new List<CubeOrientationState> { new CubeOrientationState() });
         players.RegisterMachine(id);
     }
 
@@ -94,7 +94,7 @@ public class ServerTests
         Received unregistered = Listen<IntPayload>(client, NetworkEvent.ClientUnregistered);
         client.HandleRequest(NetworkEvent.InstantiatePlayerInput, new InstantiatePlayerInputCommand(Network.AllocateViewID()));
         Scenes.RunFrames(2);
-        server.Build<ChunkRepository>().RegisterMachine(0);
+        Spawn(server, 0, 0, Vector3.zero);
 
         for (int i = 0; i < 20; i++)
         {
@@ -110,6 +110,8 @@ public class ServerTests
         Assert.Equal(NetworkPeerType.Server, Network.peerType);
         Assert.Empty(server.Build<IdPool>().GetUsedIds());
         Assert.False(server.Build<ChunkRepository>().HasMachine(0));
+        Assert.Equal(0, ((IntPayload)Assert.Single(unregistered.payloads)).Value);
+        Assert.Empty(server.Build<ChunkRepository>().GetAllIds());
     }
 
     [Fact]
@@ -155,6 +157,34 @@ public class ServerTests
         RunSeconds(15f);
 
         Assert.Single(end.payloads);
+        RunSeconds(6f);
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void AnOpponentOnABaseCapturesItAndEndsTheMatch()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+        Received threat = Listen<BoolMessage>(client, NetworkEvent.PlayerThreateningBase);
+        Received started = Listen<ItemData>(client, NetworkEvent.TeamBaseCaptureStart);
+        Received progress = Listen<ItemData>(client, NetworkEvent.TeamBaseState);
+        Received won = Listen<SingleByteMessage>(client, NetworkEvent.GameWon);
+        Spawn(server, 0, 1, new Vector3(0f, 0f, -95f));
+        Spawn(server, 1, 0, new Vector3(50f, 0f, 0f));
+
+        server.Build<GameStartCountdown>().OnPlayerJoined(0);
+        RunSeconds(31f + 50f);
+
+        // The connected player, of team 1, stands 5 m from team 0's base: it threatens the base and captures it.
+        Assert.True(((BoolMessage)Assert.Single(threat.payloads)).IsFlagSet());
+        Assert.Equal(0, ((ItemData)Assert.Single(started.payloads)).Index);
+        Assert.InRange(((ItemData)progress.payloads[progress.payloads.Count - 1]).Pitch, 45f, 55f);
+        Assert.Empty(won.payloads);
+
+        RunSeconds(55f);
+        Assert.Single(won.payloads);
         RunSeconds(6f);
         Assert.True(Engine.QuitRequested);
     }
