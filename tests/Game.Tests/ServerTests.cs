@@ -188,4 +188,23 @@ public class ServerTests
         RunSeconds(6f);
         Assert.True(Engine.QuitRequested);
     }
+
+    [Fact]
+    public void AnEnemySpottedByAPlayerIsToldToItsTeamAndToTheEnemy()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+        Received spotted = Listen<SingleByteMessage>(client, NetworkEvent.RemoteEnemySpotted);
+        Spawn(server, 0, 0, Vector3.zero);
+        Spawn(server, 1, 0, Vector3.zero);
+        Spawn(server, 2, 1, Vector3.zero);
+
+        client.HandlePayload(NetworkEvent.EnemySpotted, new SingleByteMessage(2));
+        Scenes.RunFrames(3);
+
+        // One message each to the spotter's teammate (1) and the enemy (2), none to the spotter.
+        Assert.Equal(2, spotted.payloads.Count);
+        Assert.All(spotted.payloads, p => Assert.Equal(2, ((SingleByteMessage)p).Value));
+    }
 }
