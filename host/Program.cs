@@ -66,9 +66,7 @@ public static class Program
                 Listen(Container(root.AddComponent<EditorContext>()));
                 return root;
             case "server":
-                // The server's root is not the players' scene: world switches leave it alone. It
-                // signs in as the garage does, for the error log of its kicks.
-                scene = null;
+                // It signs in as the garage does, for the error log of its kicks.
                 if (ConnectionManager.GetInstance().GetClient() == null && !SignIn()) return null;
                 ServerScene.Add(root);
                 root.AddComponent<ServerContext>();
