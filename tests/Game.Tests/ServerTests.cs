@@ -207,4 +207,23 @@ public class ServerTests
         Assert.Equal(2, spotted.payloads.Count);
         Assert.All(spotted.payloads, p => Assert.Equal(2, ((SingleByteMessage)p).Value));
     }
+
+    [Fact]
+    public void APlayerWhoLeavesBeforeSpawningIsNotUnregisteredAndItsIdGoesToTheNextPlayer()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+        Received unregistered = Listen<IntPayload>(client, NetworkEvent.ClientUnregistered);
+
+        Network.CloseConnection(server.Build<IdPool>().GetObject<NetworkPlayer>(0), true);
+        Scenes.RunFrames(2);
+        Assert.Empty(server.Build<IdPool>().GetUsedIds());
+        Network.Connect(string.Empty, 0);
+        Scenes.RunFrames(3);
+
+        Assert.Empty(unregistered.payloads);
+        Assert.Equal(new[] { 0, 0 }, room.payloads.ConvertAll(p => ((SingleByteMessage)p).Value));
+        Assert.Equal(new[] { 0 }, server.Build<IdPool>().GetUsedIds());
+    }
 }
