@@ -67,8 +67,11 @@ public static class Program
                 Listen(Container(root.AddComponent<EditorContext>()));
                 return root;
             case "server":
-                Console.WriteLine("'" + mode + "' waits for its context to come into the build.");
-                return null;
+                // It signs in as the garage does, for the error log of its kicks.
+                if (ConnectionManager.GetInstance().GetClient() == null && !SignIn()) return null;
+                ServerScene.Add(root);
+                root.AddComponent<ServerContext>();
+                return root;
             default:
                 Console.WriteLine("Unknown mode '" + mode + "': use garage, battle or server.");
                 return null;
