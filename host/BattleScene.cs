@@ -1,6 +1,8 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
- * before the battle context: the main camera, a spawn point and the pause menu.
+ * before the battle context: the main camera, a spawn point, the pause menu and the hint data;
+ * and what the weapon cubes' prefabs (blank in this build, see CubeCatalog) would hold: the weapon
+ * behaviour with its inspector values and its turret's transforms.
  */
 using UnityEngine;
 
@@ -13,6 +15,46 @@ public static class BattleScene
         camera.tag = "MainCamera";
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
+        Child(root, "HintSystemData").AddComponent<HintSystemData>();
+        InstantProjectileWeapon laser = Prefab<InstantProjectileWeapon>("Laser");
+        if (Weapon(laser))
+        {
+            laser.MinDamage = 10;
+            laser.MinDamageDistance = 50f;
+            laser.MaxDamageDistance = 80f;
+            laser.ProjectilePrefab = laser.ProjectilePrefab_E = Effect("LaserProjectile");
+            laser.SuccessfulImpactPrefab = laser.SuccessfulImpactPrefab_E = Effect("LaserImpactCube");
+            laser._SuccessfulImpactShieldsPrefab = laser._SuccessfulImpactShieldsPrefab_E = Effect("LaserImpactShield");
+            laser.ImpactPrefab = laser.ImpactSelfPrefab = Effect("LaserImpactMiss");
+        }
+        Weapon(Prefab<PlasmaCannon>("Plasma"));
+    }
+
+    static T Prefab<T>(string cube) where T : Component
+    {
+        GameObject prefab = (GameObject)Resources.Load("Cubes/" + cube);
+        T behaviour = prefab.GetComponent<T>();
+        return behaviour != null ? behaviour : prefab.AddComponent<T>();
+    }
+
+    // Fills a weapon prefab's inspector values once; false when they were already there.
+    static bool Weapon(BaseWeapon weapon)
+    {
+        if (weapon.WeaponStats != null) return false;
+        weapon.HorizontalTransform = Child(weapon.gameObject, "Turret").transform;
+        weapon.VerticalTransform = Child(weapon.HorizontalTransform.gameObject, "Barrel").transform;
+        weapon.MoveLimits = new WeaponMoveLimits();
+        weapon.WeaponStats = new WeaponInfo();
+        weapon.Accuracy = new WeaponAccuracy();
+        weapon.Effects = new WeaponEffects();
+        weapon.Effects.MuzzleFlashLocation = weapon.VerticalTransform;
+        weapon.Effects.MuzzleFlashPrefab = weapon.Effects.MuzzleFlashPrefab_E = Effect("MuzzleFlash");
+        return true;
+    }
+
+    static GameObject Effect(string name)
+    {
+        return (GameObject)Resources.Load("Effects/" + name);
     }
 
     static GameObject Child(GameObject parent, string name)

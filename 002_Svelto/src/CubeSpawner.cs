@@ -116,7 +116,7 @@ internal sealed class CubeSpawner {
 		cube.name = "Player";
 		AutomaticButtonAssignment automaticButtonAssignment = new AutomaticButtonAssignment ();
 		automaticButtonAssignment.PopulateCubeControls (this.CubeView.root, cubeTransforms);
-        this.CubeData.Aim = this.ComponentFactory.Build<PlayerWeaponRaycast> (() => cube.AddComponent<PlayerWeaponRaycast> ());
+        this.CubeData.Aim = this.ComponentFactory.Build<PlayerWeaponRaycast> (() => rootObject.AddComponent<PlayerWeaponRaycast> ());
 
         this.AddWeaponTrackers (cube);
 
