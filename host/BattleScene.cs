@@ -23,6 +23,7 @@ public static class BattleScene
             laser.MinDamageDistance = 50f;
             laser.MaxDamageDistance = 80f;
             laser.ProjectilePrefab = laser.ProjectilePrefab_E = Effect("LaserProjectile");
+            if (laser.ProjectilePrefab.GetComponent<InstantProjectile>() == null) laser.ProjectilePrefab.AddComponent<InstantProjectile>();
             laser.SuccessfulImpactPrefab = laser.SuccessfulImpactPrefab_E = Effect("LaserImpactCube");
             laser._SuccessfulImpactShieldsPrefab = laser._SuccessfulImpactShieldsPrefab_E = Effect("LaserImpactShield");
             laser.ImpactPrefab = laser.ImpactSelfPrefab = Effect("LaserImpactMiss");
@@ -52,9 +53,12 @@ public static class BattleScene
         return true;
     }
 
+    // An effect prefab: its particles.
     static GameObject Effect(string name)
     {
-        return (GameObject)Resources.Load("Effects/" + name);
+        GameObject prefab = (GameObject)Resources.Load("Effects/" + name);
+        if (prefab.GetComponent<ParticleSystem>() == null) prefab.AddComponent<ParticleSystem>();
+        return prefab;
     }
 
     static GameObject Child(GameObject parent, string name)
