@@ -1,8 +1,8 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
- * before the battle context: the main camera, a spawn point, the pause menu and the hint data;
- * and what the weapon cubes' prefabs (blank in this build, see CubeCatalog) would hold: the weapon
- * behaviour with its inspector values and its turret's transforms.
+ * before the battle context: the main camera, a spawn point, the pause menu, the hint data and the
+ * error dialog's prefab; and what the weapon cubes' prefabs (blank in this build, see CubeCatalog)
+ * would hold: the weapon behaviour with its inspector values, its turret's transforms and effects.
  */
 using UnityEngine;
 
@@ -16,6 +16,10 @@ public static class BattleScene
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
+        GameObject error = new GameObject(global::Prefabs.GenericError);
+        error.AddComponent<GenericErrorDialogue>();
+        error.SetActive(false);
+        Child(root, "Prefabs").AddComponent<LoadingScreenSelector>().loadingScreens = new GameObject[] { error };
         InstantProjectileWeapon laser = Prefab<InstantProjectileWeapon>("Laser");
         if (Weapon(laser))
         {
@@ -29,6 +33,7 @@ public static class BattleScene
             laser.ImpactPrefab = laser.ImpactSelfPrefab = Effect("LaserImpactMiss");
         }
         Weapon(Prefab<PlasmaCannon>("Plasma"));
+        Wheel(Prefab<CubeWheel>("Wheel"));
     }
 
     static T Prefab<T>(string cube) where T : Component
@@ -51,6 +56,24 @@ public static class BattleScene
         weapon.Effects.MuzzleFlashLocation = weapon.VerticalTransform;
         weapon.Effects.MuzzleFlashPrefab = weapon.Effects.MuzzleFlashPrefab_E = Effect("MuzzleFlash");
         return true;
+    }
+
+    // A motorised, steerable wheel: its collider, its transforms, input settings, torques and grip.
+    static void Wheel(CubeWheel wheel)
+    {
+        if (wheel.wheelCollider != null) return;
+        wheel.wheelCollider = Child(wheel.gameObject, "WheelCollider").AddComponent<WheelCollider>();
+        wheel.wheelTransform = Child(wheel.gameObject, "Wheel").transform;
+        wheel.baseTransform = wheel.physics = wheel.transform;
+        wheel.wheelSettings = wheel.gameObject.AddComponent<CubeInput>();
+        wheel.motorized = wheel.steerable = true;
+        wheel.maxTorque = 200f;
+        wheel.acceleration = 2f;
+        wheel.motorizedBrakeTorque = wheel.freeWheelBrakeTorque = wheel.stoppingBrakeTorque = 50f;
+        wheel.maxRPM = wheel.maxRPMHeavy = 600;
+        wheel.maxMassPerWheeel = 100;
+        wheel.springPerMass = wheel.damperPerSpring = 1f;
+        wheel.friction = new WheelFriction();
     }
 
     // An effect prefab: its particles.

@@ -41,9 +41,9 @@ namespace UnityEngine
         {
             get
             {
-                if (isAsset || destroyed) return false;
+                if (destroyed) return false;
                 for (Transform t = transformField; t != null; t = t.parentField)
-                    if (!t.gameObject.activeSelfField) return false;
+                    if (!t.gameObject.activeSelfField || t.gameObject.isAsset) return false;
                 return true;
             }
         }
