@@ -231,6 +231,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 		}
 		this.AddComponent(this.container.Build<InputIdleTracker>());
 		this.AddComponent(this.container.Build<ScopeController>());
+		this.AddComponent(new TeleportInputComponent(this.container.Build<CommandFactory>(), cursorMode, this.container.Build<ITeleportCooldownController>()));
 	}
 
 	private void SetupPlayerSim()
