@@ -56,10 +56,11 @@ public static class Program
         switch (mode)
         {
             case "garage":
-                if (!SignIn()) return null;
+                if (ConnectionManager.GetInstance().GetClient() == null && !SignIn()) return null;
                 GarageBuildViews.Add(root);
                 GarageShopViews.Add(root);
                 GarageViews.Add(root);
+                GarageDeviceViews.Add(root);
                 root.AddComponent<EditorContext>();
                 return root;
             case "server":

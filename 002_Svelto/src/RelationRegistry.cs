@@ -62,7 +62,9 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<ProfileDataRequest, LoadCubeDepotService>();
 		this.AddRelation<ProfileLoadRequest, LoadMachineRequest, IdHolder>();
 		this.AddRelation<ProfileRequest, LoadLastMachineRequest>();
+		this.AddRelation<RenameRequest, RenameRobotService, TierInfo>();
 		this.AddRelation<PurchaseRequest, BuyPremiumRequest, uint>();
+		this.AddRelation<ReloadDataRequest, ReloadDataService>();
 		this.AddRelation<ReportRoomRequest, AwardBaseCaptureService>();
 		this.AddRelation<RoomSettingsRequest, LoadRoomSettingsService>();
 		this.AddRelation<ServerInfoRequest, LoadTechPointsRequest>();
