@@ -1,9 +1,14 @@
 /*
  * The battle's jobs as `host battle` runs them: the garage launches a practice battle
- * (Scenes.Battle), the offline session spawns the robot, and typed input drives it.
+ * (Scenes.Battle), the offline session spawns the robot, and typed input drives it. The server
+ * answers from BattleRoom.json beside this file: the garage's robot is a driving seat with a
+ * standard cube and a laser on it and a wheel beside it.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using PlayerIOClient;
 using Svelto.IoC;
 using UnityEngine;
@@ -11,14 +16,30 @@ using Object = UnityEngine.Object;
 using Xunit;
 
 [Collection("Engine")]
-public class BattleJobTests
+public class BattleJobTests : IDisposable
 {
+    // The battle leaves the menus: the next scene starts in them again, on the usual room.
+    public void Dispose()
+    {
+        typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        Multiplayer.RoomFile = null;
+    }
+
     static IContainer Battle()
     {
-        // The garage's robot (BattleRoom.json) has a laser and a wheel; the cube types load anew.
-        GameDataCache.aiByCubeType = null;
-        Multiplayer.RoomFile = Path.Combine(AppContext.BaseDirectory, "BattleRoom.json");
+        // The game data that earlier scenes cached load anew.
+        foreach (FieldInfo cache in typeof(GameDataCache).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+            if (!cache.FieldType.IsValueType) cache.SetValue(null, null);
+        GameDataCache.slotsById = new Dictionary<uint, GarageSlotData>();
+        GameDataCache.blobsById = new Dictionary<uint, byte[]>();
+        Multiplayer.RoomFile = Path.Combine(Path.GetDirectoryName(SourceFile()), "BattleRoom.json");
+        BigDB.DataFile = null;
         return Scenes.Battle();
+    }
+
+    static string SourceFile([CallerFilePath] string path = null)
+    {
+        return path;
     }
 
     [Fact]
