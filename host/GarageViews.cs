@@ -1,8 +1,9 @@
 /*
  * The garage scene's other view behaviours under the context, one child each, that the garage's
  * screens and presenters look up: the host adds them to the garage root before EditorContext, as
- * the scene would hold them. The rewards widget gets its panel animation and a child for each of
- * its labels, sprites and panels.
+ * the scene would hold them. The rewards and level-up widgets get their panel animation, and each
+ * view but the social ones a child for each of its widgets and panels; the auto-repair dialog
+ * gets its RP, GC and cancel buttons.
  */
 using System;
 using System.Reflection;
@@ -18,8 +19,12 @@ public static class GarageViews
         typeof(GaragePropActivator), typeof(CameraPreviewView), typeof(MothershipHealthBarView),
         typeof(RepairTimerDisplay), typeof(SellRobotDialog), typeof(SellRobotListener), typeof(FriendLayout),
         typeof(FriendsLeaderboardView), typeof(PlatoonLayout), typeof(PlatoonPlayerList), typeof(FirstVictoryBonusView),
-        typeof(HintSystemData)
+        typeof(HintSystemData), typeof(LevelUpWidget), typeof(HUDPlayerLevelUpdater), typeof(HUDPlayerLevelProgress),
+        typeof(HUDCPUPowerGauge)
     };
+
+    // The social views, whose parts the social screens set up themselves.
+    static readonly Type[] Social = { typeof(FriendLayout), typeof(FriendsLeaderboardView), typeof(PlatoonLayout), typeof(PlatoonPlayerList) };
 
     public static void Add(GameObject root)
     {
@@ -27,22 +32,37 @@ public static class GarageViews
         {
             GameObject child = new GameObject(view.Name);
             child.transform.parent = root.transform;
-            child.AddComponent(view);
+            if (view == typeof(LevelRewardsWidget) || view == typeof(LevelUpWidget))
+                new GameObject("Panel").AddComponent<Animation>().transform.parent = child.transform;
+            Component added = child.AddComponent(view);
+            if (Array.IndexOf(Social, view) < 0)
+                Parts(added);
         }
-        Parts(root.transform.Find("LevelRewardsWidget").gameObject);
-        new GameObject("Panel").AddComponent<Animation>().transform.parent = root.transform.Find("LevelRewardsWidget");
+        Buttons(root.transform.Find("AutoRepairDialog"), ButtonType.BuyRP, ButtonType.BuyGC, ButtonType.Cancel);
     }
 
-    // A child, named as the field, for each label, sprite and panel field of the view.
-    static void Parts(GameObject view)
+    // A child button for each button type, sending it to the view on a click.
+    static void Buttons(Transform view, params ButtonType[] buttons)
     {
-        foreach (Component component in view.GetComponents<MonoBehaviour>())
-            foreach (FieldInfo field in component.GetType().GetFields())
-            {
-                if (field.FieldType != typeof(GameObject) && field.FieldType != typeof(UILabel) && field.FieldType != typeof(UISprite)) continue;
-                GameObject part = new GameObject(field.Name);
-                part.transform.parent = view.transform;
-                field.SetValue(component, field.FieldType == typeof(GameObject) ? part : (object)part.AddComponent(field.FieldType));
-            }
+        foreach (ButtonType button in buttons)
+        {
+            GameObject child = new GameObject(button.ToString());
+            child.transform.parent = view;
+            child.AddComponent<UIGenericButtonBroadcaster>().buttonType = button;
+        }
+    }
+
+    static readonly Type[] Widgets = { typeof(UILabel), typeof(UISlider), typeof(UISprite), typeof(UIToggle), typeof(UIButton) };
+
+    // A child, named as the field, for each widget and panel field of the view.
+    static void Parts(Component view)
+    {
+        foreach (FieldInfo field in view.GetType().GetFields())
+        {
+            if (field.FieldType != typeof(GameObject) && Array.IndexOf(Widgets, field.FieldType) < 0) continue;
+            GameObject part = new GameObject(field.Name);
+            part.transform.parent = view.transform;
+            field.SetValue(view, field.FieldType == typeof(GameObject) ? part : (object)part.AddComponent(field.FieldType));
+        }
     }
 }

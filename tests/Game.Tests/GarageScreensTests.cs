@@ -19,20 +19,26 @@ public class GarageScreensTests : IDisposable
     const string PauseButton = "-62495729";
     const string RobotShopButton = "-62512549";
     const string GarageButton = "-62512153";
+    const string AutoRepairButton = "-62512215";
 
     static IContainer Garage()
     {
-        GameDataCache.uniqueIds = null;
-        GameDataCache.cubeInfoByType = null;
-        GameDataCache.idLookup = null;
-        GameDataCache.balancesByCubeType = null;
-        GameDataCache.pendingIds = null;
-        GameDataCache.slotsById.Clear();
-        GameDataCache.blobsById.Clear();
+        ClearLoadedData();
         Multiplayer.RoomFile = System.IO.Path.Combine(AppContext.BaseDirectory, "GarageScreensRoom.json");
         IContainer container = Scenes.Garage();
         Scenes.RunFrames(10);
         return container;
+    }
+
+    // The data the garage loads and caches, which Scenes' cache reset leaves (the fields that start
+    // null); cleared before and after each test.
+    internal static void ClearLoadedData()
+    {
+        GameDataCache.idLookup = null;
+        GameDataCache.balancesByCubeType = null;
+        GameDataCache.cubeInfoByType = null;
+        GameDataCache.uniqueIds = null;
+        GameDataCache.pendingIds = null;
     }
 
     static void Press(string button)
@@ -43,6 +49,7 @@ public class GarageScreensTests : IDisposable
 
     public void Dispose()
     {
+        ClearLoadedData();
         Multiplayer.RoomFile = null;
     }
 
@@ -108,6 +115,41 @@ public class GarageScreensTests : IDisposable
     }
 
     [Fact]
+    public void RobotShopBuysTheSelectedRobotOnlyWhenTheWalletPays()
+    {
+        IContainer container = Garage();
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(RobotShopButton);
+        Scenes.RunFrames(3);
+        RobotShopPresenter shop = container.Build<RobotShopPresenter>();
+        RobotShopView view = GameObject.Find("garage/RobotShopView").GetComponent<RobotShopView>();
+
+        // 900 GC for the tank is more than the wallet's 500.
+        shop.SelectRobot(1);
+        Scenes.RunFrames(3);
+        shop.WatchWalletChanges();
+        container.Build<IWallet>().RefreshBalance();
+        Scenes.RunFrames(3);
+        Assert.Equal("Tank", view.shownItem.GetTitle());
+        Assert.True(view.notEnoughMoneyShown);
+
+        shop.SelectRobot(0);
+        Scenes.RunFrames(3);
+        shop.WatchWalletChanges();
+        container.Build<IWallet>().RefreshBalance();
+        Scenes.RunFrames(3);
+        Assert.Equal(300u, view.confirmationPrice);
+        shop.PurchaseRobot();
+        Scenes.RunFrames(3);
+
+        GarageView garage = GameObject.Find("garage").transform.Find("GarageView").GetComponent<GarageView>();
+        Assert.Equal("Scout", garage.slots[2].name);
+        // The robot's CPU bonus (20) replaces the loaded one (10).
+        Assert.EndsWith("/1420 CPU", GameObject.Find("garage/HUDCPUPowerGauge/cpuPowerLabel").GetComponent<UILabel>().text);
+        Assert.Equal(GuiScreens.None, container.Build<GuiScreenManager>().GetOpenScreen());
+    }
+
+    [Fact]
     public void GarageKeyShowsTheLoadedSlots()
     {
         IContainer container = Garage();
@@ -142,6 +184,44 @@ public class GarageScreensTests : IDisposable
     }
 
     [Fact]
+    public void BuyingTheSelectedSlotMakesItTheCurrentRobotsAndClosesTheGarage()
+    {
+        IContainer container = Garage();
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(GarageButton);
+        GarageController garage = container.Build<GarageController>();
+
+        garage.SelectSlot(1);
+        garage.BuySlot();
+        Assert.True(garage.IsInteractionLocked());
+        Scenes.RunFrames(3);
+
+        Assert.Equal(new uint[] { 1 }, GameDataCache.pendingIds);
+        Assert.False(garage.IsInteractionLocked());
+        Assert.Equal(GuiScreens.None, container.Build<GuiScreenManager>().GetOpenScreen());
+    }
+
+    [Fact]
+    public void SellingTheRobotOfASlotCreditsItsCubesAndEmptiesTheSlot()
+    {
+        IContainer container = Garage();
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
+        screens.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(GarageButton);
+        Press(GarageButton);
+
+        Program.Feed("click garage/SellRobotListener");
+        SellRobotDialog dialog = GameObject.Find("garage/SellRobotDialog").GetComponent<SellRobotDialog>();
+        Assert.Equal(75u, dialog.saleEarning);
+        Program.Feed("click garage/SellRobotDialog");
+        Scenes.RunFrames(60);
+
+        Assert.False(dialog.gameObject.activeSelf);
+        Assert.Equal("1075", GameObject.Find("garage/Wallet/RP").GetComponent<UILabel>().text);
+        Assert.Equal(0, GameDataCache.slotsById[0].numberCubes);
+    }
+
+    [Fact]
     public void PremiumOffersLoadAndAPurchaseAnswersUnpaid()
     {
         IContainer container = Garage();
@@ -162,6 +242,42 @@ public class GarageScreensTests : IDisposable
         Assert.False(premium.IsCountingDown());
         Assert.Equal(TimeSpan.Zero, premium.GetRemainingTime());
         Assert.True(GameObject.Find("garage/Prefabs").GetComponentInChildren<GenericErrorDialogue>().isOpen);
+    }
+
+    [Fact]
+    public void PlayerLevelAndItsProgressShowInTheHud()
+    {
+        Garage();
+
+        Assert.Equal("3", GameObject.Find("garage/HUDPlayerLevelUpdater/playerLevelValueLabel").GetComponent<UILabel>().text);
+        Assert.Equal(0.5f, GameObject.Find("garage/HUDPlayerLevelProgress/playerLevelProgressBar").GetComponent<UISlider>().value);
+    }
+
+    [Fact]
+    public void AutoRepairKeyShowsTheDamagedRobotsRepairCostsAndCancelCloses()
+    {
+        IContainer container = Garage();
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
+        screens.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(AutoRepairButton);
+
+        AutoRepairDialog dialog = GameObject.Find("garage/AutoRepairDialog").GetComponent<AutoRepairDialog>();
+        Assert.Equal(GuiScreens.AutoRepairDialogue, screens.GetOpenScreen());
+        Assert.Equal("Cost: 30", dialog.repairCostLabel.text);
+        Assert.Equal("Cost: 5", dialog.repairCostGCLabel.text);
+        Assert.False(dialog.RPInActiveObj.activeSelf);
+        Program.Feed("click garage/AutoRepairDialog/Cancel");
+        Assert.Equal(GuiScreens.None, screens.GetOpenScreen());
+        Assert.True(container.Build<AutoRepairModel>().HasPartsToRepair());
+    }
+
+    [Fact]
+    public void CpuGaugeShowsThePlacedCubesAgainstTheLevelsPowerAndTheBonus()
+    {
+        Garage();
+
+        // Level 3 gives 1400 CPU, the bonus 10; the seat and the standard cube use 60.
+        Assert.Equal("60/1410 CPU", GameObject.Find("garage/HUDCPUPowerGauge/cpuPowerLabel").GetComponent<UILabel>().text);
     }
 
     [Fact]
