@@ -5,7 +5,6 @@
  * standard cube and a laser on it and a wheel beside it.
  */
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -27,11 +26,6 @@ public class BattleJobTests : IDisposable
 
     static IContainer Battle()
     {
-        // The game data that earlier scenes cached load anew.
-        foreach (FieldInfo cache in typeof(GameDataCache).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-            if (!cache.FieldType.IsValueType) cache.SetValue(null, null);
-        GameDataCache.slotsById = new Dictionary<uint, GarageSlotData>();
-        GameDataCache.blobsById = new Dictionary<uint, byte[]>();
         Multiplayer.RoomFile = Path.Combine(Path.GetDirectoryName(SourceFile()), "BattleRoom.json");
         BigDB.DataFile = null;
         return Scenes.Battle();
