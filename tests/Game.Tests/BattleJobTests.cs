@@ -114,4 +114,20 @@ public class BattleJobTests : IDisposable
         menu.Clicked(ButtonType.Confirm);
         Assert.True(Engine.QuitRequested);
     }
+
+    [Fact]
+    public void ARobotWithNothingButSeatAndChassisIsNotLaunched()
+    {
+        // room.json's robot is a seat and a standard cube: nothing that drives or fires.
+        IContainer garage = Scenes.Garage();
+        HintType? hint = null;
+        garage.Build<LaunchValidator>().AddHintListener(delegate (HintType shown) { hint = shown; });
+
+        garage.Build<GuiScreenManager>().RequestScreen(GuiScreens.PracticeMode, GuiInputType.Show);
+        Program.Feed("frames 30");
+
+        Assert.Equal(HintType.DisconnectedFunctionalCubes, hint);
+        Assert.True(GameSettings.inMenus);
+        Assert.NotNull(GameObject.Find("garage"));
+    }
 }
