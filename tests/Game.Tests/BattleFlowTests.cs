@@ -1,6 +1,7 @@
 /*
- * Battle flow: remote players' controls and robot name labels, through the classes the battle
- * context binds (MainSimulation's bindings), built from a container as the context builds them.
+ * Battle flow: remote players' controls and movement, through the classes the battle context
+ * binds online (MainSimulation's bindings), built from a container as the context builds them;
+ * robot name labels in the offline battle as host starts it.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +20,6 @@ public class BattleFlowTests
         container.Bind<ChunkRepository>().AsSingle();
         container.Bind<SessionMachines>().AsSingle();
         container.Bind<MachineInputBinder>().AsSingle();
-        container.Bind<LabelUpdaterBase>().AsSingle<BattleLabelUpdater>();
         container.Bind<SnapshotReceiver>().AsSingle();
         return container;
     }
@@ -53,21 +53,21 @@ public class BattleFlowTests
     [Fact]
     public void RobotNameLabelWaitsForItsRobotThenShowsItsName()
     {
-        Engine.Reset();
-        ContextContainer container = Battle();
-        ChunkRepository players = container.Build<ChunkRepository>();
-        GameObject robot = new GameObject("Robot");
+        // The offline battle's label updater (LabelTextUpdater) on the spawned robot.
+        IContainer battle = BattleJobTests.Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
         UILabel label = new GameObject("Label").AddComponent<UILabel>();
         label.text = "waiting";
-        IEnumerator update = container.Build<LabelUpdaterBase>().UpdateLabel(robot, label);
+        LabelUpdaterBase labels = battle.Build<LabelUpdaterBase>();
 
-        Assert.True(update.MoveNext());
+        IEnumerator pending = labels.UpdateLabel(new GameObject("NotARobot"), label);
+        Assert.True(pending.MoveNext());
         Assert.Equal("waiting", label.text);
 
-        players.SetPlayerName(7, "Rover");
-        players.SetMachineObject(7, robot);
+        IEnumerator update = labels.UpdateLabel(players.GetMachineObject(players.GetLocalPlayerId()), label);
         Assert.False(update.MoveNext());
-        Assert.Equal(MachineCatalog.GetDisplayName("Rover"), label.text);
+        // The robot's name as the launch registered it (the garage gave it none: empty).
+        Assert.Equal(MachineCatalog.GetAll()[0].name, label.text);
     }
 
     [Fact]

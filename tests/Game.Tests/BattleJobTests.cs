@@ -24,7 +24,7 @@ public class BattleJobTests : IDisposable
         Multiplayer.RoomFile = null;
     }
 
-    static IContainer Battle()
+    internal static IContainer Battle()
     {
         Multiplayer.RoomFile = Path.Combine(Path.GetDirectoryName(SourceFile()), "BattleRoom.json");
         BigDB.DataFile = null;
