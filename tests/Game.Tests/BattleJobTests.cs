@@ -84,6 +84,24 @@ public class BattleJobTests : IDisposable
     }
 
     [Fact]
+    public void LightButtonTogglesTheRobotsHeadlightsOncePerPress()
+    {
+        IContainer battle = Battle();
+        MachineLightController lights = battle.Build<MachineLightController>();
+        int robot = battle.Build<ChunkRepository>().GetLocalPlayerId();
+        Assert.True(lights.IsLightOn(robot));
+
+        Program.Feed("button -62489098 down");
+        Program.Feed("frames 5");
+        Assert.False(lights.IsLightOn(robot));
+        Program.Feed("button -62489098 up");
+        Program.Feed("button -62489098 down");
+        Program.Feed("button -62489098 up");
+
+        Assert.True(lights.IsLightOn(robot));
+    }
+
+    [Fact]
     public void NitroPressAndReleaseOpensTheExitPlanetDialog()
     {
         Battle();
