@@ -2,7 +2,8 @@
  * The battle scene's view behaviours under the context, for the host to add to the battle root
  * before the battle context: the main camera, a spawn point, the pause menu, the hint data and the
  * error dialog's prefab; and what the weapon cubes' prefabs (blank in this build, see CubeCatalog)
- * would hold: the weapon behaviour with its inspector values, its turret's transforms and effects.
+ * would hold: the weapon behaviour with its inspector values (a turret turning all round), its
+ * turret's transforms and effects.
  */
 using UnityEngine;
 
@@ -49,6 +50,7 @@ public static class BattleScene
         if (weapon.WeaponStats != null) return false;
         weapon.HorizontalTransform = Child(weapon.gameObject, "Turret").transform;
         weapon.VerticalTransform = Child(weapon.HorizontalTransform.gameObject, "Barrel").transform;
+        weapon.MountingMode = MountMode.Mount360;
         weapon.MoveLimits = new WeaponMoveLimits();
         weapon.WeaponStats = new WeaponInfo();
         weapon.Accuracy = new WeaponAccuracy();

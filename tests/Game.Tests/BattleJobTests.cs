@@ -67,6 +67,22 @@ public class BattleJobTests : IDisposable
     }
 
     [Fact]
+    public void LaserTurretTurnsTowardWhereTheCameraAims()
+    {
+        Battle();
+        InstantProjectileWeapon laser = Object.FindObjectOfType<InstantProjectileWeapon>();
+        WeaponRaycast aim = laser.transform.root.GetComponent<WeaponRaycast>();
+
+        Camera.main.transform.rotation = Quaternion.Euler(0f, 60f, 0f);
+        Program.Feed("frames 30");
+
+        // The barrel points at the point aimed at, the turret turned about its upright axis.
+        Vector3 toAim = (aim.targetPoint - laser.VerticalTransform.position).normalized;
+        Assert.True(Vector3.Dot(laser.VerticalTransform.forward, toAim) > 0.99f);
+        Assert.InRange(laser.HorizontalTransform.localRotation.eulerAngles.y, 30f, 90f);
+    }
+
+    [Fact]
     public void ForwardAxisDrivesTheRobotsWheels()
     {
         ChunkRepository players = Battle().Build<ChunkRepository>();
