@@ -1,6 +1,9 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
- * before the battle context: the main camera, a spawn point and the pause menu.
+ * before the battle context: the main camera, a spawn point, the pause menu, the hint data and the
+ * error dialog's prefab; and what the weapon cubes' prefabs (blank in this build, see CubeCatalog)
+ * would hold: the weapon behaviour with its inspector values (a turret turning all round), its
+ * turret's transforms and effects.
  */
 using UnityEngine;
 
@@ -13,6 +16,74 @@ public static class BattleScene
         camera.tag = "MainCamera";
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
+        Child(root, "HintSystemData").AddComponent<HintSystemData>();
+        GameObject error = new GameObject(global::Prefabs.GenericError);
+        error.AddComponent<GenericErrorDialogue>();
+        error.SetActive(false);
+        Child(root, "Prefabs").AddComponent<LoadingScreenSelector>().loadingScreens = new GameObject[] { error };
+        InstantProjectileWeapon laser = Prefab<InstantProjectileWeapon>("Laser");
+        if (Weapon(laser))
+        {
+            laser.MinDamage = 10;
+            laser.MinDamageDistance = 50f;
+            laser.MaxDamageDistance = 80f;
+            laser.ProjectilePrefab = laser.ProjectilePrefab_E = Effect("LaserProjectile");
+            if (laser.ProjectilePrefab.GetComponent<InstantProjectile>() == null) laser.ProjectilePrefab.AddComponent<InstantProjectile>();
+            laser.SuccessfulImpactPrefab = laser.SuccessfulImpactPrefab_E = Effect("LaserImpactCube");
+            laser._SuccessfulImpactShieldsPrefab = laser._SuccessfulImpactShieldsPrefab_E = Effect("LaserImpactShield");
+            laser.ImpactPrefab = laser.ImpactSelfPrefab = Effect("LaserImpactMiss");
+        }
+        Weapon(Prefab<PlasmaCannon>("Plasma"));
+        Wheel(Prefab<CubeWheel>("Wheel"));
+    }
+
+    static T Prefab<T>(string cube) where T : Component
+    {
+        GameObject prefab = (GameObject)Resources.Load("Cubes/" + cube);
+        T behaviour = prefab.GetComponent<T>();
+        return behaviour != null ? behaviour : prefab.AddComponent<T>();
+    }
+
+    // Fills a weapon prefab's inspector values once; false when they were already there.
+    static bool Weapon(BaseWeapon weapon)
+    {
+        if (weapon.WeaponStats != null) return false;
+        weapon.HorizontalTransform = Child(weapon.gameObject, "Turret").transform;
+        weapon.VerticalTransform = Child(weapon.HorizontalTransform.gameObject, "Barrel").transform;
+        weapon.MountingMode = MountMode.Mount360;
+        weapon.MoveLimits = new WeaponMoveLimits();
+        weapon.WeaponStats = new WeaponInfo();
+        weapon.Accuracy = new WeaponAccuracy();
+        weapon.Effects = new WeaponEffects();
+        weapon.Effects.MuzzleFlashLocation = weapon.VerticalTransform;
+        weapon.Effects.MuzzleFlashPrefab = weapon.Effects.MuzzleFlashPrefab_E = Effect("MuzzleFlash");
+        return true;
+    }
+
+    // A motorised, steerable wheel: its collider, its transforms, input settings, torques and grip.
+    static void Wheel(CubeWheel wheel)
+    {
+        if (wheel.wheelCollider != null) return;
+        wheel.wheelCollider = Child(wheel.gameObject, "WheelCollider").AddComponent<WheelCollider>();
+        wheel.wheelTransform = Child(wheel.gameObject, "Wheel").transform;
+        wheel.baseTransform = wheel.physics = wheel.transform;
+        wheel.wheelSettings = wheel.gameObject.AddComponent<CubeInput>();
+        wheel.motorized = wheel.steerable = true;
+        wheel.maxTorque = 200f;
+        wheel.acceleration = 2f;
+        wheel.motorizedBrakeTorque = wheel.freeWheelBrakeTorque = wheel.stoppingBrakeTorque = 50f;
+        wheel.maxRPM = wheel.maxRPMHeavy = 600;
+        wheel.maxMassPerWheeel = 100;
+        wheel.springPerMass = wheel.damperPerSpring = 1f;
+        wheel.friction = new WheelFriction();
+    }
+
+    // An effect prefab: its particles.
+    static GameObject Effect(string name)
+    {
+        GameObject prefab = (GameObject)Resources.Load("Effects/" + name);
+        if (prefab.GetComponent<ParticleSystem>() == null) prefab.AddComponent<ParticleSystem>();
+        return prefab;
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -1,0 +1,167 @@
+/*
+ * The battle's jobs as `host battle` runs them: the garage launches a practice battle
+ * (Scenes.Battle), the offline session spawns the robot, and typed input drives it. The server
+ * answers from BattleRoom.json beside this file: the garage's robot is a driving seat with a
+ * standard cube and a laser on it and a wheel beside it.
+ */
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using PlayerIOClient;
+using Svelto.IoC;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+[Collection("Engine")]
+public class BattleJobTests : IDisposable
+{
+    // The battle leaves the menus: the next scene starts in them again, on the usual room.
+    public void Dispose()
+    {
+        typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        Multiplayer.RoomFile = null;
+    }
+
+    internal static IContainer Battle()
+    {
+        Multiplayer.RoomFile = Path.Combine(Path.GetDirectoryName(SourceFile()), "BattleRoom.json");
+        BigDB.DataFile = null;
+        return Scenes.Battle();
+    }
+
+    static string SourceFile([CallerFilePath] string path = null)
+    {
+        return path;
+    }
+
+    [Fact]
+    public void OfflineSessionSpawnsTheLocalRobotWithItsWeapon()
+    {
+        ChunkRepository players = Battle().Build<ChunkRepository>();
+
+        // The local player's robot is registered, out in the scene, its laser bound to it.
+        Assert.True(players.HasLocalPlayer());
+        GameObject robot = players.GetMachineObject(players.GetLocalPlayerId());
+        Assert.True(robot.activeInHierarchy);
+        Assert.NotNull(robot.GetComponent<PlayerWeaponRaycast>());
+        Assert.Equal(players.GetLocalPlayerId(), players.GetMachineId(robot.GetComponentInChildren<InstantProjectileWeapon>().transform.root.gameObject));
+    }
+
+    [Fact]
+    public void FireAxisShootsTheLaserAndAShotThatHitsNothingEndsAtItsRange()
+    {
+        Battle();
+        Assert.Null(GameObject.Find("LaserProjectile(Clone)"));
+
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 3");
+
+        // A projectile flies from the muzzle; with nothing in its way, the miss effect shows at the
+        // laser's range (25) from it.
+        Assert.NotNull(GameObject.Find("LaserProjectile(Clone)"));
+        Transform muzzle = Object.FindObjectOfType<InstantProjectileWeapon>().Effects.MuzzleFlashLocation;
+        Assert.Equal(25f, Vector3.Distance(muzzle.position, GameObject.Find("-62521081").transform.position), 1);
+        Program.Feed("axis -62489119 0");
+    }
+
+    [Fact]
+    public void LaserTurretTurnsTowardWhereTheCameraAims()
+    {
+        Battle();
+        InstantProjectileWeapon laser = Object.FindObjectOfType<InstantProjectileWeapon>();
+        WeaponRaycast aim = laser.transform.root.GetComponent<WeaponRaycast>();
+
+        Camera.main.transform.rotation = Quaternion.Euler(0f, 60f, 0f);
+        Program.Feed("frames 30");
+
+        // The barrel points at the point aimed at, the turret turned about its upright axis.
+        Vector3 toAim = (aim.targetPoint - laser.VerticalTransform.position).normalized;
+        Assert.True(Vector3.Dot(laser.VerticalTransform.forward, toAim) > 0.99f);
+        Assert.InRange(laser.HorizontalTransform.localRotation.eulerAngles.y, 30f, 90f);
+    }
+
+    [Fact]
+    public void ForwardAxisDrivesTheRobotsWheels()
+    {
+        ChunkRepository players = Battle().Build<ChunkRepository>();
+        WheelCollider wheel = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<WheelCollider>();
+
+        Program.Feed("axis -62489303 1");
+        Program.Feed("frames 60");
+
+        // The wheel's motor turns once the robot's wheels are weighed (a second in) and the
+        // throttle is open: the full top torque of the wheel (200), signed by the side it is on.
+        Assert.Equal(200f, Mathf.Abs(wheel.motorTorque), 1);
+        Program.Feed("axis -62489303 0");
+        Program.Feed("frames 1");
+        Assert.Equal(0f, wheel.motorTorque);
+    }
+
+    [Fact]
+    public void LightButtonTogglesTheRobotsHeadlightsOncePerPress()
+    {
+        IContainer battle = Battle();
+        MachineLightController lights = battle.Build<MachineLightController>();
+        int robot = battle.Build<ChunkRepository>().GetLocalPlayerId();
+        Assert.True(lights.IsLightOn(robot));
+
+        Program.Feed("button -62489098 down");
+        Program.Feed("frames 5");
+        Assert.False(lights.IsLightOn(robot));
+        Program.Feed("button -62489098 up");
+        Program.Feed("button -62489098 down");
+        Program.Feed("button -62489098 up");
+
+        Assert.True(lights.IsLightOn(robot));
+    }
+
+    [Fact]
+    public void NitroPressAndReleaseOpensTheExitPlanetDialog()
+    {
+        Battle();
+
+        Program.Feed("button Nitro down");
+        Assert.Null(GameObject.Find("ExitPlanetDialog(Clone)"));
+        Program.Feed("button Nitro up");
+
+        Assert.NotNull(GameObject.Find("ExitPlanetDialog(Clone)"));
+    }
+
+    [Fact]
+    public void PauseButtonOpensTheSinglePlayerPauseMenuWhoseConfirmedQuitEndsTheProgram()
+    {
+        IContainer battle = Battle();
+
+        Program.Feed("button -62495729 down");
+        Program.Feed("button -62495729 up");
+
+        // The pause menu's widget, hidden in the scene, shows the single-player menu.
+        PauseMenuWidget widget = GameObject.Find("battle/PauseMenuWidget").GetComponent<PauseMenuWidget>();
+        Assert.Equal(MenuType.SinglePlayer, widget.menuType);
+        Assert.Equal(GuiScreens.PauseMenu, battle.Build<GuiScreenManager>().GetOpenScreen());
+        IPauseMenuController menu = battle.Build<IPauseMenuController>();
+        menu.Clicked(ButtonType.QuitGame);
+        Assert.True(widget.confirmQuitShown);
+        Assert.False(Engine.QuitRequested);
+        menu.Clicked(ButtonType.Confirm);
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void ARobotWithNothingButSeatAndChassisIsNotLaunched()
+    {
+        // room.json's robot is a seat and a standard cube: nothing that drives or fires.
+        IContainer garage = Scenes.Garage();
+        HintType? hint = null;
+        garage.Build<LaunchValidator>().AddHintListener(delegate (HintType shown) { hint = shown; });
+
+        garage.Build<GuiScreenManager>().RequestScreen(GuiScreens.PracticeMode, GuiInputType.Show);
+        Program.Feed("frames 30");
+
+        Assert.Equal(HintType.DisconnectedFunctionalCubes, hint);
+        Assert.True(GameSettings.inMenus);
+        Assert.NotNull(GameObject.Find("garage"));
+    }
+}
