@@ -1,13 +1,12 @@
 /*
  * The battle's jobs as `host battle` runs them: the garage launches a practice battle
  * (Scenes.Battle), the offline session spawns the robot, and typed input drives it. The server
- * answers from BattleRoom.json beside this file: the garage's robot is a driving seat with a
- * standard cube and a laser on it and a wheel beside it.
+ * answers from room.json: the garage's robot is a driving seat with a standard cube and a laser
+ * on it and a wheel beside it.
  */
 using System;
 using System.IO;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using PlayerIOClient;
 using Svelto.IoC;
 using UnityEngine;
@@ -26,14 +25,9 @@ public class BattleJobTests : IDisposable
 
     internal static IContainer Battle()
     {
-        Multiplayer.RoomFile = Path.Combine(Path.GetDirectoryName(SourceFile()), "BattleRoom.json");
+        Multiplayer.RoomFile = null;
         BigDB.DataFile = null;
         return Scenes.Battle();
-    }
-
-    static string SourceFile([CallerFilePath] string path = null)
-    {
-        return path;
     }
 
     [Fact]
@@ -152,7 +146,10 @@ public class BattleJobTests : IDisposable
     [Fact]
     public void ARobotWithNothingButSeatAndChassisIsNotLaunched()
     {
-        // room.json's robot is a seat and a standard cube: nothing that drives or fires.
+        // room.json with a robot of a seat and a standard cube: nothing that drives or fires.
+        string room = Path.Combine(Path.GetTempPath(), "seat-and-chassis-room.json");
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=", "Y2JgYLBpereXi4GL4cGC6x1cjFwMAA=="));
+        Multiplayer.RoomFile = room;
         IContainer garage = Scenes.Garage();
         HintType? hint = null;
         garage.Build<LaunchValidator>().AddHintListener(delegate (HintType shown) { hint = shown; });

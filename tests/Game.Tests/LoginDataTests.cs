@@ -157,14 +157,14 @@ public class LoginDataTests
         factory.Create<ProfileRequest>().SetAnswer(new ServiceAnswer<MachineSlot>(delegate(MachineSlot loaded) { slot = loaded; })).Execute();
         Frames(4);
         Assert.Equal(1u, slot.Count);
-        Assert.Equal(2, slot.Model.GetCubeMap().GetCubeCount());
+        Assert.Equal(4, slot.Model.GetCubeMap().GetCubeCount());
         MachineSlot second = null;
         factory.Create<ProfileLoadRequest, IdHolder>(new IdHolder(2)).SetAnswer(new ServiceAnswer<MachineSlot>(delegate(MachineSlot loaded) { second = loaded; })).Execute();
         Frames(4);
         Assert.Equal(1, second.Model.GetCubeMap().GetCubeCount());
 
         MachineModel edited = new MachineModel(slot.Model);
-        edited.GetCubeMap().Add(new CubeOrientationState { Id = 1, Position = new Byte3(10, 2, 10) });
+        edited.GetCubeMap().Add(new CubeOrientationState { Id = 1, Position = new Byte3(10, 5, 10) });
         int result = 0;
         IRequestInjectable save = factory.Create<IRequestInjectable, SaveMachineRequest>(new SaveMachineRequest(edited));
         save.SetAnswer(new ServiceAnswer<int>(delegate(int code) { result = code; }));
@@ -172,8 +172,8 @@ public class LoginDataTests
         Frames(4);
 
         Assert.Equal((int)SaveMachineResult.Success, result);
-        Assert.Equal(3, GameDataCache.slotsById[1].numberCubes);
-        Assert.Equal(3, GameDataCache.slotsById[1].machineModel.GetCubeMap().GetCubeCount());
+        Assert.Equal(5, GameDataCache.slotsById[1].numberCubes);
+        Assert.Equal(5, GameDataCache.slotsById[1].machineModel.GetCubeMap().GetCubeCount());
     }
 
     [Fact]
