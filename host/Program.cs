@@ -42,12 +42,15 @@ public static class Program
                 GarageViews.Add(root);
                 root.AddComponent<EditorContext>();
                 return root;
+            case "login":
+                Login(root);
+                return root;
             case "battle":
             case "server":
                 Console.WriteLine("'" + mode + "' waits for its context to come into the build.");
                 return null;
             default:
-                Console.WriteLine("Unknown mode '" + mode + "': use garage, battle or server.");
+                Console.WriteLine("Unknown mode '" + mode + "': use garage, login, battle or server.");
                 return null;
         }
     }
@@ -64,6 +67,32 @@ public static class Program
         while (!done) Engine.RunFrame();
         if (error != null) Console.WriteLine("Sign-in refused: " + error);
         return error == null;
+    }
+
+    // The login scene: the name and password (HOST_USER, HOST_PASSWORD; pilot, secret when not set)
+    // stand in the inputs as remembered from an earlier login, since no line types text. The level
+    // that a successful login loads is built by OnLevelLoaded.
+    static void Login(GameObject root)
+    {
+        PlayerPrefs.SetString("previousUser", StringUtil.Encrypt(Environment.GetEnvironmentVariable("HOST_USER") ?? "pilot"));
+        PlayerPrefs.SetString("previousPassword", StringUtil.Encrypt(Environment.GetEnvironmentVariable("HOST_PASSWORD") ?? "secret"));
+        LoginScene.Add(root);
+        Engine.LevelLoaded -= OnLevelLoaded;
+        Engine.LevelLoaded += OnLevelLoaded;
+    }
+
+    // Does what the engine does when a level has loaded: the old scene's roots are gone (the engine
+    // stand-in destroys them), so the level's scene is built; the level loaded after login
+    // (LevelLoader.LevelSceneName) is the garage's, entered already signed in.
+    static void OnLevelLoaded(string levelName)
+    {
+        Console.WriteLine("Level loaded: " + levelName);
+        if (levelName != LevelLoader.LevelSceneName) return;
+        GameObject root = new GameObject("garage");
+        GarageBuildViews.Add(root);
+        GarageShopViews.Add(root);
+        GarageViews.Add(root);
+        root.AddComponent<EditorContext>();
     }
 
     // Carries out one typed line, then runs a frame ('frames <n>' runs n); returns an error text or null.

@@ -1,18 +1,31 @@
 /*
- * Loads the premium packs on offer, as many as asked for.
+ * Loads the premium packs on offer, as many as asked for; also a loading task (done once answered).
  * Reply: the discount multiplier, then for each pack its name, price, bonus and slot.
  */
+using System;
 using System.Collections.Generic;
 using PlayerIOClient;
 using Services.Web;
 using Svelto.ServiceLayer;
+using Svelto.Tasks;
 
-internal sealed class LoadPremiumPackService : BaseService, LevelRequest
+internal sealed class LoadPremiumPackService : BaseService, LevelRequest, ITask
 {
 	int _count;
+	event Action<bool> _onComplete;
 
 	public LoadPremiumPackService() : base(ServiceCodes.LOAD_PREMIUM_PACK)
 	{
+	}
+
+	public bool isDone { get; private set; }
+
+	public float progress { get; private set; }
+
+	public IAbstractTask OnComplete(Action<bool> action)
+	{
+		_onComplete += action;
+		return this;
 	}
 
 	public void Inject(int count)
@@ -49,9 +62,13 @@ internal sealed class LoadPremiumPackService : BaseService, LevelRequest
 
 		_onSuccessCallback = delegate
 		{
+			isDone = true;
+			progress = 1f;
 			IServiceAnswer<ItemBatch> answer = _answer as IServiceAnswer<ItemBatch>;
 			if (answer != null && answer.succeed != null)
 				answer.succeed(packs);
+			if (_onComplete != null)
+				_onComplete(true);
 		};
 	}
 }

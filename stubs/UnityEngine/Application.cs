@@ -10,7 +10,8 @@ namespace UnityEngine
 {
     public static class Application
     {
-        public static string dataPath { get { return Environment.CurrentDirectory.Replace('\\', '/') + "/Data"; } }
+        // The game's Data folder beside the running program, as the player's is beside its executable.
+        public static string dataPath { get { return AppContext.BaseDirectory.Replace('\\', '/').TrimEnd('/') + "/Data"; } }
 
         public static bool isEditor { get { return false; } }
 

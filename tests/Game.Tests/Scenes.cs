@@ -14,6 +14,16 @@ static class Scenes
         return Build<MainLevel>("garage");
     }
 
+    // The login scene after its first frame; returns its Login.
+    public static Login Login()
+    {
+        Engine.Reset();
+        typeof(ConnectionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        GameObject root = Program.CreateScene("login");
+        Engine.RunFrame();
+        return root.GetComponent<Login>();
+    }
+
     static IContainer Build<T>(string mode) where T : class, Svelto.Context.IUnityContext, new()
     {
         Engine.Reset();

@@ -1,0 +1,55 @@
+/*
+ * Area 4 on the login scene as the host's login mode builds it: the login button refuses an empty
+ * name, then signs in, loads the game's data and the garage's level; the register button opens the
+ * sign-up page; the forgot-password button sends the reset mail and shows the dialogue.
+ */
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class LoginSceneTests
+{
+    [Fact]
+    public void LoginRefusesAnEmptyNameThenSignsInLoadsTheDataAndEntersTheGarage()
+    {
+        Login login = Scenes.Login();
+        Assert.Equal("pilot", login.username.value);
+        Assert.Equal('\0', login.username.onValidate("", 0, '!'));
+        login.username.value = "";
+        Program.Feed("click login/LoginButton");
+        Assert.True(login.errorDialog.isOpen);
+        Assert.Equal(StringTable.Instance.GetBody(ServiceCodes.LOGIN_FAIL_USERNAME), login.errorDialog.shownData.body);
+
+        login.username.value = "pilot";
+        login.rememberMe.value = true;
+        login.OnValueChangeRememberMe();
+        Program.Feed("click login/LoginButton");
+        Program.Feed("frames 8");
+
+        Assert.Equal("pilot", ConnectionManager.GetInstance().GetUserId());
+        Assert.Equal("pilot", StringUtil.Decrypt(PlayerPrefs.GetString("previousUser")));
+        Program.Feed("frames 30");
+        Assert.Equal(LevelLoader.LevelSceneName, Application.loadedLevelName);
+        Assert.Null(GameObject.Find("login"));
+        Assert.NotNull(GameObject.Find("garage").GetComponent<EditorContext>());
+    }
+
+    [Fact]
+    public void RegisterOpensTheSignUpPageAndForgotPasswordShowsTheDialogue()
+    {
+        Login login = Scenes.Login();
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        Program.Feed("click login/Register");
+        Console.SetOut(console);
+        Assert.Contains("OpenURL: https://", output.ToString());
+
+        Program.Feed("click login/ForgotPassword");
+        Program.Feed("frames 2");
+        Assert.True(login.errorDialog.isOpen);
+        Assert.Equal("Password Reset Email Sent", login.errorDialog.shownData.header);
+    }
+}
