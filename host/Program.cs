@@ -33,6 +33,8 @@ public static class Program
     public static GameObject CreateScene(string mode)
     {
         GameObject root = new GameObject(mode);
+        Engine.LevelLoaded -= OnLevelLoaded;
+        Engine.LevelLoaded += OnLevelLoaded;
         switch (mode)
         {
             case "garage":
@@ -77,13 +79,12 @@ public static class Program
         PlayerPrefs.SetString("previousUser", StringUtil.Encrypt(Environment.GetEnvironmentVariable("HOST_USER") ?? "pilot"));
         PlayerPrefs.SetString("previousPassword", StringUtil.Encrypt(Environment.GetEnvironmentVariable("HOST_PASSWORD") ?? "secret"));
         LoginScene.Add(root);
-        Engine.LevelLoaded -= OnLevelLoaded;
-        Engine.LevelLoaded += OnLevelLoaded;
     }
 
     // Does what the engine does when a level has loaded: the old scene's roots are gone (the engine
-    // stand-in destroys them), so the level's scene is built; the level loaded after login
-    // (LevelLoader.LevelSceneName) is the garage's, entered already signed in.
+    // stand-in destroys them), so the level's scene is built; the level loaded after login, and
+    // again by the garage's reload cheat (LevelLoader.LevelSceneName), is the garage's, entered
+    // already signed in.
     static void OnLevelLoaded(string levelName)
     {
         Console.WriteLine("Level loaded: " + levelName);

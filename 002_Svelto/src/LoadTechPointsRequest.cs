@@ -10,7 +10,7 @@ internal sealed class LoadTechPointsRequest : BaseService, IAnswerOnComplete<Uin
 
     public LoadTechPointsRequest() : base(ServiceCodes.LOAD_TECHPOINTS)
     {
-        _serviceBehaviour = new ServiceBehaviour(ServiceCodes.LOAD_UNLOCKED_CUBES);
+        _serviceBehaviour = new ServiceBehaviour(ServiceCodes.LOAD_TECHPOINTS);
     }
 
     public IServiceRequest SetAnswer(IServiceAnswer<UintLookupData> answer)

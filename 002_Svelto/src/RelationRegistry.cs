@@ -60,6 +60,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<ProfileLoadRequest, LoadMachineRequest, IdHolder>();
 		this.AddRelation<ProfileRequest, LoadLastMachineRequest>();
 		this.AddRelation<PurchaseRequest, BuyPremiumRequest, uint>();
+		this.AddRelation<ReloadDataRequest, ReloadDataService>();
 		this.AddRelation<ReportRoomRequest, AwardBaseCaptureService>();
 		this.AddRelation<RoomSettingsRequest, LoadRoomSettingsService>();
 		this.AddRelation<ServerInfoRequest, LoadTechPointsRequest>();

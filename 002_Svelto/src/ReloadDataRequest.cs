@@ -1,5 +1,5 @@
 /*
- * Service request, answered without a value.
+ * Service request, answered without a value. Served by ReloadDataService (RelationRegistry).
  */
 using Svelto.ServiceLayer;
 

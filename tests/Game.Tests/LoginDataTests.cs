@@ -1,6 +1,7 @@
 /*
- * Area 4: signing in and reaching the player's room, password recovery, and the data services the
- * jobs reach through the request factory, on the Player.IO stand-in's room.json and bigdb.json.
+ * Area 4: signing in and reaching the player's room, password recovery, the garage's reload cheat,
+ * and the data services the jobs reach through the request factory, on the Player.IO stand-in's
+ * room.json and bigdb.json.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -48,6 +49,24 @@ public class LoginDataTests
         Assert.True(ConnectionManager.GetInstance().IsConnected());
         Assert.Equal(true, valid);
         Assert.Equal("pilot", StringUtil.Decrypt(StringUtil.Encrypt("pilot")));
+    }
+
+    [Fact]
+    public void ReloadCheatInTheGarageClearsTheCachedRobotsAndReloadsTheGarageLevel()
+    {
+        Scenes.Garage();
+        GameObject garage = GameObject.Find("garage");
+        GameDataCache.slotsById[7] = new GarageSlotData();
+        foreach (string key in new[] { "LeftControl", "LeftShift", "J" })
+            Program.Feed("key " + key + " down");
+        Program.Feed("key J up");
+        Assert.NotNull(GameObject.Find("CheatLoadingBackground"));
+        Program.Feed("frames 4");
+
+        Assert.Empty(GameDataCache.slotsById);
+        Assert.Equal(LevelLoader.LevelSceneName, Application.loadedLevelName);
+        Assert.True(garage == null);
+        Assert.NotNull(GameObject.Find("garage").GetComponent<EditorContext>());
     }
 
     [Fact]

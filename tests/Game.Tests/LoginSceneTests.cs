@@ -1,7 +1,8 @@
 /*
  * Area 4 on the login scene as the host's login mode builds it: the login button refuses an empty
  * name, then signs in, loads the game's data and the garage's level; the register button opens the
- * sign-up page; the forgot-password button sends the reset mail and shows the dialogue.
+ * sign-up page; the forgot-password button sends the reset mail and shows the dialogue; a
+ * maintenance notice from the server during login shows in the login error.
  */
 using System;
 using System.IO;
@@ -34,6 +35,27 @@ public class LoginSceneTests
         Assert.Equal(LevelLoader.LevelSceneName, Application.loadedLevelName);
         Assert.Null(GameObject.Find("login"));
         Assert.NotNull(GameObject.Find("garage").GetComponent<EditorContext>());
+    }
+
+    [Fact]
+    public void ServerMaintenanceDuringLoginShowsTheNoticeInTheLoginError()
+    {
+        Login login = Scenes.Login();
+        PlayerIOClient.Multiplayer.RoomFile = Path.Combine(AppContext.BaseDirectory, "LoginMaintenanceRoom.json");
+        try
+        {
+            Program.Feed("click login/LoginButton");
+            Program.Feed("frames 8");
+        }
+        finally
+        {
+            PlayerIOClient.Multiplayer.RoomFile = null;
+        }
+
+        Assert.True(ConnectionErrorHandler.Instance().IsHandled());
+        Assert.True(login.errorDialog.isOpen);
+        Assert.Equal("Back at noon", login.errorDialog.shownData.body);
+        Assert.Equal("", Application.loadedLevelName);
     }
 
     [Fact]
