@@ -178,6 +178,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Bind<GargeSlotsUsedTracker>().AsSingle();
 		this.container.Bind<LoadingIconInitializer>().AsSingle();
 		this.container.Bind<MachineUsageTracker>().AsSingle();
+		this.container.Bind<StartupDataLoader>().AsSingle();
 	}
 
 	private void Setup()
@@ -252,6 +253,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Build<DrivingSeatConnectionHandler>();
 		this.container.Build<AudioStateBridge>();
 		this.container.Build<GarageNotifier>();
+		this.container.Build<StartupDataLoader>();
 	}
 
 	public string GetTimestamp(DateTime value)

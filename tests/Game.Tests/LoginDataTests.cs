@@ -52,6 +52,13 @@ public class LoginDataTests
     }
 
     [Fact]
+    public void TheGarageStartLoadsTheStartupGarageData()
+    {
+        IContainer garage = Scenes.Garage();
+        Assert.True(garage.Build<StartupDataLoader>().IsLoaded());
+    }
+
+    [Fact]
     public void ReloadCheatInTheGarageClearsTheCachedRobotsAndReloadsTheGarageLevel()
     {
         Scenes.Garage();
