@@ -1,6 +1,6 @@
 /*
  * Area 4 on the login scene as the host's login mode builds it: the login button refuses an empty
- * name, then signs in, loads the game's data and the garage's level; the register button opens the
+ * name or password, then signs in, loads the game's data and the garage's level; the register button opens the
  * sign-up page; the forgot-password button sends the reset mail and shows the dialogue; a
  * maintenance notice from the server during login shows in the login error.
  */
@@ -13,7 +13,7 @@ using Xunit;
 public class LoginSceneTests
 {
     [Fact]
-    public void LoginRefusesAnEmptyNameThenSignsInLoadsTheDataAndEntersTheGarage()
+    public void LoginRefusesAnEmptyNameOrPasswordThenSignsInLoadsTheDataAndEntersTheGarage()
     {
         Login login = Scenes.Login();
         Assert.Equal("pilot", login.username.value);
@@ -24,6 +24,11 @@ public class LoginSceneTests
         Assert.Equal(StringTable.Instance.GetBody(ServiceCodes.LOGIN_FAIL_USERNAME), login.errorDialog.shownData.body);
 
         login.username.value = "pilot";
+        login.password.value = "";
+        Program.Feed("click login/LoginButton");
+        Assert.Equal(StringTable.Instance.GetBody(ServiceCodes.LOGIN_FAIL_PASSWORD), login.errorDialog.shownData.body);
+
+        login.password.value = "secret";
         login.rememberMe.value = true;
         login.OnValueChangeRememberMe();
         Program.Feed("click login/LoginButton");
