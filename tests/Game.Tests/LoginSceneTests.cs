@@ -57,7 +57,10 @@ public class LoginSceneTests
             PlayerIOClient.Multiplayer.RoomFile = null;
         }
 
-        Assert.True(ConnectionErrorHandler.Instance().IsHandled());
+        bool handled = ConnectionErrorHandler.Instance().IsHandled();
+        ConnectionErrorHandler.Instance().ConfigureHandler(false, null);
+
+        Assert.True(handled);
         Assert.True(login.errorDialog.isOpen);
         Assert.Equal("Back at noon", login.errorDialog.shownData.body);
         Assert.Equal("", Application.loadedLevelName);
