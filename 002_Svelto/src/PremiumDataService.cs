@@ -71,6 +71,11 @@ internal sealed class PremiumDataService : BaseService, IAnswerOnComplete<TimeSp
 					serviceAnswer.succeed (GameDataCache.serverTime.Timeout - elapsed);
 				}
 			}
+			this.SetDone (true);
+			this.SetProgress (1f);
+			if (this.onComplete != null) {
+				this.onComplete (true);
+			}
 		}
 	}
 
