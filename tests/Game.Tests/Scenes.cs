@@ -14,6 +14,12 @@ static class Scenes
         return Build<MainLevel>("garage");
     }
 
+    // The battle as `host battle` starts it: the garage launches a practice battle.
+    public static IContainer Battle()
+    {
+        return Build<MainSimulation>("battle");
+    }
+
     // The login scene after its first frame; returns its Login.
     public static Login Login()
     {
