@@ -120,7 +120,7 @@ public class LoginDataTests
     }
 
     [Fact]
-    public void PlayerLevelAndTotalRPLoadIntoTheirModels()
+    public void PlayerLevelTotalRPAndTierMultipliersLoadIntoTheirModels()
     {
         SignIn();
         ContextContainer container = new ContextContainer();
@@ -131,10 +131,16 @@ public class LoginDataTests
         uint totalRP = 0;
         container.Build<IPlayerLevel>().OnPlayerLevelChanged(delegate(uint value) { level = value; });
         container.Build<ITotalRPEarned>().OnTotalRPEarnedLoaded(delegate(uint value) { totalRP = value; });
+        GameDataCache.multipliers = null;
+        List<float> multipliers = null;
+        List<uint> tierIds = null;
+        new TierData().OnTierDataLoaded(delegate(List<float> rankings, List<uint> finalRanks) { multipliers = rankings; tierIds = finalRanks; });
         Frames(4);
 
         Assert.Equal(3u, level);
         Assert.Equal(1500u, totalRP);
+        Assert.Equal(new float[] { 1f }, multipliers.ToArray());
+        Assert.Equal(new uint[] { 1 }, tierIds.ToArray());
     }
 
     [Fact]
