@@ -2,7 +2,8 @@
  * Area 4 on the login scene as the host's login mode builds it: the login button refuses an empty
  * name or password, then signs in, loads the game's data and the garage's level; the register button opens the
  * sign-up page; the forgot-password button sends the reset mail and shows the dialogue; a
- * maintenance notice from the server during login shows in the login error.
+ * maintenance notice from the server during login shows in the login error; a client older than
+ * the version file names is not signed in.
  */
 using System;
 using System.IO;
@@ -64,6 +65,25 @@ public class LoginSceneTests
         Assert.True(login.errorDialog.isOpen);
         Assert.Equal("Back at noon", login.errorDialog.shownData.body);
         Assert.Equal("", Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void AClientOlderThanTheVersionFileNamesIsNotSignedIn()
+    {
+        Login login = Scenes.Login();
+        File.WriteAllText("version.ini", "2\n");
+        try
+        {
+            Program.Feed("click login/LoginButton");
+            Program.Feed("frames 4");
+        }
+        finally
+        {
+            File.Delete("version.ini");
+        }
+
+        Assert.Null(ConnectionManager.GetInstance().GetClient());
+        Assert.False(login.loadingScreen.gameObject.activeSelf);
     }
 
     [Fact]
