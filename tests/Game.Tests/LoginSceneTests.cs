@@ -17,6 +17,8 @@ public class LoginSceneTests
     public void LoginRefusesAnEmptyNameOrPasswordThenSignsInLoadsTheDataAndEntersTheGarage()
     {
         Login login = Scenes.Login();
+        GameDataCache.balancesByCubeType = null;
+        GameDataCache.idLookup = null;
         Assert.Equal("pilot", login.username.value);
         Assert.Equal('\0', login.username.onValidate("", 0, '!'));
         login.username.value = "";
@@ -39,6 +41,8 @@ public class LoginSceneTests
         Assert.Equal("pilot", StringUtil.Decrypt(PlayerPrefs.GetString("previousUser")));
         Program.Feed("frames 30");
         Assert.Equal(LevelLoader.LevelSceneName, Application.loadedLevelName);
+        Assert.True(GameDataCache.balancesByCubeType.ContainsKey((CubeTypeID)1));
+        Assert.Equal(10u, GameDataCache.idLookup[1]);
         Assert.Null(GameObject.Find("login"));
         Assert.NotNull(GameObject.Find("garage").GetComponent<EditorContext>());
     }
