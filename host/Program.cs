@@ -62,6 +62,7 @@ public static class Program
                 GarageBuildViews.Add(root);
                 GarageShopViews.Add(root);
                 GarageViews.Add(root);
+                GarageDeviceViews.Add(root);
                 root.AddComponent<EditorContext>();
                 return root;
             case "login":

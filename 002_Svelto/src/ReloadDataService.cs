@@ -1,35 +1,32 @@
 /*
- * Asks the server to reload its game data (the Ctrl+Shift+J cheat of GarageResetTrigger), answered
- * without a value once the server has. Reply: none beyond its type.
+ * Asks the server to reload the player's data (the garage's reload cheat); the reply carries no
+ * value, and the answer's success callback runs once it comes.
  */
+using System;
 using PlayerIOClient;
 using Services.Web;
 using Svelto.ServiceLayer;
 
 internal sealed class ReloadDataService : BaseService, ReloadDataRequest
 {
-    public ReloadDataService() : base(ServiceCodes.INITIAL_PIO_LOAD)
+    public ReloadDataService()
+      : base(ServiceCodes.INITIAL_PIO_LOAD)
     {
     }
 
     public IServiceRequest SetAnswer(IServiceAnswer answer)
     {
-        _answer = answer;
+        this._answer = answer;
         return this;
     }
 
-    protected override Message SetupMessage()
-    {
-        return Message.Create("reloadData");
-    }
+    protected override Message SetupMessage() => Message.Create("reloadData");
 
-    protected override void ParseData(Message message)
+    protected override void ParseData(Message message) => this._onSuccessCallback = (Action)(() =>
     {
-        _onSuccessCallback = delegate
-        {
-            IServiceAnswer answer = _answer as IServiceAnswer;
-            if (answer != null && answer.succeed != null)
-                answer.succeed();
-        };
-    }
+        IServiceAnswer serviceAnswer = this._answer as IServiceAnswer;
+        if (serviceAnswer == null || serviceAnswer.succeed == null)
+            return;
+        serviceAnswer.succeed();
+    });
 }
