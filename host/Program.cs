@@ -55,6 +55,8 @@ public static class Program
         }
         GameObject root = new GameObject(mode);
         scene = root;
+        Engine.LevelLoaded -= OnLevelLoaded;
+        Engine.LevelLoaded += OnLevelLoaded;
         switch (mode)
         {
             case "garage":
@@ -66,6 +68,9 @@ public static class Program
                 GarageDeviceViews.Add(root);
                 Listen(Container(root.AddComponent<EditorContext>()));
                 return root;
+            case "login":
+                Login(root);
+                return root;
             case "server":
                 // It signs in as the garage does, for the error log of its kicks.
                 if (ConnectionManager.GetInstance().GetClient() == null && !SignIn()) return null;
@@ -73,7 +78,7 @@ public static class Program
                 root.AddComponent<ServerContext>();
                 return root;
             default:
-                Console.WriteLine("Unknown mode '" + mode + "': use garage, battle or server.");
+                Console.WriteLine("Unknown mode '" + mode + "': use garage, login, battle or server.");
                 return null;
         }
     }
@@ -129,6 +134,28 @@ public static class Program
         while (!done) Engine.RunFrame();
         if (error != null) Console.WriteLine("Sign-in refused: " + error);
         return error == null;
+    }
+
+    // The login scene: the name and password (HOST_USER, HOST_PASSWORD; pilot, secret when not set)
+    // stand in the inputs as remembered from an earlier login, since no line types text. It is no
+    // world that a world switch swaps; the level that a successful login loads is built by
+    // OnLevelLoaded.
+    static void Login(GameObject root)
+    {
+        scene = null;
+        PlayerPrefs.SetString("previousUser", StringUtil.Encrypt(Environment.GetEnvironmentVariable("HOST_USER") ?? "pilot"));
+        PlayerPrefs.SetString("previousPassword", StringUtil.Encrypt(Environment.GetEnvironmentVariable("HOST_PASSWORD") ?? "secret"));
+        LoginScene.Add(root);
+    }
+
+    // Does what the engine does when a level has loaded: the old scene's roots are gone (the engine
+    // stand-in destroys them), so the level's scene is built; the level loaded after login, and
+    // again by the garage's reload cheat (LevelLoader.LevelSceneName), is the garage's, entered
+    // already signed in.
+    static void OnLevelLoaded(string levelName)
+    {
+        Console.WriteLine("Level loaded: " + levelName);
+        if (levelName == LevelLoader.LevelSceneName) CreateScene("garage");
     }
 
     // Carries out one typed line, then runs a frame ('frames <n>' runs n); returns an error text or null.

@@ -1,6 +1,7 @@
 /*
- * Area 4: signing in and reaching the player's room, password recovery, and the data services the
- * jobs reach through the request factory, on the Player.IO stand-in's room.json and bigdb.json.
+ * Area 4: signing in and reaching the player's room, password recovery, the garage's reload cheat,
+ * and the data services the jobs reach through the request factory, on the Player.IO stand-in's
+ * room.json and bigdb.json.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +52,31 @@ public class LoginDataTests
     }
 
     [Fact]
+    public void TheGarageStartLoadsTheStartupGarageData()
+    {
+        IContainer garage = Scenes.Garage();
+        Assert.True(garage.Build<StartupDataLoader>().IsLoaded());
+    }
+
+    [Fact]
+    public void ReloadCheatInTheGarageClearsTheCachedRobotsAndReloadsTheGarageLevel()
+    {
+        Scenes.Garage();
+        GameObject garage = GameObject.Find("garage");
+        GameDataCache.slotsById[7] = new GarageSlotData();
+        foreach (string key in new[] { "LeftControl", "LeftShift", "J" })
+            Program.Feed("key " + key + " down");
+        Program.Feed("key J up");
+        Assert.NotNull(GameObject.Find("CheatLoadingBackground"));
+        Program.Feed("frames 4");
+
+        Assert.Empty(GameDataCache.slotsById);
+        Assert.Equal(LevelLoader.LevelSceneName, Application.loadedLevelName);
+        Assert.True(garage == null);
+        Assert.NotNull(GameObject.Find("garage").GetComponent<EditorContext>());
+    }
+
+    [Fact]
     public void RecoverPasswordAsksPlayerIOForTheResetMail()
     {
         Engine.Reset();
@@ -94,7 +120,7 @@ public class LoginDataTests
     }
 
     [Fact]
-    public void PlayerLevelAndTotalRPLoadIntoTheirModels()
+    public void PlayerLevelTotalRPAndTierMultipliersLoadIntoTheirModels()
     {
         SignIn();
         ContextContainer container = new ContextContainer();
@@ -105,10 +131,16 @@ public class LoginDataTests
         uint totalRP = 0;
         container.Build<IPlayerLevel>().OnPlayerLevelChanged(delegate(uint value) { level = value; });
         container.Build<ITotalRPEarned>().OnTotalRPEarnedLoaded(delegate(uint value) { totalRP = value; });
+        GameDataCache.multipliers = null;
+        List<float> multipliers = null;
+        List<uint> tierIds = null;
+        new TierData().OnTierDataLoaded(delegate(List<float> rankings, List<uint> finalRanks) { multipliers = rankings; tierIds = finalRanks; });
         Frames(4);
 
         Assert.Equal(3u, level);
         Assert.Equal(1500u, totalRP);
+        Assert.Equal(new float[] { 1f }, multipliers.ToArray());
+        Assert.Equal(new uint[] { 1 }, tierIds.ToArray());
     }
 
     [Fact]
