@@ -6,6 +6,7 @@
  * turret's transforms and effects.
  */
 using UnityEngine;
+using static SceneObjects;
 
 public static class BattleScene
 {
@@ -84,12 +85,5 @@ public static class BattleScene
         GameObject prefab = (GameObject)Resources.Load("Effects/" + name);
         if (prefab.GetComponent<ParticleSystem>() == null) prefab.AddComponent<ParticleSystem>();
         return prefab;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
     }
 }

@@ -6,6 +6,7 @@
  * seat prompt measures, and the build grid's size (33 cells a side).
  */
 using UnityEngine;
+using static SceneObjects;
 
 public static class GarageBuildViews
 {
@@ -50,12 +51,5 @@ public static class GarageBuildViews
             slide.cubeSelectorLayout = layout;
             slide.categoryIndicator = indicator;
         }
-    }
-
-    static T Add<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child.AddComponent<T>();
     }
 }

@@ -13,6 +13,7 @@
  */
 using Fabric;
 using UnityEngine;
+using static SceneObjects;
 
 public static class GarageDeviceViews
 {
@@ -62,12 +63,5 @@ public static class GarageDeviceViews
         console.promptTarget = new GameObject("Screen");
         console.promptTarget.transform.parent = console.transform;
         console.promptTarget.transform.position = screen;
-    }
-
-    static T Add<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child.AddComponent<T>();
     }
 }

@@ -6,6 +6,7 @@
  * hint popup and the insufficient-funds dialog.
  */
 using UnityEngine;
+using static SceneObjects;
 
 public static class GarageShopViews
 {
@@ -141,17 +142,5 @@ public static class GarageShopViews
         dialog.cubeTierLabel = Add<UILabel>(d, "Tier2");
         dialog.tierTechPointLabel = Add<UILabel>(d, "Tier3");
         dialog.confirmationDialogCubeName = Add<UILabel>(d, "Name");
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
-    }
-
-    static T Add<T>(GameObject parent, string name) where T : Component
-    {
-        return Child(parent, name).AddComponent<T>();
     }
 }

@@ -6,6 +6,7 @@
  * scene would hold them.
  */
 using UnityEngine;
+using static SceneObjects;
 
 public static class LoginScene
 {
@@ -45,12 +46,5 @@ public static class LoginScene
         {
             login.SendMessage(method);
         }
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child;
     }
 }

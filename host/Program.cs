@@ -33,6 +33,9 @@ public static class Program
     }
 
     static bool quitTyped;
+    // The player's name and password, as typed at an earlier login.
+    static readonly string user = Environment.GetEnvironmentVariable("HOST_USER") ?? "pilot";
+    static readonly string password = Environment.GetEnvironmentVariable("HOST_PASSWORD") ?? "secret";
     static GameObject scene;
     static bool? switchedToMenus;
 
@@ -60,7 +63,7 @@ public static class Program
         switch (mode)
         {
             case "garage":
-                if (ConnectionManager.GetInstance().GetClient() == null && !SignIn()) return null;
+                if (!SignIn()) return null;
                 GarageBuildViews.Add(root);
                 GarageShopViews.Add(root);
                 GarageViews.Add(root);
@@ -73,7 +76,7 @@ public static class Program
                 return root;
             case "server":
                 // It signs in as the garage does, for the error log of its kicks.
-                if (ConnectionManager.GetInstance().GetClient() == null && !SignIn()) return null;
+                if (!SignIn()) return null;
                 ServerScene.Add(root);
                 root.AddComponent<ServerContext>();
                 return root;
@@ -122,12 +125,12 @@ public static class Program
         return (IContainer)typeof(T).GetProperty("container").GetValue(root);
     }
 
-    // Signs in with the player's name and password (HOST_USER, HOST_PASSWORD; pilot, secret when
-    // not set) as the login screen does before the garage; false, with the error, when refused.
+    // Signs in, unless signed in already, with the player's name and password (HOST_USER,
+    // HOST_PASSWORD; pilot, secret when not set) as the login screen does before the garage; false,
+    // with the error, when refused.
     static bool SignIn()
     {
-        string user = Environment.GetEnvironmentVariable("HOST_USER") ?? "pilot";
-        string password = Environment.GetEnvironmentVariable("HOST_PASSWORD") ?? "secret";
+        if (ConnectionManager.GetInstance().GetClient() != null) return true;
         bool done = false;
         string error = null;
         ConnectionManager.GetInstance().Authenticate(user, password, delegate { done = true; }, delegate (PlayerIOClient.PlayerIOError e) { error = e.Message; done = true; });
@@ -143,8 +146,8 @@ public static class Program
     static void Login(GameObject root)
     {
         scene = null;
-        PlayerPrefs.SetString("previousUser", StringUtil.Encrypt(Environment.GetEnvironmentVariable("HOST_USER") ?? "pilot"));
-        PlayerPrefs.SetString("previousPassword", StringUtil.Encrypt(Environment.GetEnvironmentVariable("HOST_PASSWORD") ?? "secret"));
+        PlayerPrefs.SetString("previousUser", StringUtil.Encrypt(user));
+        PlayerPrefs.SetString("previousPassword", StringUtil.Encrypt(password));
         LoginScene.Add(root);
     }
 

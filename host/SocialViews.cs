@@ -6,6 +6,7 @@
  * friends leaderboard.
  */
 using UnityEngine;
+using static SceneObjects;
 
 public static class SocialViews
 {
@@ -28,12 +29,5 @@ public static class SocialViews
     static void Button(GameObject layout, string name, ButtonType type)
     {
         Add<UIGenericButtonBroadcaster>(layout, name).buttonType = type;
-    }
-
-    static T Add<T>(GameObject parent, string name) where T : Component
-    {
-        GameObject child = new GameObject(name);
-        child.transform.parent = parent.transform;
-        return child.AddComponent<T>();
     }
 }
