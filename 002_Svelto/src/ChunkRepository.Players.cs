@@ -105,11 +105,6 @@ internal sealed partial class ChunkRepository
         return !machineObjects[machineId].activeSelf;
     }
 
-    public bool HasMachineObject(int machineId)
-    {
-        return machineObjects.ContainsKey(machineId);
-    }
-
     public void RegisterMachine(int machineId)
     {
         registeredMachines.Add(machineId);
