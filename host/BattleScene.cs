@@ -18,6 +18,9 @@ public static class BattleScene
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
+        // The HUD's match views: the lobby's start countdown, the battle timer.
+        Add<LobbyGameStartView>(root, "LobbyGameStartView");
+        Add<GameTimer>(root, "GameTimer");
         GameObject error = new GameObject(global::Prefabs.GenericError);
         error.AddComponent<GenericErrorDialogue>();
         error.SetActive(false);

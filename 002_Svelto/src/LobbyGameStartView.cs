@@ -1,11 +1,21 @@
 /*
- * The countdown to the battle's start shown in the lobby: shows the time left until closed.
+ * The countdown to the battle's start shown in the lobby: shows the time left until closed. It
+ * hands itself to the lobby countdown when the scene starts.
  */
+using Svelto.IoC;
 using UnityEngine;
 
 internal sealed class LobbyGameStartView : MonoBehaviour
 {
-    float _timeLeft;
+    internal float _timeLeft;
+
+    [Inject]
+    internal LobbyCountdown Countdown { private get; set; }
+
+    void Start()
+    {
+        Countdown.SetView(this);
+    }
 
     public void SetTimer(float timeLeft)
     {

@@ -136,6 +136,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 			this.container.Bind<KeyedEventHub>().AsSingle();
 			this.container.Bind<WeaponFeedbackController>().AsSingle();
 			this.container.Bind<BattleTimerTicker>().AsSingle();
+			this.container.Bind<IMachineStore>().AsSingle<BattleTimerTicker>();
 			this.container.Bind<MachineInputBinder>().AsSingle();
 			this.container.Bind<IPauseMenuController>().AsSingle<PauseMenuControllerOnline>();
 			this.container.Bind<ConfigStore>().AsSingle<ConfigStore>(new ConfigStore(GameMode.Multiplayer));

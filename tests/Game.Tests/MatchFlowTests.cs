@@ -1,0 +1,61 @@
+/*
+ * The match's course and HUD: the practice battle as `host battle` starts it (Scenes.Battle), and a
+ * multiplayer battle as the lobby launches it (RunTaskCommand from the garage: the world switch
+ * brings the battle scene in online). One process holds no game server, so the server's messages
+ * are handed to the online battle's own dispatcher as its network view receives them.
+ */
+using System;
+using System.Reflection;
+using NetworkEvents;
+using Svelto.IoC;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class MatchFlowTests : IDisposable
+{
+    public void Dispose()
+    {
+        typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+    }
+
+    // The multiplayer battle the garage's lobby launches, after its first frames.
+    static IContainer OnlineBattle()
+    {
+        IContainer garage = Scenes.Garage();
+        garage.Build<CommandFactory>().CreateWithArgs<RunTaskCommand>(new object[] { garage.Build<GameSettings>(), string.Empty, false }).Execute();
+        Program.Feed("frames 10");
+        SimulationContext context = GameObject.Find("battle").GetComponent<SimulationContext>();
+        object root = typeof(UnityContext<MainSimulation>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(context);
+        return ((MainSimulation)root).container;
+    }
+
+    // A message from the server, as the battle's events view receives it.
+    static void Receive(NetworkEvent networkEvent, ByteSerializable payload)
+    {
+        MonoBehaviour receiver = GameObject.Find("OnlineEventDispatcher").GetComponent<MonoBehaviour>();
+        receiver.GetType().GetMethod("ReceiveNetworkEvent", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(receiver, new object[] { (int)networkEvent, payload.Serialize() });
+    }
+
+    [Fact]
+    public void ServerTimesRunTheLobbyCountdownThenTheBattleTimer()
+    {
+        IContainer battle = OnlineBattle();
+        Assert.True(GameSettings.NetworkPlayableWorldLoaded());
+        LobbyGameStartView lobby = GameObject.Find("battle/LobbyGameStartView").GetComponent<LobbyGameStartView>();
+        GameTimer timer = GameObject.Find("battle/GameTimer").GetComponent<GameTimer>();
+
+        Receive(NetworkEvent.TimeToGameStart, new FloatPayload(10f));
+        Engine.FrameDelta = 1f;
+        Program.Feed("frames 3");
+        Engine.FrameDelta = 0.02f;
+        Assert.InRange(lobby._timeLeft, 6.5f, 7.5f);
+
+        // The match's first time ends the countdown: the lobby's view closes, the timer runs down.
+        Receive(NetworkEvent.CurrentGameTime, new FloatPayload(450f));
+        Program.Feed("frames 50");
+        Assert.False(lobby.gameObject.activeSelf);
+        Assert.True(battle.Build<LobbyCountdown>().IsLocked());
+        Assert.InRange(timer._time, 448.9f, 449.1f);
+    }
+}
