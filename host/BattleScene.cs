@@ -18,9 +18,11 @@ public static class BattleScene
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
-        // The HUD's match views: the lobby's start countdown, the battle timer.
+        // The HUD's match views: the lobby's start countdown, the battle timer; the victory screen's animation.
         Add<LobbyGameStartView>(root, "LobbyGameStartView");
         Add<GameTimer>(root, "GameTimer");
+        GameObject victory = (GameObject)Resources.Load(global::Prefabs.Teams.VictoryScreen);
+        if (victory.GetComponent<Animation>() == null) victory.AddComponent<Animation>();
         GameObject error = new GameObject(global::Prefabs.GenericError);
         error.AddComponent<GenericErrorDialogue>();
         error.SetActive(false);

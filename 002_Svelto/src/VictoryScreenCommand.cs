@@ -29,7 +29,7 @@ internal sealed class VictoryScreenCommand : ICommand
 
 	public void Execute()
 	{
-		if (!LevelStateService.HasClaimedMothership())
+		if (!LevelStateService.IsLocalPlayerDead())
 		{
 			ServerCommand serverCommand = CommandFactory.Create<ServerCommand>();
 			serverCommand.Execute();

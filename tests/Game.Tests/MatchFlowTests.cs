@@ -5,7 +5,9 @@
  * are handed to the online battle's own dispatcher as its network view receives them.
  */
 using System;
+using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using NetworkEvents;
 using Svelto.IoC;
 using UnityEngine;
@@ -57,5 +59,34 @@ public class MatchFlowTests : IDisposable
         Assert.False(lobby.gameObject.activeSelf);
         Assert.True(battle.Build<LobbyCountdown>().IsLocked());
         Assert.InRange(timer._time, 448.9f, 449.1f);
+    }
+
+    [Fact]
+    public void WonMatchReportsTheWinAndPlaysTheVictoryScreenUnlessTheRobotIsGone()
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try
+        {
+            IContainer battle = OnlineBattle();
+            Analytics.TrackRaw("pilot"); // as the login names the player to analytics
+            // No server spawned the player's robot: a win is not the player's to report.
+            Receive(NetworkEvent.GameWon, new SingleByteMessage(-1));
+            Program.Feed("frames 5");
+            // The player's robot in play, as the server's spawn registers it.
+            ChunkRepository players = battle.Build<ChunkRepository>();
+            players.SetLocalPlayerId(0);
+            players.RegisterMachine(0);
+            Receive(NetworkEvent.GameWon, new SingleByteMessage(-1));
+            Program.Feed("frames 5");
+        }
+        finally { Console.SetOut(console); }
+
+        // Both wins show the victory screen and its sound; only the second, with the robot in play,
+        // is reported, and its high score (7, room.json) goes to analytics.
+        Assert.Equal(2, Regex.Matches(output.ToString(), "PlaySound -62520915").Count);
+        Assert.Single(Regex.Matches(output.ToString(), "GA: design .* 7"));
+        Assert.NotNull(GameObject.Find("VictoryScreen(Clone)"));
     }
 }
