@@ -18,11 +18,14 @@ public static class BattleScene
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
-        // The HUD's match views: the lobby's start countdown, the battle timer; the victory screen's animation.
+        // The HUD's match views: the lobby's start countdown, the battle timer; the victory screen's animation; the team
+        // bases' HUD.
         Add<LobbyGameStartView>(root, "LobbyGameStartView");
         Add<GameTimer>(root, "GameTimer");
         GameObject victory = (GameObject)Resources.Load(global::Prefabs.Teams.VictoryScreen);
         if (victory.GetComponent<Animation>() == null) victory.AddComponent<Animation>();
+        GameObject bases = (GameObject)Resources.Load(global::Prefabs.Teams.TeamBaseHud);
+        if (bases.GetComponent<TeamBaseStatsView>() == null) bases.AddComponent<TeamBaseStatsView>();
         GameObject error = new GameObject(global::Prefabs.GenericError);
         error.AddComponent<GenericErrorDialogue>();
         error.SetActive(false);

@@ -2,8 +2,9 @@
  * Starts an online battle session, as NetworkBootstrapper does offline: the player's spawn is
  * built when the game server puts the player in the room, shots from the server are applied,
  * the time to the match's start runs the lobby countdown and the match's time the battle timer
- * (the first one ends the countdown), a won match shows the victory; and Start connects through
- * Unity networking. No server address is held anywhere, so it connects as the offline start does.
+ * (the first one ends the countdown), a won match shows the victory, the team bases' capture
+ * states and completed sections reach the base HUD and alarms; and Start connects through Unity
+ * networking. No server address is held anywhere, so it connects as the offline start does.
  */
 using Svelto.Context;
 using Svelto.IoC;
@@ -24,6 +25,9 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         dispatcher.HandleOf<FloatPayload>(NetworkEvents.NetworkEvent.TimeToGameStart, commandFactory.Create<MachineStateCommand>());
         dispatcher.HandleOf<FloatPayload>(NetworkEvents.NetworkEvent.CurrentGameTime, commandFactory.Create<SaveMachineCommand>());
         dispatcher.Handle(NetworkEvents.NetworkEvent.GameWon, commandFactory.Create<VictoryScreenCommand>());
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseState, commandFactory.Create<SendPayloadCommand>());
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseSectionComplete, commandFactory.Create<CubeCommand>());
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseInitialise, commandFactory.Create<RepeatCommand>());
         localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
         connectionClient = new UnityNetworkConnection(localEventDispatcher);
     }

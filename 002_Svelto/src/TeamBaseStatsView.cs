@@ -1,13 +1,22 @@
 /*
  * The team bases' capture state on the HUD: the value shown for the player's team's base and for
- * the enemy's.
+ * the enemy's. It hands itself to the team stats presenter when built.
  */
+using Svelto.IoC;
 using UnityEngine;
 
 internal sealed class TeamBaseStatsView : MonoBehaviour
 {
-    float _myTeamValue;
-    float _enemyTeamValue;
+    internal float _myTeamValue;
+    internal float _enemyTeamValue;
+
+    [Inject]
+    internal TeamStatsPresenter Presenter { private get; set; }
+
+    void Start()
+    {
+        Presenter.SetStatsView(this);
+    }
 
     public void UpdateStats(bool myTeam, float value)
     {

@@ -18,13 +18,20 @@ public class MatchFlowTests : IDisposable
 {
     public void Dispose()
     {
+        MachineCatalog.Clear();
         typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
     }
 
-    // The multiplayer battle the garage's lobby launches, after its first frames.
+    // The multiplayer battle the garage's lobby launches, after its first frames. The lobby's
+    // robots (MachineCatalog, as RoomSessionController loads them): the player's in team 0, an
+    // enemy's in team 1, both the garage's robot of room.json.
     static IContainer OnlineBattle()
     {
         IContainer garage = Scenes.Garage();
+        byte[] robot = Convert.FromBase64String("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=");
+        MachineCatalog.Clear();
+        MachineCatalog.Register(new MachineDefinition("Mine", string.Empty, 1, 1, 1f) { payload = robot });
+        MachineCatalog.RegisterIfAbsent(new MachineDefinition("Foe", string.Empty, 1, 1, 1f) { slotIndex = 1, payload = robot }, "foe");
         garage.Build<CommandFactory>().CreateWithArgs<RunTaskCommand>(new object[] { garage.Build<GameSettings>(), string.Empty, false }).Execute();
         Program.Feed("frames 10");
         SimulationContext context = GameObject.Find("battle").GetComponent<SimulationContext>();
@@ -37,6 +44,17 @@ public class MatchFlowTests : IDisposable
     {
         MonoBehaviour receiver = GameObject.Find("OnlineEventDispatcher").GetComponent<MonoBehaviour>();
         receiver.GetType().GetMethod("ReceiveNetworkEvent", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(receiver, new object[] { (int)networkEvent, payload.Serialize() });
+    }
+
+    // What the run prints (sounds, analytics).
+    static string Printed(Action run)
+    {
+        StringWriter output = new StringWriter();
+        TextWriter console = Console.Out;
+        Console.SetOut(output);
+        try { run(); }
+        finally { Console.SetOut(console); }
+        return output.ToString();
     }
 
     [Fact]
@@ -64,10 +82,7 @@ public class MatchFlowTests : IDisposable
     [Fact]
     public void WonMatchReportsTheWinAndPlaysTheVictoryScreenUnlessTheRobotIsGone()
     {
-        StringWriter output = new StringWriter();
-        TextWriter console = Console.Out;
-        Console.SetOut(output);
-        try
+        string printed = Printed(delegate
         {
             IContainer battle = OnlineBattle();
             Analytics.TrackRaw("pilot"); // as the login names the player to analytics
@@ -80,13 +95,32 @@ public class MatchFlowTests : IDisposable
             players.RegisterMachine(0);
             Receive(NetworkEvent.GameWon, new SingleByteMessage(-1));
             Program.Feed("frames 5");
-        }
-        finally { Console.SetOut(console); }
+        });
 
         // Both wins show the victory screen and its sound; only the second, with the robot in play,
         // is reported, and its high score (7, room.json) goes to analytics.
-        Assert.Equal(2, Regex.Matches(output.ToString(), "PlaySound -62520915").Count);
-        Assert.Single(Regex.Matches(output.ToString(), "GA: design .* 7"));
+        Assert.Equal(2, Regex.Matches(printed, "PlaySound -62520915").Count);
+        Assert.Single(Regex.Matches(printed, "GA: design .* 7"));
         Assert.NotNull(GameObject.Find("VictoryScreen(Clone)"));
+    }
+
+    [Fact]
+    public void TeamBaseStatesReachTheBaseHudAndACompletedSectionSoundsTheAlarm()
+    {
+        TeamBaseStatsView view = null;
+        string printed = Printed(delegate
+        {
+            OnlineBattle();
+            view = GameObject.Find("TeamBaseHud(Clone)").GetComponent<TeamBaseStatsView>();
+            Receive(NetworkEvent.TeamBaseState, new ItemData(0, 30f, 100f));
+            Receive(NetworkEvent.TeamBaseState, new ItemData(1, 60f, 100f));
+            Receive(NetworkEvent.TeamBaseSectionComplete, new ItemData(1, 60f, 100f));
+        });
+
+        // Each base's progress (sent in a byte: to within 3) on its side of the HUD; the enemy's
+        // completed section sounds the enemy's alarm.
+        Assert.InRange(view._myTeamValue, 27f, 33f);
+        Assert.InRange(view._enemyTeamValue, 57f, 63f);
+        Assert.Contains("PlaySound -62469437", printed);
     }
 }
