@@ -9,6 +9,7 @@ using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using NetworkEvents;
+using Svelto.DataStructures;
 using Svelto.IoC;
 using UnityEngine;
 using Xunit;
@@ -122,5 +123,23 @@ public class MatchFlowTests : IDisposable
         Assert.InRange(view._myTeamValue, 27f, 33f);
         Assert.InRange(view._enemyTeamValue, 57f, 63f);
         Assert.Contains("PlaySound -62469437", printed);
+    }
+
+    [Fact]
+    public void PracticeEndsWhenThePlayersRobotIsDestroyed()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int robot = players.GetLocalPlayerId();
+        Program.Feed("button -62495729 down");
+        Program.Feed("button -62495729 up");
+        Assert.Equal(GuiScreens.PauseMenu, battle.Build<GuiScreenManager>().GetOpenScreen());
+
+        // The robot's last chunk is shot away (by no other player).
+        battle.Build<MachineEventDispatcher>().ChangeMachineGroup(true, -1, robot, players.GetMachineObject(robot).transform, new FasterList<Cube>(), null);
+
+        // It is out of play, and the match's end closes the open screens.
+        Assert.True(players.IsLocalPlayerDead());
+        Assert.Equal(GuiScreens.None, battle.Build<GuiScreenManager>().GetOpenScreen());
     }
 }
