@@ -26,6 +26,12 @@ public static class BattleScene
         if (victory.GetComponent<Animation>() == null) victory.AddComponent<Animation>();
         GameObject bases = (GameObject)Resources.Load(global::Prefabs.Teams.TeamBaseHud);
         if (bases.GetComponent<TeamBaseStatsView>() == null) bases.AddComponent<TeamBaseStatsView>();
+        // The HUD's player level, robot ranking and tier readouts, each with its widgets.
+        Add<HUDPlayerLevelUpdater>(root, "HUDPlayerLevelUpdater").playerLevelValueLabel = Add<UILabel>(root, "PlayerLevel");
+        Add<HUDRobotRankingUpdater>(root, "HUDRobotRankingUpdater").currentRRSlider = Add<UISlider>(root, "Ranking");
+        HUDRobotTierGauge tiers = Add<HUDRobotTierGauge>(root, "HUDRobotTierGauge");
+        tiers.tierMarkerSprite = Add<UISprite>(tiers.gameObject, "Tier");
+        tiers.tierValueLabel = Add<UILabel>(tiers.gameObject, "TierNumber");
         GameObject error = new GameObject(global::Prefabs.GenericError);
         error.AddComponent<GenericErrorDialogue>();
         error.SetActive(false);

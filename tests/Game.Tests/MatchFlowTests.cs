@@ -142,4 +142,16 @@ public class MatchFlowTests : IDisposable
         Assert.True(players.IsLocalPlayerDead());
         Assert.Equal(GuiScreens.None, battle.Build<GuiScreenManager>().GetOpenScreen());
     }
+
+    [Fact]
+    public void HudShowsThePlayersLevelAndTier()
+    {
+        BattleJobTests.Battle();
+        // The player's level (room.json).
+        Assert.Equal("3", GameObject.Find("battle/PlayerLevel").GetComponent<UILabel>().text);
+        // One tier in the table (bigdb.json): its bar, cloned from the hidden template, lit as the
+        // robot's (ranking 0: tier 1).
+        UISprite bar = Assert.Single(GameObject.Find("battle/HUDRobotTierGauge").GetComponentsInChildren<UISprite>());
+        Assert.Equal(Color.blue, bar.color);
+    }
 }
