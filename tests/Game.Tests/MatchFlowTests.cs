@@ -154,4 +154,18 @@ public class MatchFlowTests : IDisposable
         UISprite bar = Assert.Single(GameObject.Find("battle/HUDRobotTierGauge").GetComponentsInChildren<UISprite>());
         Assert.Equal(Color.blue, bar.color);
     }
+
+    [Fact]
+    public void SpotButtonWithNoEnemyInViewIsDenied()
+    {
+        string printed = Printed(delegate
+        {
+            BattleJobTests.Battle();
+            Program.Feed("button -62489169 down");
+            Program.Feed("frames 2");
+            Program.Feed("button -62489169 up");
+        });
+        // The announcer denies it (no robot but the player's in practice).
+        Assert.Contains("PlaySound -62471238", printed);
+    }
 }
