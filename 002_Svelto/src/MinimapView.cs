@@ -1,8 +1,10 @@
 /*
  * The minimap on the HUD: its texture, the local player's and the other players' markers (ally
- * or enemy, shown or not, pinged when spotted) and the two team bases.
+ * or enemy, shown or not, pinged when spotted) and the two team bases. It hands itself to the
+ * minimap's controller when the scene starts, and shows once the battle's first GUI is gone.
  */
 using System.Collections.Generic;
+using Svelto.IoC;
 using UnityEngine;
 
 internal sealed class MinimapView : MonoBehaviour
@@ -18,13 +20,21 @@ internal sealed class MinimapView : MonoBehaviour
 
     readonly Dictionary<int, Marker> _players = new Dictionary<int, Marker>();
     Texture _texture;
-    bool _mainPlayerRegistered;
+    internal bool _mainPlayerRegistered;
     Vector2 _mainPlayerPosition;
     Quaternion _mainPlayerRotation;
     Quaternion _cameraRotation;
     Vector2 _myBasePosition;
     Vector2 _enemyBasePosition;
     int _lastPingedPlayer = -1;
+
+    [Inject]
+    internal MinimapController Controller { private get; set; }
+
+    void Start()
+    {
+        Controller.SetMinimapView(this);
+    }
 
     public void SetTexture(Texture texture)
     {
@@ -90,6 +100,6 @@ internal sealed class MinimapView : MonoBehaviour
 
     public void OnInitialGuiDisabled()
     {
-        gameObject.SetActive(false);
+        gameObject.SetActive(true);
     }
 }

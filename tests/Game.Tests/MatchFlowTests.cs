@@ -126,7 +126,7 @@ public class MatchFlowTests : IDisposable
     }
 
     [Fact]
-    public void PracticeEndsWhenThePlayersRobotIsDestroyed()
+    public void PracticeEndsAndTheMinimapDropsThePlayersRobotWhenItIsDestroyed()
     {
         IContainer battle = BattleJobTests.Battle();
         ChunkRepository players = battle.Build<ChunkRepository>();
@@ -136,10 +136,14 @@ public class MatchFlowTests : IDisposable
         Assert.Equal(GuiScreens.PauseMenu, battle.Build<GuiScreenManager>().GetOpenScreen());
 
         // The robot's last chunk is shot away (by no other player).
+        MinimapView minimap = GameObject.Find("battle/MinimapView").GetComponent<MinimapView>();
+        Assert.True(minimap._mainPlayerRegistered);
         battle.Build<MachineEventDispatcher>().ChangeMachineGroup(true, -1, robot, players.GetMachineObject(robot).transform, new FasterList<Cube>(), null);
 
-        // It is out of play, and the match's end closes the open screens.
+        // It is out of play, off the minimap (which hides), and the match's end closes the open
+        // screens.
         Assert.True(players.IsLocalPlayerDead());
+        Assert.False(minimap._mainPlayerRegistered || minimap.gameObject.activeSelf);
         Assert.Equal(GuiScreens.None, battle.Build<GuiScreenManager>().GetOpenScreen());
     }
 
