@@ -19,11 +19,13 @@ public static class BattleScene
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
-        // The HUD's match views: the lobby's start countdown, the battle timer, the minimap; the
-        // victory screen's animation; the team bases' HUD.
+        // The HUD's match views: the lobby's start countdown, the battle timer, the minimap, the
+        // robots' loading bar; the victory screen's animation; the team bases' HUD.
         Add<LobbyGameStartView>(root, "LobbyGameStartView");
         Add<GameTimer>(root, "GameTimer");
         Add<MinimapView>(root, "MinimapView");
+        LobbyProgressBar loading = Add<LobbyProgressBar>(root, "LobbyProgressBar");
+        loading.progressBar = Add<UISprite>(loading.gameObject, "Bar");
         GameObject victory = (GameObject)Resources.Load(global::Prefabs.Teams.VictoryScreen);
         if (victory.GetComponent<Animation>() == null) victory.AddComponent<Animation>();
         GameObject bases = (GameObject)Resources.Load(global::Prefabs.Teams.TeamBaseHud);

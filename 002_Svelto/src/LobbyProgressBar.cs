@@ -8,6 +8,14 @@ public class LobbyProgressBar : MonoBehaviour
 	private int m_totalSteps;
 	private int m_currentSteps;
 	private MachineFactory m_progressSource;
+
+	[Svelto.IoC.Inject]
+	internal MachineFactory RobotBuilder { private get; set; }
+
+	void Start()
+	{
+		Initialize(RobotBuilder);
+	}
 	
 	internal void SetProgressSource(MachineFactory progressSource)
 	{

@@ -172,4 +172,14 @@ public class MatchFlowTests : IDisposable
         // The announcer denies it (no robot but the player's in practice).
         Assert.Contains("PlaySound -62471238", printed);
     }
+
+    [Fact]
+    public void LoadingBarFillsAsTheMatchsRobotsAreBuilt()
+    {
+        string printed = Printed(delegate { BattleJobTests.Battle(); });
+
+        // One robot in practice: the bar goes from empty to full when it is built.
+        Assert.Contains("localScale.x: 0.001.", printed);
+        Assert.Equal(1f, GameObject.Find("battle/LobbyProgressBar/Bar").transform.localScale.x);
+    }
 }
