@@ -8,7 +8,7 @@ internal sealed class FetchStatusRequest : Svelto.ServiceLayer.IServiceRequest<b
     }
     public void Execute() {
         ProfileData2 data = new ProfileData2();
-        data.statId = GameDataCache.statIds[0];
+        data.rpBalance = GameDataCache.statIds[0];
         if (answer != null && answer.succeed != null) {
             answer.succeed.Invoke(data);
         }

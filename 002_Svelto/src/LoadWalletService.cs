@@ -1,6 +1,6 @@
 /*
  * Loads the player's wallet.
- * Reply: RP, GC.
+ * Reply: RP, GC, which it caches as the purchases do (GameDataCache.statIds).
  */
 using PlayerIOClient;
 using Services.Web;
@@ -26,6 +26,7 @@ internal sealed class LoadWalletService : BaseService, LoadWalletRequest
 	protected override void ParseData(Message m)
 	{
 		Balance balance = new Balance(m.GetUInt(0), m.GetUInt(1));
+		GameDataCache.statIds = new uint[] { balance.softCurrency, balance.hardCurrency };
 
 		_onSuccessCallback = delegate
 		{

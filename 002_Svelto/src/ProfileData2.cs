@@ -1,10 +1,9 @@
 /*
- * The server's answer to a confirmed repair: the stat it is recorded under, the player's balance
- * after it (RP and GC), and whether the repair was charged.
+ * The answer to a confirmed repair: the player's balance after it (RP and GC), and whether the
+ * repair was charged.
  */
 internal sealed class ProfileData2
 {
-    public uint statId;
     public uint rpBalance;
     public uint gcBalance;
     public bool repairCharged;

@@ -288,6 +288,22 @@ public class GarageScreensTests : IDisposable
         Assert.True(container.Build<AutoRepairModel>().HasPartsToRepair());
     }
 
+    // The confirmation answers from the balance the garage's wallet load cached.
+    [Fact]
+    public void PayingTheRepairWithRpRepairsTheRobotAndKeepsTheLoadedRp()
+    {
+        IContainer container = Garage();
+        uint? rp = null;
+        container.Build<IWallet>().AddWalletChangedListener(delegate (uint balanceRP, uint balanceGC) { rp = balanceRP; });
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(AutoRepairButton);
+        Program.Feed("click garage/AutoRepairDialog/BuyRP");
+        Scenes.RunFrames(200);
+
+        Assert.False(container.Build<AutoRepairModel>().HasPartsToRepair());
+        Assert.Equal(1000u, rp);
+    }
+
     [Fact]
     public void CpuGaugeShowsThePlacedCubesAgainstTheLevelsPowerAndTheBonus()
     {
