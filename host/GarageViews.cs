@@ -1,7 +1,8 @@
 /*
  * The garage scene's other view behaviours under the context, one child each, that the garage's
  * screens and presenters look up: the host adds them to the garage root before EditorContext, as
- * the scene would hold them. The rewards and level-up widgets get their panel animation, and each
+ * the scene would hold them. The rewards and level-up widgets get their panel animation (the
+ * rewards panel its opening and closing clips, empty as no art is here), and each
  * view a child for each of its widgets and panels; the auto-repair dialog gets its RP, GC and
  * cancel buttons. The social views are in SocialViews.
  */
@@ -33,6 +34,9 @@ public static class GarageViews
             Parts(child.AddComponent(view));
         }
         Buttons(root.transform.Find("AutoRepairDialog"), ButtonType.BuyRP, ButtonType.BuyGC, ButtonType.Cancel);
+        LevelRewardsWidget rewards = root.transform.Find("LevelRewardsWidget").GetComponent<LevelRewardsWidget>();
+        rewards.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), rewards.openingAnimationName);
+        rewards.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), rewards.closingAnimationName);
     }
 
     // A child button for each button type, sending it to the view on a click.

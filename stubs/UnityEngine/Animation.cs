@@ -1,7 +1,8 @@
 /*
  * Stands in for UnityEngine.Animation, AnimationClip, AnimationState and Motion: the legacy
- * animation component. No clips are loaded, so it holds no states: GetClip and the indexer find
- * nothing, Play starts nothing and isPlaying stays false.
+ * animation component. No clips are loaded: it holds a state only for a clip added by AddClip (a
+ * scene's clip, of the length it was made with), which GetClip and the indexer find; Play starts
+ * nothing and isPlaying stays false.
  */
 using System.Collections;
 using System.Collections.Generic;
@@ -39,6 +40,11 @@ namespace UnityEngine
                 _states.TryGetValue(name, out state);
                 return state;
             }
+        }
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            _states[newName] = new AnimationState { clip = clip };
         }
 
         public AnimationClip GetClip(string name)

@@ -68,7 +68,7 @@ public class GarageScreensTests : IDisposable
     }
 
     [Fact]
-    public void BattleRewardsCreditTheWalletAndTechPointsAndShowTheirPanel()
+    public void BattleRewardsCreditTheWalletAndTechPointsAndShowTheirPanelUntilClosed()
     {
         IContainer container = Garage();
         LevelRewardsScreen rewards = container.Build<LevelRewardsScreen>();
@@ -82,6 +82,12 @@ public class GarageScreensTests : IDisposable
         Assert.Equal("1200", GameObject.Find("garage/Wallet/RP").GetComponent<UILabel>().text);
         Assert.Equal(2u, container.Build<TechPointsStore>().GetTierPoints(1));
         Assert.Equal("30", GameObject.Find("garage/LevelRewardsWidget/DamageValue").GetComponent<UILabel>().text);
+
+        // Closing plays the panel's closing clip, then hides it.
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Scenes.RunFrames(2);
+        Assert.Null(GameObject.Find("garage/LevelRewardsWidget"));
+        Assert.Equal(GuiScreens.None, container.Build<GuiScreenManager>().GetOpenScreen());
     }
 
     [Fact]
