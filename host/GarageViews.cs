@@ -4,7 +4,8 @@
  * the scene would hold them. The rewards and level-up widgets get their panel animation (the
  * rewards panel its opening and closing clips, empty as no art is here), and each
  * view a child for each of its widgets and panels; the auto-repair dialog gets its RP, GC and
- * cancel buttons. The social views are in SocialViews.
+ * cancel buttons; the hint data holds one hint, shown after an edit of a damaged robot (the one
+ * hint event the garage raises), its text the event's name. The social views are in SocialViews.
  */
 using System;
 using System.Reflection;
@@ -37,6 +38,7 @@ public static class GarageViews
         LevelRewardsWidget rewards = root.transform.Find("LevelRewardsWidget").GetComponent<LevelRewardsWidget>();
         rewards.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), rewards.openingAnimationName);
         rewards.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), rewards.closingAnimationName);
+        root.transform.Find("HintSystemData").GetComponent<HintSystemData>().AllHints.Add(new Hint { DisplayAfterEvent = HintType.AttemptEditDamagedMachine, DisplayText = HintType.AttemptEditDamagedMachine.ToString() });
     }
 
     // A child button for each button type, sending it to the view on a click.

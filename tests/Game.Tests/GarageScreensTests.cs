@@ -310,6 +310,26 @@ public class GarageScreensTests : IDisposable
         Assert.Equal(1000u, rp);
     }
 
+    // No hint completed yet; once its event came, the hint shows while the cursor is free (here in
+    // the depot) within the hint period (5 s).
+    [Fact]
+    public void EditingTheDamagedRobotBringsItsHintOnceTheCursorIsFree()
+    {
+        SharedBuffers.sharedBytes = new byte[0];
+        IContainer container = Garage();
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Transform camera = GameObject.Find("garage/Camera").transform;
+        camera.position = new Vector3(2.1f, 0.3f, 0.5f);
+        camera.rotation = Quaternion.LookRotation(Vector3.forward);
+        Program.Feed("mousebutton 0 down");
+        Program.Feed("mousebutton 0 up");
+        HintSystemWidget hints = GameObject.Find("garage/HintSystemWidget").GetComponent<HintSystemWidget>();
+        Press("-62512343");
+        Scenes.RunFrames(250);
+        Assert.True(hints.ShowingHint);
+        Assert.Equal("AttemptEditDamagedMachine", hints.HintLabel.text);
+    }
+
     [Fact]
     public void CpuGaugeShowsThePlacedCubesAgainstTheLevelsPowerAndTheBonus()
     {
