@@ -6,8 +6,8 @@
  * the mouse, the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
  * free), a HUD panel hidden while a menu is open, the frame-rate overlay and tracker with the
  * on-screen console, a lamp whose light or projector stays by quality level, a spinning turntable,
- * a button playing its pressed animation when clicked, the depot console in front of the camera
- * and the tech-tree console behind it. The image-effect quality setter is left
+ * a screen whose texture scrolls (on a blank material), a button playing its pressed animation
+ * when clicked, the depot console in front of the camera and the tech-tree console behind it. The image-effect quality setter is left
  * out: the layers it sets cull distances for are found by hidden names, which the engine stand-in
  * does not know.
  */
@@ -47,6 +47,9 @@ public static class GarageDeviceViews
         Add<Projector>(lamp, "Projector");
 
         Add<ContinuousRotation>(root, "Turntable");
+        UVScrollMaterialOverTime scroll = Add<UVScrollMaterialOverTime>(root, "ScrollingScreen");
+        scroll.scrollSpeed = new Vector2(0.5f, 0f);
+        scroll.gameObject.AddComponent<MeshRenderer>().sharedMaterials = new Material[] { new Material(new Shader()) };
         CubeTypeSelectorButton button = Add<CubeTypeSelectorButton>(root, "CubeTypeButton");
         button.AnimationContainer = Add<Animation>(button.gameObject, "Animation").gameObject;
 

@@ -18,6 +18,11 @@ namespace UnityEngine
     {
         readonly Dictionary<string, object> _properties = new Dictionary<string, object>();
 
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+        }
+
         public Material(Material source)
         {
             name = source.name;
@@ -59,6 +64,12 @@ namespace UnityEngine
         public void SetTextureOffset(string propertyName, Vector2 offset)
         {
             _properties[propertyName + "_ST"] = offset;
+        }
+
+        public Vector2 GetTextureOffset(string propertyName)
+        {
+            object value;
+            return _properties.TryGetValue(propertyName + "_ST", out value) ? (Vector2)value : Vector2.zero;
         }
     }
 

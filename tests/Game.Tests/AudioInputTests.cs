@@ -218,6 +218,17 @@ public class AudioInputTests
     }
 
     [Fact]
+    public void GarageScreenTextureScrollsAtItsSpeed()
+    {
+        Scenes.Garage();
+        Renderer screen = GameObject.Find("garage/ScrollingScreen").GetComponent<Renderer>();
+        Vector2 before = screen.material.GetTextureOffset("_MainTex");
+        Program.Feed("frames 50");
+        // 0.5 a second across, over 50 frames of 0.02 s.
+        Assert.True((screen.material.GetTextureOffset("_MainTex") - before - new Vector2(0.5f, 0f)).magnitude < 1e-4f);
+    }
+
+    [Fact]
     public void GarageConsolePromptShowsOnlyForTheConsoleNearAndInFrontOfTheCamera()
     {
         Scenes.Garage();
