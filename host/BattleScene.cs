@@ -1,7 +1,8 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
- * before the battle context: the main camera, a spawn point, the pause menu, the hint data and the
- * error dialog's prefab; and what the weapon cubes' prefabs (blank in this build, see CubeCatalog)
+ * before the battle context: the main camera, a spawn point, the pause menu, the hint data, the
+ * cursor re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel
+ * hidden while a menu is open, and the error dialog's prefab; and what the weapon cubes' prefabs (blank in this build, see CubeCatalog)
  * would hold: the weapon behaviour with its inspector values (a turret turning all round), its
  * turret's transforms and effects.
  */
@@ -18,6 +19,9 @@ public static class BattleScene
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
+        Add<ForceCursorLock>(root, "CursorLock");
+        Add<LookAtCamera>(Add<DisableOnGUIOpen>(root, "Hud").gameObject, "Marker");
+        Add<HUDCursorModeHider>(root, "HudPanel");
         GameObject error = new GameObject(global::Prefabs.GenericError);
         error.AddComponent<GenericErrorDialogue>();
         error.SetActive(false);

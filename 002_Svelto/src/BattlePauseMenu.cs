@@ -51,7 +51,7 @@ internal abstract class BattlePauseMenu : ScreenBase, IPauseMenuController
     {
         _pauseMenuWidget.Show(_menuType);
         MenuVisibility.SetPaused(true);
-        return ScreenResult.None;
+        return ScreenResult.Opened;
     }
 
     public bool HideScreen()

@@ -1,20 +1,29 @@
 /*
  * Audio, input, cursor, camera, console, analytics and small visuals (JOBS area 10, 1.13): one
  * short test a job. Jobs of the garage run in the garage as host builds it (Scenes.Garage(), its
- * device views from GarageDeviceViews) and are driven by typed lines; the battle's jobs (sounds,
- * nitro, pooled effects) and the unreached parts go through their classes. The audio and analytics
+ * device views from GarageDeviceViews) and are driven by typed lines; so do the battle's driving
+ * tip, pause cursor and HUD, and pooled shot effects (BattleJobTests.Battle(), BattleScene); the
+ * battle's sounds, nitro and the unreached parts go through their classes. The audio and analytics
  * stand-ins print what they are asked to send, so those tests read the printed lines.
  */
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Svelto.IoC;
 using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class AudioInputTests
+public class AudioInputTests : IDisposable
 {
+    // A battle leaves the menus: the next scene starts in them again.
+    public void Dispose()
+    {
+        new BattleJobTests().Dispose();
+    }
+
     [Fact]
     public void InterfaceAndWarningEventsPostTheirOwnNames()
     {
@@ -287,23 +296,58 @@ public class AudioInputTests
         Assert.False(sparks.activeSelf);
     }
 
+    // The laser's miss effect is pooled: it hides itself after 2 s and the next shot takes it again.
     [Fact]
-    public void PooledEffectGoesBackToItsPoolWhenItHidesItself()
+    public void BattleMissEffectHidesAfterItsLifeAndTheNextShotReusesIt()
     {
-        Engine.Reset();
-        GameObject prefab = new GameObject("flash");
-        prefab.SetActive(false);
-        prefab.AddComponent<DisableAfterTime>().life = 0.03f;
-        prefab.AddComponent<AutoRecycleBehaviour>();
-        GameObjectPool pool = new GameObjectPool();
-        pool.Preallocate(prefab, 1, built => built.GetComponent<AutoRecycleBehaviour>().SetPool(pool));
+        BattleJobTests.Battle();
+        Program.Feed("axis -62489119 1");
+        Program.Feed("axis -62489119 0");
+        GameObject miss = GameObject.Find("-62521081");
+        Program.Feed("frames 99");
+        Assert.True(miss.activeSelf);
+        Program.Feed("frames 2");
+        Assert.False(miss.activeSelf);
 
-        GameObject first = pool.Use(prefab);
-        Engine.RunFrame();
-        Engine.RunFrame();
-        Assert.False(first.activeSelf);
-        Assert.Same(first, pool.Use(prefab));
-        Assert.NotSame(first, pool.Use(prefab));
+        Program.Feed("axis -62489119 1");
+        Program.Feed("axis -62489119 0");
+        Assert.Same(miss, GameObject.Find("-62521081"));
+    }
+
+    [Fact]
+    public void BattlePauseFreesTheCursorAndHidesTheHudUntilClosed()
+    {
+        BattleJobTests.Battle();
+        LookAtCamera marker = GameObject.Find("battle/Hud/Marker").GetComponent<LookAtCamera>();
+        Program.Feed("button -62495729 down");
+        Program.Feed("button -62495729 up");
+        Assert.False(marker.enabled);
+        Assert.Null(GameObject.Find("battle/HudPanel"));
+        GameObject.Find("battle/CursorLock").SendMessage("OnApplicationFocus", true);
+        Program.Feed("frames 2");
+        Assert.False(Screen.lockCursor);
+
+        Program.Feed("button -62495729 down");
+        Program.Feed("button -62495729 up");
+        Assert.True(marker.enabled);
+        Assert.NotNull(GameObject.Find("battle/HudPanel"));
+        Assert.True(Screen.lockCursor);
+    }
+
+    // Driving is reported as a tip, at most once a minute.
+    [Fact]
+    public void DrivingInTheBattleIsTrackedOnceAMinute()
+    {
+        typeof(Analytics).GetField("sLastTipTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, -60f);
+        BattleJobTests.Battle();
+        AnalyticsLogger.SetUserId("pilot");
+        string printed = Printed(() =>
+        {
+            Program.Feed("axis -62489303 1");
+            Program.Feed("frames 3");
+        });
+        Program.Feed("axis -62489303 0");
+        Assert.Single(printed.Split('\n'), line => line.TrimEnd() == "GA: design " + StringDecoder.GetString(-62492103));
     }
 
     static string Printed(Action action)
