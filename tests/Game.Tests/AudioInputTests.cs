@@ -2,8 +2,8 @@
  * Audio, input, cursor, camera, console, analytics and small visuals (JOBS area 10, 1.13): one
  * short test a job. Jobs of the garage run in the garage as host builds it (Scenes.Garage(), its
  * device views from GarageDeviceViews) and are driven by typed lines; so do the battle's driving
- * tip, pause cursor and HUD, and pooled shot effects (BattleJobTests.Battle(), BattleScene); the
- * battle's sounds, nitro and the unreached parts go through their classes. The audio and analytics
+ * tip, pause cursor and HUD, pooled shot effects and the death stinger (BattleJobTests.Battle(),
+ * BattleScene); the other sounds, nitro and the unreached parts go through their classes. The audio and analytics
  * stand-ins print what they are asked to send, so those tests read the printed lines.
  */
 using System;
@@ -332,6 +332,17 @@ public class AudioInputTests : IDisposable
         Assert.True(marker.enabled);
         Assert.NotNull(GameObject.Find("battle/HudPanel"));
         Assert.True(Screen.lockCursor);
+    }
+
+    // The destruction reports a destroyed robot to the dispatcher: here the local one, by player 7.
+    [Fact]
+    public void LocalRobotDestroyedInTheBattlePlaysTheDeathStinger()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        Transform robot = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<Rigidbody>().transform.parent;
+        string printed = Printed(() => battle.Build<MachineEventDispatcher>().ChangeMachineGroup(true, 7, players.GetLocalPlayerId(), robot, new Svelto.DataStructures.FasterList<Cube>(), null));
+        Assert.Contains("PlaySound " + StringDecoder.GetString(-62520940), printed);
     }
 
     // Driving is reported as a tip, at most once a minute.
