@@ -2,7 +2,7 @@
  * The login scene's objects that the login jobs look up: Login on the root with its name, password
  * and promo inputs, remember-me toggle, error dialogue, loading screen (with its slider), Steam logo
  * and analytics objects (the dialogue, loading screen and slider hidden until shown), and the login,
- * forgot-password and register buttons under it. The host adds them before the first frame, as the
+ * forgot-password and register buttons under it; a click on the toggle tells Login its new value. The host adds them before the first frame, as the
  * scene would hold them.
  */
 using UnityEngine;
@@ -25,12 +25,13 @@ public static class LoginScene
         Child(root, "LoginButton").AddComponent<LoginButton>();
         Child(root, "ForgotPassword").AddComponent<ForgotPassword>();
         Child(root, "Register").AddComponent<SceneButton>().Target(login, "OnClickRegisterButton");
+        login.rememberMe.gameObject.AddComponent<SceneButton>().Target(login, "OnValueChangeRememberMe");
         login.errorDialog.gameObject.SetActive(false);
         login.loadingScreen.gameObject.SetActive(false);
         login.loadingScreen.slider.gameObject.SetActive(false);
     }
 
-    // What the scene sets on an NGUI button whose click calls a method of Login by name.
+    // What the scene sets on an NGUI button or toggle whose click calls a method of Login by name.
     sealed class SceneButton : MonoBehaviour
     {
         Login login;

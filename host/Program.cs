@@ -3,7 +3,8 @@
  * then runs frames, reading typed input lines between them (a frame runs after each line;
  * 'frames <n>' runs n):
  *   key <KeyCode> down|up, button <name> down|up, axis <name> <value>, mouse <x> <y>,
- *   mousebutton <n> down|up, click <object path>, screen <GuiScreens name>, frames <n>, quit
+ *   mousebutton <n> down|up, click <object path>, type <object path> [<text>],
+ *   screen <GuiScreens name>, frames <n>, quit
  * ('screen' requests a garage screen as the button of a view that the scene would hold does).
  * When the garage's world switch leaves the menus, the host builds the battle scene in its place,
  * and the garage again when the battle switches back, as a level load would.
@@ -33,7 +34,8 @@ public static class Program
     }
 
     static bool quitTyped;
-    // The player's name and password, as typed at an earlier login.
+    // The player's name and password that the garage and the server sign in with, as the login
+    // scene would have.
     static readonly string user = Environment.GetEnvironmentVariable("HOST_USER") ?? "pilot";
     static readonly string password = Environment.GetEnvironmentVariable("HOST_PASSWORD") ?? "secret";
     static GameObject scene;
@@ -126,7 +128,7 @@ public static class Program
     }
 
     // Signs in, unless signed in already, with the player's name and password (HOST_USER,
-    // HOST_PASSWORD; pilot, secret when not set) as the login screen does before the garage; false,
+    // HOST_PASSWORD; pilot, secret when not set) as the login scene does before the garage; false,
     // with the error, when refused.
     static bool SignIn()
     {
@@ -139,15 +141,12 @@ public static class Program
         return error == null;
     }
 
-    // The login scene: the name and password (HOST_USER, HOST_PASSWORD; pilot, secret when not set)
-    // stand in the inputs as remembered from an earlier login, since no line types text. It is no
-    // world that a world switch swaps; the level that a successful login loads is built by
-    // OnLevelLoaded.
+    // The login scene: its inputs start as an earlier login remembered them, and 'type' lines fill
+    // them. It is no world that a world switch swaps; the level that a successful login loads is
+    // built by OnLevelLoaded.
     static void Login(GameObject root)
     {
         scene = null;
-        PlayerPrefs.SetString("previousUser", StringUtil.Encrypt(user));
-        PlayerPrefs.SetString("previousPassword", StringUtil.Encrypt(password));
         LoginScene.Add(root);
     }
 
@@ -201,6 +200,20 @@ public static class Program
                 Collider hitBox = target.GetComponent<Collider>();
                 if (hitBox != null && !hitBox.enabled) return "'" + path + "' takes no clicks now.";
                 target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+                break;
+            case "type":
+                // Types the text into that object's input in place of what it held (none empties
+                // it), each character passing the input's validator.
+                GameObject field = words.Length < 2 ? null : GameObject.Find(words[1]);
+                UIInput input = field == null ? null : field.GetComponent<UIInput>();
+                if (input == null) return "No input at '" + (words.Length < 2 ? "" : words[1]) + "'.";
+                string text = line.Trim();
+                input.value = "";
+                foreach (char c in text.Substring(text.IndexOf(words[1], words[0].Length) + words[1].Length).Trim())
+                {
+                    char added = input.onValidate == null ? c : input.onValidate(input.value, input.value.Length, c);
+                    if (added != '\0') input.value += added;
+                }
                 break;
             case "screen":
                 GuiScreens screen;

@@ -1,6 +1,7 @@
 /*
  * Stands in for NGUI's UIToggle: a checkbox, or a radio button when its group is not 0. It holds
  * its value; switching a grouped toggle on switches the other enabled toggles of its group off.
+ * A click switches it over (a grouped toggle that is on stays on).
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -37,6 +38,12 @@ public class UIToggle : MonoBehaviour
             if (toggle.group == group && toggle.mValue)
                 return toggle;
         return null;
+    }
+
+    void OnClick()
+    {
+        if (group == 0 || !mValue)
+            value = !mValue;
     }
 
     void OnEnable() { list.Add(this); }

@@ -20,20 +20,18 @@ public class LoginSceneTests
         GameDataCache.balancesByCubeType = null;
         GameDataCache.idLookup = null;
         Assert.Equal("pilot", login.username.value);
-        Assert.Equal('\0', login.username.onValidate("", 0, '!'));
-        login.username.value = "";
+        Program.Feed("type login/Username !");
         Program.Feed("click login/LoginButton");
         Assert.True(login.errorDialog.isOpen);
         Assert.Equal(StringTable.Instance.GetBody(ServiceCodes.LOGIN_FAIL_USERNAME), login.errorDialog.shownData.body);
 
-        login.username.value = "pilot";
-        login.password.value = "";
+        Program.Feed("type login/Username pilot");
+        Program.Feed("type login/Password");
         Program.Feed("click login/LoginButton");
         Assert.Equal(StringTable.Instance.GetBody(ServiceCodes.LOGIN_FAIL_PASSWORD), login.errorDialog.shownData.body);
 
-        login.password.value = "secret";
-        login.rememberMe.value = true;
-        login.OnValueChangeRememberMe();
+        Program.Feed("type login/Password secret");
+        Program.Feed("click login/RememberMe");
         Program.Feed("click login/LoginButton");
         Program.Feed("frames 8");
 

@@ -27,13 +27,15 @@ static class Scenes
         return Build<MainServer>("server");
     }
 
-    // The login scene after its first frame; returns its Login.
+    // The login scene after its first frame, its name and password typed; returns its Login.
     public static Login Login()
     {
         Engine.Reset();
         typeof(ConnectionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         GameObject root = Program.CreateScene("login");
         Engine.RunFrame();
+        Program.Feed("type login/Username pilot");
+        Program.Feed("type login/Password secret");
         return root.GetComponent<Login>();
     }
 
