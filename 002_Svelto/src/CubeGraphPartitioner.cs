@@ -26,6 +26,10 @@ internal sealed class CubeGraphPartitioner
 		Svelto.DataStructures.FasterList<TreeNode> children = root.GetChildren();
 		for (int i = children.Count - 1; i >= 0; i--)
 		{
+			if (children[i] == root.GetParent())
+			{
+				continue;
+			}
 			CubeGraphPartitioner.visitedNodes.Clear();
 			this.foundAnchor = false;
 			CubeGraphPartitioner.searchQueue.Enqueue(CubeGraphPartitioner.RentSearchNode(children[i], null));

@@ -1,11 +1,14 @@
 /*
  * Building a robot in the garage (JOBS area 2), driven through the garage as the host builds it
  * (Scenes.Garage): typed input, clicks and frames. The player owns 20 standard cubes, a driving
- * seat, 2 lasers and 2 plasma cannons, and the saved robot is the seat at (10, 0, 10) with a
- * standard cube on it (room.json); the cube types are the build's cube list (CubeList.txt).
- * Ready lets the garage's start finish (robot loaded, input and shortcuts free). The garage's
- * orbit camera has no input yet, so AimAt places the camera where the player would turn it.
+ * seat, 2 lasers, 2 plasma cannons and 4 wheels, and the saved robot is the seat at (10, 0, 10)
+ * with a standard cube and a laser on it and a wheel beside it at (11, 0, 10) (room.json); the
+ * cube types are the build's cube list (CubeList.txt). Ready lets the garage's start finish (robot
+ * loaded, input and shortcuts free). The cursor aims from the screen centre of the orbit camera,
+ * which starts 8 units from the origin at 45 degrees round and 30 down and is turned by the mouse
+ * axes (Turn).
  */
+using System;
 using System.Reflection;
 using Svelto.IoC;
 using UnityEngine;
@@ -16,6 +19,7 @@ public class GarageBuildGarageTests
 {
     const string SelectorButton = "-62512382";
     const string RotateButton = "-62499546";
+    const string MouseX = "-62489324", MouseY = "-62489334", Zoom = "-62489236";
     static readonly CubeTypeID Standard = new CubeTypeID(CubeTypeID.StandardCubeID);
     static readonly CubeTypeID Seat = new CubeTypeID(CubeTypeID.DrivingSeatCubeID);
 
@@ -69,22 +73,22 @@ public class GarageBuildGarageTests
         IContainer garage = Ready();
         Assert.Equal(Seat, CubeAt(garage, 10, 0, 10).GetData().cubeType);
         Assert.Equal(new Byte3(33, 33, 33), garage.Build<ChunkStorage>().GetSize());
-        AimAt(2.1f, 0.3f, 0.5f, Vector3.forward);
+        AimAtTheLasersSide();
         garage.Build<ICubeHolder>().selectedCubeID = Standard;
         IGarageSlotStore owned = garage.Build<IGarageSlotStore>();
         uint left = owned.GetCubeCount(Standard);
 
         Press("mousebutton 0");
-        Assert.Equal(Standard, CubeAt(garage, 10, 1, 9).GetData().cubeType);
+        Assert.Equal(Standard, CubeAt(garage, 10, 2, 11).GetData().cubeType);
         Assert.Equal(left - 1, owned.GetCubeCount(Standard));
-        Transform part = garage.Build<ChunkStorage>().GetObjectAtIndex(new Byte3(10, 1, 9)).transform.Find("Part");
+        Transform part = garage.Build<ChunkStorage>().GetObjectAtIndex(new Byte3(10, 2, 11)).transform.Find("Part");
         Assert.NotNull(part.GetComponent<CubeLaunchTween>());
         Scenes.RunFrames(20);
         Assert.Null(part.GetComponent<CubeLaunchTween>());
-        Assert.Equal(CubeGeometry.ByteGridToWorld(new Byte3(10, 1, 9)), part.position);
+        Assert.Equal(CubeGeometry.ByteGridToWorld(new Byte3(10, 2, 11)), part.position);
 
         Press("mousebutton 1");
-        Assert.Null(CubeAt(garage, 10, 1, 9));
+        Assert.Null(CubeAt(garage, 10, 2, 11));
         Assert.Equal(left, owned.GetCubeCount(Standard));
 
         int rotation = garage.Build<ICubeHolder>().currentRotation;
@@ -92,41 +96,69 @@ public class GarageBuildGarageTests
         Assert.Equal((rotation + 1) % 24, garage.Build<ICubeHolder>().currentRotation);
     }
 
-    static void AimAt(float x, float y, float z, Vector3 direction)
+    // Turns the orbit camera for a frame by each mouse axis: the scene's 90 degrees a second over a
+    // 0.02 s frame make 1.8 degrees a unit; a positive Y lowers the camera.
+    static void Turn(float round, float down)
     {
-        Transform camera = GameObject.Find("garage/Camera").transform;
-        camera.position = new Vector3(x, y, z);
-        camera.rotation = Quaternion.LookRotation(direction);
-        Program.Feed("frames 1");
+        Program.Feed(FormattableString.Invariant($"axis {MouseX} {round / 1.8f}"));
+        Program.Feed("axis " + MouseX + " 0");
+        Program.Feed(FormattableString.Invariant($"axis {MouseY} {down / 1.8f}"));
+        Program.Feed("axis " + MouseY + " 0");
+    }
+
+    // 44.1 degrees round and 10 down (the lowest): the screen centre falls on the laser's +z face.
+    static void AimAtTheLasersSide()
+    {
+        Turn(-0.9f, 20f);
     }
 
     [Fact]
     public void CubesCutOffFromTheSeatAreTintedAndTheirErrorButtonClearsThemForTheLaunch()
     {
         IContainer garage = Ready();
-        ICubeHolder selection = garage.Build<ICubeHolder>();
-        selection.selectedCubeID = new CubeTypeID(4);
-        AimAt(2.1f, 0.1f, 0.5f, Vector3.forward);
+        garage.Build<ICubeHolder>().selectedCubeID = Standard;
+        AimAtTheLasersSide();
         Press("mousebutton 0");
-        selection.selectedCubeID = Standard;
-        AimAt(2.1f, 1.5f, 2.1f, Vector3.down);
-        Press("mousebutton 0");
-        Press("mousebutton 0");
-        Assert.False(ShowsError(garage, 10, 3, 10));
+        Assert.False(ShowsError(garage, 10, 2, 11));
 
-        AimAt(2.1f, 0.5f, 0.5f, Vector3.forward);
+        // 1.4 degrees up, the screen centre passes over the new cube onto the laser's top.
+        Turn(0f, -1.4f);
         Press("mousebutton 1");
         Assert.Null(CubeAt(garage, 10, 2, 10));
-        Assert.True(ShowsError(garage, 10, 3, 10));
-        Assert.False(ShowsError(garage, 10, 0, 9));
+        Assert.True(ShowsError(garage, 10, 2, 11));
+        Assert.False(ShowsError(garage, 10, 1, 10));
 
         LaunchValidator launch = garage.Build<LaunchValidator>();
         Assert.False(launch.CanLaunch());
         GenericInfoDialogue dialogue = GameObject.Find("garage/GenericInfoDialogue").GetComponent<GenericInfoDialogue>();
         Assert.True(dialogue.isOpen);
         dialogue.shownData.onOkClicked();
-        Assert.Null(CubeAt(garage, 10, 3, 10));
+        Assert.Null(CubeAt(garage, 10, 2, 11));
         Assert.True(launch.CanLaunch());
+    }
+
+    [Fact]
+    public void RemovingACubeOnTheSeatLeavesTheSeatsOtherCubesConnected()
+    {
+        IContainer garage = Ready();
+        garage.Build<CubeRegistry>().UnregisterCube(CubeAt(garage, 11, 0, 10));
+        Assert.False(ShowsError(garage, 10, 1, 10));
+        Assert.False(ShowsError(garage, 10, 2, 10));
+        Assert.True(garage.Build<LaunchValidator>().CanLaunch());
+    }
+
+    [Fact]
+    public void ZoomingTheOrbitCameraOutPastTheDepotConsoleHidesItsPrompt()
+    {
+        Ready();
+        GameObject prompt = GameObject.Find(Prefabs.DepotPrompt + "(Clone)");
+        Assert.True(prompt.activeSelf);
+        // The scene's 50 units a second: 8 units out in 8 frames, beyond the console's 15.
+        Program.Feed("axis " + Zoom + " -1");
+        Program.Feed("frames 7");
+        Program.Feed("axis " + Zoom + " 0");
+        Assert.Equal(16f, GameObject.Find("garage/Camera").transform.position.magnitude, 3);
+        Assert.False(prompt.activeSelf);
     }
 
     [Fact]
