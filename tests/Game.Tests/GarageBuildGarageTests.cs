@@ -128,13 +128,13 @@ public class GarageBuildGarageTests
         Assert.True(ShowsError(garage, 10, 2, 11));
         Assert.False(ShowsError(garage, 10, 1, 10));
 
-        LaunchValidator launch = garage.Build<LaunchValidator>();
-        Assert.False(launch.CanLaunch());
+        // The practice battle's launch check stops at the cut-off cube.
+        Program.Feed("screen PracticeMode");
         GenericInfoDialogue dialogue = GameObject.Find("garage/GenericInfoDialogue").GetComponent<GenericInfoDialogue>();
         Assert.True(dialogue.isOpen);
         dialogue.shownData.onOkClicked();
         Assert.Null(CubeAt(garage, 10, 2, 11));
-        Assert.True(launch.CanLaunch());
+        Assert.True(garage.Build<LaunchValidator>().CanLaunch());
     }
 
     [Fact]
