@@ -310,22 +310,25 @@ public class GarageScreensTests : IDisposable
         Assert.Equal(1000u, rp);
     }
 
-    // No hint completed yet; once its event came, the hint shows while the cursor is free (here in
-    // the depot) within the hint period (5 s).
+    // No hint completed yet; the saved robot of room.json, its standard cube damaged, and the
+    // README's lines turn the orbit camera onto its laser. Once the event came, the hint shows while
+    // the cursor is free (here in the depot) within the hint period (5 s).
     [Fact]
     public void EditingTheDamagedRobotBringsItsHintOnceTheCursorIsFree()
     {
+        string room = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "damaged-robot-room.json");
+        System.IO.File.WriteAllText(room, System.IO.File.ReadAllText(Multiplayer.RoomFile).Replace("\"values\": [ 0, 0, 0 ]", "\"values\": [ 30, 5, 1, 655626, 1 ]"));
         SharedBuffers.sharedBytes = new byte[0];
-        IContainer container = Garage();
+        Multiplayer.RoomFile = room;
+        IContainer container = Scenes.Garage();
+        Scenes.RunFrames(30);
         container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
-        Transform camera = GameObject.Find("garage/Camera").transform;
-        camera.position = new Vector3(2.1f, 0.3f, 0.5f);
-        camera.rotation = Quaternion.LookRotation(Vector3.forward);
-        Program.Feed("mousebutton 0 down");
-        Program.Feed("mousebutton 0 up");
-        HintSystemWidget hints = GameObject.Find("garage/HintSystemWidget").GetComponent<HintSystemWidget>();
+        foreach (string line in new[] { "axis -62489324 -0.5", "axis -62489324 0", "axis -62489334 11.2", "axis -62489334 0", "mousebutton 0 down", "mousebutton 0 up" })
+            Program.Feed(line);
         Press("-62512343");
         Scenes.RunFrames(250);
+
+        HintSystemWidget hints = GameObject.Find("garage/HintSystemWidget").GetComponent<HintSystemWidget>();
         Assert.True(hints.ShowingHint);
         Assert.Equal("AttemptEditDamagedMachine", hints.HintLabel.text);
     }
