@@ -2,9 +2,9 @@
  * The battle scene's view behaviours under the context, for the host to add to the battle root
  * before the battle context: the main camera, a spawn point, the pause menu, the hint data, the
  * cursor re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel
- * hidden while a menu is open, and the error dialog's prefab; and what the weapon cubes' prefabs (blank in this build, see CubeCatalog)
- * would hold: the weapon behaviour with its inspector values (a turret turning all round), its
- * turret's transforms and effects.
+ * hidden while a menu is open, and the error dialog's prefab; and what the weapon cubes' prefabs
+ * (blank in this build, see CubeCatalog) would hold: the weapon behaviour with its inspector values
+ * (a turret turning all round), its turret's transforms and effects.
  */
 using UnityEngine;
 using static SceneObjects;

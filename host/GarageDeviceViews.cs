@@ -7,9 +7,9 @@
  * free), a HUD panel hidden while a menu is open, the frame-rate overlay and tracker with the
  * on-screen console, a lamp whose light or projector stays by quality level, a spinning turntable,
  * a screen whose texture scrolls (on a blank material), a button playing its pressed animation
- * when clicked, the depot console in front of the camera and the tech-tree console behind it. The image-effect quality setter is left
- * out: the layers it sets cull distances for are found by hidden names, which the engine stand-in
- * does not know.
+ * when clicked, the depot console in front of the camera and the tech-tree console behind it. The
+ * image-effect quality setter is left out: the layers it sets cull distances for are found by
+ * hidden names, which the engine stand-in does not know.
  */
 using Fabric;
 using UnityEngine;
