@@ -9,6 +9,7 @@ internal sealed class FetchStatusRequest : Svelto.ServiceLayer.IServiceRequest<b
     public void Execute() {
         ProfileData2 data = new ProfileData2();
         data.rpBalance = GameDataCache.statIds[0];
+        data.gcBalance = GameDataCache.statIds[1];
         if (answer != null && answer.succeed != null) {
             answer.succeed.Invoke(data);
         }

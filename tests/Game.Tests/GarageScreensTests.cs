@@ -296,11 +296,11 @@ public class GarageScreensTests : IDisposable
 
     // The confirmation answers from the balance the garage's wallet load cached.
     [Fact]
-    public void PayingTheRepairWithRpRepairsTheRobotAndKeepsTheLoadedRp()
+    public void PayingTheRepairWithRpRepairsTheRobotAndKeepsTheLoadedBalance()
     {
         IContainer container = Garage();
-        uint? rp = null;
-        container.Build<IWallet>().AddWalletChangedListener(delegate (uint balanceRP, uint balanceGC) { rp = balanceRP; });
+        uint? rp = null, gc = null;
+        container.Build<IWallet>().AddWalletChangedListener(delegate (uint balanceRP, uint balanceGC) { rp = balanceRP; gc = balanceGC; });
         container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
         Press(AutoRepairButton);
         Program.Feed("click garage/AutoRepairDialog/BuyRP");
@@ -308,6 +308,7 @@ public class GarageScreensTests : IDisposable
 
         Assert.False(container.Build<AutoRepairModel>().HasPartsToRepair());
         Assert.Equal(1000u, rp);
+        Assert.NotEqual(0u, gc);
     }
 
     // No hint completed yet; the saved robot of room.json, its standard cube damaged, and the
