@@ -1,15 +1,15 @@
 internal sealed class CreatePayloadCommand : RemoteMachineSpawner, CommandBase, ICommand
 {
-    SpawnMachinePayload payload;
+    ExistingMachineInfo payload;
 
     public ICommand Chain<T>(T argument)
     {
-        payload = (object)argument as SpawnMachinePayload;
+        payload = (object)argument as ExistingMachineInfo;
         return this;
     }
 
     public void Execute()
     {
-        SpawnMachine(payload.MachineId, payload.OwnerId, payload.CubeData, payload.Position, payload.Rotation, payload.MachineName, payload.Extra);
+        SpawnMachine(payload.PlayerId, payload.Score, payload.PredictionIds, payload.Position, payload.Rotation, payload.MachineString, payload.BoardNumber);
     }
 }

@@ -3,7 +3,7 @@
  * its weapon cells (by grid key), its player's id, score, position and rotation, the machine
  * string it was built from and its board number. Bytes: the id count and each key and id, the
  * player id, the score, position and rotation (floats), the string's length and ASCII bytes, then
- * the board number.
+ * the board number. The joining player's CreatePayloadCommand spawns the robot from it.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +19,8 @@ sealed class ExistingMachineInfo : ByteSerializable
     public Quaternion Rotation;
     public string MachineString;
     public int BoardNumber;
+
+    public ExistingMachineInfo(byte[] bytes) : base(bytes) { }
 
     public ExistingMachineInfo(Dictionary<uint, int> predictionIds, int playerId, int score, Vector3 position,
         Quaternion rotation, string machineString, int boardNumber)
@@ -58,6 +60,26 @@ sealed class ExistingMachineInfo : ByteSerializable
                 writer.Write(machineString);
                 writer.Write(BoardNumber);
                 return memoryStream.ToArray();
+            }
+        }
+    }
+
+    public override void Deserialize(byte[] bytes)
+    {
+        using (var memoryStream = new MemoryStream(bytes))
+        {
+            using (var reader = new BinaryReader(memoryStream))
+            {
+                int count = reader.ReadInt32();
+                PredictionIds = new Dictionary<uint, int>();
+                for (int i = 0; i < count; i++)
+                    PredictionIds[reader.ReadUInt32()] = reader.ReadInt32();
+                PlayerId = reader.ReadInt32();
+                Score = reader.ReadInt32();
+                Position = new Vector3(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
+                Rotation = new Quaternion(reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle(), reader.ReadSingle());
+                MachineString = new ASCIIEncoding().GetString(reader.ReadBytes(reader.ReadInt32()));
+                BoardNumber = reader.ReadInt32();
             }
         }
     }

@@ -2,7 +2,8 @@
  * Builds the robot of every player in MachineCatalog before the session starts, one a frame:
  * the local player's robot through VehicleSpawner.SpawnVehicle, any other as a dummy. Each built
  * robot stays inactive at the origin until it is spawned; tick listeners hear of each one, ready
- * listeners once all are built. GetMachine hands out a built robot by its player's id.
+ * listeners once all are built. GetMachine hands out a built robot by its player's id, building
+ * then the robot of a player the catalog was told of after the build.
  */
 using System;
 using System.Collections;
@@ -48,7 +49,10 @@ internal sealed class MachineFactory
 
     public MachineContext GetMachine(string playerId)
     {
-        return _machines[playerId.ToUpper()];
+        MachineContext context;
+        if (!_machines.TryGetValue(playerId.ToUpper(), out context))
+            context = Build(playerId.ToUpper(), ConnectionManager.GetInstance().GetUserId().ToUpper());
+        return context;
     }
 
     IEnumerator BuildMachines()
@@ -56,20 +60,7 @@ internal sealed class MachineFactory
         string localPlayerId = ConnectionManager.GetInstance().GetUserId().ToUpper();
         foreach (MachineDefinition definition in MachineCatalog.GetAll().ToArray())
         {
-            string playerId = definition.GetId().ToUpper();
-            MachineContext context = new MachineContext();
-            context.Model = MachineCatalog.CreateModel(playerId);
-            NodeTraversal traversal;
-            ChunkPart part;
-            if (playerId == localPlayerId)
-                Spawner.SpawnVehicle(ref context, Vector3.zero, Quaternion.identity, out traversal, out part);
-            else
-                Spawner.SpawnDummyVehicle(ref context, Vector3.zero, Quaternion.identity, out traversal, out part);
-            context.Slots = new List<ChunkPart> { part };
-            context.Root = TransformUtility.FindRootGameObject(part.skin);
-            context.Controller = traversal.context;
-            context.Root.SetActive(false);
-            _machines[playerId] = context;
+            Build(definition.GetId().ToUpper(), localPlayerId);
             _onTick();
             yield return null;
         }
@@ -78,5 +69,23 @@ internal sealed class MachineFactory
         _onReady = null;
         if (onReady != null)
             onReady();
+    }
+
+    MachineContext Build(string playerId, string localPlayerId)
+    {
+        MachineContext context = new MachineContext();
+        context.Model = MachineCatalog.CreateModel(playerId);
+        NodeTraversal traversal;
+        ChunkPart part;
+        if (playerId == localPlayerId)
+            Spawner.SpawnVehicle(ref context, Vector3.zero, Quaternion.identity, out traversal, out part);
+        else
+            Spawner.SpawnDummyVehicle(ref context, Vector3.zero, Quaternion.identity, out traversal, out part);
+        context.Slots = new List<ChunkPart> { part };
+        context.Root = TransformUtility.FindRootGameObject(part.skin);
+        context.Controller = traversal.context;
+        context.Root.SetActive(false);
+        _machines[playerId] = context;
+        return context;
     }
 }

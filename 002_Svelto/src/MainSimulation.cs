@@ -136,7 +136,6 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 			this.container.Bind<KeyedEventHub>().AsSingle();
 			this.container.Bind<WeaponFeedbackController>().AsSingle();
 			this.container.Bind<BattleTimerTicker>().AsSingle();
-			this.container.Bind<MachineInputBinder>().AsSingle();
 			this.container.Bind<IPauseMenuController>().AsSingle<PauseMenuControllerOnline>();
 			this.container.Bind<ConfigStore>().AsSingle<ConfigStore>(new ConfigStore(GameMode.Multiplayer));
 			this.container.Bind<SharedHudScreen>().AsSingle();
@@ -157,6 +156,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 		this.container.Bind<ChunkRepository>().AsSingle();
 		this.container.Bind<SessionMachines>().AsSingle();
 		this.container.Bind<SnapshotReceiver>().AsSingle();
+		this.container.Bind<MachineInputBinder>().AsSingle();
 		this.container.Bind<INetworkCubeFactory>().AsSingle<NetworkCubeFactory>();
 		this.container.Bind<AimTelemetry>().AsSingle();
 		this.container.Bind<MachineLookup>().AsSingle();

@@ -37,6 +37,7 @@ internal sealed class NetworkBootstrapper : INetworkInitialisation {
     private void RegisterNetworkEvents(EventDispatcher2 dispatcher) {
         ConstructEntityCommand argument = commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher);
         dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, argument);
+        dispatcher.HandleOf<ExistingMachineInfo>(NetworkEvents.NetworkEvent.RegisterExistingMachine, commandFactory.Create<CreatePayloadCommand>());
         networkEventDispatcher.SendCommandOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
     }
     private void RegisterLocalEvents(EventDispatcher dispatcher) {

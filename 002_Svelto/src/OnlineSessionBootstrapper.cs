@@ -1,6 +1,7 @@
 /*
  * Starts an online battle session, as NetworkBootstrapper does offline: the player's spawn is
- * built when the game server puts the player in the room, shots from the server are applied,
+ * built when the game server puts the player in the room, the robots already there are spawned
+ * (CreatePayloadCommand), shots from the server are applied,
  * and Start connects through Unity networking. No server address is held anywhere, so it
  * connects as the offline start does.
  */
@@ -20,6 +21,7 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         EventDispatcher2 dispatcher = container.Build<EventDispatcher2>();
         dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher));
         dispatcher.HandleOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
+        dispatcher.HandleOf<ExistingMachineInfo>(NetworkEvents.NetworkEvent.RegisterExistingMachine, commandFactory.Create<CreatePayloadCommand>());
         localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
         connectionClient = new UnityNetworkConnection(localEventDispatcher);
     }

@@ -223,7 +223,7 @@ internal class RemoteMachineSpawner
 
     private void ReplaceWheels(int machineId, MachineContext context)
     {
-        CubeWheel[] componentsInChildren = context.Slots[0].rigidbody.GetComponentsInChildren<CubeWheel>();
+        CubeWheel[] componentsInChildren = context.Slots[0].rigidbody.GetComponentsInChildren<CubeWheel>(true);
         foreach (CubeWheel wheel in componentsInChildren)
         {
             WheelGraphics graphics = wheel.gameObject.GetComponent<WheelGraphics>();
@@ -238,6 +238,8 @@ internal class RemoteMachineSpawner
 
     private void AttachRemoteComponents(int machineId, MachineContext context, Dictionary<uint, int> cubeData)
     {
+        // The weapons aim where the player aims, as the robot's snapshots tell it (LagCompensatedBody).
+        context.Raycaster = this.ViewFactory.Build<WeaponRaycast>(() => context.Root.AddComponent<WeaponRaycast>());
     }
 
     protected void EnablePhysicsOnParts(List<ChunkPart> parts)

@@ -1,7 +1,8 @@
 /*
  * The session's remote robots, by machine id: their rigid-body parts and the histories of their
  * movement and of their controls, each kept for the last 30 frames. A robot is registered when it
- * is spawned and removed when its player leaves.
+ * is spawned, its movement history filled with where it was placed, and removed when its player
+ * leaves.
  */
 using System.Collections.Generic;
 
@@ -17,7 +18,17 @@ internal sealed class SessionMachines
     {
         _parts[machineId] = parts;
         _movements[machineId] = new PlayerHistoryBuffer<MovementSnapshot>(HistoryLength);
+        _movements[machineId].FillAll(Placed(parts));
         _inputs[machineId] = new PlayerHistoryBuffer<InputFrame>(HistoryLength);
+    }
+
+    // The robot as it was placed, stamped before any snapshot.
+    static MovementSnapshot Placed(List<ChunkPart> parts)
+    {
+        MovementSnapshot placed = new MovementSnapshot();
+        placed.stateList.Add(new MovementSnapshot.PhysicsState(parts[0].rigidbody));
+        placed.timeStamp = -1f;
+        return placed;
     }
 
     public void RemoveMachine(int machineId)
