@@ -12,6 +12,7 @@ internal sealed class NetworkBootstrapper : INetworkInitialisation {
         BindServices();
     }
     public void Start() {
+        InjectNetworkComponents();
         connectionClient.Connect(string.Empty, 0);
     }
     private void InjectNetworkComponents() {
@@ -38,6 +39,10 @@ internal sealed class NetworkBootstrapper : INetworkInitialisation {
         ConstructEntityCommand argument = commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher);
         dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, argument);
         dispatcher.HandleOf<ExistingMachineInfo>(NetworkEvents.NetworkEvent.RegisterExistingMachine, commandFactory.Create<CreatePayloadCommand>());
+        dispatcher.HandleOf<OrientationStore>(NetworkEvents.NetworkEvent.OnServerReceivedInputChange, commandFactory.Create<JobCommand>());
+        dispatcher.HandleOf<IntPayload>(NetworkEvents.NetworkEvent.ClientUnregistered, commandFactory.Create<RemoveCubeCommand>());
+        dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.GetClientPings, commandFactory.Create<SetClientPingCommand>());
+        dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.SetClientPing, commandFactory.Create<MachinePingUpdater>());
         networkEventDispatcher.SendCommandOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
     }
     private void RegisterLocalEvents(EventDispatcher dispatcher) {

@@ -1,7 +1,8 @@
 /*
  * Starts an online battle session, as NetworkBootstrapper does offline: the player's spawn is
  * built when the game server puts the player in the room, the robots already there are spawned
- * (CreatePayloadCommand), shots from the server are applied,
+ * (CreatePayloadCommand), the other players' controls and pings reach their robots and a player
+ * who leaves is taken out (RemoveCubeCommand), shots from the server are applied,
  * and Start connects through Unity networking. No server address is held anywhere, so it
  * connects as the offline start does.
  */
@@ -22,6 +23,10 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher));
         dispatcher.HandleOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
         dispatcher.HandleOf<ExistingMachineInfo>(NetworkEvents.NetworkEvent.RegisterExistingMachine, commandFactory.Create<CreatePayloadCommand>());
+        dispatcher.HandleOf<OrientationStore>(NetworkEvents.NetworkEvent.OnServerReceivedInputChange, commandFactory.Create<JobCommand>());
+        dispatcher.HandleOf<IntPayload>(NetworkEvents.NetworkEvent.ClientUnregistered, commandFactory.Create<RemoveCubeCommand>());
+        dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.GetClientPings, commandFactory.Create<SetClientPingCommand>());
+        dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.SetClientPing, commandFactory.Create<MachinePingUpdater>());
         localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
         connectionClient = new UnityNetworkConnection(localEventDispatcher);
     }

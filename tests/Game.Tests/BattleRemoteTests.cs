@@ -65,4 +65,71 @@ public class BattleRemoteTests : IDisposable
         Assert.NotNull(robot.GetComponentInChildren<RemoteMachineTicker>());
         Assert.NotEqual(players.GetMachineObject(players.GetLocalPlayerId()), robot);
     }
+
+    // The state the server relays of a remote robot (RPC ReceiveData on the network view holder):
+    // its id, then its body at the given point and time.
+    static void SendSnapshot(ChunkRepository players, int machineId, Vector3 position, float time)
+    {
+        MachineState state = new MachineState(players.GetParts(machineId), Vector3.zero, position, time);
+        state.Physics.position = position;
+        byte[] bytes = state.Serialize();
+        byte[] packet = new byte[bytes.Length + 1];
+        packet[0] = (byte)machineId;
+        bytes.CopyTo(packet, 1);
+        NetworkViewHolder.GetInstance().GetComponent<NetworkView>().RPC("ReceiveData", RPCMode.All, packet);
+        Scenes.RunFrames(1);
+    }
+
+    [Fact]
+    public void ARemoteRobotMovesSmoothlyToWhereItsSnapshotsPutIt()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int rival = SpawnRival(battle, new Vector3(0f, 0f, 30f));
+
+        SendSnapshot(players, rival, new Vector3(0f, 0f, 60f), 1f);
+        SendSnapshot(players, rival, new Vector3(0f, 0f, 61f), 1.1f);
+        SendSnapshot(players, rival, new Vector3(0f, 0f, 62f), 1.2f);
+
+        // The snapshots are in its movement history; over the next frames the smoothing carries the
+        // robot from where it was placed to where they put it.
+        PlayerHistoryBuffer<MovementSnapshot> history = battle.Build<SessionMachines>().GetMovementHistory(rival);
+        Assert.Equal(1.2f, history.GetFrame(history.GetLastWriteIndex()).timeStamp);
+        Scenes.RunFrames(60);
+        Assert.InRange(players.GetParts(rival)[0].rigidbody.position.z, 59f, 64f);
+    }
+
+    [Fact]
+    public void TheServersInputSnapshotDrivesTheRemoteRobotsControlsButNotTheLocalOnes()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int rival = SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        OrientationStore inputs = new OrientationStore();
+        inputs.Orientations[players.GetLocalPlayerId()] = new OrientationStore.OrientationState { rotationX = 0.9f };
+        inputs.Orientations[rival] = new OrientationStore.OrientationState { rotationX = 0.5f, rotationY = -1f, isActive = true };
+
+        Server(battle).SendPayload(NetworkEvents.NetworkEvent.OnServerReceivedInputChange, inputs);
+
+        // The remote robot's controls and input history take its entry; the local robot has neither.
+        MachineInputWrapperRemoteClient controls = players.GetMachineObject(rival).GetComponentInChildren<MachineInputWrapperRemoteClient>();
+        Assert.Equal(0.5f, controls.horizontalAxis);
+        Assert.Equal(-1f, controls.forwardAxis);
+        Assert.True(controls.moveDown);
+        Assert.Equal(1, battle.Build<SessionMachines>().GetInputHistory(rival).GetFilledCount());
+        Assert.Null(battle.Build<SessionMachines>().GetInputHistory(players.GetLocalPlayerId()));
+    }
+
+    [Fact]
+    public void ThePingOfARemoteRobotSetsHowLongItsSmoothingFades()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        int rival = SpawnRival(battle, new Vector3(0f, 0f, 30f));
+
+        // Sent back by the server 0.4 s after the client stamped it: 0.2 s each way.
+        Server(battle).SendData(NetworkEvents.NetworkEvent.SetClientPing, 0, new PackedPlayerState(Time.time - 0.4f, rival));
+
+        IMachineUpdater body = battle.Build<MachineLookup>().GetMachineData(rival);
+        Assert.Equal(0.4f, (float)typeof(LagCompensatedBody).GetField("fadingTime", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(body), 3);
+    }
 }
