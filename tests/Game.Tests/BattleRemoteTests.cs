@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using PlayerIOClient;
 using Svelto.IoC;
 using UnityEngine;
 using Xunit;
@@ -17,6 +18,13 @@ public class BattleRemoteTests : IDisposable
     public void Dispose()
     {
         typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        Multiplayer.RoomFile = null;
+    }
+
+    // Whether the battle shows the error window (a refused request).
+    static bool ErrorShown()
+    {
+        return Array.Exists(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), dialogue => dialogue.gameObject.activeInHierarchy);
     }
 
     // The server's end of the battle's network events, in this process.
@@ -131,5 +139,20 @@ public class BattleRemoteTests : IDisposable
 
         IMachineUpdater body = battle.Build<MachineLookup>().GetMachineData(rival);
         Assert.Equal(0.4f, (float)typeof(LagCompensatedBody).GetField("fadingTime", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(body), 3);
+    }
+
+    [Fact]
+    public void TheLocalRobotsSpawnRecordsTheBattlesEntryWithTheServer()
+    {
+        // room.json answers the entry record (RecordEnterGameService): no error.
+        BattleJobTests.Battle();
+        Assert.False(ErrorShown());
+
+        // A server that refuses it: the error window shows.
+        string room = Path.Combine(Path.GetTempPath(), "no-entry-record-room.json");
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace("\"-62464575\": {", "\"refused\": {"));
+        Multiplayer.RoomFile = room;
+        Scenes.Battle();
+        Assert.True(ErrorShown());
     }
 }
