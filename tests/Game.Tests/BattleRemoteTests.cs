@@ -155,4 +155,59 @@ public class BattleRemoteTests : IDisposable
         Scenes.Battle();
         Assert.True(ErrorShown());
     }
+
+    // The local player's shot, as the client sends it, that destroys the target's cube of a type.
+    static void Shoot(IContainer battle, int target, CubeTypeID type)
+    {
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        foreach (Cube cube in players.GetChunkStorage(target).GetCubeSet())
+            if (cube.GetData().cubeType == type)
+            {
+                List<DamageEntry> hits = new List<DamageEntry> { new DamageEntry { targetId = target, gridLocation = cube.Position, damage = 100000 } };
+                battle.Build<EventDispatcher2>().HandlePayload(NetworkEvents.NetworkEvent.FireWeapon, new WeaponData(Vector3.zero, Vector3.forward, Vector3.zero, players.GetLocalPlayerId(), cube.Position, hits, 0f));
+                return;
+            }
+    }
+
+    [Fact]
+    public void EnemyCubesTheLocalPlayerDestroysAreUploadedTenSecondsLater()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        int rival = SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        List<uint> earned = new List<uint>();
+        battle.Build<BatchedCubeUploader>().AddUploadedListener(earned.Add);
+
+        Shoot(battle, rival, new CubeTypeID(4));
+
+        // Sent after 10 s (frames of 0.02 s); the practice battle's answer earns no RP.
+        Scenes.RunFrames(450);
+        Assert.Empty(earned);
+        Scenes.RunFrames(60);
+        Assert.Equal(new uint[] { 0 }, earned);
+    }
+
+    [Fact]
+    public void KillingAnEnemyFlushesTheUploadsAndClaimsTheKillBonus()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        int rival = SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        List<uint> earned = new List<uint>();
+        battle.Build<BatchedCubeUploader>().AddUploadedListener(earned.Add);
+
+        Shoot(battle, rival, new CubeTypeID(CubeTypeID.DrivingSeatCubeID));
+        Scenes.RunFrames(2);
+
+        // The robot's cubes are uploaded at once and room.json grants the bonus (BonusRequest).
+        Assert.Equal(new uint[] { 0 }, earned);
+        Assert.False(ErrorShown());
+
+        // A server that refuses the bonus: the error window shows.
+        string room = Path.Combine(Path.GetTempPath(), "no-kill-bonus-room.json");
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace("\"-62466801\": {", "\"refused\": {"));
+        Multiplayer.RoomFile = room;
+        battle = Scenes.Battle();
+        Shoot(battle, SpawnRival(battle, new Vector3(0f, 0f, 30f)), new CubeTypeID(CubeTypeID.DrivingSeatCubeID));
+        Scenes.RunFrames(2);
+        Assert.True(ErrorShown());
+    }
 }

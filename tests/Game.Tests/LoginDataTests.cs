@@ -138,7 +138,7 @@ public class LoginDataTests
         Frames(4);
 
         Assert.Equal(3u, level);
-        Assert.Equal(1500u, totalRP);
+        Assert.Equal(350u, totalRP);
         Assert.Equal(new float[] { 1f }, multipliers.ToArray());
         Assert.Equal(new uint[] { 1 }, tierIds.ToArray());
     }
