@@ -1,10 +1,12 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
  * before the battle context: the main camera, a spawn point, the pause menu, the hint data and the
- * error dialog's prefab; and what the weapon cubes' prefabs (blank in this build, see CubeCatalog)
+ * error dialog's prefab, the robot explosion; the cube debris effects, set on the context once
+ * built; and what the weapon cubes' prefabs (blank in this build, see CubeCatalog)
  * would hold: the weapon behaviour with its inspector values (a turret turning all round), its
  * turret's transforms and effects.
  */
+using Svelto.IoC;
 using UnityEngine;
 using static SceneObjects;
 
@@ -22,6 +24,7 @@ public static class BattleScene
         error.AddComponent<GenericErrorDialogue>();
         error.SetActive(false);
         Child(root, "Prefabs").AddComponent<LoadingScreenSelector>().loadingScreens = new GameObject[] { error };
+        Child(root, "MachineTeleportData").AddComponent<MachineTeleportData>().ExplosionPrefab = Effect("RobotExplosion");
         InstantProjectileWeapon laser = Prefab<InstantProjectileWeapon>("Laser");
         if (Weapon(laser))
         {
@@ -36,6 +39,14 @@ public static class BattleScene
         }
         Weapon(Prefab<PlasmaCannon>("Plasma"));
         Wheel(Prefab<CubeWheel>("Wheel"));
+    }
+
+    // What the scene would give the battle context's cube destruction: its debris effects.
+    public static void Effects(IContainer battle)
+    {
+        ChunkDestructionController destruction = battle.Build<ChunkDestructionController>();
+        destruction.LargeEffectPrefab = Effect("CubeDebrisLarge");
+        destruction.SmallEffectPrefab = Effect("CubeDebrisSmall");
     }
 
     static T Prefab<T>(string cube) where T : Component

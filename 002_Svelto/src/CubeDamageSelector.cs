@@ -2,7 +2,8 @@
  * The rules that pick which cubes a hit damages: a hit on the driving seat goes to a random cube
  * instead; damage spreads from the hit cube to neighbouring cubes (upwards first for weapon
  * damage, downwards first for damage passed to the chassis). A result holds the robot's body and
- * each damaged cube's health left. Applying a hit lets the robot's shields absorb it first.
+ * each damaged cube's health left. Applying a hit lets the robot's shields absorb it first, and
+ * leaves the cube with the health left.
  */
 using System.Collections.Generic;
 using Svelto.IoC;
@@ -75,8 +76,9 @@ internal sealed class CubeDamageSelector
         context.RawDamage = damage;
         context.DamageKind = shooterId;
         Shields.AbsorbHit(playerId, cube, context);
+        cube.Health = Mathf.Max(0, cube.Health - (damage - context.Absorbed));
         Dictionary<Cube, int> healthLeft = new Dictionary<Cube, int>();
-        healthLeft.Add(cube, Mathf.Max(0, cube.Health - (damage - context.Absorbed)));
+        healthLeft.Add(cube, cube.Health);
         return CreateDamageResult(playerId, healthLeft);
     }
 }

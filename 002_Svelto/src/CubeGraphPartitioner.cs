@@ -58,6 +58,10 @@ internal sealed class CubeGraphPartitioner
 		{
 			return false;
 		}
+		if (current.parent == null && this.IsValidAnchor(current.node))
+		{
+			return true;
+		}
 		current.node.IsDirty = true;
 		CubeGraphPartitioner.visitedNodes.Add(current.node);
 		this.children.Clear();

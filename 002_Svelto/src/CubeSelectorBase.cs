@@ -221,6 +221,7 @@ static class MachineAssembler
 		machine.rigidbody.inertiaTensorRotation = Quaternion.identity;
 		
 		constructionGameObject.AddComponent<InactiveTerrainDetector>();
+		constructionGameObject.AddComponent<ChunkMeshUpdater>();
 		
 		ConstructMachine(machineContext, machine.rigidbody, factCubes, cubesPaintingParents, chunkStorage);
 

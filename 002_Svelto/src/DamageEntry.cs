@@ -1,6 +1,7 @@
 /*
- * One cube's share of a shot: the robot it belongs to, its grid location, the health it has
- * left after the hit, and whether the hit destroys it (splash).
+ * One cube's share of a shot: the robot it belongs to, its grid location, the damage dealt to it
+ * (its health and shield less what they keep, PlacementInfoFactory), and whether the hit destroys
+ * it (splash).
  */
 internal sealed class DamageEntry
 {

@@ -650,7 +650,7 @@ internal abstract class WeaponBase
 		}
 	}
 	
-	internal virtual void ApplyImpact(Rigidbody rigidbody, Vector3 position, Vector3 direction)
+	internal virtual void ApplyImpact(Rigidbody rigidbody, Vector3 direction, Vector3 position)
 	{	
 		ApplyImpactForceToRigidBodyCommand command = new ApplyImpactForceToRigidBodyCommand(rigidbody, direction,
 			Stats.ProjectileImpactForce, position);

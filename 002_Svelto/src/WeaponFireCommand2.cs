@@ -71,14 +71,14 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
                         {
                             Vector3 laserOrigin = weapon.GetWeaponView().GetMuzzlePosition();
                             Vector3 laserDirection = hitPoint - laserOrigin;
-                            PlayLaserEffects(weapon.GetWeaponView() as InstantProjectileWeaponController, null, laserOrigin, laserDirection, hitPoint, hitLocalPlayer, hitCube);
+                            PlayLaserEffects(weapon.GetWeaponView() as InstantProjectileWeaponController, body, laserOrigin, laserDirection, hitPoint, hitLocalPlayer, hitCube);
                             break;
                         }
                         case WeaponCategory.RailGun:
                         {
                             Vector3 railOrigin = weapon.GetWeaponView().GetMuzzlePosition();
                             Vector3 railDirection = hitPoint - railOrigin;
-                            PlayRailgunEffects(weapon.GetWeaponView() as IRailgun, null, railOrigin, railDirection, hitPoint, hitLocalPlayer, hitCube);
+                            PlayRailgunEffects(weapon.GetWeaponView() as IRailgun, body, railOrigin, railDirection, hitPoint, hitLocalPlayer, hitCube);
                             break;
                         }
                         case WeaponCategory.PlasmaCannon:

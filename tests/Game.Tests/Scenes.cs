@@ -18,7 +18,9 @@ static class Scenes
     // The battle as `host battle` starts it: the garage launches a practice battle.
     public static IContainer Battle()
     {
-        return Build<MainSimulation>("battle");
+        IContainer battle = Build<MainSimulation>("battle");
+        BattleScene.Effects(battle);
+        return battle;
     }
 
     // The battle server as `host server` starts it, its server running.
