@@ -1,7 +1,7 @@
 /*
  * The shield recharge controllers of each robot, by machine id: a controller registers once its
- * shield cube is known and unregisters when it is disposed. A hit on a robot is offered to its
- * shields, which absorb what they hold.
+ * shield cube is known and unregisters when it is disposed. A hit on a robot's shield cube is
+ * offered to that cube's shield, which absorbs what it holds.
  */
 using System.Collections.Generic;
 
@@ -33,7 +33,8 @@ internal sealed class ShieldChargeRegistry
         if (_controllers.TryGetValue(machineId, out controllers))
         {
             foreach (ShieldRechargeController controller in controllers.ToArray())
-                controller.ProcessRecharge(cube, damage);
+                if (controller.GetShieldStorage() == cube)
+                    controller.ProcessRecharge(cube, damage);
         }
     }
 }
