@@ -129,6 +129,26 @@ public class BattleRemoteTests : IDisposable
     }
 
     [Fact]
+    public void APlayerWhoLeavesIsTakenOutOfTheBattle()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int rival = SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        GameObject robot = players.GetMachineObject(rival);
+
+        Server(battle).SendData(NetworkEvents.NetworkEvent.ClientUnregistered, 0, new IntPayload(rival));
+        Scenes.RunFrames(1);
+
+        // Its robot explodes; it, its name, histories and smoothing are gone; the local player stays.
+        Assert.True(robot == null);
+        Assert.DoesNotContain(rival, players.GetPlayerIDs());
+        Assert.Null(players.GetPlayerName(rival));
+        Assert.Null(battle.Build<SessionMachines>().GetInputHistory(rival));
+        Assert.False(battle.Build<MachineLookup>().HasMachine(rival));
+        Assert.NotNull(players.GetMachineObject(players.GetLocalPlayerId()));
+    }
+
+    [Fact]
     public void ThePingOfARemoteRobotSetsHowLongItsSmoothingFades()
     {
         IContainer battle = BattleJobTests.Battle();
