@@ -85,6 +85,8 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 		dispatchCommand.SetDispatcher(this.container.Build<ClientInputDispatcher>());
 		networkEvents.SendCommandOf<InputStatePacket>(NetworkEvents.NetworkEvent.OnPlayerInputChanged, dispatchCommand);
 		networkEvents.SendCommandOf<SingleByteMessage>(NetworkEvents.NetworkEvent.EnemySpotted, commandFactory.Create<EnemySpottedCommand>());
+		networkEvents.SendCommandOf<PackedPlayerState>(NetworkEvents.NetworkEvent.GetClientPings, commandFactory.Create<ClientPingsCommand>());
+		networkEvents.SendCommandOf<PackedPlayerState>(NetworkEvents.NetworkEvent.SetClientPing, commandFactory.Create<ClientPingSender>());
 		EventDispatcher localEvents = new EventRegistry();
 		localEvents.Route<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnPlayerDisconnectedFromServer, commandFactory.Create<PlayerCleanupCommand>());
 		this._server = new NetworkServer(localEvents, networkEvents);

@@ -230,4 +230,26 @@ public class BattleRemoteTests : IDisposable
         Scenes.RunFrames(2);
         Assert.True(ErrorShown());
     }
+
+    [Fact]
+    public void TheServerRelaysAPingToThePlayerAskedAndItsAnswerBackToTheAsker()
+    {
+        // The battle server as host starts it, with one client (id 0) that asks for its own ping.
+        OnlineEventDispatcher client;
+        ServerTests.Received room;
+        ServerTests.ServerWithClient(out client, out room);
+        ServerTests.Received asked = ServerTests.Listen<PackedPlayerState>(client, NetworkEvents.NetworkEvent.GetClientPings);
+        ServerTests.Received answered = ServerTests.Listen<PackedPlayerState>(client, NetworkEvents.NetworkEvent.SetClientPing);
+
+        client.HandlePayload(NetworkEvents.NetworkEvent.GetClientPings, new PackedPlayerState(2.5f, 0));
+        Scenes.RunFrames(2);
+        PackedPlayerState request = (PackedPlayerState)Assert.Single(asked.payloads);
+        client.HandlePayload(NetworkEvents.NetworkEvent.SetClientPing, request);
+        Scenes.RunFrames(2);
+
+        // The answer reaches the asker (Flags) with the time it stamped.
+        PackedPlayerState answer = (PackedPlayerState)Assert.Single(answered.payloads);
+        Assert.Equal(2.5f, answer.Amount);
+        Assert.Equal(0, answer.Flags);
+    }
 }

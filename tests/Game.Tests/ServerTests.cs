@@ -12,7 +12,7 @@ using Xunit;
 public class ServerTests
 {
     // A command the client registers for an event: keeps each payload the server sends.
-    sealed class Received : CommandBase
+    internal sealed class Received : CommandBase
     {
         public readonly List<ByteSerializable> payloads = new List<ByteSerializable>();
 
@@ -27,7 +27,7 @@ public class ServerTests
         }
     }
 
-    static Received Listen<T>(OnlineEventDispatcher client, NetworkEvent networkEvent) where T : ByteSerializable
+    internal static Received Listen<T>(OnlineEventDispatcher client, NetworkEvent networkEvent) where T : ByteSerializable
     {
         Received received = new Received();
         client.HandleOf<T>(networkEvent, received);
@@ -36,7 +36,7 @@ public class ServerTests
 
     // A server with one client connected as the battle's connection does (UnityNetworkConnection
     // connects only from a disconnected peer, and this process is the server already).
-    static IContainer ServerWithClient(out OnlineEventDispatcher client, out Received room)
+    internal static IContainer ServerWithClient(out OnlineEventDispatcher client, out Received room)
     {
         IContainer server = Scenes.Server();
         client = new OnlineEventDispatcher();
