@@ -26,6 +26,10 @@ internal sealed class CubeGraphPartitioner
 		Svelto.DataStructures.FasterList<TreeNode> children = root.GetChildren();
 		for (int i = children.Count - 1; i >= 0; i--)
 		{
+			if (children[i] == root.GetParent())
+			{
+				continue;
+			}
 			CubeGraphPartitioner.visitedNodes.Clear();
 			this.foundAnchor = false;
 			CubeGraphPartitioner.searchQueue.Enqueue(CubeGraphPartitioner.RentSearchNode(children[i], null));
@@ -57,10 +61,6 @@ internal sealed class CubeGraphPartitioner
 		if (current.node.IsDirty || current.node.IsActive)
 		{
 			return false;
-		}
-		if (current.parent == null && this.IsValidAnchor(current.node))
-		{
-			return true;
 		}
 		current.node.IsDirty = true;
 		CubeGraphPartitioner.visitedNodes.Add(current.node);
