@@ -1,9 +1,9 @@
 /*
  * Starts an online battle session, as NetworkBootstrapper does offline: the player's spawn is
  * built when the game server puts the player in the room, the robots already there are spawned
- * (CreatePayloadCommand), the other players' controls and pings reach their robots and a player
- * who leaves is taken out (RemoveCubeCommand), shots from the server are applied,
- * and Start connects through Unity networking. No server address is held anywhere, so it
+ * (CreatePayloadCommand), the other players' controls, movement (NetworkMachineSyncUnityClient)
+ * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
+ * from the server are applied, and Start connects through Unity networking. No server address is held anywhere, so it
  * connects as the offline start does.
  */
 using Svelto.Context;
@@ -28,6 +28,7 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.GetClientPings, commandFactory.Create<SetClientPingCommand>());
         dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.SetClientPing, commandFactory.Create<MachinePingUpdater>());
         localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
+        container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<NetworkMachineSyncUnityClient>());
         connectionClient = new UnityNetworkConnection(localEventDispatcher);
     }
 
