@@ -3,8 +3,8 @@
  * built when the game server puts the player in the room, the robots already there are spawned
  * (CreatePayloadCommand), the other players' controls, movement (NetworkMachineSyncUnityClient)
  * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
- * from the server are applied, and Start connects through Unity networking. No server address is held anywhere, so it
- * connects as the offline start does.
+ * from the server are applied, and Start connects through Unity networking. No server address
+ * is held anywhere, so it connects as the offline start does.
  */
 using Svelto.Context;
 using Svelto.IoC;
