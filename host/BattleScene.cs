@@ -28,7 +28,7 @@ public static class BattleScene
         error.AddComponent<GenericErrorDialogue>();
         error.SetActive(false);
         Child(root, "Prefabs").AddComponent<LoadingScreenSelector>().loadingScreens = new GameObject[] { error };
-        Child(root, "MachineTeleportData").AddComponent<MachineTeleportData>().ExplosionPrefab = Effect("RobotExplosion");
+        Add<MachineTeleportData>(root, "MachineTeleportData").ExplosionPrefab = Effect("RobotExplosion");
         InstantProjectileWeapon laser = Prefab<InstantProjectileWeapon>("Laser");
         if (Weapon(laser))
         {

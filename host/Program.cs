@@ -93,7 +93,9 @@ public static class Program
     {
         GameObject root = new GameObject("battle");
         global::BattleScene.Add(root);
-        Listen(Container(root.AddComponent<SimulationContext>()));
+        IContainer battle = Container(root.AddComponent<SimulationContext>());
+        global::BattleScene.Effects(battle);
+        Listen(battle);
         return root;
     }
 
