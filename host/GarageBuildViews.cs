@@ -2,8 +2,9 @@
  * The views of building a robot that the scene holds under the context, for the host to add to
  * the garage root before EditorContext: the main camera with the build cursor (CubeRaycaster casts
  * from its centre), the cube selector with its layout, cube button template and category tabs
- * (each sliding the category indicator), the player's cube launcher and the seat chair that the
- * seat prompt measures, and the build grid's size (33 cells a side).
+ * (each sliding the category indicator), the player (5 units in front of the chair, facing it)
+ * with its cube launcher and the character controls that walk it by the movement axes, the seat
+ * chair that the seat prompt measures, and the build grid's size (33 cells a side).
  */
 using UnityEngine;
 using static SceneObjects;
@@ -15,7 +16,11 @@ public static class GarageBuildViews
         Camera camera = Add<Camera>(root, "Camera");
         camera.gameObject.tag = "MainCamera";
         Add<CubeRaycaster>(camera.gameObject, "Cursor");
-        Add<CubeLauncher>(root, "Player");
+        GameObject player = Add<CubeLauncher>(root, "Player").gameObject;
+        player.transform.position = new Vector3(0f, 0f, -5f);
+        player.AddComponent<CharacterInputWrapper>();
+        player.AddComponent<CharacterMotorEx>().speed = 10f;
+        player.AddComponent<FPSInputControllerEx>();
         CubeChair chair = Add<CubeChair>(root, "Chair");
         chair.nearDistanceCheck = 1f;
         chair.farDistanceCheck = 3f;

@@ -3,7 +3,7 @@
  * screens and presenters look up: the host adds them to the garage root before EditorContext, as
  * the scene would hold them. The rewards and level-up widgets get their panel animation, and each
  * view a child for each of its widgets and panels; the auto-repair dialog gets its RP, GC and
- * cancel buttons. The social views are in SocialViews.
+ * cancel buttons, the info dialog its OK (Confirm) button. The social views are in SocialViews.
  */
 using System;
 using System.Reflection;
@@ -33,6 +33,7 @@ public static class GarageViews
             Parts(child.AddComponent(view));
         }
         Buttons(root.transform.Find("AutoRepairDialog"), ButtonType.BuyRP, ButtonType.BuyGC, ButtonType.Cancel);
+        Buttons(root.transform.Find("GenericInfoDialogue"), ButtonType.Confirm);
     }
 
     // A child button for each button type, sending it to the view on a click.

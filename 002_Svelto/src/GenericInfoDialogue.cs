@@ -1,16 +1,21 @@
 /*
  * The info dialog of the scene: it registers itself with the InfoDialogController on Start and
- * shows the texts of the error data it is opened with until it is closed.
+ * shows the texts of the error data it is opened with until it is closed. Its OK button (a
+ * UIGenericButtonBroadcaster sending Confirm) runs the data's OK action and hides the dialog's screen.
  */
+using System;
+using Svelto.Communication.SignalChain;
 using Svelto.IoC;
 using UnityEngine;
 
-internal sealed class GenericInfoDialogue : MonoBehaviour
+internal sealed class GenericInfoDialogue : MonoBehaviour, IChainListener
 {
     internal GenericErrorData shownData;
 
     [Inject]
     internal InfoDialogController Controller { private get; set; }
+    [Inject]
+    internal GuiScreenManager ScreenService { private get; set; }
 
     public bool isOpen
     {
@@ -27,6 +32,15 @@ internal sealed class GenericInfoDialogue : MonoBehaviour
     {
         shownData = data;
         gameObject.SetActive(true);
+    }
+
+    public void Listen<T>(T message)
+    {
+        if (message is ButtonType && (ButtonType)Convert.ToInt32(message) == ButtonType.Confirm)
+        {
+            shownData.onOkClicked();
+            ScreenService.RequestScreen(GuiScreens.Info, GuiInputType.Hide);
+        }
     }
 
     public void Close()

@@ -6,7 +6,7 @@
  * cube types are the build's cube list (CubeList.txt). Ready lets the garage's start finish (robot
  * loaded, input and shortcuts free). The cursor aims from the screen centre of the orbit camera,
  * which starts 8 units from the origin at 45 degrees round and 30 down and is turned by the mouse
- * axes (Turn).
+ * axes (Turn); the player starts 5 units in front of the seat chair and walks by the movement axes.
  */
 using System;
 using System.Reflection;
@@ -19,7 +19,7 @@ public class GarageBuildGarageTests
 {
     const string SelectorButton = "-62512382";
     const string RotateButton = "-62499546";
-    const string MouseX = "-62489324", MouseY = "-62489334", Zoom = "-62489236";
+    const string MouseX = "-62489324", MouseY = "-62489334", Zoom = "-62489236", Forward = "-62489303";
     static readonly CubeTypeID Standard = new CubeTypeID(CubeTypeID.StandardCubeID);
     static readonly CubeTypeID Seat = new CubeTypeID(CubeTypeID.DrivingSeatCubeID);
 
@@ -132,7 +132,8 @@ public class GarageBuildGarageTests
         Program.Feed("screen PracticeMode");
         GenericInfoDialogue dialogue = GameObject.Find("garage/GenericInfoDialogue").GetComponent<GenericInfoDialogue>();
         Assert.True(dialogue.isOpen);
-        dialogue.shownData.onOkClicked();
+        Program.Feed("click garage/GenericInfoDialogue/Confirm");
+        Assert.False(dialogue.isOpen);
         Assert.Null(CubeAt(garage, 10, 2, 11));
         Assert.True(garage.Build<LaunchValidator>().CanLaunch());
     }
@@ -162,15 +163,15 @@ public class GarageBuildGarageTests
     }
 
     [Fact]
-    public void SeatPromptShowsWhenThePlayerIsNearTheChair()
+    public void WalkingThePlayerUpToTheChairShowsTheSeatPrompt()
     {
         Ready();
-        Transform player = GameObject.Find("garage/Player").transform;
-        player.position = new Vector3(0f, 0f, -5f);
-        Program.Feed("frames 1");
-        Assert.Null(GameObject.Find("SeatPrompt(Clone)"));
-        player.position = new Vector3(0f, 0f, -0.5f);
-        Program.Feed("frames 1");
-        Assert.NotNull(GameObject.Find("SeatPrompt(Clone)"));
+        Assert.Null(GameObject.Find(Prefabs.SeatPrompt + "(Clone)"));
+        // The scene's 10 units a second: 0.2 a frame, 11 frames from 5 units off to within the chair's 3.
+        Program.Feed("axis " + Forward + " 1");
+        Program.Feed("frames 11");
+        Program.Feed("axis " + Forward + " 0");
+        Assert.Equal(-2.8f, GameObject.Find("garage/Player").transform.position.z, 3);
+        Assert.NotNull(GameObject.Find(Prefabs.SeatPrompt + "(Clone)"));
     }
 }

@@ -1,10 +1,9 @@
 /*
  * Area 4 in the garage as the host builds it (Scenes.Garage): the saved robot is loaded into the
  * garage by its start (four cubes, room.json), and a placed cube is saved 15 seconds later by the
- * auto-save, which updates the cached slot. The camera is placed where the player would turn it.
+ * auto-save, which updates the cached slot. The mouse axes turn the orbit camera onto the laser.
  */
 using Svelto.IoC;
-using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
@@ -20,10 +19,10 @@ public class LoginRobotTests
         bool saved = false;
         garage.Build<SaveCoordinator>().AddCallback(delegate { saved = true; });
 
-        Transform camera = GameObject.Find("garage/Camera").transform;
-        camera.position = new Vector3(2.1f, 0.3f, 0.5f);
-        camera.rotation = Quaternion.LookRotation(Vector3.forward);
-        Program.Feed("frames 1");
+        Program.Feed("axis -62489324 -0.5");
+        Program.Feed("axis -62489324 0");
+        Program.Feed("axis -62489334 11.2");
+        Program.Feed("axis -62489334 0");
         garage.Build<ICubeHolder>().selectedCubeID = new CubeTypeID(CubeTypeID.StandardCubeID);
         Program.Feed("mousebutton 0 down");
         Program.Feed("mousebutton 0 up");
