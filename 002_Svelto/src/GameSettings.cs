@@ -57,12 +57,13 @@ internal sealed class GameSettings : IDispatchWorldSwitching
     }
 
     /// <summary>
-    /// A player outside a platoon leads his own party.
+    /// A player outside a platoon leads his own party; a single-player world has no party (its
+    /// battle starts at once, with no lobby countdown).
     /// </summary>
     public static bool IsPartyLeader()
     {
         string leader = PlatoonSession.GetLeaderName();
-        return string.IsNullOrEmpty(leader) || PlatoonSession.IsLocalPlayer(leader);
+        return _multiplayer && (string.IsNullOrEmpty(leader) || PlatoonSession.IsLocalPlayer(leader));
     }
 
     public static bool ShouldBugReportOpen()

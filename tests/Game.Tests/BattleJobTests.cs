@@ -94,6 +94,22 @@ public class BattleJobTests : IDisposable
     }
 
     [Fact]
+    public void PracticeBattleFreesTheRobotAtOnceWithNoLobbyCountdown()
+    {
+        ChunkRepository players = Battle().Build<ChunkRepository>();
+        Rigidbody body = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<Rigidbody>();
+        Vector3 start = body.position;
+
+        Program.Feed("axis -62489303 1");
+        Program.Feed("frames 10");
+
+        // The body is under physics from the spawn: with no ground in the scene, gravity moves it.
+        Assert.False(body.isKinematic);
+        Assert.True(body.position.y < start.y - 0.1f);
+        Program.Feed("axis -62489303 0");
+    }
+
+    [Fact]
     public void LightButtonTogglesTheRobotsHeadlightsOncePerPress()
     {
         IContainer battle = Battle();
