@@ -226,7 +226,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 			this.AddTickable(this.container.Build<DamagedCubesTracker>());
 			this.AddTickable(this.container.Build<BattleTimerTicker>());
 			this.AddTickable(this.container.Build<LobbyCountdown>());
-			this.AddComponent(this.container.Inject<OnlineBattleComponent>(new OnlineBattleComponent()));
+			this.AddComponent(this.container.Inject<CharacterInputSender>(new CharacterInputSender()));
 			this.AddComponent(this.container.Inject<ConfigLoader>(new ConfigLoader()));
 		}
 		this.AddComponent(this.container.Build<InputIdleTracker>());

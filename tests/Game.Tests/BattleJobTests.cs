@@ -5,6 +5,7 @@
  * on it and a wheel beside it.
  */
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using PlayerIOClient;
@@ -107,6 +108,61 @@ public class BattleJobTests : IDisposable
         Assert.False(body.isKinematic);
         Assert.True(body.position.y < start.y - 0.1f);
         Program.Feed("axis -62489303 0");
+    }
+
+    // A command the server side registers for an event: keeps each payload a client sends.
+    sealed class Received : CommandBase
+    {
+        public readonly List<ByteSerializable> payloads = new List<ByteSerializable>();
+
+        public ICommand Chain<T>(T value)
+        {
+            payloads.Add(value as ByteSerializable);
+            return this;
+        }
+
+        public void Execute()
+        {
+        }
+    }
+
+    [Fact]
+    public void DrivingInputSenderSendsTheRobotsInputOnlyWhenItChanges()
+    {
+        // The online battle's input sender (MainSimulation adds it online) on this battle's robot,
+        // sending to a server's dispatcher as the one-process battle does.
+        IContainer battle = Battle();
+        NetworkEventDispatcher2 server = new NetworkEventDispatcher2();
+        Received received = new Received();
+        server.SendCommandOf<InputStatePacket>(NetworkEvents.NetworkEvent.OnPlayerInputChanged, received);
+        CharacterInputSender sender = battle.Inject(new CharacterInputSender());
+        sender.eventDispatcher = new NetworkEventBroker { EventDispatcher = server };
+        InputCharacterData input = new InputCharacterData();
+        input.Set(CharacterInputAxis.VERTICAL, 0.5f);
+
+        sender.HandleCharacterInput(input);
+        Program.Feed("frames 10");
+        sender.HandleCharacterInput(input);
+
+        // One packet: the local robot's throttle as it was, lights on; the same input again sends nothing.
+        InputStatePacket packet = (InputStatePacket)Assert.Single(received.payloads);
+        Assert.Equal(battle.Build<ChunkRepository>().GetLocalPlayerId(), packet.Mode);
+        Assert.Equal(0.5f, packet.Inputs.MaxDistance);
+        Assert.True(packet.Inputs.IsVisible);
+    }
+
+    [Fact]
+    public void EnteringTheBattleIsRecordedAndARefusedRecordShowsTheErrorWindow()
+    {
+        Battle();
+        Assert.Null(Object.FindObjectOfType<GenericErrorDialogue>());
+
+        // A server that does not know the record (RecordEnterGameService) answers with an error.
+        string room = Path.Combine(Path.GetTempPath(), "no-enter-record-room.json");
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace("\"-62464575\": {", "\"unknown\": {"));
+        Multiplayer.RoomFile = room;
+        Scenes.Battle();
+        Assert.NotNull(Object.FindObjectOfType<GenericErrorDialogue>());
     }
 
     [Fact]
