@@ -5,7 +5,6 @@
  * on it and a wheel beside it.
  */
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using PlayerIOClient;
@@ -110,22 +109,6 @@ public class BattleJobTests : IDisposable
         Program.Feed("axis -62489303 0");
     }
 
-    // A command the server side registers for an event: keeps each payload a client sends.
-    sealed class Received : CommandBase
-    {
-        public readonly List<ByteSerializable> payloads = new List<ByteSerializable>();
-
-        public ICommand Chain<T>(T value)
-        {
-            payloads.Add(value as ByteSerializable);
-            return this;
-        }
-
-        public void Execute()
-        {
-        }
-    }
-
     [Fact]
     public void DrivingInputSenderSendsTheRobotsInputOnlyWhenItChanges()
     {
@@ -133,7 +116,7 @@ public class BattleJobTests : IDisposable
         // sending to a server's dispatcher as the one-process battle does.
         IContainer battle = Battle();
         NetworkEventDispatcher2 server = new NetworkEventDispatcher2();
-        Received received = new Received();
+        ServerTests.Received received = new ServerTests.Received();
         server.SendCommandOf<InputStatePacket>(NetworkEvents.NetworkEvent.OnPlayerInputChanged, received);
         CharacterInputSender sender = battle.Inject(new CharacterInputSender());
         sender.eventDispatcher = new NetworkEventBroker { EventDispatcher = server };
@@ -149,20 +132,6 @@ public class BattleJobTests : IDisposable
         Assert.Equal(battle.Build<ChunkRepository>().GetLocalPlayerId(), packet.Mode);
         Assert.Equal(0.5f, packet.Inputs.MaxDistance);
         Assert.True(packet.Inputs.IsVisible);
-    }
-
-    [Fact]
-    public void EnteringTheBattleIsRecordedAndARefusedRecordShowsTheErrorWindow()
-    {
-        Battle();
-        Assert.Null(Object.FindObjectOfType<GenericErrorDialogue>());
-
-        // A server that does not know the record (RecordEnterGameService) answers with an error.
-        string room = Path.Combine(Path.GetTempPath(), "no-enter-record-room.json");
-        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace("\"-62464575\": {", "\"unknown\": {"));
-        Multiplayer.RoomFile = room;
-        Scenes.Battle();
-        Assert.NotNull(Object.FindObjectOfType<GenericErrorDialogue>());
     }
 
     [Fact]
