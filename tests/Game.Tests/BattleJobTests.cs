@@ -8,6 +8,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using PlayerIOClient;
+using Svelto.DataStructures;
 using Svelto.IoC;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -132,6 +133,38 @@ public class BattleJobTests : IDisposable
         Assert.Equal(battle.Build<ChunkRepository>().GetLocalPlayerId(), packet.Mode);
         Assert.Equal(0.5f, packet.Inputs.MaxDistance);
         Assert.True(packet.Inputs.IsVisible);
+    }
+
+    [Fact]
+    public void AMindMadeForARobotFollowsAFreePathAndFiresAtThePlayersRobotInRange()
+    {
+        IContainer battle = Battle();
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        Scenes.RunFrames(1);
+        GameObject body = battle.Build<ChunkRepository>().GetMachineObject(rival).GetComponentInChildren<Rigidbody>().gameObject;
+        // A path of two nodes ahead and to the right of the robot, as the scene would hold it.
+        PathController path = battle.Inject(new GameObject("Path").AddComponent<PathController>());
+        path.nodes = new PathNode[] { new GameObject("Node").AddComponent<PathNode>(), new GameObject("Node").AddComponent<PathNode>() };
+        path.nodes[0].transform.position = new Vector3(20f, 0f, 50f);
+        path.nodes[1].transform.position = new Vector3(20f, 0f, 90f);
+        path.nodes[0].NextNode = path.nodes[1];
+        foreach (PathNode node in path.nodes)
+        {
+            node.pathController = path;
+            node.DestinationRadius = node.PathRadius = 2f;
+        }
+        AIBot bot = new AIBot { MaxSafeSpeed = 10f, ShootingInfo = new AIShootingInfo { TargetAcquisitionAngle = 180f, FollowTargetWithinRanges = 40f } };
+
+        AIMind mind = battle.Build<AIMindManager>().CreateMindFromBot(body, null, new FasterList<Transform>(), bot, 0f, 0f, 0f);
+        Scenes.RunFrames(2);
+
+        // It heads for a node of the path, turning right, and fires at the robot 30 away.
+        Assert.Equal(rival, mind.aiIndex);
+        Assert.Contains(mind.nextPathNode, path.nodes);
+        Assert.Equal(1f, mind.forwardAxis);
+        Assert.Equal(1f, mind.horizontalAxis);
+        Assert.Equal(1f, mind.fire1);
+        Assert.True(battle.Build<AIMindManager>().ContainsMind(rival));
     }
 
     [Fact]
