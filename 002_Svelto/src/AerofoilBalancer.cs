@@ -75,6 +75,7 @@ internal sealed class AerofoilBalancer : ITickable
 
         float sumDist = 0;
 		float sumInvCOMRatio = 0;
+		SetTotalCarryingMass(0f);
 
 		foreach (CubeAerofoil cubeAerofoil in mTrackingAerofoils)
 		{

@@ -13,7 +13,7 @@ internal sealed class CurveEvaluator {
         case InterpollationCurve.InverseLinear:
             return 1f - clamp;
         case InterpollationCurve.InverseSine:
-            return Mathf.Cos(clamp * 0.017453292f * 1.5707964f);
+            return Mathf.Cos(clamp * 1.5707964f);
         case InterpollationCurve.InverseSquare:
             return 1f - clamp * clamp;
         case InterpollationCurve.SharpInverseSquare:

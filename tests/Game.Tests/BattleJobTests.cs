@@ -168,6 +168,14 @@ public class BattleJobTests : IDisposable
     }
 
     [Fact]
+    public void InverseSineCurveFallsFromOneToZeroOverItsRange()
+    {
+        Assert.Equal(1f, CurveEvaluator.Evaluate(0f, 2f, InterpollationCurve.InverseSine));
+        Assert.Equal(0.7071f, CurveEvaluator.Evaluate(1f, 2f, InterpollationCurve.InverseSine), 3);
+        Assert.Equal(0f, CurveEvaluator.Evaluate(2f, 2f, InterpollationCurve.InverseSine), 5);
+    }
+
+    [Fact]
     public void LightButtonTogglesTheRobotsHeadlightsOncePerPress()
     {
         IContainer battle = Battle();
