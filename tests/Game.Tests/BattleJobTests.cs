@@ -153,16 +153,20 @@ public class BattleJobTests : IDisposable
             node.pathController = path;
             node.DestinationRadius = node.PathRadius = 2f;
         }
-        AIBot bot = new AIBot { MaxSafeSpeed = 10f, ShootingInfo = new AIShootingInfo { TargetAcquisitionAngle = 180f, FollowTargetWithinRanges = 40f } };
+        AIBot bot = new AIBot { MaxSafeSpeed = 10f, ShootingInfo = new AIShootingInfo { TargetAcquisitionAngle = 180f, FollowTargetWithinRanges = 10f } };
 
         AIMind mind = battle.Build<AIMindManager>().CreateMindFromBot(body, null, new FasterList<Transform>(), bot, 0f, 0f, 0f);
         Scenes.RunFrames(2);
 
-        // It heads for a node of the path, turning right, and fires at the robot 30 away.
+        // It heads for a node of the path, ahead and turning right; the player's robot, 30 away,
+        // is out of its range until the range grows to 40.
         Assert.Equal(rival, mind.aiIndex);
         Assert.Contains(mind.nextPathNode, path.nodes);
         Assert.Equal(1f, mind.forwardAxis);
         Assert.Equal(1f, mind.horizontalAxis);
+        Assert.Equal(0f, mind.fire1);
+        bot.ShootingInfo.FollowTargetWithinRanges = 40f;
+        Scenes.RunFrames(1);
         Assert.Equal(1f, mind.fire1);
         Assert.True(battle.Build<AIMindManager>().ContainsMind(rival));
     }
