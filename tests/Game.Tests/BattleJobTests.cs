@@ -8,6 +8,7 @@ using System;
 using System.IO;
 using System.Reflection;
 using PlayerIOClient;
+using Svelto.DataStructures;
 using Svelto.IoC;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -91,6 +92,91 @@ public class BattleJobTests : IDisposable
         Program.Feed("axis -62489303 0");
         Program.Feed("frames 1");
         Assert.Equal(0f, wheel.motorTorque);
+    }
+
+    [Fact]
+    public void PracticeBattleFreesTheRobotAtOnceWithNoLobbyCountdown()
+    {
+        ChunkRepository players = Battle().Build<ChunkRepository>();
+        Rigidbody body = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<Rigidbody>();
+        Vector3 start = body.position;
+
+        Program.Feed("axis -62489303 1");
+        Program.Feed("frames 10");
+
+        // The body is under physics from the spawn: with no ground in the scene, gravity moves it.
+        Assert.False(body.isKinematic);
+        Assert.True(body.position.y < start.y - 0.1f);
+        Program.Feed("axis -62489303 0");
+    }
+
+    [Fact]
+    public void DrivingInputSenderSendsTheRobotsInputOnlyWhenItChanges()
+    {
+        // The online battle's input sender (MainSimulation adds it online) on this battle's robot,
+        // sending to a server's dispatcher as the one-process battle does.
+        IContainer battle = Battle();
+        NetworkEventDispatcher2 server = new NetworkEventDispatcher2();
+        ServerTests.Received received = new ServerTests.Received();
+        server.SendCommandOf<InputStatePacket>(NetworkEvents.NetworkEvent.OnPlayerInputChanged, received);
+        CharacterInputSender sender = battle.Inject(new CharacterInputSender());
+        sender.eventDispatcher = new NetworkEventBroker { EventDispatcher = server };
+        InputCharacterData input = new InputCharacterData();
+        input.Set(CharacterInputAxis.VERTICAL, 0.5f);
+
+        sender.HandleCharacterInput(input);
+        Program.Feed("frames 10");
+        sender.HandleCharacterInput(input);
+
+        // One packet: the local robot's throttle as it was, lights on; the same input again sends nothing.
+        InputStatePacket packet = (InputStatePacket)Assert.Single(received.payloads);
+        Assert.Equal(battle.Build<ChunkRepository>().GetLocalPlayerId(), packet.Mode);
+        Assert.Equal(0.5f, packet.Inputs.MaxDistance);
+        Assert.True(packet.Inputs.IsVisible);
+    }
+
+    [Fact]
+    public void AMindMadeForARobotFollowsAFreePathAndFiresAtThePlayersRobotInRange()
+    {
+        IContainer battle = Battle();
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        Scenes.RunFrames(1);
+        GameObject body = battle.Build<ChunkRepository>().GetMachineObject(rival).GetComponentInChildren<Rigidbody>().gameObject;
+        // A path of two nodes ahead and to the right of the robot, as the scene would hold it.
+        PathController path = battle.Inject(new GameObject("Path").AddComponent<PathController>());
+        path.nodes = new PathNode[] { new GameObject("Node").AddComponent<PathNode>(), new GameObject("Node").AddComponent<PathNode>() };
+        path.nodes[0].transform.position = new Vector3(20f, 0f, 50f);
+        path.nodes[1].transform.position = new Vector3(20f, 0f, 90f);
+        path.nodes[0].NextNode = path.nodes[1];
+        foreach (PathNode node in path.nodes)
+        {
+            node.pathController = path;
+            node.DestinationRadius = node.PathRadius = 2f;
+        }
+        AIBot bot = new AIBot { MaxSafeSpeed = 10f, ShootingInfo = new AIShootingInfo { TargetAcquisitionAngle = 180f, FollowTargetWithinRanges = 10f } };
+
+        AIMind mind = battle.Build<AIMindManager>().CreateMindFromBot(body, null, new FasterList<Transform>(), bot, 0f, 0f, 0f);
+        Scenes.RunFrames(2);
+
+        // It heads for a node of the path, ahead and turning right; the player's robot, 30 away,
+        // is out of its range until the range grows to 40.
+        Assert.Equal(rival, mind.aiIndex);
+        Assert.Contains(mind.nextPathNode, path.nodes);
+        Assert.Equal(1f, mind.forwardAxis);
+        Assert.Equal(1f, mind.horizontalAxis);
+        Assert.Equal(0f, mind.fire1);
+        bot.ShootingInfo.FollowTargetWithinRanges = 40f;
+        Scenes.RunFrames(1);
+        Assert.Equal(1f, mind.fire1);
+        Assert.True(battle.Build<AIMindManager>().ContainsMind(rival));
+    }
+
+    [Fact]
+    public void InverseSineCurveFallsFromOneToZeroOverItsRange()
+    {
+        Assert.Equal(1f, CurveEvaluator.Evaluate(0f, 2f, InterpollationCurve.InverseSine));
+        Assert.Equal(0.7071f, CurveEvaluator.Evaluate(1f, 2f, InterpollationCurve.InverseSine), 3);
+        Assert.Equal(0f, CurveEvaluator.Evaluate(2f, 2f, InterpollationCurve.InverseSine), 5);
     }
 
     [Fact]
