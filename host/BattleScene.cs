@@ -1,10 +1,13 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
- * before the battle context: the main camera, a spawn point, the pause menu, the hint data and the
- * error dialog's prefab; and what the weapon cubes' prefabs (blank in this build, see CubeCatalog)
- * would hold: the weapon behaviour with its inspector values (a turret turning all round), its
- * turret's transforms and effects.
+ * before the battle context: the main camera, a spawn point, the pause menu, the hint data, the
+ * cursor re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel
+ * hidden while a menu is open, the error dialog's prefab, the robot explosion; the cube debris
+ * effects, set on the context once built; and what the weapon cubes' prefabs (blank in this build,
+ * see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret turning all
+ * round), its turret's transforms and effects.
  */
+using Svelto.IoC;
 using UnityEngine;
 using static SceneObjects;
 
@@ -19,6 +22,9 @@ public static class BattleScene
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
+        Add<ForceCursorLock>(root, "CursorLock");
+        Add<LookAtCamera>(Add<DisableOnGUIOpen>(root, "Hud").gameObject, "Marker");
+        Add<HUDCursorModeHider>(root, "HudPanel");
         // The HUD's match views: the lobby's start countdown, the battle timer, the minimap, the
         // robots' loading bar; the victory screen's animation; the team bases' HUD.
         Add<LobbyGameStartView>(root, "LobbyGameStartView");
@@ -40,6 +46,7 @@ public static class BattleScene
         error.AddComponent<GenericErrorDialogue>();
         error.SetActive(false);
         Child(root, "Prefabs").AddComponent<LoadingScreenSelector>().loadingScreens = new GameObject[] { error };
+        Add<MachineTeleportData>(root, "MachineTeleportData").ExplosionPrefab = Effect("RobotExplosion");
         InstantProjectileWeapon laser = Prefab<InstantProjectileWeapon>("Laser");
         if (Weapon(laser))
         {
@@ -54,6 +61,14 @@ public static class BattleScene
         }
         Weapon(Prefab<PlasmaCannon>("Plasma"));
         Wheel(Prefab<CubeWheel>("Wheel"));
+    }
+
+    // What the scene would give the battle context's cube destruction: its debris effects.
+    public static void Effects(IContainer battle)
+    {
+        ChunkDestructionController destruction = battle.Build<ChunkDestructionController>();
+        destruction.LargeEffectPrefab = Effect("CubeDebrisLarge");
+        destruction.SmallEffectPrefab = Effect("CubeDebrisSmall");
     }
 
     static T Prefab<T>(string cube) where T : Component

@@ -1,9 +1,12 @@
 /*
  * The garage scene's other view behaviours under the context, one child each, that the garage's
  * screens and presenters look up: the host adds them to the garage root before EditorContext, as
- * the scene would hold them. The rewards and level-up widgets get their panel animation, and each
+ * the scene would hold them. The rewards and level-up widgets get their panel animation (the
+ * rewards panel its opening and closing clips, empty as no art is here), and each
  * view a child for each of its widgets and panels; the auto-repair dialog gets its RP, GC and
- * cancel buttons. The social views are in SocialViews.
+ * cancel buttons, the info dialog its OK (Confirm) button; the hint data holds one hint, shown
+ * after an edit of a damaged robot (the one hint event the garage raises), its text the event's
+ * name. The social views are in SocialViews.
  */
 using System;
 using System.Reflection;
@@ -33,6 +36,11 @@ public static class GarageViews
             Parts(child.AddComponent(view));
         }
         Buttons(root.transform.Find("AutoRepairDialog"), ButtonType.BuyRP, ButtonType.BuyGC, ButtonType.Cancel);
+        LevelRewardsWidget rewards = root.transform.Find("LevelRewardsWidget").GetComponent<LevelRewardsWidget>();
+        rewards.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), rewards.openingAnimationName);
+        rewards.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), rewards.closingAnimationName);
+        root.transform.Find("HintSystemData").GetComponent<HintSystemData>().AllHints.Add(new Hint { DisplayAfterEvent = HintType.AttemptEditDamagedMachine, DisplayText = HintType.AttemptEditDamagedMachine.ToString() });
+        Buttons(root.transform.Find("GenericInfoDialogue"), ButtonType.Confirm);
     }
 
     // A child button for each button type, sending it to the view on a click.

@@ -18,7 +18,9 @@ static class Scenes
     // The battle as `host battle` starts it: the garage launches a practice battle.
     public static IContainer Battle()
     {
-        return Build<MainSimulation>("battle");
+        IContainer battle = Build<MainSimulation>("battle");
+        BattleScene.Effects(battle);
+        return battle;
     }
 
     // The battle server as `host server` starts it, its server running.
@@ -27,13 +29,15 @@ static class Scenes
         return Build<MainServer>("server");
     }
 
-    // The login scene after its first frame; returns its Login.
+    // The login scene after its first frame, its name and password typed; returns its Login.
     public static Login Login()
     {
         Engine.Reset();
         typeof(ConnectionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         GameObject root = Program.CreateScene("login");
         Engine.RunFrame();
+        Program.Feed("type login/Username pilot");
+        Program.Feed("type login/Password secret");
         return root.GetComponent<Login>();
     }
 
