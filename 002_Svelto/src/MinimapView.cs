@@ -9,7 +9,7 @@ using UnityEngine;
 
 internal sealed class MinimapView : MonoBehaviour
 {
-    sealed class Marker
+    internal sealed class Marker
     {
         public bool isAlly;
         public bool isSpecial;
@@ -18,7 +18,7 @@ internal sealed class MinimapView : MonoBehaviour
         public Quaternion rotation;
     }
 
-    readonly Dictionary<int, Marker> _players = new Dictionary<int, Marker>();
+    internal readonly Dictionary<int, Marker> _players = new Dictionary<int, Marker>();
     Texture _texture;
     internal bool _mainPlayerRegistered;
     Vector2 _mainPlayerPosition;

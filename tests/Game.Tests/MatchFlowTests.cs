@@ -182,4 +182,22 @@ public class MatchFlowTests : IDisposable
         Assert.Contains("localScale.x: 0.001.", printed);
         Assert.Equal(1f, GameObject.Find("battle/LobbyProgressBar/Bar").transform.localScale.x);
     }
+
+    [Fact]
+    public void AnotherPlayersRobotGetsAnEnemyListRowAndAMinimapMarkerUntilItLeaves()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        Transform list = GameObject.Find("battle/HUDPlayerIDDisplay").transform;
+        MinimapView minimap = GameObject.Find("battle/MinimapView").GetComponent<MinimapView>();
+
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        Scenes.RunFrames(1);
+        Assert.Equal(rival, list.GetComponentInChildren<HUDPlayerIDWidget>().playerId);
+        Assert.True(minimap._players.ContainsKey(rival));
+
+        BattleRemoteTests.Server(battle).SendData(NetworkEvent.ClientUnregistered, 0, new IntPayload(rival));
+        Scenes.RunFrames(1);
+        Assert.Null(list.GetComponentInChildren<HUDPlayerIDWidget>());
+        Assert.False(minimap._players.ContainsKey(rival));
+    }
 }
