@@ -1,8 +1,9 @@
 /*
  * Where each machine in play is and how it moves, as the server's checks ask it: the body's
  * position (on the server, which builds no robot object, the one its client last reported),
- * velocity and centre (the capture zones measure from it), whether a chunk stands still, whether a
- * machine has left the scene, each player's score and the times of its last shots.
+ * velocity (none on the server) and centre (the capture zones measure from it), whether a chunk
+ * stands still, whether a machine has left the scene, each player's score and the times of its
+ * last shots.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,7 +21,10 @@ internal sealed partial class ChunkRepository
 
     public Vector3 GetVelocity(int machineId)
     {
-        Rigidbody body = machineObjects[machineId].GetComponent<Rigidbody>();
+        GameObject machine;
+        if (!machineObjects.TryGetValue(machineId, out machine))
+            return Vector3.zero;
+        Rigidbody body = machine.GetComponent<Rigidbody>();
         return body != null ? body.velocity : Vector3.zero;
     }
 

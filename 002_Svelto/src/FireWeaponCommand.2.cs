@@ -1,4 +1,5 @@
-internal sealed partial class FireWeaponCommand : CommandBase, ICommand {
+internal sealed class FireWeaponCommand : CommandBase, ICommand {
+    private WeaponData weaponData;
     private EventDispatcher2 eventDispatcher;
     private ChunkRepository gameConfig;
     [Svelto.IoC.Inject]
@@ -19,7 +20,11 @@ internal sealed partial class FireWeaponCommand : CommandBase, ICommand {
             gameConfig = value;
         }
     }
-    private void DispatchFireWeapon() {
-        EventDispatcher.HandlePayload(NetworkEvents.NetworkEvent.FireWeapon, _weaponData);
+    public ICommand Chain<T>(T argument) {
+        weaponData = argument as WeaponData;
+        return this;
+    }
+    public void Execute() {
+        EventDispatcher.HandlePayload(NetworkEvents.NetworkEvent.FireWeapon, weaponData);
     }
 }

@@ -60,6 +60,8 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 		this.container.Bind<MatchTimer>().AsSingle();
 		this.container.Bind<AutoCollectTrigger>().AsSingle();
 		this.container.Bind<WeaponFireValidator>().AsSingle();
+		this.container.Bind<ICubeCatalog>().AsSingle<CubeCatalog>();
+		this.container.Bind<ISpawnLocator>().AsSingle<SpawnLocator>();
 		this.container.Bind<KeyedEventHub>().AsSingle();
 	}
 
@@ -85,6 +87,8 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 		dispatchCommand.SetDispatcher(this.container.Build<ClientInputDispatcher>());
 		networkEvents.SendCommandOf<InputStatePacket>(NetworkEvents.NetworkEvent.OnPlayerInputChanged, dispatchCommand);
 		networkEvents.SendCommandOf<SingleByteMessage>(NetworkEvents.NetworkEvent.EnemySpotted, commandFactory.Create<EnemySpottedCommand>());
+		networkEvents.SendCommandOf<PlayerSnapshot>(NetworkEvents.NetworkEvent.RegisterNewMachine, commandFactory.Create<MachineSpawnCommand>());
+		networkEvents.SendCommandOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<FireWeaponServerCommand>());
 		EventDispatcher localEvents = new EventRegistry();
 		localEvents.Route<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnPlayerDisconnectedFromServer, commandFactory.Create<PlayerCleanupCommand>());
 		this._server = new NetworkServer(localEvents, networkEvents);

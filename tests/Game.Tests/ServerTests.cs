@@ -58,6 +58,18 @@ public class ServerTests
         players.RegisterMachine(id);
     }
 
+    // The room's robot of the signed-in player, a laser at (1,1,1), as the game server hands it over.
+    static string Robot()
+    {
+        MachineModel model = new MachineModel();
+        model.GetCubeMap().Add(new CubeOrientationState { Id = 4, Position = new Byte3(1, 1, 1) });
+        MachineDefinition robot = new MachineDefinition("robot", "", 1, 1, 1f);
+        robot.payload = model.GetCompresesdRobotData();
+        MachineCatalog.Clear();
+        MachineCatalog.Register(robot);
+        return robot.GetId();
+    }
+
     static void RunSeconds(float seconds)
     {
         Engine.FrameDelta = 1f;
@@ -225,5 +237,50 @@ public class ServerTests
         Assert.Empty(unregistered.payloads);
         Assert.Equal(new[] { 0, 0 }, room.payloads.ConvertAll(p => ((SingleByteMessage)p).Value));
         Assert.Equal(new[] { 0 }, server.Build<IdPool>().GetUsedIds());
+    }
+
+    [Fact]
+    public void AConnectedPlayerWhoSpawnsIsRegisteredWithItsWeaponsAndStartsTheCountdown()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+        Received countdown = Listen<FloatPayload>(client, NetworkEvent.TimeToGameStart);
+
+        client.HandlePayload(NetworkEvent.RegisterNewMachine, new PlayerSnapshot(0, 0, new Vector3(0f, 0f, -50f), Quaternion.identity, Robot(), 0, Vector3.zero));
+        Scenes.RunFrames(3);
+
+        ChunkRepository players = server.Build<ChunkRepository>();
+        Assert.True(players.HasMachine(0));
+        Assert.Equal(-50f, players.GetPosition(0).z, 1);
+        Assert.Equal(WeaponCategory.LaserCannon, players.GetWeaponFilters(0)[new Byte3(1, 1, 1).GridKey()].GetCategory());
+        Assert.Single(countdown.payloads);
+    }
+
+    [Fact]
+    public void AShotIsCheckedAppliedAndToldAndAShotDealingTooMuchDamageIsAMissAndAKick()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+        Received destroyed = Listen<PlayerStateSnapshot>(client, NetworkEvent.DestroyCube);
+        Received missed = Listen<ShotSnapshot>(client, NetworkEvent.FireMiss);
+        Received warnings = Listen<GenericErrorRequest>(client, NetworkEvent.WarnPlayer);
+        client.HandlePayload(NetworkEvent.RegisterNewMachine, new PlayerSnapshot(0, 0, Vector3.zero, Quaternion.identity, Robot(), 0, Vector3.zero));
+        Scenes.RunFrames(3);
+        Spawn(server, 1, 1, new Vector3(0f, 0f, 10f));
+        FireWeaponCommand fire = new FireWeaponCommand { EventDispatcher = client };
+
+        // The laser's range is 25 m and its damage 1.
+        fire.Chain(new WeaponData(Vector3.zero, new Vector3(0f, 0f, 10f), Vector3.zero, 0, new Byte3(1, 1, 1), new List<DamageEntry> { new DamageEntry { targetId = 1, gridLocation = new Byte3(2, 2, 2), damage = 1 } }, 1f)).Execute();
+        Scenes.RunFrames(3);
+        Assert.Equal(1, ((PlayerStateSnapshot)Assert.Single(destroyed.payloads)).items[0].targetId);
+        Assert.Empty(missed.payloads);
+
+        fire.Chain(new WeaponData(Vector3.zero, new Vector3(0f, 0f, 10f), Vector3.zero, 0, new Byte3(1, 1, 1), new List<DamageEntry> { new DamageEntry { targetId = 1, gridLocation = new Byte3(2, 2, 2), damage = 5 } }, 2f)).Execute();
+        Scenes.RunFrames(3);
+        Assert.Single(destroyed.payloads);
+        Assert.Single(missed.payloads);
+        Assert.Single(warnings.payloads);
     }
 }

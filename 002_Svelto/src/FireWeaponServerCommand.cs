@@ -2,14 +2,14 @@
  * Handles a weapon fire report from WeaponData. It takes the firing player's cube at the
  * orientation's grid key as a target filter and asks WeaponFireValidator to check the shot. A
  * valid hit applies each damage entry locally and sends a DestroyCube snapshot; otherwise a
- * FireMiss is sent. Chain must supply a WeaponData before Execute; Execute first dispatches it as
- * FireWeapon (FireWeaponCommand.2.cs).
+ * FireMiss is sent. Chain must supply a WeaponData before Execute. The battle server runs it for the
+ * FireWeapon a client's FireWeaponCommand (FireWeaponCommand.2.cs) sends.
  */
 using System.Collections.Generic;
 using Svelto.IoC;
 using UnityEngine;
 
-internal sealed partial class FireWeaponCommand : CommandBase, ICommand
+internal sealed class FireWeaponServerCommand : CommandBase, ICommand
 {
 	private WeaponData _weaponData;
 
@@ -72,7 +72,6 @@ internal sealed partial class FireWeaponCommand : CommandBase, ICommand
 
 	public void Execute()
 	{
-		DispatchFireWeapon();
 		IWeaponTargetFilter targetFilter = chunkRepository.GetWeaponFilters(_weaponData.playerId)[_weaponData.Orientation.GridKey()];
 		bool isValidHit = weaponFireValidator.ValidateFireRequest(_weaponData.playerId, targetFilter, _weaponData.origin, _weaponData.direction, _weaponData.items, _weaponData.GetServerTime());
 		if (isValidHit)
