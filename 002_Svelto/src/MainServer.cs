@@ -2,8 +2,8 @@
  * The battle server's composition root, as MainSimulation is the battle's: binds the server's
  * classes, routes the events the clients send to the server's commands, ticks the start
  * countdown, the match timer, the base capture and the match-end check, and starts the server
- * once the framework is initialized. A client connects to the port its connection uses (none is
- * held anywhere, so 0). The team bases of the scene are registered with the capture controller.
+ * once the framework is initialized; at its end it drops every client and stops the server. A
+ * client connects to the port its connection uses (none is held anywhere, so 0). The team bases of the scene are registered with the capture controller.
  */
 using Framework.ES;
 using Framework.Tick;
@@ -116,6 +116,7 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 	{
 		base.OnFrameworkDestroyed();
 		(this.container as ContextContainer).NotifyFrameworkDeinitialized();
+		this.container.Build<CommandFactory>().Create<DisconnectAllClientsServerCommand>().Execute();
 		this._server.StopServer();
 	}
 

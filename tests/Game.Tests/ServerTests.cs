@@ -283,4 +283,18 @@ public class ServerTests
         Assert.Single(missed.payloads);
         Assert.Single(warnings.payloads);
     }
+
+    [Fact]
+    public void TheServerDropsEveryClientWhenItEnds()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+
+        Object.Destroy(GameObject.Find("server"));
+        Scenes.RunFrames(3);
+
+        Assert.Empty(server.Build<IdPool>().GetUsedIds());
+        Assert.False(Network.isServer);
+    }
 }
