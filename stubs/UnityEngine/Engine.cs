@@ -14,6 +14,8 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> sceneObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        // The behaviour whose message or coroutine runs now; null between them.
+        internal static MonoBehaviour running;
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<KeyValuePair<Object, double>> destroys = new List<KeyValuePair<Object, double>>();
@@ -199,13 +201,17 @@ namespace UnityEngine
             {
                 IEnumerator top = c.stack.Peek();
                 bool moved;
+                MonoBehaviour caller = running;
+                running = c.owner;
                 try { moved = top.MoveNext(); }
                 catch (Exception e)
                 {
+                    running = caller;
                     Debug.LogException(e);
                     Finish(c);
                     return;
                 }
+                running = caller;
                 if (!moved)
                 {
                     c.stack.Pop();
@@ -448,6 +454,8 @@ namespace UnityEngine
 
         static object Run(MonoBehaviour target, System.Reflection.MethodInfo m, object[] args)
         {
+            MonoBehaviour caller = Engine.running;
+            Engine.running = target;
             try
             {
                 return m.Invoke(target, args);
@@ -459,6 +467,10 @@ namespace UnityEngine
             catch (ArgumentException e)
             {
                 Debug.LogException(e);
+            }
+            finally
+            {
+                Engine.running = caller;
             }
             return null;
         }

@@ -6,7 +6,9 @@
  * any other port finds no server and stays disconnected. At the next frame, as Unity does at each
  * peer, the behaviours of the active objects get OnPlayerConnected (the server's end) and
  * OnConnectedToServer (the client's); CloseConnection sends OnPlayerDisconnected and
- * OnDisconnectedFromServer.
+ * OnDisconnectedFromServer. The peer type answers by side: the behaviours under the root object
+ * that started the server (and code run between frames) are the server, those under any other
+ * root the client, so a client scene beside the server's connects as in its own process.
  */
 using System;
 
@@ -106,11 +108,23 @@ namespace UnityEngine
         static int s_nextPlayer = 1;
         static int s_nextViewID = 1;
 
-        public static bool isServer { get { return s_server; } }
+        static GameObject s_serverRoot;
+
+        public static bool isServer { get { return s_server && ServerSide; } }
 
         public static NetworkPeerType peerType
         {
-            get { return s_server ? NetworkPeerType.Server : s_client ? NetworkPeerType.Client : NetworkPeerType.Disconnected; }
+            get { return isServer ? NetworkPeerType.Server : s_client ? NetworkPeerType.Client : NetworkPeerType.Disconnected; }
+        }
+
+        // Whether the code asking runs on the server's side: under the server's root, or between frames.
+        static bool ServerSide
+        {
+            get
+            {
+                MonoBehaviour asking = Engine.running;
+                return asking == null || s_serverRoot == null || asking.transform.root.gameObject == s_serverRoot;
+            }
         }
 
         /// <summary>
@@ -127,6 +141,7 @@ namespace UnityEngine
         {
             s_server = true;
             s_serverPort = listenPort;
+            s_serverRoot = Engine.running != null ? Engine.running.transform.root.gameObject : null;
         }
 
         public static void Connect(string ip, int remotePort)
@@ -175,6 +190,7 @@ namespace UnityEngine
         {
             s_server = false;
             s_client = false;
+            s_serverRoot = null;
             s_nextPlayer = 1;
             s_nextViewID = 1;
         }

@@ -34,14 +34,22 @@ public class ServerTests
         return received;
     }
 
-    // A server with one client connected as the battle's connection does (UnityNetworkConnection
-    // connects only from a disconnected peer, and this process is the server already).
+    // A client's scene beside the server's: it connects as the online battle does.
+    sealed class ClientScene : MonoBehaviour
+    {
+        void Start()
+        {
+            new UnityNetworkConnection(new EventRegistry()).Connect(string.Empty, 0);
+        }
+    }
+
+    // A server with one client connected through the battle's connection.
     static IContainer ServerWithClient(out OnlineEventDispatcher client, out Received room)
     {
         IContainer server = Scenes.Server();
         client = new OnlineEventDispatcher();
         room = Listen<SingleByteMessage>(client, NetworkEvent.OnConnectedToRoom);
-        Network.Connect(string.Empty, 0);
+        new GameObject("client").AddComponent<ClientScene>();
         Scenes.RunFrames(3);
         return server;
     }
