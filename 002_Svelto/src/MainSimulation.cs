@@ -136,7 +136,6 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 			this.container.Bind<KeyedEventHub>().AsSingle();
 			this.container.Bind<WeaponFeedbackController>().AsSingle();
 			this.container.Bind<BattleTimerTicker>().AsSingle();
-			this.container.Bind<MachineInputBinder>().AsSingle();
 			this.container.Bind<IPauseMenuController>().AsSingle<PauseMenuControllerOnline>();
 			this.container.Bind<ConfigStore>().AsSingle<ConfigStore>(new ConfigStore(GameMode.Multiplayer));
 			this.container.Bind<SharedHudScreen>().AsSingle();
@@ -157,6 +156,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 		this.container.Bind<ChunkRepository>().AsSingle();
 		this.container.Bind<SessionMachines>().AsSingle();
 		this.container.Bind<SnapshotReceiver>().AsSingle();
+		this.container.Bind<MachineInputBinder>().AsSingle();
 		this.container.Bind<INetworkCubeFactory>().AsSingle<NetworkCubeFactory>();
 		this.container.Bind<AimTelemetry>().AsSingle();
 		this.container.Bind<MachineLookup>().AsSingle();
@@ -226,7 +226,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 			this.AddTickable(this.container.Build<DamagedCubesTracker>());
 			this.AddTickable(this.container.Build<BattleTimerTicker>());
 			this.AddTickable(this.container.Build<LobbyCountdown>());
-			this.AddComponent(this.container.Inject<OnlineBattleComponent>(new OnlineBattleComponent()));
+			this.AddComponent(this.container.Inject<CharacterInputSender>(new CharacterInputSender()));
 			this.AddComponent(this.container.Inject<ConfigLoader>(new ConfigLoader()));
 		}
 		this.AddComponent(this.container.Build<InputIdleTracker>());
