@@ -42,10 +42,12 @@ public static class BattleScene
         HUDRobotTierGauge tiers = Add<HUDRobotTierGauge>(root, "HUDRobotTierGauge");
         tiers.tierMarkerSprite = Add<UISprite>(tiers.gameObject, "Tier");
         tiers.tierValueLabel = Add<UILabel>(tiers.gameObject, "TierNumber");
-        // The enemy list, a row from its prefab for each other player.
+        // The enemy list, a row from its prefab for each other player; a multiplayer battle's lobby
+        // player list.
         GameObject row = (GameObject)Resources.Load("HUDPlayerIDWidget");
         if (row.GetComponent<HUDPlayerIDWidget>() == null) row.AddComponent<HUDPlayerIDWidget>();
         Add<HUDPlayerIDDisplay>(root, "HUDPlayerIDDisplay").playerIDHUDPrefab = row;
+        if (GameSettings.IsMultiplayer()) Add<LobbyPlayerListViewSimulation>(root, "LobbyPlayerList");
         GameObject error = new GameObject(global::Prefabs.GenericError);
         error.AddComponent<GenericErrorDialogue>();
         error.SetActive(false);

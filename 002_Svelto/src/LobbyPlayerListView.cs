@@ -1,14 +1,24 @@
 /*
  * The lobby's list of players: players join and leave it by name and slot, and it closes when
  * the battle starts. It holds the list of the player's team and of the enemy team, and the colours
- * for the player, team mates and enemies, each present or absent.
+ * for the player, team mates and enemies, each present or absent. It hands itself to the lobby's
+ * player list presenter when the scene starts.
  */
 using System.Collections.Generic;
+using Svelto.IoC;
 using UnityEngine;
 
 public class LobbyPlayerListView : MonoBehaviour
 {
-    readonly Dictionary<int, string> _players = new Dictionary<int, string>();
+    internal readonly Dictionary<int, string> _players = new Dictionary<int, string>();
+
+    [Inject]
+    internal LobbyPlayerListPresenter Presenter { private get; set; }
+
+    void Start()
+    {
+        Presenter.AddPlayerView(this);
+    }
 
     internal LobbyTeamList myTeam;
     internal LobbyTeamList enemyTeam;

@@ -200,4 +200,16 @@ public class MatchFlowTests : IDisposable
         Assert.Null(list.GetComponentInChildren<HUDPlayerIDWidget>());
         Assert.False(minimap._players.ContainsKey(rival));
     }
+
+    [Fact]
+    public void LobbyPlayerListTakesAPlayerWhoseRobotIsInTheRoom()
+    {
+        OnlineBattle();
+        LobbyPlayerListView lobby = GameObject.Find("battle/LobbyPlayerList").GetComponent<LobbyPlayerListView>();
+
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 1, 1, Vector3.zero, Quaternion.identity, "foe", 2));
+        Scenes.RunFrames(1);
+
+        Assert.Equal("foe", lobby._players[1]);
+    }
 }
