@@ -21,6 +21,7 @@ public class MatchFlowTests : IDisposable
     {
         MachineCatalog.Clear();
         typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        typeof(GameSettings).GetField("_multiplayer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
     }
 
     // The multiplayer battle the garage's lobby launches, after its first frames. The lobby's
