@@ -1,11 +1,11 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
- * before the battle context: the main camera, a spawn point, the pause menu, the hint data, the
- * cursor re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel
- * hidden while a menu is open, the error dialog's prefab, the robot explosion; the cube debris
- * effects, set on the context once built; and what the weapon cubes' prefabs (blank in this build,
- * see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret turning all
- * round), its turret's transforms and effects.
+ * before the battle context: the main camera, a spawn point, the terrain (a flat ground under it),
+ * the pause menu, the hint data, the cursor re-lock on focus, a HUD part with a billboard (off
+ * while the cursor is free), a HUD panel hidden while a menu is open, the error dialog's prefab,
+ * the robot explosion; the cube debris effects, set on the context once built; and what the weapon
+ * cubes' prefabs (blank in this build, see CubeCatalog) would hold: the weapon behaviour with its
+ * inspector values (a turret turning all round), its turret's transforms and effects.
  */
 using Svelto.IoC;
 using UnityEngine;
@@ -19,6 +19,9 @@ public static class BattleScene
         camera.AddComponent<Camera>();
         camera.tag = "MainCamera";
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
+        TerrainCollider terrain = Child(root, "Terrain").AddComponent<TerrainCollider>();
+        terrain.terrainData = new TerrainData { size = new Vector3(1000f, 0f, 1000f) };
+        terrain.transform.position = new Vector3(-500f, -0.5f, -500f);
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
         Add<ForceCursorLock>(root, "CursorLock");
@@ -76,11 +79,14 @@ public static class BattleScene
         return true;
     }
 
-    // A motorised, steerable wheel: its collider, its transforms, input settings, torques and grip.
+    // A motorised, steerable wheel: its collider (half a cell high, a short suspension), its
+    // transforms, input settings, torques and grip.
     static void Wheel(CubeWheel wheel)
     {
         if (wheel.wheelCollider != null) return;
         wheel.wheelCollider = Child(wheel.gameObject, "WheelCollider").AddComponent<WheelCollider>();
+        wheel.wheelCollider.radius = 0.1f;
+        wheel.wheelCollider.suspensionDistance = 0.05f;
         wheel.wheelTransform = Child(wheel.gameObject, "Wheel").transform;
         wheel.baseTransform = wheel.physics = wheel.transform;
         wheel.wheelSettings = wheel.gameObject.AddComponent<CubeInput>();

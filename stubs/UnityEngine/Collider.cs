@@ -1,9 +1,11 @@
 /*
  * Stands in for UnityEngine.Collider and its kinds (BoxCollider, TerrainCollider, WheelCollider)
- * with their value types (PhysicMaterial, WheelHit, WheelFrictionCurve, JointSpring, Collision,
- * ContactPoint). A collider is a shape for Physics queries: a BoxCollider is its box (center, size)
- * in its transform, every other kind the point at its transform. There is no contact solver, so
- * no Collision is made and wheels touch no ground.
+ * with their value types (PhysicMaterial, TerrainData, WheelHit, WheelFrictionCurve, JointSpring,
+ * Collision, ContactPoint). A collider is a shape for Physics queries: a BoxCollider is its box
+ * (center, size) in its transform, a TerrainCollider the box of its terrain data's size from its
+ * transform (heights are not kept: no height makes a flat ground), every other kind the point at
+ * its transform. There is no contact solver, so no Collision is made; a WheelCollider finds its
+ * ground by a ray (see there).
  */
 namespace UnityEngine
 {
@@ -102,8 +104,19 @@ namespace UnityEngine
         }
     }
 
+    public class TerrainData : Object
+    {
+        public Vector3 size { get; set; }
+    }
+
     public class TerrainCollider : Collider
     {
+        public TerrainData terrainData { get; set; }
+
+        public override Bounds bounds
+        {
+            get { return terrainData == null ? base.bounds : new Bounds(transform.position + terrainData.size * 0.5f, terrainData.size); }
+        }
     }
 
     public struct JointSpring
@@ -128,18 +141,48 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Holds the values it is given; the wheel is not simulated, so it turns at 0 rpm and finds no
-    /// ground.
+    /// A wheel on the nearest moving (non-kinematic) Rigidbody above it; a kinematic body between
+    /// them rides along with that body. Each fixed step it casts a ray down its transform over its
+    /// suspension distance and radius against the colliders of other bodies. On the ground it holds
+    /// the body up: the suspension spring and damper push it, and it is stopped where the wheel would
+    /// sink into the ground; it pushes the body along its forward turned by the steer angle with
+    /// motorTorque / radius, and brakes with brakeTorque / radius against its rolling, at most to a
+    /// stop. Its pushes act at the body's centre of mass and do not turn it (there is no contact
+    /// solver to hold it upright, nor grip to keep it from spinning); a steered wheel pushes the body
+    /// its steered way. Its rpm is the body's speed along its forward at the wheel over the wheel's
+    /// circumference.
     /// </summary>
     public class WheelCollider : Collider
     {
+        static WheelCollider()
+        {
+            Engine.FixedStepped += () =>
+            {
+                foreach (WheelCollider wheel in FindObjectsOfType<WheelCollider>())
+                    if (wheel.enabled)
+                        wheel.Step(Time.fixedDeltaTime);
+            };
+        }
+
+        WheelHit _groundHit;
+
+        public WheelCollider()
+        {
+            radius = 0.5f;
+            suspensionDistance = 0.3f;
+        }
+
+        public float radius { get; set; }
+
+        public float suspensionDistance { get; set; }
+
         public float motorTorque { get; set; }
 
         public float brakeTorque { get; set; }
 
         public float steerAngle { get; set; }
 
-        public float rpm { get { return 0f; } }
+        public float rpm { get; private set; }
 
         public WheelFrictionCurve forwardFriction { get; set; }
 
@@ -149,8 +192,52 @@ namespace UnityEngine
 
         public bool GetGroundHit(out WheelHit hit)
         {
-            hit = new WheelHit();
-            return false;
+            hit = _groundHit;
+            return hit.collider != null;
+        }
+
+        static Rigidbody MovingBody(Collider collider)
+        {
+            for (Transform t = collider.transform; t != null; t = t.parent)
+            {
+                Rigidbody body = t.GetComponent<Rigidbody>();
+                if (body != null && !body.isKinematic)
+                    return body;
+            }
+            return null;
+        }
+
+        void Step(float deltaTime)
+        {
+            _groundHit = new WheelHit();
+            Rigidbody body = MovingBody(this);
+            if (body == null)
+                return;
+
+            Vector3 up = transform.up;
+            Vector3 forward = Quaternion.AngleAxis(steerAngle, up) * transform.forward;
+            float forwardSpeed = Vector3.Dot(body.velocity + Vector3.Cross(body.angularVelocity, transform.position - body.worldCenterOfMass), forward);
+            rpm = forwardSpeed / (2f * Mathf.PI * radius) * 60f;
+
+            RaycastHit hit;
+            if (!Physics.Raycast(transform.position, -up, out hit, suspensionDistance + radius, Physics.DefaultRaycastLayers, other => other.isTrigger || MovingBody(other) == body))
+                return;
+            _groundHit = new WheelHit { collider = hit.collider };
+
+            float upSpeed = Vector3.Dot(body.velocity, up);
+            float compression = suspensionDistance + radius - hit.distance;
+            body.AddForce(up * (suspensionSpring.spring * compression - suspensionSpring.damper * upSpeed));
+            if (hit.distance < radius)
+            {
+                body.position += up * (radius - hit.distance);
+                if (upSpeed < 0f)
+                    body.velocity -= up * upSpeed;
+            }
+
+            Vector3 push = forward * (motorTorque / radius);
+            float brake = Mathf.Min(brakeTorque / radius, Mathf.Abs(forwardSpeed) * body.mass / deltaTime);
+            push -= forward * (Mathf.Sign(forwardSpeed) * brake);
+            body.AddForce(push);
         }
     }
 

@@ -51,6 +51,14 @@ namespace UnityEngine
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
+            return Raycast(origin, direction, out hitInfo, maxDistance, layerMask, null);
+        }
+
+        /// <summary>
+        /// As Raycast, passing over the colliders that skip picks.
+        /// </summary>
+        internal static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, System.Predicate<Collider> skip)
+        {
             hitInfo = new RaycastHit();
             float length = direction.magnitude;
             if (length == 0f)
@@ -62,6 +70,8 @@ namespace UnityEngine
             {
                 float distance;
                 Vector3 normal;
+                if (skip != null && skip(collider))
+                    continue;
                 if (RayBox(origin, unit, collider.bounds, out distance, out normal) && distance <= maxDistance && (!found || distance < hitInfo.distance))
                 {
                     hitInfo = new RaycastHit { point = origin + unit * distance, normal = normal, distance = distance, collider = collider };

@@ -78,20 +78,29 @@ public class BattleJobTests : IDisposable
     }
 
     [Fact]
-    public void ForwardAxisDrivesTheRobotsWheels()
+    public void ForwardAxisDrivesTheRobotAlongTheGroundAndItsWheelBrakesItWhenReleased()
     {
         ChunkRepository players = Battle().Build<ChunkRepository>();
-        WheelCollider wheel = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<WheelCollider>();
+        GameObject robot = players.GetMachineObject(players.GetLocalPlayerId());
+        Rigidbody body = robot.GetComponentInChildren<Rigidbody>();
+        WheelCollider wheel = robot.GetComponentInChildren<WheelCollider>();
+        Program.Feed("frames 30");
+        Vector3 start = body.position;
 
+        // The wheel's motor turns once the robot's wheels are weighed (a second in): the robot
+        // rolls forward on the terrain, its wheel on the ground.
         Program.Feed("axis -62489303 1");
         Program.Feed("frames 60");
+        WheelHit hit;
+        Assert.True(Vector3.Dot(body.position - start, robot.transform.forward) > 2f);
+        Assert.Equal(start.y, body.position.y, 2);
+        Assert.True(wheel.GetGroundHit(out hit) && hit.collider is TerrainCollider);
 
-        // The wheel's motor turns once the robot's wheels are weighed (a second in) and the
-        // throttle is open: the full top torque of the wheel (200), signed by the side it is on.
-        Assert.Equal(200f, Mathf.Abs(wheel.motorTorque), 1);
+        // Released, the rolling brake stops it.
         Program.Feed("axis -62489303 0");
-        Program.Feed("frames 1");
+        Program.Feed("frames 30");
         Assert.Equal(0f, wheel.motorTorque);
+        Assert.Equal(0f, body.velocity.magnitude, 2);
     }
 
     [Fact]
@@ -104,7 +113,7 @@ public class BattleJobTests : IDisposable
         Program.Feed("axis -62489303 1");
         Program.Feed("frames 10");
 
-        // The body is under physics from the spawn: with no ground in the scene, gravity moves it.
+        // The body is under physics from the spawn: gravity brings it down to the ground.
         Assert.False(body.isKinematic);
         Assert.True(body.position.y < start.y - 0.1f);
         Program.Feed("axis -62489303 0");
