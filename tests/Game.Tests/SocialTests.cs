@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using PlayerIOClient;
 using Svelto.Context;
 using Svelto.IoC;
@@ -302,5 +303,54 @@ public class SocialTests
         Message invite = received.Find(m => m.Type == "-62498409");
         Assert.Equal(expected, invite.GetString(0u));
         Assert.Equal("pal", invite.GetString(1u));
+    }
+
+    [Fact]
+    public void BattleCountdownSavesJoinsTheQueueAndPauseLeavesIt()
+    {
+        IContainer garage = GarageWithRobotLoaded();
+        RoomSessionController session = garage.Build<RoomSessionController>();
+        BattleCountdownScreen countdown = GameObject.Find("garage").transform.Find("BattleCountdownScreen").GetComponent<BattleCountdownScreen>();
+        RoomJoiner.forcedRoomId = "Lobby_social";
+
+        Program.Feed("screen BattleCountdown");
+        Frames(3);
+        // room.json answers the join: in the queue, 45 s expected wait on 2 servers.
+        Assert.True(session.IsInRoom());
+        Assert.Equal(45f, countdown.expectedWait);
+        Assert.Equal(2, countdown.serverCount);
+
+        Program.Feed("button -62495729 down");
+        Program.Feed("button -62495729 up");
+        Frames(3);
+        RoomJoiner.forcedRoomId = string.Empty;
+        Assert.False(countdown.IsActive());
+        Assert.False(session.IsJoining());
+    }
+
+    [Fact]
+    public void BattleStartMessageInTheQueueSwitchesToTheMultiplayerWorld()
+    {
+        IContainer garage = GarageWithRobotLoaded();
+        bool? switchedToMenus = null;
+        garage.Build<IDispatchWorldSwitching>().OnWorldJustSwitched += delegate (bool toMenus) { switchedToMenus = toMenus; };
+        // The server starts the battle as soon as the player joins: the last selected robot, the
+        // default one and its index, no robots listed, not in maintenance.
+        string start = Path.Combine(Path.GetTempPath(), "social-room-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(start, "{ \"replies\": { \"-62518837\": { \"type\": \"-62518321\", \"values\": [ \"Alpha\", \"Alpha\", 0, 0, false ] } } }");
+        Multiplayer.RoomFile = start;
+        RoomJoiner.forcedRoomId = "Lobby_social";
+
+        garage.Build<RoomSessionController>().JoinRoom();
+        Frames(30);
+        Multiplayer.RoomFile = null;
+        RoomJoiner.forcedRoomId = string.Empty;
+        bool multiplayer = GameSettings.IsMultiplayer();
+        typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        typeof(GameSettings).GetField("_multiplayer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+
+        Assert.False(switchedToMenus);
+        Assert.True(multiplayer);
+        Assert.Equal("Alpha", MachineCatalog.LastSelected);
     }
 }
