@@ -152,6 +152,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Bind<SharedSettingsModel>().AsSingle();
 		this.container.Bind<GarageResetTrigger>().AsSingle();
 		this.container.Bind<SharedHudScreen>().AsSingle();
+		this.container.Bind<IHUDChatWidget>().AsSingle<SharedHudScreen>();
 		this.container.Bind<InfoDialogController>().AsSingle();
 		this.container.Bind<SocialScreen>().AsSingle();
 		this.container.Bind<TechTreeController>().AsSingle();

@@ -140,6 +140,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 			this.container.Bind<IPauseMenuController>().AsSingle<PauseMenuControllerOnline>();
 			this.container.Bind<ConfigStore>().AsSingle<ConfigStore>(new ConfigStore(GameMode.Multiplayer));
 			this.container.Bind<SharedHudScreen>().AsSingle();
+			this.container.Bind<IHUDChatWidget>().AsSingle<SharedHudScreen>();
 			this.container.Bind<BackStack>().AsSingle<BackStack>(new BackStack());
 			this.container.Bind<SharedUiModel>().AsSingle();
 		}

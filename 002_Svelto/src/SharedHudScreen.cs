@@ -1,13 +1,20 @@
 /*
  * The chat screen of the HUD shared by the garage and the battle: the HUD chat widget is its
- * view and asks for it by GuiScreens.Chat. The screen keeps whether the chat is open; while it is,
- * only Esc works as a shortcut, so typed text reaches the chat.
+ * view, registers itself here once injected and asks for the screen by GuiScreens.Chat. The screen
+ * keeps whether the chat is open and selects the widget's chat while it is; then only Esc works
+ * as a shortcut, so typed text reaches the chat.
  */
 using Framework.ES;
 
-internal sealed class SharedHudScreen : ScreenBase, IComponent
+internal sealed class SharedHudScreen : ScreenBase, IComponent, IHUDChatWidget
 {
     bool _isOpen;
+    HUDChatWidget _chatWidget;
+
+    public void RegisterChatWidget(HUDChatWidget widget)
+    {
+        _chatWidget = widget;
+    }
 
     public GuiScreens GetScreen()
     {
@@ -32,12 +39,14 @@ internal sealed class SharedHudScreen : ScreenBase, IComponent
     public ScreenResult ShowScreen()
     {
         _isOpen = true;
+        _chatWidget.SetChatSelected(true);
         return ScreenResult.Opened;
     }
 
     public bool HideScreen()
     {
         _isOpen = false;
+        _chatWidget.SetChatSelected(false);
         return true;
     }
 

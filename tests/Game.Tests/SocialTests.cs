@@ -189,6 +189,29 @@ public class SocialTests
         ConnectionErrorHandler.Instance().ConfigureHandler(false, null);
     }
 
+    [Fact]
+    public void ChatKeyOpensTheHudChatAndReturnSendsTheTypedLine()
+    {
+        IContainer garage = Scenes.Garage();
+        HUDChatWidget chat = View<HUDChatWidget>("garage/HUDChatWidget");
+        SharedHudScreen screen = garage.Build<SharedHudScreen>();
+
+        Program.Feed("button Chat down");
+        Program.Feed("button Chat up");
+        // The chat is open and selected: the game's own input is off while typing.
+        Assert.True(screen.IsScreenActive());
+        Assert.True(chat.IsChatSelected());
+        Assert.False(garage.Build<ToggleOptions>().enabled);
+
+        chat.editText.value = "hello";
+        Program.Feed("key Return down");
+        Program.Feed("key Return up");
+        Assert.Equal("hello", chat.chatSystem.messages[chat.chatSystem.messages.Count - 1]);
+        Assert.False(screen.IsScreenActive());
+        Assert.False(chat.IsChatSelected());
+        Assert.True(garage.Build<ToggleOptions>().enabled);
+    }
+
     sealed class NoContext : IUnityContext
     {
         public void OnFrameworkInitialized() { }
