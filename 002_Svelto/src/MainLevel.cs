@@ -255,6 +255,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Build<AudioStateBridge>();
 		this.container.Build<GarageNotifier>();
 		this.container.Build<StartupDataLoader>();
+		this.container.Build<FrameworkStateTracker>();
 	}
 
 	public string GetTimestamp(DateTime value)

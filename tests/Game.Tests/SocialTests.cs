@@ -376,4 +376,41 @@ public class SocialTests
         Assert.True(multiplayer);
         Assert.Equal("Alpha", MachineCatalog.LastSelected);
     }
+
+    [Fact]
+    public void PlatoonLeaderInTheQueueCountsReadyMembersAndAMemberAdoptsTheLeadersRoom()
+    {
+        IContainer garage = GarageWithRobotLoaded();
+        RoomConnectionManager rooms = RoomConnectionManager.GetInstance();
+        string me = rooms.GetUserId();
+        List<FrameworkState> states = new List<FrameworkState>();
+        garage.Build<FrameworkStateTracker>().StateChanged += states.Add;
+        // A tier-1 player is invited and accepts (the answer carries their id, as their own room's
+        // message would); the lobby room is one of the published tier.
+        string name = "mate" + Guid.NewGuid().ToString("N");
+        string mate = "-62489476" + name;
+        Client client = ConnectionManager.GetInstance().GetClient();
+        client.BigDB.LoadOrCreate("-62461270", mate, delegate { }, delegate { });
+        client.Multiplayer.CreateRoom("BW" + mate, "LotteryServer", true, null, delegate { }, delegate { });
+        RoomJoiner.forcedRoomId = "Lobby_0";
+        View<PlatoonLayout>("garage/PlatoonLayout").nameInput.value = name;
+        Program.Feed("click garage/PlatoonLayout/Invite");
+        Frames(5);
+        rooms.SendToRoom(me, Message.Create("-62462030", true, 1u, mate));
+        Frames(3);
+
+        // In the queue the leader is ready, the member not yet; then the member is.
+        Program.Feed("screen BattleCountdown");
+        Frames(3);
+        Assert.Equal(FrameworkState.WaitingForPlayers, states[states.Count - 1]);
+        rooms.SendToRoom(me, Message.Create("-62462256", true, mate));
+        Assert.Equal(FrameworkState.AllReady, states[states.Count - 1]);
+
+        // A member told of the leader's room takes it as the room to join.
+        rooms.SendToRoom(me, Message.Create("-62462423", "Lobby_leader", 1, mate, 1u));
+        string forced = RoomJoiner.forcedRoomId;
+        Program.Feed("click garage/PlatoonLayout/Leave");
+        RoomJoiner.forcedRoomId = string.Empty;
+        Assert.Equal("Lobby_leader", forced);
+    }
 }
