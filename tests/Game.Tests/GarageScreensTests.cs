@@ -68,7 +68,7 @@ public class GarageScreensTests : IDisposable
     }
 
     [Fact]
-    public void BattleRewardsCreditTheWalletAndTechPointsAndShowTheirPanel()
+    public void BattleRewardsCreditTheWalletAndTechPointsAndShowTheirPanelUntilClosed()
     {
         IContainer container = Garage();
         LevelRewardsScreen rewards = container.Build<LevelRewardsScreen>();
@@ -82,6 +82,12 @@ public class GarageScreensTests : IDisposable
         Assert.Equal("1200", GameObject.Find("garage/Wallet/RP").GetComponent<UILabel>().text);
         Assert.Equal(2u, container.Build<TechPointsStore>().GetTierPoints(1));
         Assert.Equal("30", GameObject.Find("garage/LevelRewardsWidget/DamageValue").GetComponent<UILabel>().text);
+
+        // Closing plays the panel's closing clip, then hides it.
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Scenes.RunFrames(2);
+        Assert.Null(GameObject.Find("garage/LevelRewardsWidget"));
+        Assert.Equal(GuiScreens.None, container.Build<GuiScreenManager>().GetOpenScreen());
     }
 
     [Fact]
@@ -286,6 +292,46 @@ public class GarageScreensTests : IDisposable
         Program.Feed("click garage/AutoRepairDialog/Cancel");
         Assert.Equal(GuiScreens.None, screens.GetOpenScreen());
         Assert.True(container.Build<AutoRepairModel>().HasPartsToRepair());
+    }
+
+    // The confirmation answers from the balance the garage's wallet load cached.
+    [Fact]
+    public void PayingTheRepairWithRpRepairsTheRobotAndKeepsTheLoadedBalance()
+    {
+        IContainer container = Garage();
+        uint? rp = null, gc = null;
+        container.Build<IWallet>().AddWalletChangedListener(delegate (uint balanceRP, uint balanceGC) { rp = balanceRP; gc = balanceGC; });
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(AutoRepairButton);
+        Program.Feed("click garage/AutoRepairDialog/BuyRP");
+        Scenes.RunFrames(200);
+
+        Assert.False(container.Build<AutoRepairModel>().HasPartsToRepair());
+        Assert.Equal(1000u, rp);
+        Assert.NotEqual(0u, gc);
+    }
+
+    // No hint completed yet; the saved robot of room.json, its standard cube damaged, and the
+    // README's lines turn the orbit camera onto its laser. Once the event came, the hint shows while
+    // the cursor is free (here in the depot) within the hint period (5 s).
+    [Fact]
+    public void EditingTheDamagedRobotBringsItsHintOnceTheCursorIsFree()
+    {
+        string room = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "damaged-robot-room.json");
+        System.IO.File.WriteAllText(room, System.IO.File.ReadAllText(Multiplayer.RoomFile).Replace("\"values\": [ 0, 0, 0 ]", "\"values\": [ 30, 5, 1, 655626, 1 ]"));
+        SharedBuffers.sharedBytes = new byte[0];
+        Multiplayer.RoomFile = room;
+        IContainer container = Scenes.Garage();
+        Scenes.RunFrames(30);
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        foreach (string line in new[] { "axis -62489324 -0.5", "axis -62489324 0", "axis -62489334 11.2", "axis -62489334 0", "mousebutton 0 down", "mousebutton 0 up" })
+            Program.Feed(line);
+        Press("-62512343");
+        Scenes.RunFrames(250);
+
+        HintSystemWidget hints = GameObject.Find("garage/HintSystemWidget").GetComponent<HintSystemWidget>();
+        Assert.True(hints.ShowingHint);
+        Assert.Equal("AttemptEditDamagedMachine", hints.HintLabel.text);
     }
 
     [Fact]
