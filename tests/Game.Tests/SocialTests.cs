@@ -203,7 +203,7 @@ public class SocialTests
         Assert.True(chat.IsChatSelected());
         Assert.False(garage.Build<ToggleOptions>().enabled);
 
-        chat.editText.value = "hello";
+        Program.Feed("type garage/HUDChatWidget/Edit hello");
         Program.Feed("key Return down");
         Program.Feed("key Return up");
         Assert.Equal("hello", chat.chatSystem.messages[chat.chatSystem.messages.Count - 1]);
