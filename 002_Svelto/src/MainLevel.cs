@@ -152,6 +152,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Bind<SharedSettingsModel>().AsSingle();
 		this.container.Bind<GarageResetTrigger>().AsSingle();
 		this.container.Bind<SharedHudScreen>().AsSingle();
+		this.container.Bind<IHUDChatWidget>().AsSingle<SharedHudScreen>();
 		this.container.Bind<InfoDialogController>().AsSingle();
 		this.container.Bind<SocialScreen>().AsSingle();
 		this.container.Bind<TechTreeController>().AsSingle();
@@ -254,6 +255,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Build<AudioStateBridge>();
 		this.container.Build<GarageNotifier>();
 		this.container.Build<StartupDataLoader>();
+		this.container.Build<FrameworkStateTracker>();
 	}
 
 	public string GetTimestamp(DateTime value)
