@@ -161,6 +161,19 @@ static class MachineFactory2
 
             machineContext.Targeter = fireTimingMonoBehaviour.fireTiming;
 		}
+
+		machineContext.ChildrenById = new Dictionary<uint, IWeaponTargetFilter>();
+		foreach (Cube cube in machineContext.Parts)
+		{
+			WeaponCategory category = cube.GetData().weaponCategory;
+			if (category != WeaponCategory.NotAWeapon)
+			{
+				WeaponInfo stats = machineContext.Setup.GetObjectAtIndex(cube.Position).GetComponent<BaseWeapon>().WeaponStats;
+				machineContext.ChildrenById[cube.Position.GridKey()] = category == WeaponCategory.RailGun
+					? new RailGunWeapon(stats.ProjectileRange, stats.DamageInflicted)
+					: new IWeaponTargetFilter(stats.ProjectileRange, 0f, stats.DamageInflicted, category);
+			}
+		}
 	}
 }
 

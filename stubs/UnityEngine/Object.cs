@@ -83,7 +83,7 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) { return new List<Object>(Engine.FindLiveObjects(type)).ToArray(); }
 
         // Copies the object, or the object tree of a component, with its components' fields; references
-        // inside the copied tree are pointed at the copies.
+        // inside the copied tree are pointed at the copies, serializable class values copied.
         public static Object Instantiate(Object original)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -135,14 +135,23 @@ namespace UnityEngine
             {
                 if (t == typeof(MonoBehaviour)) continue;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    object value = f.GetValue(from);
-                    Object asObject = value as Object;
-                    Object mapped;
-                    if (!ReferenceEquals(asObject, null) && copies.TryGetValue(asObject, out mapped)) value = mapped;
-                    f.SetValue(to, value);
-                }
+                    f.SetValue(to, CopyValue(f.GetValue(from), copies));
             }
+        }
+
+        // A reference inside the copied tree points at its copy; an object of the game's own
+        // [Serializable] classes is held by value, so it is copied with its fields, as Unity does.
+        static object CopyValue(object value, Dictionary<Object, Object> copies)
+        {
+            Object asObject = value as Object;
+            Object mapped;
+            if (!ReferenceEquals(asObject, null)) return copies.TryGetValue(asObject, out mapped) ? mapped : value;
+            if (value == null || !value.GetType().IsClass || !value.GetType().IsSerializable || value.GetType().Assembly == typeof(object).Assembly) return value;
+            object clone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
+            for (Type t = value.GetType(); t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(clone, CopyValue(f.GetValue(value), copies));
+            return clone;
         }
     }
 }

@@ -4,7 +4,8 @@
  * network path delivers it: the FireWeapon event with its damage entries, sent on the battle's own
  * dispatcher, handled by the WeaponFireCommand2 that NetworkBootstrapper registers. The robot is
  * room.json's: a driving seat at (10,0,10) with a standard cube on it (health 4), a laser on that
- * and a wheel beside the seat.
+ * and a wheel beside the seat. Another player's shot comes from a rival spawned as the server tells
+ * of it (BattleRemoteTests.SpawnRival).
  */
 using System;
 using System.Collections.Generic;
@@ -66,5 +67,51 @@ public class WeaponTests : IDisposable
         Assert.False(players.HasMachine(robot));
         Assert.True(machine == null);
         Assert.NotNull(GameObject.Find("RobotExplosion(Clone)"));
+    }
+
+    // The rival's (SpawnRival: id 1, 30 units down z) shot on the robot's standard cube as the server
+    // relays it: FireWeapon from the rival's laser, above the standard cube of its robot.
+    static int RivalHit(IContainer battle, int robot)
+    {
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        Program.Feed("frames 1");
+        List<DamageEntry> items = new List<DamageEntry> { new DamageEntry { targetId = robot, gridLocation = Chassis, damage = 1 } };
+        battle.Build<EventDispatcher2>().HandlePayload(NetworkEvents.NetworkEvent.FireWeapon, new WeaponData(Vector3.zero, Vector3.forward, Vector3.zero, rival, new Byte3(10, 2, 10), items, 1f));
+        Program.Feed("frames 1");
+        return rival;
+    }
+
+    [Fact]
+    public void ARivalsShotShowsItsProjectileAndTheImpactOnTheCubeItHit()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int robot = players.GetLocalPlayerId();
+
+        RivalHit(battle, robot);
+
+        GameObject impact = GameObject.Find("LaserImpactCube(Clone)");
+        Assert.True(impact.activeInHierarchy);
+        Assert.True(Vector3.Distance(players.GetChunkStorage(robot).GetObjectAtIndex(Chassis).transform.position, impact.transform.position) < 0.5f);
+        Assert.True(GameObject.Find("LaserProjectile(Clone)").activeInHierarchy);
+        Assert.Equal(3, players.GetChunkStorage(robot).GetBlockAtIndex(Chassis).GetCube().Health);
+    }
+
+    [Fact]
+    public void ARivalsHitKnocksThePlayersRobotAwayFromTheShooter()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int robot = players.GetLocalPlayerId();
+        Rigidbody body = players.GetParts(robot)[0].rigidbody;
+        // The match has started: the robot's body is no longer held kinematic.
+        battle.Build<LobbyCountdown>().StopCountdown();
+
+        RivalHit(battle, robot);
+
+        // The laser's impact force (5) on the robot's mass (20), along the shot: down z, away from
+        // the rival.
+        Assert.InRange(body.velocity.z, -0.26f, -0.2f);
+        Assert.NotEqual(Vector3.zero, body.angularVelocity);
     }
 }
