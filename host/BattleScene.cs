@@ -2,7 +2,7 @@
  * The battle scene's view behaviours under the context, for the host to add to the battle root
  * before the battle context: the main camera, a spawn point, the pause menu, the hint data, the
  * cursor re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel
- * hidden while a menu is open, the error dialog's prefab, the robot explosion; the cube debris
+ * hidden while a menu is open, the crosshair's cube-hit flash, the error dialog's prefab, the robot explosion; the cube debris
  * effects, set on the context once built; and what the weapon cubes' prefabs (blank in this build,
  * see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret turning all
  * round), its turret's transforms and effects.
@@ -24,6 +24,10 @@ public static class BattleScene
         Add<ForceCursorLock>(root, "CursorLock");
         Add<LookAtCamera>(Add<DisableOnGUIOpen>(root, "Hud").gameObject, "Marker");
         Add<HUDCursorModeHider>(root, "HudPanel");
+        HUDCrosshairCubeHit cubeHit = Add<HUDCrosshairCubeHit>(root, "CrosshairCubeHit");
+        cubeHit._damagePanel = cubeHit.gameObject.AddComponent<UIPanel>();
+        cubeHit.defaultHitCrosshairSpritesParent = Child(cubeHit.gameObject, "Hit");
+        cubeHit.shieldsHitCrosshairSpritesParent = Child(cubeHit.gameObject, "ShieldsHit");
         GameObject error = new GameObject(global::Prefabs.GenericError);
         error.AddComponent<GenericErrorDialogue>();
         error.SetActive(false);

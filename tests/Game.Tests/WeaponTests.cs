@@ -114,4 +114,29 @@ public class WeaponTests : IDisposable
         Assert.InRange(body.velocity.z, -0.26f, -0.2f);
         Assert.NotEqual(Vector3.zero, body.angularVelocity);
     }
+
+    [Fact]
+    public void TheCrosshairFlashesOnlyWhenTheLaserHitsAnEnemyCube()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        GameObject flash = GameObject.Find("battle").transform.Find("CrosshairCubeHit").gameObject;
+        Program.Feed("frames 2");
+
+        // Fired at nothing: no flash.
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 3");
+        Program.Feed("axis -62489119 0");
+        Assert.False(flash.activeSelf);
+
+        // A rival where the crosshair aims: the shot hits its cube and the crosshair flashes its hit
+        // sprites (not the shield's).
+        Program.Feed("frames 60");
+        BattleRemoteTests.SpawnRival(battle, Object.FindObjectOfType<WeaponRaycast>().targetPoint);
+        Program.Feed("frames 2");
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 1");
+        Assert.True(flash.activeSelf);
+        Assert.True(flash.transform.Find("Hit").gameObject.activeSelf);
+        Assert.False(flash.transform.Find("ShieldsHit").gameObject.activeSelf);
+    }
 }
