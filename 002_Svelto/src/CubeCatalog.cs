@@ -4,7 +4,8 @@
  * this source: the catalog reads them from CubeList.txt beside the program (none when it is
  * absent), one cube type a line: id, name (also the sprite's), category, weapon category and the
  * mask of faces that connect (bit n for CubeFace n). Each prefab is a blank placeholder, the art
- * being missing: a body filling one grid cell, its physics values and one part. The catalog is
+ * being missing: a body filling one grid cell (its collider on a child, on the layer the garage's
+ * cube aim looks at), its physics values and one part. The catalog is
  * ready from the start and runs the callers' ready callbacks at once. No cube type here is marked
  * as always unlocked.
  */
@@ -38,9 +39,12 @@ internal sealed class CubeCatalog : ICubeCatalog
     static GameObject Placeholder(string name)
     {
         GameObject prefab = (GameObject)Resources.Load("Cubes/" + name);
-        if (prefab.GetComponent<BoxCollider>() == null)
+        if (prefab.GetComponent<Rigidbody>() == null)
         {
-            prefab.AddComponent<BoxCollider>().size = Vector3.one * CubeGeometry.ScaleFloatToCell(1f);
+            GameObject collider = new GameObject("Collider");
+            collider.transform.parent = prefab.transform;
+            collider.layer = PhysicsLayers.LayerIndexTwo;
+            collider.AddComponent<BoxCollider>().size = Vector3.one * CubeGeometry.ScaleFloatToCell(1f);
             prefab.AddComponent<Rigidbody>().isKinematic = true;
             prefab.AddComponent<CubeInstance>();
             new GameObject("Part").transform.parent = prefab.transform;

@@ -3,7 +3,7 @@
  * sphere is tested against the world bounds of every collider whose object is active, that is
  * enabled and whose layer is in the mask. A ray that starts inside a box does not hit it. After
  * each fixed step, triggers report the colliders their bounds overlap (OnTriggerStay). Layer
- * names are those the engine always has; the project's own layer names are not known.
+ * names are those the engine always has; any other name is given a free user layer of its own.
  */
 using System.Collections.Generic;
 
@@ -28,9 +28,15 @@ namespace UnityEngine
     {
         static readonly string[] s_builtinLayers = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
 
+        static readonly List<string> s_userLayers = new List<string>();
+
+        // A name the engine does not know gets the next free user layer (8 on), the same each time.
         public static int NameToLayer(string layerName)
         {
-            return System.Array.IndexOf(s_builtinLayers, layerName);
+            int builtin = System.Array.IndexOf(s_builtinLayers, layerName);
+            if (builtin >= 0 || string.IsNullOrEmpty(layerName)) return builtin;
+            if (!s_userLayers.Contains(layerName)) s_userLayers.Add(layerName);
+            return 8 + s_userLayers.IndexOf(layerName);
         }
     }
 

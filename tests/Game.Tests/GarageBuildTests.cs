@@ -38,7 +38,7 @@ public class GarageBuildTests
         garage.Bind<CubeTypeCounter>().AsSingle();
 
         // Standard cubes a little larger than their cell, so that neighbours overlap.
-        garage.Build<ICubeCatalog>().CubeTypeDataOf(Standard).prefab.GetComponent<BoxCollider>().size = Vector3.one * boxSize;
+        garage.Build<ICubeCatalog>().CubeTypeDataOf(Standard).prefab.GetComponentsInChildren<BoxCollider>(true)[0].size = Vector3.one * boxSize;
         return garage;
     }
 

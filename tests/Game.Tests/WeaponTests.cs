@@ -139,4 +139,24 @@ public class WeaponTests : IDisposable
         Assert.True(flash.transform.Find("Hit").gameObject.activeSelf);
         Assert.False(flash.transform.Find("ShieldsHit").gameObject.activeSelf);
     }
+
+    [Fact]
+    public void HoldingTheZoomScopesTheCameraAndCullsFarLayersAtItsFarPlaneUntilReleased()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        Camera camera = Camera.main;
+        Program.Feed("frames 2");
+        float cull = camera.layerCullDistances[PhysicsLayers.LayerIndexEight];
+
+        Program.Feed("axis -62489195 1");
+        Program.Feed("frames 2");
+        Assert.True(battle.Build<ScopeController>().IsScoped());
+        Assert.Equal(camera.farClipPlane, camera.layerCullDistances[PhysicsLayers.LayerIndexEight]);
+        Assert.Equal(camera.farClipPlane, camera.layerCullDistances[PhysicsLayers.LayerIndexTen]);
+
+        Program.Feed("axis -62489195 0");
+        Program.Feed("frames 2");
+        Assert.False(battle.Build<ScopeController>().IsScoped());
+        Assert.Equal(cull, camera.layerCullDistances[PhysicsLayers.LayerIndexEight]);
+    }
 }
