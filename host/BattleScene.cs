@@ -1,11 +1,12 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
  * before the battle context: the main camera, a spawn point, the pause menu, the hint data, the
- * cursor re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel
- * hidden while a menu is open, the crosshair's cube-hit flash, the error dialog's prefab, the robot explosion; the cube debris
- * effects, set on the context once built; and what the weapon cubes' prefabs (blank in this build,
- * see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret turning all
- * round), its turret's transforms and effects.
+ * weapons' fire timing and zoom values (FireTimingData, with its own defaults), the cursor re-lock
+ * on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel hidden while a
+ * menu is open, the crosshair's cube-hit flash, the error dialog's prefab, the robot explosion; the
+ * cube debris effects, set on the context once built; and what the weapon cubes' prefabs (blank in
+ * this build, see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret
+ * turning all round), its turret's transforms and effects.
  */
 using Svelto.IoC;
 using UnityEngine;
@@ -21,6 +22,7 @@ public static class BattleScene
         Child(root, "SpawningPoint").AddComponent<SpawningPoint>();
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
+        Child(root, "FireTimingData").AddComponent<FireTimingData>();
         Add<ForceCursorLock>(root, "CursorLock");
         Add<LookAtCamera>(Add<DisableOnGUIOpen>(root, "Hud").gameObject, "Marker");
         Add<HUDCursorModeHider>(root, "HudPanel");

@@ -159,4 +159,19 @@ public class WeaponTests : IDisposable
         Assert.False(battle.Build<ScopeController>().IsScoped());
         Assert.Equal(cull, camera.layerCullDistances[PhysicsLayers.LayerIndexEight]);
     }
+
+    [Fact]
+    public void HoldingFireShootsTheLoneLaserOnceEveryHalfSecond()
+    {
+        BattleJobTests.Battle();
+        int shots = 0;
+        Object.FindObjectOfType<InstantProjectileWeapon>().GetWeaponView().AddFireListener(delegate { shots++; });
+
+        // The scene's fire timing gives one laser a 0.5 s period: 2 s of frames, a shot at once and
+        // one every half second after.
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames " + (int)(2f / Engine.FrameDelta));
+        Program.Feed("axis -62489119 0");
+        Assert.Equal(5, shots);
+    }
 }
