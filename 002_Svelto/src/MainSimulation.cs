@@ -139,6 +139,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 			this.container.Bind<IPauseMenuController>().AsSingle<PauseMenuControllerOnline>();
 			this.container.Bind<ConfigStore>().AsSingle<ConfigStore>(new ConfigStore(GameMode.Multiplayer));
 			this.container.Bind<SharedHudScreen>().AsSingle();
+			this.container.Bind<IHUDChatWidget>().AsSingle<SharedHudScreen>();
 			this.container.Bind<BackStack>().AsSingle<BackStack>(new BackStack());
 			this.container.Bind<SharedUiModel>().AsSingle();
 		}
@@ -226,7 +227,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 			this.AddTickable(this.container.Build<DamagedCubesTracker>());
 			this.AddTickable(this.container.Build<BattleTimerTicker>());
 			this.AddTickable(this.container.Build<LobbyCountdown>());
-			this.AddComponent(this.container.Inject<OnlineBattleComponent>(new OnlineBattleComponent()));
+			this.AddComponent(this.container.Inject<CharacterInputSender>(new CharacterInputSender()));
 			this.AddComponent(this.container.Inject<ConfigLoader>(new ConfigLoader()));
 		}
 		this.AddComponent(this.container.Build<InputIdleTracker>());

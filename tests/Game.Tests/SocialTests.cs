@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using PlayerIOClient;
 using Svelto.Context;
 using Svelto.IoC;
@@ -188,6 +189,29 @@ public class SocialTests
         ConnectionErrorHandler.Instance().ConfigureHandler(false, null);
     }
 
+    [Fact]
+    public void ChatKeyOpensTheHudChatAndReturnSendsTheTypedLine()
+    {
+        IContainer garage = Scenes.Garage();
+        HUDChatWidget chat = View<HUDChatWidget>("garage/HUDChatWidget");
+        SharedHudScreen screen = garage.Build<SharedHudScreen>();
+
+        Program.Feed("button Chat down");
+        Program.Feed("button Chat up");
+        // The chat is open and selected: the game's own input is off while typing.
+        Assert.True(screen.IsScreenActive());
+        Assert.True(chat.IsChatSelected());
+        Assert.False(garage.Build<ToggleOptions>().enabled);
+
+        Program.Feed("type garage/HUDChatWidget/Edit hello");
+        Program.Feed("key Return down");
+        Program.Feed("key Return up");
+        Assert.Equal("hello", chat.chatSystem.messages[chat.chatSystem.messages.Count - 1]);
+        Assert.False(screen.IsScreenActive());
+        Assert.False(chat.IsChatSelected());
+        Assert.True(garage.Build<ToggleOptions>().enabled);
+    }
+
     sealed class NoContext : IUnityContext
     {
         public void OnFrameworkInitialized() { }
@@ -302,5 +326,91 @@ public class SocialTests
         Message invite = received.Find(m => m.Type == "-62498409");
         Assert.Equal(expected, invite.GetString(0u));
         Assert.Equal("pal", invite.GetString(1u));
+    }
+
+    [Fact]
+    public void BattleCountdownSavesJoinsTheQueueAndPauseLeavesIt()
+    {
+        IContainer garage = GarageWithRobotLoaded();
+        RoomSessionController session = garage.Build<RoomSessionController>();
+        BattleCountdownScreen countdown = GameObject.Find("garage").transform.Find("BattleCountdownScreen").GetComponent<BattleCountdownScreen>();
+        RoomJoiner.forcedRoomId = "Lobby_social";
+
+        Program.Feed("screen BattleCountdown");
+        Frames(3);
+        // room.json answers the join: in the queue, 45 s expected wait on 2 servers.
+        Assert.True(session.IsInRoom());
+        Assert.Equal(45f, countdown.expectedWait);
+        Assert.Equal(2, countdown.serverCount);
+
+        Program.Feed("button -62495729 down");
+        Program.Feed("button -62495729 up");
+        Frames(3);
+        RoomJoiner.forcedRoomId = string.Empty;
+        Assert.False(countdown.IsActive());
+        Assert.False(session.IsJoining());
+    }
+
+    [Fact]
+    public void BattleStartMessageInTheQueueSwitchesToTheMultiplayerWorld()
+    {
+        IContainer garage = GarageWithRobotLoaded();
+        bool? switchedToMenus = null;
+        garage.Build<IDispatchWorldSwitching>().OnWorldJustSwitched += delegate (bool toMenus) { switchedToMenus = toMenus; };
+        // The server starts the battle as soon as the player joins: the last selected robot, the
+        // default one and its index, no robots listed, not in maintenance.
+        string start = Path.Combine(Path.GetTempPath(), "social-room-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(start, "{ \"replies\": { \"-62518837\": { \"type\": \"-62518321\", \"values\": [ \"Alpha\", \"Alpha\", 0, 0, false ] } } }");
+        Multiplayer.RoomFile = start;
+        RoomJoiner.forcedRoomId = "Lobby_social";
+
+        garage.Build<RoomSessionController>().JoinRoom();
+        Frames(30);
+        Multiplayer.RoomFile = null;
+        RoomJoiner.forcedRoomId = string.Empty;
+        bool multiplayer = GameSettings.IsMultiplayer();
+        typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        typeof(GameSettings).GetField("_multiplayer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+
+        Assert.False(switchedToMenus);
+        Assert.True(multiplayer);
+        Assert.Equal("Alpha", MachineCatalog.LastSelected);
+    }
+
+    [Fact]
+    public void PlatoonLeaderInTheQueueCountsReadyMembersAndAMemberAdoptsTheLeadersRoom()
+    {
+        IContainer garage = GarageWithRobotLoaded();
+        RoomConnectionManager rooms = RoomConnectionManager.GetInstance();
+        string me = rooms.GetUserId();
+        List<FrameworkState> states = new List<FrameworkState>();
+        garage.Build<FrameworkStateTracker>().StateChanged += states.Add;
+        // A tier-1 player is invited and accepts (the answer carries their id, as their own room's
+        // message would); the lobby room is one of the published tier.
+        string name = "mate" + Guid.NewGuid().ToString("N");
+        string mate = "-62489476" + name;
+        Client client = ConnectionManager.GetInstance().GetClient();
+        client.BigDB.LoadOrCreate("-62461270", mate, delegate { }, delegate { });
+        client.Multiplayer.CreateRoom("BW" + mate, "LotteryServer", true, null, delegate { }, delegate { });
+        RoomJoiner.forcedRoomId = "Lobby_0";
+        View<PlatoonLayout>("garage/PlatoonLayout").nameInput.value = name;
+        Program.Feed("click garage/PlatoonLayout/Invite");
+        Frames(5);
+        rooms.SendToRoom(me, Message.Create("-62462030", true, 1u, mate));
+        Frames(3);
+
+        // In the queue the leader is ready, the member not yet; then the member is.
+        Program.Feed("screen BattleCountdown");
+        Frames(3);
+        Assert.Equal(FrameworkState.WaitingForPlayers, states[states.Count - 1]);
+        rooms.SendToRoom(me, Message.Create("-62462256", true, mate));
+        Assert.Equal(FrameworkState.AllReady, states[states.Count - 1]);
+
+        // A member told of the leader's room takes it as the room to join.
+        rooms.SendToRoom(me, Message.Create("-62462423", "Lobby_leader", 1, mate, 1u));
+        string forced = RoomJoiner.forcedRoomId;
+        Program.Feed("click garage/PlatoonLayout/Leave");
+        RoomJoiner.forcedRoomId = string.Empty;
+        Assert.Equal("Lobby_leader", forced);
     }
 }
