@@ -7,9 +7,8 @@
  * free), a HUD panel hidden while a menu is open, the frame-rate overlay and tracker with the
  * on-screen console, a lamp whose light or projector stays by quality level, a spinning turntable,
  * a screen whose texture scrolls (on a blank material), a button playing its pressed animation
- * when clicked, the depot console in front of the camera and the tech-tree console behind it. The
- * image-effect quality setter is left out: the layers it sets cull distances for are found by
- * hidden names, which the engine stand-in does not know.
+ * when clicked, the depot console in front of the camera and the tech-tree console behind it, and
+ * on the camera its fog and the image-effect quality setter with a setting for each quality level.
  */
 using Fabric;
 using UnityEngine;
@@ -19,7 +18,14 @@ public static class GarageDeviceViews
 {
     public static void Add(GameObject root)
     {
-        root.transform.Find("Camera").gameObject.AddComponent<InterfaceBlurEffect>();
+        GameObject camera = root.transform.Find("Camera").gameObject;
+        camera.AddComponent<InterfaceBlurEffect>();
+        // The camera's fog, and the image-effect settings of each of the engine's six quality levels
+        // (set while the camera is off: the setter reads them when enabled).
+        camera.AddComponent<GlobalFog>();
+        camera.SetActive(false);
+        camera.AddComponent<ImageEffectsQualitySetter>().qualityLevelSettings = new ImageFXQSetting[] { new ImageFXQSetting(), new ImageFXQSetting(), new ImageFXQSetting(), new ImageFXQSetting(), new ImageFXQSetting(), new ImageFXQSetting() };
+        camera.SetActive(true);
         CameraPreviewView preview = root.transform.Find("CameraPreviewView").GetComponent<CameraPreviewView>();
         preview.distanceMin = 4f;
         preview.distanceMax = 20f;

@@ -207,12 +207,17 @@ public class AudioInputTests : IDisposable
     }
 
     [Fact]
-    public void GarageLampKeepsItsLightAtHighQuality()
+    public void GarageQualityLevelKeepsTheLampsLightAndSetsTheCamerasCullingAndEffects()
     {
         Scenes.Garage();
         // The engine stand-in runs at quality level 3: above 2, the projector goes.
         Assert.NotNull(GameObject.Find("garage/Lamp/Light").GetComponent<Light>());
         Assert.Null(GameObject.Find("garage/Lamp/Projector").GetComponent<Projector>());
+        Camera camera = GameObject.Find("garage/Camera").GetComponent<Camera>();
+        Assert.Equal(100f, camera.layerCullDistances[PhysicsLayers.LayerIndexEight]);
+        Assert.Equal(650f, camera.layerCullDistances[PhysicsLayers.LayerIndexThirteen]);
+        Assert.Null(camera.GetComponent<GlobalFog>());
+        Assert.Equal(RenderingPath.DeferredLighting, camera.renderingPath);
     }
 
     [Fact]
