@@ -26,7 +26,11 @@ public static class Program
         string line;
         while (!quitTyped && !Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
-            string error = Feed(line);
+            string error;
+            // An exception from what a line does is printed and the game goes on, as the engine
+            // does with one from a click or a frame.
+            try { error = Feed(line); }
+            catch (Exception e) { error = "Exception: " + e; }
             if (error != null) Console.WriteLine(error);
         }
         Engine.Shutdown();
