@@ -169,9 +169,7 @@ static class MachineFactory2
 			if (category != WeaponCategory.NotAWeapon)
 			{
 				WeaponInfo stats = machineContext.Setup.GetObjectAtIndex(cube.Position).GetComponent<BaseWeapon>().WeaponStats;
-				machineContext.ChildrenById[cube.Position.GridKey()] = category == WeaponCategory.RailGun
-					? new RailGunWeapon(stats.ProjectileRange, stats.DamageInflicted)
-					: new IWeaponTargetFilter(stats.ProjectileRange, 0f, stats.DamageInflicted, category);
+				machineContext.ChildrenById[cube.Position.GridKey()] = SpawnLocator.Filter(category, stats);
 			}
 		}
 	}

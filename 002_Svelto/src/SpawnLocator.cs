@@ -29,12 +29,16 @@ internal sealed class SpawnLocator : ISpawnLocator
             BaseWeapon weapon = cubeType.prefab.GetComponent<BaseWeapon>();
             if (weapon == null)
                 continue;
-            WeaponInfo stats = weapon.WeaponStats;
-            if (cubeType.cubeData.weaponCategory == WeaponCategory.RailGun)
-                filters[cube.Position.GridKey()] = new RailGunWeapon(stats.ProjectileRange, stats.DamageInflicted);
-            else
-                filters[cube.Position.GridKey()] = new IWeaponTargetFilter(stats.ProjectileRange, 0f, stats.DamageInflicted, cubeType.cubeData.weaponCategory);
+            filters[cube.Position.GridKey()] = Filter(cubeType.cubeData.weaponCategory, weapon.WeaponStats);
         }
         return filters;
+    }
+
+    // What a weapon of that category and those stats can do to a target.
+    internal static IWeaponTargetFilter Filter(WeaponCategory category, WeaponInfo stats)
+    {
+        if (category == WeaponCategory.RailGun)
+            return new RailGunWeapon(stats.ProjectileRange, stats.DamageInflicted);
+        return new IWeaponTargetFilter(stats.ProjectileRange, 0f, stats.DamageInflicted, category);
     }
 }
