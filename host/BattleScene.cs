@@ -4,11 +4,10 @@
  * the pause menu, the hint data, the weapons' fire timing and zoom values (FireTimingData, with its
  * own defaults), the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
  * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the
- * crosshair's cube-hit flash, the error
- * dialog's prefab, the robot explosion; the cube debris effects, set on the context once built; and
- * what the weapon cubes' prefabs (blank in this build, see CubeCatalog) would hold: the weapon
- * behaviour with its inspector values (a turret turning all round), its turret's transforms and
- * effects.
+ * crosshair's cube-hit flash, the error dialog's prefab, the robot explosion; the cube debris
+ * effects, set on the context once built; and what the weapon cubes' prefabs (blank in this build,
+ * see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret turning all
+ * round), its turret's transforms and effects.
  */
 using Svelto.IoC;
 using UnityEngine;

@@ -2,11 +2,11 @@
  * The garage scene's other view behaviours under the context, one child each, that the garage's
  * screens and presenters look up: the host adds them to the garage root before EditorContext, as
  * the scene would hold them. The rewards and level-up widgets get their panel animation (the
- * rewards panel its opening and closing clips, empty as no art is here), and each
- * view a child for each of its widgets and panels; the auto-repair dialog gets its RP, GC and
- * cancel buttons, the info dialog its OK (Confirm) button; the hint data holds one hint, shown
- * after an edit of a damaged robot (the one hint event the garage raises), its text the event's
- * name. The social views are in SocialViews.
+ * rewards panel its opening and closing clips, empty as no art is here), and each view a child for
+ * each of its widgets and panels; the auto-repair dialog gets its RP, GC and cancel buttons, the
+ * info dialog its OK (Confirm) button; the hint data holds one hint, shown after an edit of a
+ * damaged robot (the one hint event the garage raises), its text the event's name. The social
+ * views are in SocialViews.
  */
 using System;
 using System.Reflection;

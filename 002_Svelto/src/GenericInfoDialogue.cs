@@ -1,7 +1,8 @@
 /*
  * The info dialog of the scene: it registers itself with the InfoDialogController on Start and
  * shows the texts of the error data it is opened with until it is closed. Its OK button (a
- * UIGenericButtonBroadcaster sending Confirm) runs the data's OK action and hides the dialog's screen.
+ * UIGenericButtonBroadcaster sending Confirm) runs the data's OK action and hides the dialog's
+ * screen.
  */
 using System;
 using Svelto.Communication.SignalChain;

@@ -3,7 +3,8 @@
  * classes, routes the events the clients send to the server's commands, ticks the start
  * countdown, the match timer, the base capture and the match-end check, and starts the server
  * once the framework is initialized; at its end it drops every client and stops the server. A
- * client connects to the port its connection uses (none is held anywhere, so 0). The team bases of the scene are registered with the capture controller.
+ * client connects to the port its connection uses (none is held anywhere, so 0). The team bases
+ * of the scene are registered with the capture controller.
  */
 using Framework.ES;
 using Framework.Tick;
