@@ -43,6 +43,7 @@ internal sealed class NetworkBootstrapper : INetworkInitialisation {
         dispatcher.HandleOf<IntPayload>(NetworkEvents.NetworkEvent.ClientUnregistered, commandFactory.Create<RemoveCubeCommand>());
         dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.GetClientPings, commandFactory.Create<SetClientPingCommand>());
         dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.SetClientPing, commandFactory.Create<MachinePingUpdater>());
+        dispatcher.HandleOf<ShotSnapshot>(NetworkEvents.NetworkEvent.FireMiss, commandFactory.Create<ShotEffectsCommand>());
         networkEventDispatcher.SendCommandOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
     }
     private void RegisterLocalEvents(EventDispatcher dispatcher) {

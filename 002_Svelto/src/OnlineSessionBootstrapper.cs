@@ -3,11 +3,11 @@
  * built when the game server puts the player in the room, the robots already there are spawned
  * (CreatePayloadCommand), the other players' controls, movement (NetworkMachineSyncUnityClient)
  * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
- * from the server are applied, the time to the match's start runs the lobby countdown and the
- * match's time the battle timer (the first one ends the countdown), a won match shows the
- * victory, the team bases' capture states and completed sections reach the base HUD and alarms;
- * and Start connects through Unity networking. No server address is held anywhere, so it
- * connects as the offline start does.
+ * from the server are applied and their misses shown (ShotEffectsCommand), the time to the
+ * match's start runs the lobby countdown and the match's time the battle timer (the first one
+ * ends the countdown), a won match shows the victory, the team bases' capture states and completed
+ * sections reach the base HUD and alarms; and Start connects through Unity networking. No server
+ * address is held anywhere, so it connects as the offline start does.
  */
 using Svelto.Context;
 using Svelto.IoC;
@@ -25,6 +25,7 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         EventDispatcher2 dispatcher = container.Build<EventDispatcher2>();
         dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher));
         dispatcher.HandleOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
+        dispatcher.HandleOf<ShotSnapshot>(NetworkEvents.NetworkEvent.FireMiss, commandFactory.Create<ShotEffectsCommand>());
         dispatcher.HandleOf<ExistingMachineInfo>(NetworkEvents.NetworkEvent.RegisterExistingMachine, commandFactory.Create<CreatePayloadCommand>());
         dispatcher.HandleOf<OrientationStore>(NetworkEvents.NetworkEvent.OnServerReceivedInputChange, commandFactory.Create<JobCommand>());
         dispatcher.HandleOf<IntPayload>(NetworkEvents.NetworkEvent.ClientUnregistered, commandFactory.Create<RemoveCubeCommand>());

@@ -683,6 +683,7 @@ internal abstract class WeaponBase
 
 	internal virtual void UpdateWeapon()
 	{
+		ResetBurst();
 		PreUpdate();
 		AveragePlacementTransform();
 	}

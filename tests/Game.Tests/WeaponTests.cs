@@ -141,6 +141,39 @@ public class WeaponTests : IDisposable
     }
 
     [Fact]
+    public void TheHitFlashFadesWhenNoFurtherShotHits()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        GameObject flash = GameObject.Find("battle").transform.Find("CrosshairCubeHit").gameObject;
+        Program.Feed("frames 60");
+        BattleRemoteTests.SpawnRival(battle, Object.FindObjectOfType<WeaponRaycast>().targetPoint);
+        Program.Feed("frames 2");
+
+        // One shot hits the rival: the flash shows, then fades out (0.36 s) with no further shot.
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 1");
+        Program.Feed("axis -62489119 0");
+        Assert.True(flash.activeSelf);
+        Program.Feed("frames 25");
+        Assert.False(flash.activeSelf);
+    }
+
+    [Fact]
+    public void ARivalsMissShowsItsProjectileAndTheMissImpact()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        Program.Feed("frames 1");
+
+        // The server tells of the rival's laser (above its standard cube) missing.
+        BattleRemoteTests.Server(battle).SendData(NetworkEvents.NetworkEvent.FireMiss, 0, new ShotSnapshot(rival, new Byte3(10, 2, 10), new Vector3(5f, 0f, 10f), true, false, 1f));
+        Program.Feed("frames 1");
+
+        Assert.True(GameObject.Find("LaserProjectile(Clone)").activeInHierarchy);
+        Assert.True(GameObject.Find("LaserImpactMiss(Clone)").activeInHierarchy);
+    }
+
+    [Fact]
     public void HoldingTheZoomScopesTheCameraAndCullsFarLayersAtItsFarPlaneUntilReleased()
     {
         IContainer battle = BattleJobTests.Battle();
