@@ -76,6 +76,7 @@ public static class BattleScene
             laser.ImpactPrefab = laser.ImpactSelfPrefab = Effect("LaserImpactMiss");
         }
         Weapon(Prefab<PlasmaCannon>("Plasma"));
+        Weapon(Prefab<RailGun>("RailGun"));
         Wheel(Prefab<CubeWheel>("Wheel"));
     }
 

@@ -1,6 +1,7 @@
 /*
  * Base for weapon components. Subclasses supply their WeaponBase view, and once injection finishes
- * that view is bound to the injected pool, scope controller and chunk repository. isHidden passes
+ * that view is bound to the injected pool, scope controller and chunk repository; the command
+ * factory and damage selector are injected for the view's shots. isHidden passes
  * on to the view to suppress effects. The public fields hold per-weapon transforms, limits, stats,
  * accuracy, effects and mounting set in the inspector.
  */
@@ -62,6 +63,32 @@ using Svelto.IoC;
         public virtual void OnDependenciesInjected()
         {
             GetWeaponView().Bind(gameObjectPool, WeaponFx, WeaponData);
+        }
+
+        [Inject]
+        internal CommandFactory CommandFactory { get; set; }
+
+        [Inject]
+        internal CubeDamageSelector DamageSelector { get; set; }
+
+        // Once on its robot, the view is bound to the robot's player and started; it is updated
+        // every frame, and taken off its fire timing when the cube goes (an injected one only: a
+        // prefab has no view).
+        void Start()
+        {
+            GetWeaponView().Equip(WeaponData.GetMachineId(TransformUtility.FindRootGameObject(transform)));
+            GetWeaponView().Activate(this);
+        }
+
+        void Update()
+        {
+            GetWeaponView().UpdateWeapon();
+        }
+
+        void OnDestroy()
+        {
+            if (WeaponData != null)
+                GetWeaponView().Deactivate();
         }
 
         public Transform HorizontalTransform;

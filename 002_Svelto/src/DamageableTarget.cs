@@ -1,7 +1,7 @@
 /*
  * The view of a plasma weapon: it shows its shot's impact (hit point, local hit, normal, whether
- * it hit and was critical, the cube hit) and takes the server's report of a hit. The code holds
- * no plasma view, so nothing derives from it yet.
+ * it hit and was critical, the cube hit) and takes the server's report of a hit. The program's
+ * plasma view is PlasmaCannonController.
  */
 using UnityEngine;
 

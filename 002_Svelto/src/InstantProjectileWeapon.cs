@@ -1,11 +1,11 @@
 /*
  * A laser weapon cube: the damage it deals at the ends of its damage range and its projectile and
  * impact prefabs (for the player's and the enemy's shots), set on the cube's prefab. Its view is
- * an InstantProjectileWeaponController: bound to its robot at Start, updated (aim, and a shot when
- * its fire timing lets it) every frame, and taken off its fire timing when the cube goes.
+ * an InstantProjectileWeaponController, bound to its robot at Start; BaseWeapon updates it (aim, and
+ * a shot when its fire timing lets it) every frame and takes it off its fire timing when the cube
+ * goes.
  */
 using CodeStage.AntiCheat.ObscuredTypes;
-using Svelto.IoC;
 using UnityEngine;
 
 public sealed class InstantProjectileWeapon : BaseWeapon
@@ -24,12 +24,6 @@ public sealed class InstantProjectileWeapon : BaseWeapon
 
     InstantProjectileWeaponController _view;
 
-    [Inject]
-    internal CommandFactory CommandFactory { private get; set; }
-
-    [Inject]
-    internal CubeDamageSelector DamageSelector { private get; set; }
-
     internal override WeaponBase GetWeaponView()
     {
         if (_view == null)
@@ -40,16 +34,5 @@ public sealed class InstantProjectileWeapon : BaseWeapon
     void Start()
     {
         ((InstantProjectileWeaponController)GetWeaponView()).BindWeapon(this);
-    }
-
-    void Update()
-    {
-        GetWeaponView().UpdateWeapon();
-    }
-
-    void OnDestroy()
-    {
-        if (_view != null)
-            _view.Deactivate();
     }
 }

@@ -1,10 +1,16 @@
 /*
- * A rail gun cube. The code holds no rail gun view (an IRailgun), so it has none.
+ * A rail gun cube. Its view is a RailGunController, which BaseWeapon binds to its robot at Start,
+ * updates every frame (aim, and a shot when armed) and takes off its robot's charger when the cube
+ * goes.
  */
 public sealed class RailGun : BaseWeapon
 {
+    RailGunController _view;
+
     internal override WeaponBase GetWeaponView()
     {
-        return null;
+        if (_view == null)
+            _view = new RailGunController(CommandFactory, DamageSelector, this);
+        return _view;
     }
 }

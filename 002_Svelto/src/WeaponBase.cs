@@ -699,6 +699,70 @@ internal abstract class WeaponBase
 		onChangeCallback(pelletCount);
 	}
 
+	// A shot resolved at once along the aim (or the barrel while it turns) out to the weapon's
+	// range: the damage it deals to the first cube it meets on an enemy robot goes to the server
+	// (FireWeaponCommand), anything else as a miss (FireMissCommand). Gives where it ended, whether
+	// it met anything, whether that was the shooter's own team, and the cube it met.
+	protected Cube FireShot(CommandFactory commandFactory, CubeDamageSelector damageSelector, out Vector3 destination, out bool didHit, out bool isSelf)
+	{
+		Vector3 origin = GetMuzzlePosition();
+		Vector3 direction = GetSpreadDirection(WasRotatedThisFrame() ? VerticalTransform.forward : (Raycaster.targetPoint - origin).normalized);
+		int shooter = Inventory.GetMachineId(TransformUtility.FindRootGameObject(WeaponTransform));
+		int target = -1;
+		Byte3 cell = default(Byte3);
+		ChunkStorage grid = null;
+		RaycastHit hit;
+		Cube hitCube = null;
+		destination = origin + direction * Stats.ProjectileRange;
+		didHit = Physics.Raycast(origin, direction, out hit, Stats.ProjectileRange, PhysicsLayers.SelectionMask);
+		if (didHit)
+		{
+			destination = hit.point;
+			if (VoxelRaycaster.TryRaycastVoxel(hit, origin, direction, Stats.ProjectileRange, Inventory, GetSavedPosition(), ref cell, ref target, ref grid))
+			{
+				hitCube = CubeGeometry.FindCubeStateAt(cell, target, Inventory);
+			}
+		}
+		isSelf = hitCube != null && Inventory.GetTeamOf(target) == Inventory.GetTeamOf(SlotIndex);
+		if (hitCube != null && !isSelf)
+		{
+			List<DamageEntry> entries = new List<DamageEntry>();
+			CollectDamageResults(target, ComputeDamage(target, hitCube, GetDamage(), damageSelector, Inventory), ref entries, Inventory);
+			Vector3 hitOffset = destination - CubeGeometry.GetCubeWorldPosition(cell, target, Inventory);
+			commandFactory.Create<FireWeaponCommand>().Chain(new WeaponData(origin, destination, hitOffset, shooter, GetSavedPosition(), entries, MachineCatalog.GetElapsedSeconds())).Execute();
+		}
+		else
+		{
+			commandFactory.CreateWithArgs<FireMissCommand>(new object[] { destination, didHit, this, shooter, isSelf }).Execute();
+		}
+		RaiseFired(shooter);
+		return hitCube;
+	}
+
+	// A shot's effects at the weapon: the hit kept for the crosshair, recoil and camera shake when
+	// asked, the muzzle flash, the fire sound and the sound of what it met (a cube, an
+	// electroplated cube, the shooter's own team or nothing).
+	protected void PlayShotEffects(bool hitCube, bool didHit, bool isSelf, Cube hitBrick, bool applyRecoil, bool shakeCamera)
+	{
+		UpdateBurst(hitCube && !isSelf);
+		if (IsBursting())
+		{
+			SetCurrentCube(hitBrick);
+		}
+		if (applyRecoil)
+		{
+			ApplyRecoil();
+		}
+		if (shakeCamera)
+		{
+			ShakeCamera();
+		}
+		PlayMuzzleFlash(EffectSet.MuzzleFlashLocation, Quaternion.identity);
+		Fabric.EventManager.Instance.PostEvent(EffectSet.AudioFire, Fabric.EventAction.PlaySound, null, WeaponTransform.gameObject);
+		string impact = isSelf ? EffectSet.AudioImpactSelf : !didHit ? EffectSet.AudioImpactMiss : hitBrick != null && hitBrick.GetTag() > 0 ? EffectSet.AudioImpactElectroplate : EffectSet.AudioImpactCube;
+		Fabric.EventManager.Instance.PostEvent(impact, Fabric.EventAction.PlaySound, null, WeaponTransform.gameObject);
+	}
+
 	internal Vector3 GetMuzzlePosition()
 	{
 		try {

@@ -9,6 +9,9 @@
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using PlayerIOClient;
 using Svelto.IoC;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -30,6 +33,27 @@ public class WeaponTests : IDisposable
         List<DamageEntry> items = new List<DamageEntry> { new DamageEntry { targetId = robot, gridLocation = cube, damage = damage } };
         battle.Build<EventDispatcher2>().HandlePayload(NetworkEvents.NetworkEvent.FireWeapon, new WeaponData(Vector3.zero, Vector3.forward, Vector3.zero, 7, default(Byte3), items, 1f));
         Program.Feed("frames 3");
+    }
+
+    // The battle with room.json's robot holding a cube of that type in its laser's place (the third
+    // cube of its deflated cube list: type, then x, y, z and rotation bytes after the count).
+    internal static IContainer BattleWith(uint cube)
+    {
+        const string robot = "Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=";
+        MemoryStream cubes = new MemoryStream();
+        using (DeflateStream inflate = new DeflateStream(new MemoryStream(Convert.FromBase64String(robot)), CompressionMode.Decompress))
+            inflate.CopyTo(cubes);
+        byte[] list = cubes.ToArray();
+        BitConverter.GetBytes(cube).CopyTo(list, 20);
+        MemoryStream packed = new MemoryStream();
+        using (DeflateStream deflate = new DeflateStream(packed, CompressionMode.Compress))
+            deflate.Write(list, 0, list.Length);
+        Multiplayer.RoomFile = null;
+        string room = Path.Combine(Path.GetTempPath(), "WeaponTests" + cube + ".json");
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace(robot, Convert.ToBase64String(packed.ToArray())));
+        Multiplayer.RoomFile = room;
+        BigDB.DataFile = null;
+        return Scenes.Battle();
     }
 
     [Fact]
@@ -206,5 +230,41 @@ public class WeaponTests : IDisposable
         Program.Feed("frames " + (int)(2f / Engine.FrameDelta));
         Program.Feed("axis -62489119 0");
         Assert.Equal(5, shots);
+    }
+
+    [Fact]
+    public void TheRailGunChargesThenFiresWhenFireIsHeld()
+    {
+        BattleWith(7);
+        WeaponBase rail = Object.FindObjectOfType<RailGun>().GetWeaponView();
+        int shots = 0;
+        rail.AddFireListener(delegate { shots++; });
+
+        // The scene's fire timing charges a lone rail gun in 20 s: held fire does nothing until then.
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 50");
+        Assert.Equal(0, shots);
+        Assert.Equal(ChargeState.Charging, ((IRailgun)rail).GetChargeState());
+
+        // Charged, the held fire shoots it once; it charges again.
+        Program.Feed("frames 960");
+        Program.Feed("axis -62489119 0");
+        Assert.Equal(1, shots);
+        Assert.Equal(ChargeState.Charging, ((IRailgun)rail).GetChargeState());
+    }
+
+    [Fact]
+    public void HoldingFireShootsTheLonePlasmaCannonOnceEveryTwoSeconds()
+    {
+        BattleWith(5);
+        int shots = 0;
+        Object.FindObjectOfType<PlasmaCannon>().GetWeaponView().AddFireListener(delegate { shots++; });
+
+        // The scene's fire timing gives one plasma cannon a 2 s volley: 5 s of frames, a shot at
+        // once and one every two seconds after.
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames " + (int)(5f / Engine.FrameDelta));
+        Program.Feed("axis -62489119 0");
+        Assert.Equal(3, shots);
     }
 }
