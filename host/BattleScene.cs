@@ -5,9 +5,10 @@
  * own defaults), the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
  * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the
  * crosshair's cube-hit flash, the error dialog's prefab, the robot explosion; the cube debris
- * effects, set on the context once built; and what the weapon cubes' prefabs (blank in this build,
- * see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret turning all
- * round), its turret's transforms and effects.
+ * effects, set on the context once built; and what the weapon and special cubes' prefabs (blank in
+ * this build, see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret
+ * turning all round), its turret's transforms and effects; the electroplate's shield, the radar's
+ * dish and lights, the jammer's top and the receiver's sphere and range.
  */
 using Svelto.IoC;
 using UnityEngine;
@@ -78,6 +79,22 @@ public static class BattleScene
         Weapon(Prefab<PlasmaCannon>("Plasma"));
         Weapon(Prefab<RailGun>("RailGun"));
         Wheel(Prefab<CubeWheel>("Wheel"));
+        Prefab<ElectroplateCube>("Electroplate");
+        Radar(Prefab<CubeEnemyRadar>("Radar"));
+        CubeRadarJammer jammer = Prefab<CubeRadarJammer>("RadarJammer");
+        if (jammer.top == null) jammer.top = Child(jammer.gameObject, "Top").transform;
+        CubeRadarReceiver receiver = Prefab<CubeRadarReceiver>("RadarReceiver");
+        if (receiver.innerSphere == null) receiver.innerSphere = Child(receiver.gameObject, "Sphere").transform;
+        receiver.range = 50f;
+    }
+
+    // A radar's turning dish, its tilting arm and three range lights.
+    static void Radar(CubeEnemyRadar radar)
+    {
+        if (radar.horizTrans != null) return;
+        radar.horizTrans = Child(radar.gameObject, "Dish").transform;
+        radar.vertTrans = Child(radar.horizTrans.gameObject, "Arm").transform;
+        radar.indicators = new GameObject[] { Child(radar.gameObject, "Light1"), Child(radar.gameObject, "Light2"), Child(radar.gameObject, "Light3") };
     }
 
     // What the scene would give the battle context's cube destruction: its debris effects.

@@ -227,7 +227,8 @@ public class CubeEnemyRadar : MonoBehaviour, ControllerBase
 
     void SetIndicator ()
     {
-        if (frameDelay > 30)
+        // Right after a sweep (UpdateTarget has just reset the delay).
+        if (frameDelay == 0)
         {
             if (targetRb != null)
             {

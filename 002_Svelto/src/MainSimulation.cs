@@ -114,6 +114,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 		this.container.Bind<PlayerInventory>().AsSingle();
 		this.container.Bind<BattleStateModel>().AsSingle();
 		this.container.Bind<RadarJammerTracker>().AsSingle();
+		this.container.Bind<RadarReceiverRegistry>().AsSingle();
 		this.container.Bind<HealthStateModel>().AsSingle();
 		this.container.Bind<RetryScheduler>().AsSingle();
 		this.container.Bind<DamageStateModel>().AsSingle();

@@ -5,12 +5,14 @@
  * dispatcher, handled by the WeaponFireCommand2 that NetworkBootstrapper registers. The robot is
  * room.json's: a driving seat at (10,0,10) with a standard cube on it (health 4), a laser on that
  * and a wheel beside the seat. Another player's shot comes from a rival spawned as the server tells
- * of it (BattleRemoteTests.SpawnRival).
+ * of it (BattleRemoteTests.SpawnRival). The rail gun, plasma cannon, electroplate and radar are
+ * tried on that robot with the cube in its laser's place (BattleWith).
  */
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
 using PlayerIOClient;
 using Svelto.IoC;
 using UnityEngine;
@@ -266,5 +268,42 @@ public class WeaponTests : IDisposable
         Program.Feed("frames " + (int)(5f / Engine.FrameDelta));
         Program.Feed("axis -62489119 0");
         Assert.Equal(3, shots);
+    }
+
+    [Fact]
+    public void AnElectroplateAbsorbsHitsWithItsShieldAndRechargesItLater()
+    {
+        IContainer battle = BattleWith(8);
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int robot = players.GetLocalPlayerId();
+        Byte3 plate = new Byte3(10, 2, 10);
+        Cube cube = players.GetChunkStorage(robot).GetBlockAtIndex(plate).GetCube();
+        int health = cube.Health;
+        Assert.Equal(3, cube.GetTag());
+
+        // Its shield (3) takes the hit: the cube keeps its health.
+        Hit(battle, robot, plate, 2);
+        Assert.Equal(health, cube.Health);
+        Assert.Equal(1, cube.GetTag());
+
+        // 10 s after the last hit it recharges, full 2 s later (the battle's clock is moved on).
+        FieldInfo clock = typeof(MachineCatalog).GetField("LastUpdateTime", BindingFlags.Static | BindingFlags.NonPublic);
+        clock.SetValue(null, ((DateTime)clock.GetValue(null)).AddSeconds(-13));
+        Program.Feed("frames 1");
+        Assert.Equal(3, cube.GetTag());
+    }
+
+    [Fact]
+    public void ARadarSpotsAnEnemyInItsRangeAndLightsUp()
+    {
+        IContainer battle = BattleWith(9);
+        CubeEnemyRadar radar = battle.Build<ChunkRepository>().GetMachineObject(battle.Build<ChunkRepository>().GetLocalPlayerId()).GetComponentInChildren<CubeEnemyRadar>();
+
+        // A rival 30 units away, within the radar's range (50): on its next sweep the radar holds
+        // it and lights its range lights.
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        Program.Feed("frames 40");
+        Assert.Contains(rival, radar.GetPlayersInRangeList());
+        Assert.True(radar.indicators[0].activeSelf);
     }
 }
