@@ -31,12 +31,13 @@ namespace PlayerIOClient
 			internal string RoomType;
 			internal bool Visible;
 			internal Dictionary<string, string> RoomData;
+			internal bool Held;
 			internal List<Connection> Connections = new List<Connection>();
 
 			internal void Leave(Connection connection)
 			{
 				Connections.Remove(connection);
-				if (Connections.Count == 0)
+				if (Connections.Count == 0 && !Held)
 					rooms.Remove(Id);
 			}
 		}
@@ -56,6 +57,7 @@ namespace PlayerIOClient
 
 		public void CreateRoom(string roomId, string roomType, bool visible, Dictionary<string, string> roomData, Callback<string> successCallback, Callback<PlayerIOError> errorCallback)
 		{
+			Replies();
 			if (roomId != null && rooms.ContainsKey(roomId))
 			{
 				Fail(errorCallback, ErrorCode.RoomAlreadyExists, "room " + roomId + " already exists");
@@ -67,6 +69,7 @@ namespace PlayerIOClient
 
 		public void JoinRoom(string roomId, Dictionary<string, string> joinData, Callback<Connection> successCallback, Callback<PlayerIOError> errorCallback)
 		{
+			Replies();
 			Room room;
 			if (!rooms.TryGetValue(roomId, out room))
 			{
@@ -78,6 +81,7 @@ namespace PlayerIOClient
 
 		public void CreateJoinRoom(string roomId, string roomType, bool visible, Dictionary<string, string> roomData, Dictionary<string, string> joinData, Callback<Connection> successCallback, Callback<PlayerIOError> errorCallback)
 		{
+			Replies();
 			Room room;
 			if (roomId == null || !rooms.TryGetValue(roomId, out room))
 				room = Open(roomId ?? Guid.NewGuid().ToString(), roomType, visible, roomData);
@@ -87,6 +91,7 @@ namespace PlayerIOClient
 		// Visible rooms of the type whose data holds every search criterion; a limit of 0 lists all.
 		public void ListRooms(string roomType, Dictionary<string, string> searchCriteria, int resultLimit, int resultOffset, Callback<RoomInfo[]> successCallback, Callback<PlayerIOError> errorCallback)
 		{
+			Replies();
 			List<RoomInfo> found = new List<RoomInfo>();
 			foreach (Room room in rooms.Values)
 			{
@@ -136,10 +141,8 @@ namespace PlayerIOClient
 		// The reply room.json gives for a request, or null for none.
 		internal static Message Reply(Message request)
 		{
-			if (replies == null)
-				replies = LoadReplies(RoomFile);
 			Message reply;
-			if (!replies.TryGetValue(request.Type, out reply))
+			if (!Replies().TryGetValue(request.Type, out reply))
 				reply = Message.Create("error", new PlayerIOError(ErrorCode.UnknownMessageType, "no reply for message type " + request.Type).Message);
 			else if (reply == null)
 				return null;
@@ -151,11 +154,27 @@ namespace PlayerIOClient
 			return Message.Create(reply.Type, values.ToArray());
 		}
 
+		// The replies of room.json, read on first use; the rooms it lists are opened then.
+		private static Dictionary<string, Message> Replies()
+		{
+			if (replies == null)
+				replies = LoadReplies(RoomFile);
+			return replies;
+		}
+
 		private static Dictionary<string, Message> LoadReplies(string path)
 		{
 			Dictionary<string, Message> loaded = new Dictionary<string, Message>();
 			JsonElement? root = DataFile.Read(path);
 			JsonElement entries;
+			if (root != null && root.Value.TryGetProperty("rooms", out entries))
+				foreach (JsonElement entry in entries.EnumerateArray())
+				{
+					string id = entry.GetProperty("id").GetString();
+					if (rooms.ContainsKey(id))
+						continue;
+					Open(id, entry.GetProperty("type").GetString(), true, null).Held = true;
+				}
 			if (root == null || !root.Value.TryGetProperty("replies", out entries))
 				return loaded;
 			foreach (JsonProperty entry in entries.EnumerateObject())

@@ -24,15 +24,11 @@ public class SocialTests
     }
 
     // The garage once its startup has loaded the robot: the lobby connection is made (friends
-    // load) and the friends leaderboard follows the robot's tier. The lobby room is given (as a
-    // platoon's is): the tier in the name of a lobby room that an earlier garage of this process
-    // made cannot be read, since the name's separator is a hidden string.
+    // load) and the friends leaderboard follows the robot's tier.
     static IContainer GarageWithRobotLoaded()
     {
-        RoomJoiner.forcedRoomId = "Lobby_social";
         IContainer garage = Scenes.Garage();
         Frames(30);
-        RoomJoiner.forcedRoomId = string.Empty;
         return garage;
     }
 
@@ -301,6 +297,16 @@ public class SocialTests
     }
 
     [Fact]
+    public void GarageLobbyJoinsTheRoomTheServerHoldsForThePublishedTier()
+    {
+        IContainer garage = GarageWithRobotLoaded();
+
+        // room.json's server holds "Lobby_0": the robot's tier 1 is published as tier 0.
+        Assert.Equal("Lobby_0", RoomManager.GetInstance().GetRoomName());
+        Assert.False(garage.Build<RoomJoiner>().IsWrongTier("Lobby_0"));
+    }
+
+    [Fact]
     public void ConfirmedFriendGetsASharedRoomAndTheInviteReachesTheOwnRoom()
     {
         Scenes.Garage();
@@ -334,7 +340,6 @@ public class SocialTests
         IContainer garage = GarageWithRobotLoaded();
         RoomSessionController session = garage.Build<RoomSessionController>();
         BattleCountdownScreen countdown = GameObject.Find("garage").transform.Find("BattleCountdownScreen").GetComponent<BattleCountdownScreen>();
-        RoomJoiner.forcedRoomId = "Lobby_social";
 
         Program.Feed("screen BattleCountdown");
         Frames(3);
@@ -346,7 +351,6 @@ public class SocialTests
         Program.Feed("button -62495729 down");
         Program.Feed("button -62495729 up");
         Frames(3);
-        RoomJoiner.forcedRoomId = string.Empty;
         Assert.False(countdown.IsActive());
         Assert.False(session.IsJoining());
     }
@@ -362,12 +366,10 @@ public class SocialTests
         string start = Path.Combine(Path.GetTempPath(), "social-room-" + Guid.NewGuid() + ".json");
         File.WriteAllText(start, "{ \"replies\": { \"-62518837\": { \"type\": \"-62518321\", \"values\": [ \"Alpha\", \"Alpha\", 0, 0, false ] } } }");
         Multiplayer.RoomFile = start;
-        RoomJoiner.forcedRoomId = "Lobby_social";
 
         garage.Build<RoomSessionController>().JoinRoom();
         Frames(30);
         Multiplayer.RoomFile = null;
-        RoomJoiner.forcedRoomId = string.Empty;
         bool multiplayer = GameSettings.IsMultiplayer();
         typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
         typeof(GameSettings).GetField("_multiplayer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
