@@ -3,11 +3,12 @@
  * before the battle context: the main camera, a spawn point, the terrain (a flat ground under it),
  * the pause menu, the hint data, the weapons' fire timing and zoom values (FireTimingData, with its
  * own defaults), the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
- * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the
- * crosshair's cube-hit flash, the error dialog's prefab, the robot explosion; the cube debris
- * effects, set on the context once built; and what the weapon cubes' prefabs (blank in this build,
- * see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret turning all
- * round), its turret's transforms and effects.
+ * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the spotted
+ * marker, a multiplayer battle's team base, the crosshair's cube-hit flash, the error dialog's
+ * prefab, the robot explosion; the cube debris effects, set on the context once built; and what
+ * the weapon cubes' prefabs (blank in this build, see CubeCatalog) would hold: the weapon
+ * behaviour with its inspector values (a turret turning all round), its turret's transforms and
+ * effects.
  */
 using Svelto.IoC;
 using UnityEngine;
@@ -54,6 +55,17 @@ public static class BattleScene
         if (row.GetComponent<HUDPlayerIDWidget>() == null) row.AddComponent<HUDPlayerIDWidget>();
         Add<HUDPlayerIDDisplay>(root, "HUDPlayerIDDisplay").playerIDHUDPrefab = row;
         if (GameSettings.IsMultiplayer()) Add<LobbyPlayerListViewSimulation>(root, "LobbyPlayerList");
+        // The marker telling the player its robot was spotted; in a multiplayer battle, the capture
+        // zone (10 m each way) of the base the player's team captures, where the server has it
+        // (ServerScene): while the player's robot is in it, the base's sections earn the award.
+        Add<Simulation.SpottedMarkerView>(root, "SpottedMarker");
+        if (GameSettings.IsMultiplayer())
+        {
+            BoxCollider zone = Add<TeamBaseBehaviourClient>(root, "TeamBase").gameObject.AddComponent<BoxCollider>();
+            zone.isTrigger = true;
+            zone.size = new Vector3(20f, 20f, 20f);
+            zone.transform.position = new Vector3(0f, 0f, MachineCatalog.GetCurrentIndex() == 0 ? -100f : 100f);
+        }
         HUDCrosshairCubeHit cubeHit = Add<HUDCrosshairCubeHit>(root, "CrosshairCubeHit");
         cubeHit._damagePanel = cubeHit.gameObject.AddComponent<UIPanel>();
         cubeHit.defaultHitCrosshairSpritesParent = Child(cubeHit.gameObject, "Hit");

@@ -5,9 +5,12 @@
  * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
  * from the server are applied, the time to the match's start runs the lobby countdown and the
  * match's time the battle timer (the first one ends the countdown), a won match shows the
- * victory, the team bases' capture states and completed sections reach the base HUD and alarms;
- * and Start connects through Unity networking. No server address is held anywhere, so it
- * connects as the offline start does.
+ * victory, the team bases' capture states and completed sections reach the base HUD and alarms,
+ * as do a capture's start, stop and reset and its final section (TeamBaseEventCommand: capture
+ * start to the hub's pause handlers, stop to stop, reset to ready, the final section to start), an
+ * enemy a team mate spotted reaches the spotter (RemoteEnemySpottedCommand); and Start connects
+ * through Unity networking. No server address is held anywhere, so it connects as the offline
+ * start does.
  */
 using Svelto.Context;
 using Svelto.IoC;
@@ -36,6 +39,12 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseState, commandFactory.Create<SendPayloadCommand>());
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseSectionComplete, commandFactory.Create<CubeCommand>());
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseInitialise, commandFactory.Create<RepeatCommand>());
+        KeyedEventHub teamBases = container.Build<KeyedEventHub>();
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseCaptureStart, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokePause)));
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseCaptureStop, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokeStop)));
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseCaptureReset, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokeReady)));
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseFinalSectionComplete, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokeStart)));
+        dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.RemoteEnemySpotted, commandFactory.Create<RemoteEnemySpottedCommand>());
         localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
         container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<NetworkMachineSyncUnityClient>());
         connectionClient = new UnityNetworkConnection(localEventDispatcher);

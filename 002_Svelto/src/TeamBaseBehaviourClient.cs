@@ -1,7 +1,7 @@
 /*
- * Reports to the injected room reporting controller whether a base cube is inside this object's
- * trigger collider. OnTriggerStay raises a flag for any physics step in which a base cube overlaps
- * the trigger. FixedUpdate compares that flag with the previous step's value and calls SetEnabled
+ * Reports to the injected room reporting controller whether the local player's robot is inside this
+ * object's trigger collider (a team base's capture zone). OnTriggerStay raises a flag for any physics
+ * step in which one of the robot's colliders overlaps the trigger. FixedUpdate compares that flag with the previous step's value and calls SetEnabled
  * only when it changes, then clears the flag for the next step.
  */
 using Svelto.IoC;
@@ -39,8 +39,8 @@ public sealed class TeamBaseBehaviourClient : MonoBehaviour
 
 	bool IsTriggeredByBaseCube(Collider other) 
 	{
-		var gameObjectContainingCollider = TransformUtility.GetGameObjectFromTransform (other.transform);
-		int resourceCubeIndex = BaseLookup.GetCubeIndex (gameObjectContainingCollider);
-		return BaseLookup.IsCubeTypeBaseCube (resourceCubeIndex);
+		var gameObjectContainingCollider = TransformUtility.FindRootGameObject (other.transform);
+		int resourceCubeIndex = BaseLookup.GetMachineId (gameObjectContainingCollider);
+		return BaseLookup.IsLocalPlayer (resourceCubeIndex);
 	}
 }

@@ -1,5 +1,6 @@
 /*
- * Draws an editor-only wire box around a base cube, so the trigger bounds can be checked in the
+ * Draws an editor-only wire box of the trigger bounds at the centre of mass of the repository's
+ * machine baseIndex, turned and placed as that machine is, so the bounds can be checked in the
  * scene view. It draws only once both the chunk repository and the bounds have been assigned.
  */
 using UnityEngine;
@@ -16,11 +17,11 @@ public class TeamBaseTriggerRenderer : MonoBehaviour {
 			// give a 2×1×2 box.
 			var boundsSize = bounds.bounds[1] - bounds.bounds[0];
 			var translationMatrix = new Matrix4x4();
-			translationMatrix.SetTRS(teamBaseLookup.GetCubeLocalCenter(baseIndex),Quaternion.identity,Vector3.one);
+			translationMatrix.SetTRS(teamBaseLookup.GetIkHandOffset(baseIndex),Quaternion.identity,Vector3.one);
 			var rotationMatrix = new Matrix4x4();
-			rotationMatrix.SetTRS (teamBaseLookup.GetCubeTranslation (baseIndex), teamBaseLookup.GetCubeQuaternion(baseIndex), Vector3.one);
-			// The matrices multiply right to left, so the cube's local centre offset is applied
-			// first, then the cube's rotation and translation.
+			rotationMatrix.SetTRS (teamBaseLookup.GetPosition (baseIndex), teamBaseLookup.GetRotation(baseIndex), Vector3.one);
+			// The matrices multiply right to left, so the machine's local centre offset is applied
+			// first, then the machine's rotation and translation.
 			Gizmos.matrix = rotationMatrix * translationMatrix; 
 			Gizmos.DrawWireCube (Vector3.zero, boundsSize);
 		}

@@ -1,19 +1,14 @@
 /*
- * Helpers on the transform hierarchy: the object a transform belongs to, the root object of the
- * robot (or other object) it belongs to, the nearest rigidbody at or above a transform, the joint
- * socket under a transform, a transition object placed at a transform, the offset of a point from
- * a line segment, and removals from lists.
+ * Helpers on the transform hierarchy: the root object of the robot (or other object) a transform
+ * belongs to, the nearest rigidbody at or above a transform, the joint socket under a transform, a
+ * transition object placed at a transform, the offset of a point from a line segment, and removals
+ * from lists.
  */
 using System.Collections.Generic;
 using UnityEngine;
 
 internal static class TransformUtility
 {
-    public static GameObject GetGameObjectFromTransform(Transform transform)
-    {
-        return transform.gameObject;
-    }
-
     public static GameObject FindRootGameObject(Transform transform)
     {
         return transform.root.gameObject;

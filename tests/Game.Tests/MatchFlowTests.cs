@@ -26,10 +26,11 @@ public class MatchFlowTests : IDisposable
 
     // The multiplayer battle the garage's lobby launches, after its first frames. The lobby's
     // robots (MachineCatalog, as RoomSessionController loads them): the player's in team 0, an
-    // enemy's in team 1, both the garage's robot of room.json.
-    static IContainer OnlineBattle()
+    // enemy's in team 1, both the garage's robot of room.json. What is given runs before the launch.
+    static IContainer OnlineBattle(Action beforeLaunch = null)
     {
         IContainer garage = Scenes.Garage();
+        if (beforeLaunch != null) beforeLaunch();
         byte[] robot = Convert.FromBase64String("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=");
         MachineCatalog.Clear();
         MachineCatalog.Register(new MachineDefinition("Mine", string.Empty, 1, 1, 1f) { payload = robot });
@@ -39,6 +40,15 @@ public class MatchFlowTests : IDisposable
         SimulationContext context = GameObject.Find("battle").GetComponent<SimulationContext>();
         object root = typeof(UnityContext<MainSimulation>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(context);
         return ((MainSimulation)root).container;
+    }
+
+    // The battle server as `host server` builds it, beside the garage: the battle connects to it.
+    static IContainer Server()
+    {
+        GameObject root = new GameObject("server");
+        ServerScene.Add(root);
+        object server = typeof(UnityContext<MainServer>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.AddComponent<ServerContext>());
+        return ((MainServer)server).container;
     }
 
     // A message from the server, as the battle's events view receives it.
@@ -124,6 +134,78 @@ public class MatchFlowTests : IDisposable
         Assert.InRange(view._myTeamValue, 27f, 33f);
         Assert.InRange(view._enemyTeamValue, 57f, 63f);
         Assert.Contains("PlaySound -62469437", printed);
+    }
+
+    [Fact]
+    public void ACaptureOnTheServerRunsTheClientsCaptureLoopAndFillsItsBaseHudUntilItStops()
+    {
+        IContainer server = null;
+        string printed = Printed(delegate
+        {
+            OnlineBattle(delegate { server = Server(); });
+            // A player of the client's team (0) 5 m from the base the team captures, once the
+            // server's countdown has run out.
+            ServerTests.Spawn(server, 0, 0, new Vector3(0f, 0f, -95f));
+            server.Build<GameStartCountdown>().OnPlayerJoined(0);
+            ServerTests.RunSeconds(35f);
+        });
+        Assert.Contains("PlaySound -62469884", printed);
+        Assert.InRange(GameObject.Find("TeamBaseHud(Clone)").GetComponent<TeamBaseStatsView>()._myTeamValue, 3f, 6f);
+
+        // Off the base the capture stops, and so does the loop; the final section has its sound.
+        printed = Printed(delegate
+        {
+            server.Build<ChunkRepository>().SetPosition(0, Vector3.zero);
+            ServerTests.RunSeconds(2f);
+            Receive(NetworkEvent.TeamBaseFinalSectionComplete, new ItemData(0, 100f, 100f));
+        });
+        Assert.Contains("StopSound -62469884", printed);
+        Assert.Contains("PlaySound -62469501", printed);
+    }
+
+    // The player's robot (player 0, team 0) put in play at a place, as the server's spawn reply
+    // has the battle's local spawn event run it.
+    static void SpawnPlayer(IContainer battle, Vector3 position)
+    {
+        battle.Build<CommandFactory>().Create<WeaponSpawnCommand2>().Chain(new PlayerSnapshot(0, 0, position, Quaternion.identity, "Mine", 0, Vector3.zero)).Execute();
+    }
+
+    [Fact]
+    public void ASectionOfItsTeamsCaptureEarnsThePlayerTheAwardOnlyWhileItsRobotIsOnTheBase()
+    {
+        IContainer battle = OnlineBattle();
+        SpawnPlayer(battle, new Vector3(0f, 0f, -60f));
+        RoomReportingController room = battle.Build<RoomReportingController>();
+        FieldInfo reporting = typeof(RoomReportingController).GetField("mBonusScreenActive", BindingFlags.Instance | BindingFlags.NonPublic);
+        Program.Feed("frames 3");
+        Receive(NetworkEvent.TeamBaseSectionComplete, new ItemData(0, 10f, 100f));
+        Assert.False((bool)reporting.GetValue(room));
+
+        // In the capture zone (10 m round the base at z -100) the section is reported, until the
+        // answer comes.
+        battle.Build<ChunkRepository>().GetParts(0)[0].rigidbody.position = new Vector3(0f, 0f, -95f);
+        Program.Feed("frames 3");
+        Receive(NetworkEvent.TeamBaseSectionComplete, new ItemData(0, 11f, 100f));
+        Assert.True((bool)reporting.GetValue(room));
+        Program.Feed("frames 2");
+        Assert.False((bool)reporting.GetValue(room));
+    }
+
+    [Fact]
+    public void AnEnemySpottedByATeamMateShowsOnTheMinimapAndThePlayerSpottedSeesTheMarker()
+    {
+        IContainer battle = OnlineBattle();
+        SpawnPlayer(battle, Vector3.zero);
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 1, 1, new Vector3(0f, 0f, 30f), Quaternion.identity, "foe", 2));
+        Program.Feed("frames 12");
+        MinimapController minimap = battle.Build<MinimapController>();
+        Assert.False(minimap.IsPlayerVisible(1));
+
+        Receive(NetworkEvent.RemoteEnemySpotted, new SingleByteMessage(1));
+        Receive(NetworkEvent.RemoteEnemySpotted, new SingleByteMessage(0));
+        Program.Feed("frames 12");
+        Assert.True(minimap.IsPlayerVisible(1));
+        Assert.Equal(15f, GameObject.Find("battle/SpottedMarker").GetComponent<Simulation.SpottedMarkerView>()._shownFor);
     }
 
     [Fact]

@@ -55,7 +55,7 @@ public class ServerTests
     }
 
     // What the server keeps of a player's robot once it is spawned (MachineSpawnCommand).
-    static void Spawn(IContainer server, int id, int team, Vector3 position)
+    internal static void Spawn(IContainer server, int id, int team, Vector3 position)
     {
         ChunkRepository players = server.Build<ChunkRepository>();
         players.SetTeam(id, team);
@@ -78,7 +78,7 @@ public class ServerTests
         return robot.GetId();
     }
 
-    static void RunSeconds(float seconds)
+    internal static void RunSeconds(float seconds)
     {
         Engine.FrameDelta = 1f;
         Scenes.RunFrames((int)seconds);

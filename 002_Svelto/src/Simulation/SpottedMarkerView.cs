@@ -1,17 +1,27 @@
 /*
- * The marker shown over a player the local player has spotted; Show is given the player's id.
+ * The marker on the HUD that tells the local player its robot was spotted by an enemy; Show is
+ * given how long it stays, in seconds. It hands itself to the enemy spotter when the scene starts.
  */
+using Svelto.IoC;
 using UnityEngine;
 
 namespace Simulation
 {
     internal sealed class SpottedMarkerView : MonoBehaviour
     {
-        int _shownPlayerId = -1;
+        internal float _shownFor;
 
-        public void Show(int playerId)
+        [Inject]
+        internal EnemySpotter Spotter { private get; set; }
+
+        void Start()
         {
-            _shownPlayerId = playerId;
+            Spotter.SetMarkerView(this);
+        }
+
+        public void Show(float seconds)
+        {
+            _shownFor = seconds;
         }
     }
 }
