@@ -1,8 +1,9 @@
 /*
- * Reports to the injected room reporting controller whether the local player's robot is inside this
- * object's trigger collider (a team base's capture zone). OnTriggerStay raises a flag for any physics
- * step in which one of the robot's colliders overlaps the trigger. FixedUpdate compares that flag with the previous step's value and calls SetEnabled
- * only when it changes, then clears the flag for the next step.
+ * Reports to the injected room reporting controller whether the local player's robot is inside
+ * this object's trigger collider (a team base's capture zone). OnTriggerStay raises a flag for any
+ * physics step in which one of the robot's colliders overlaps the trigger. FixedUpdate compares
+ * that flag with the previous step's value and calls SetEnabled only when it changes, then clears
+ * the flag for the next step.
  */
 using Svelto.IoC;
 using UnityEngine;

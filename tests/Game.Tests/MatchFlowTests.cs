@@ -1,8 +1,10 @@
 /*
  * The match's course and HUD: the practice battle as `host battle` starts it (Scenes.Battle), and a
  * multiplayer battle as the lobby launches it (RunTaskCommand from the garage: the world switch
- * brings the battle scene in online). One process holds no game server, so the server's messages
- * are handed to the online battle's own dispatcher as its network view receives them.
+ * brings the battle scene in online). Most tests hold no game server: the server's messages are
+ * handed to the online battle's own dispatcher as its network view receives them. A base's capture
+ * runs on the battle server built beside the garage (as `host server` builds it), which the battle
+ * connects to.
  */
 using System;
 using System.IO;
