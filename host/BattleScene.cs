@@ -135,7 +135,7 @@ public static class BattleScene
     // Fills a weapon prefab's inspector values once; false when they were already there.
     static bool Weapon(BaseWeapon weapon)
     {
-        if (weapon.WeaponStats != null) return false;
+        if (weapon.HorizontalTransform != null) return false;
         weapon.HorizontalTransform = Child(weapon.gameObject, "Turret").transform;
         weapon.VerticalTransform = Child(weapon.HorizontalTransform.gameObject, "Barrel").transform;
         weapon.MountingMode = MountMode.Mount360;

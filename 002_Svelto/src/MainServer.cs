@@ -64,6 +64,8 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 		this.container.Bind<ICubeCatalog>().AsSingle<CubeCatalog>();
 		this.container.Bind<ISpawnLocator>().AsSingle<SpawnLocator>();
 		this.container.Bind<KeyedEventHub>().AsSingle();
+		this.container.Bind<SpawnPointRegistry>().AsSingle();
+		this.container.Bind<OperationRouter>().AsSingle();
 	}
 
 	// The tree holds no source of the server's tuning: a 30 s start countdown and idle limit, base
@@ -98,6 +100,7 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 		ConnectionStatusServerUnity connectionStatus = NetworkViewHolder.GetInstance().GetOrAddComponent<ConnectionStatusServerUnity>();
 		connectionStatus.SetConnections(this.container.Build<IdPool>());
 		connectionStatus.SetHandler(this._server);
+		this.container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<UnityNetworkOperationRouterServer>());
 	}
 
 	private void Setup()

@@ -31,6 +31,7 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
     public OnlineSessionBootstrapper(IContainer iocContainer, MonoBehaviourFactory factory)
     {
         container = iocContainer;
+        container.Bind<IMessageSender>().AsSingle<OperationRouter2>();
         EventDispatcher localEventDispatcher = new EventRegistry();
         CommandFactory commandFactory = container.Build<CommandFactory>();
         EventDispatcher2 dispatcher = container.Build<EventDispatcher2>();
@@ -55,6 +56,7 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseFinalSectionComplete, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokeStart)));
         dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.RemoteEnemySpotted, commandFactory.Create<RemoteEnemySpottedCommand>());
         localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
+        container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<UnityNetworkOperationRouterClient>());
         container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<NetworkMachineSyncUnityClient>());
         connectionClient = new UnityNetworkConnection(localEventDispatcher);
     }

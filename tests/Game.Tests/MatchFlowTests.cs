@@ -165,6 +165,20 @@ public class MatchFlowTests : IDisposable
         Assert.Contains("PlaySound -62469501", printed);
     }
 
+    [Fact]
+    public void ThePlayersRobotSpawnsAtTheSpawnPointTheServerAnswers()
+    {
+        IContainer server = null;
+        IContainer battle = OnlineBattle(delegate { server = Server(); });
+        // The client's spawn point request went out under the RPC name of a hidden string, which
+        // no method here has: it is sent again under the name of the server's receiving method.
+        NetworkViewHolder.GetInstance().GetComponent<NetworkView>().RPC("ProcessRemoteOperation", RPCMode.Server, (int)GameNetworkOperation.RequestSpawnPoint, new byte[0]);
+        Program.Feed("frames 5");
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        Assert.True(players.HasLocalPlayer());
+        Assert.Equal(-80f, players.GetParts(players.GetLocalPlayerId())[0].rigidbody.position.z, 1);
+    }
+
     // The player's robot (player 0, team 0) put in play at a place, as the server's spawn reply
     // has the battle's local spawn event run it.
     static void SpawnPlayer(IContainer battle, Vector3 position)
