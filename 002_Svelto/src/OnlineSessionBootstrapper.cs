@@ -55,6 +55,7 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseCaptureReset, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokeReady)));
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseFinalSectionComplete, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokeStart)));
         dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.RemoteEnemySpotted, commandFactory.Create<RemoteEnemySpottedCommand>());
+        localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<RegisterMachineCommand>());
         localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
         container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<UnityNetworkOperationRouterClient>());
         container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<NetworkMachineSyncUnityClient>());

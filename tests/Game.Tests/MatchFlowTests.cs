@@ -53,6 +53,15 @@ public class MatchFlowTests : IDisposable
         return ((MainServer)server).container;
     }
 
+    // The battle's spawn point request reaching the server it is connected to, then its answer:
+    // the request goes out under the RPC name of a hidden string, which no method here has, so it
+    // is sent again under the name of the server's receiving method.
+    static void RequestSpawnPoint()
+    {
+        NetworkViewHolder.GetInstance().GetComponent<NetworkView>().RPC("ProcessRemoteOperation", RPCMode.Server, (int)GameNetworkOperation.RequestSpawnPoint, new byte[0]);
+        Program.Feed("frames 5");
+    }
+
     // A message from the server, as the battle's events view receives it.
     static void Receive(NetworkEvent networkEvent, ByteSerializable payload)
     {
@@ -145,10 +154,10 @@ public class MatchFlowTests : IDisposable
         string printed = Printed(delegate
         {
             OnlineBattle(delegate { server = Server(); });
-            // A player of the client's team (0) 5 m from the base the team captures, once the
-            // server's countdown has run out.
-            ServerTests.Spawn(server, 0, 0, new Vector3(0f, 0f, -95f));
-            server.Build<GameStartCountdown>().OnPlayerJoined(0);
+            // The player's robot (team 0), spawned, then 5 m from the base its team captures as
+            // its state tells the server, once the server's countdown has run out.
+            RequestSpawnPoint();
+            server.Build<ChunkRepository>().SetPosition(0, new Vector3(0f, 0f, -95f));
             ServerTests.RunSeconds(35f);
         });
         Assert.Contains("PlaySound -62469884", printed);
@@ -166,31 +175,35 @@ public class MatchFlowTests : IDisposable
     }
 
     [Fact]
-    public void ThePlayersRobotSpawnsAtTheSpawnPointTheServerAnswers()
+    public void ThePlayersRobotSpawnsWhereTheServerSaysAndItsDrivingReachesTheServer()
     {
         IContainer server = null;
         IContainer battle = OnlineBattle(delegate { server = Server(); });
-        // The client's spawn point request went out under the RPC name of a hidden string, which
-        // no method here has: it is sent again under the name of the server's receiving method.
-        NetworkViewHolder.GetInstance().GetComponent<NetworkView>().RPC("ProcessRemoteOperation", RPCMode.Server, (int)GameNetworkOperation.RequestSpawnPoint, new byte[0]);
-        Program.Feed("frames 5");
-        ChunkRepository players = battle.Build<ChunkRepository>();
-        Assert.True(players.HasLocalPlayer());
-        Assert.Equal(-80f, players.GetParts(players.GetLocalPlayerId())[0].rigidbody.position.z, 1);
-    }
+        RequestSpawnPoint();
 
-    // The player's robot (player 0, team 0) put in play at a place, as the server's spawn reply
-    // has the battle's local spawn event run it.
-    static void SpawnPlayer(IContainer battle, Vector3 position)
-    {
-        battle.Build<CommandFactory>().Create<WeaponSpawnCommand2>().Chain(new PlayerSnapshot(0, 0, position, Quaternion.identity, "Mine", 0, Vector3.zero)).Execute();
+        // At the server's spawn point (the battle scene's own is at the origin), and in play on
+        // the server.
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int player = players.GetLocalPlayerId();
+        Assert.Equal(-80f, players.GetParts(player)[0].rigidbody.position.z, 1);
+        Assert.Equal(-80f, server.Build<ChunkRepository>().GetPosition(player).z, 1);
+
+        // After the server's start countdown, the driving input goes to the server, which relays
+        // it to the players.
+        ServerTests.Received inputs = new ServerTests.Received();
+        battle.Build<EventDispatcher2>().HandleOf<OrientationStore>(NetworkEvent.OnServerReceivedInputChange, inputs);
+        ServerTests.RunSeconds(31f);
+        Program.Feed("axis -62489303 1");
+        Program.Feed("frames 5");
+        Program.Feed("axis -62489303 0");
+        Assert.True(((OrientationStore)Assert.Single(inputs.payloads)).Orientations.ContainsKey(player));
     }
 
     [Fact]
     public void ASectionOfItsTeamsCaptureEarnsThePlayerTheAwardOnlyWhileItsRobotIsOnTheBase()
     {
-        IContainer battle = OnlineBattle();
-        SpawnPlayer(battle, new Vector3(0f, 0f, -60f));
+        IContainer battle = OnlineBattle(delegate { Server(); });
+        RequestSpawnPoint();
         RoomReportingController room = battle.Build<RoomReportingController>();
         FieldInfo reporting = typeof(RoomReportingController).GetField("mBonusScreenActive", BindingFlags.Instance | BindingFlags.NonPublic);
         Program.Feed("frames 3");
@@ -205,6 +218,13 @@ public class MatchFlowTests : IDisposable
         Assert.True((bool)reporting.GetValue(room));
         Program.Feed("frames 2");
         Assert.False((bool)reporting.GetValue(room));
+    }
+
+    // The player's robot (player 0, team 0) put in play at a place, as the server's spawn reply
+    // has the battle's local spawn event run it (no server here).
+    static void SpawnPlayer(IContainer battle, Vector3 position)
+    {
+        battle.Build<CommandFactory>().Create<WeaponSpawnCommand2>().Chain(new PlayerSnapshot(0, 0, position, Quaternion.identity, "Mine", 0, Vector3.zero)).Execute();
     }
 
     [Fact]
