@@ -1,6 +1,7 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
- * before the battle context: the main camera, a spawn point, the terrain (a flat ground under it),
+ * before the battle context: the main camera, a spawn point, the terrain (a flat ground under it, on
+ * the layer the code's ground checks and landing sounds look for),
  * the pause menu, the hint data, the weapons' fire timing and zoom values (FireTimingData, with its
  * own defaults), the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
  * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the
@@ -25,6 +26,7 @@ public static class BattleScene
         TerrainCollider terrain = Child(root, "Terrain").AddComponent<TerrainCollider>();
         terrain.terrainData = new TerrainData { size = new Vector3(1000f, 0f, 1000f) };
         terrain.transform.position = new Vector3(-500f, -0.5f, -500f);
+        terrain.gameObject.layer = PhysicsLayers.LayerIndexFourteen;
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
         Child(root, "FireTimingData").AddComponent<FireTimingData>();

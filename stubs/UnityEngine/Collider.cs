@@ -4,8 +4,8 @@
  * Collision, ContactPoint). A collider is a shape for Physics queries: a BoxCollider is its box
  * (center, size) in its transform, a TerrainCollider the box of its terrain data's size from its
  * transform (heights are not kept: no height makes a flat ground), every other kind the point at
- * its transform. There is no contact solver, so no Collision is made; a WheelCollider finds its
- * ground by a ray (see there).
+ * its transform. There is no contact solver: overlapping bounds make a Collision (see
+ * Physics.SendCollisions) but push nothing apart; a WheelCollider finds its ground by a ray (see there).
  */
 namespace UnityEngine
 {
@@ -19,6 +19,7 @@ namespace UnityEngine
         static Collider()
         {
             Engine.FixedStepped += Physics.SendTriggerStays;
+            Engine.FixedStepped += Physics.SendCollisions;
         }
 
         public Collider()
@@ -196,7 +197,7 @@ namespace UnityEngine
             return hit.collider != null;
         }
 
-        static Rigidbody MovingBody(Collider collider)
+        internal static Rigidbody MovingBody(Collider collider)
         {
             for (Transform t = collider.transform; t != null; t = t.parent)
             {

@@ -2,7 +2,8 @@
  * Stands in for UnityEngine.Physics, RaycastHit and LayerMask: scene queries. A ray, line or
  * sphere is tested against the world bounds of every collider whose object is active, that is
  * enabled and whose layer is in the mask. A ray that starts inside a box does not hit it. After
- * each fixed step, triggers report the colliders their bounds overlap (OnTriggerStay). Layer
+ * each fixed step, triggers report the colliders their bounds overlap (OnTriggerStay), and solid
+ * colliders the contacts their bounds start, keep or end (OnCollisionEnter, Stay, Exit). Layer
  * names are those the engine always has; any other name is given a free user layer of its own.
  */
 using System.Collections.Generic;
@@ -139,20 +140,71 @@ namespace UnityEngine
                     if ((triggerBody == null && otherBody == null) || triggerBody == otherBody || !Overlap(area, other.bounds))
                         continue;
 
-                    TellTriggerStay(trigger, triggerBody, other);
-                    TellTriggerStay(other, otherBody, trigger);
+                    Tell(trigger, "OnTriggerStay", other);
+                    Tell(other, "OnTriggerStay", trigger);
                 }
             }
         }
 
-        static void TellTriggerStay(Collider collider, Rigidbody body, Collider other)
+        static HashSet<KeyValuePair<Collider, Collider>> s_contacts = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        /// <summary>
+        /// Run after each fixed step: two solid colliders whose bounds overlap are in contact when
+        /// they move with different bodies, one at least not kinematic (a kinematic body rides with
+        /// a moving one above it, as a wheel does). Both objects (and those of their bodies) are told
+        /// OnCollisionEnter at the first step of a contact, OnCollisionStay at the next ones and
+        /// OnCollisionExit at the first step without it; the Collision holds the other collider's
+        /// object, the pair as its one contact and the other body's velocity relative to its own.
+        /// </summary>
+        internal static void SendCollisions()
         {
-            if (collider == null || other == null)
+            List<Collider> colliders = new List<Collider>(Queried(~0));
+            colliders.RemoveAll(collider => collider.isTrigger);
+            List<Bounds> bounds = colliders.ConvertAll(collider => collider.bounds);
+            HashSet<KeyValuePair<Collider, Collider>> contacts = new HashSet<KeyValuePair<Collider, Collider>>();
+            for (int i = 0; i < colliders.Count; i++)
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Rigidbody body = WheelCollider.MovingBody(colliders[i]);
+                    Rigidbody otherBody = WheelCollider.MovingBody(colliders[j]);
+                    if ((body == null && otherBody == null) || body == otherBody || !Overlap(bounds[i], bounds[j]))
+                        continue;
+                    contacts.Add(new KeyValuePair<Collider, Collider>(colliders[i], colliders[j]));
+                    contacts.Add(new KeyValuePair<Collider, Collider>(colliders[j], colliders[i]));
+                }
+
+            foreach (KeyValuePair<Collider, Collider> contact in contacts)
+                TellCollision(contact, s_contacts.Contains(contact) ? "OnCollisionStay" : "OnCollisionEnter");
+            s_contacts.ExceptWith(contacts);
+            foreach (KeyValuePair<Collider, Collider> contact in s_contacts)
+                TellCollision(contact, "OnCollisionExit");
+            s_contacts = contacts;
+        }
+
+        static void TellCollision(KeyValuePair<Collider, Collider> contact, string message)
+        {
+            if (contact.Key == null || contact.Value == null)
                 return;
 
-            collider.gameObject.SendMessage("OnTriggerStay", other, SendMessageOptions.DontRequireReceiver);
+            Rigidbody body = WheelCollider.MovingBody(contact.Key);
+            Rigidbody otherBody = WheelCollider.MovingBody(contact.Value);
+            Tell(contact.Key, message, new Collision
+            {
+                gameObject = contact.Value.gameObject,
+                contacts = new[] { new ContactPoint { thisCollider = contact.Key, otherCollider = contact.Value } },
+                relativeVelocity = (otherBody == null ? Vector3.zero : otherBody.velocity) - (body == null ? Vector3.zero : body.velocity),
+            });
+        }
+
+        static void Tell(Collider collider, string message, object value)
+        {
+            if (collider == null || value == null)
+                return;
+
+            Rigidbody body = collider.attachedRigidbody;
+            collider.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
             if (body != null && body.gameObject != collider.gameObject)
-                body.gameObject.SendMessage("OnTriggerStay", other, SendMessageOptions.DontRequireReceiver);
+                body.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
         }
 
         static bool Overlap(Bounds a, Bounds b)

@@ -350,6 +350,14 @@ public class AudioInputTests : IDisposable
         Assert.Contains("PlaySound " + StringDecoder.GetString(-62520940), printed);
     }
 
+    // The robot falls from its spawn point onto the terrain.
+    [Fact]
+    public void RobotLandingOnTheBattleTerrainPlaysTheTerrainImpact()
+    {
+        BattleJobTests.Battle();
+        Assert.Contains("PlaySound Play_SFX_Gameplay_Lander_Terrain_", Printed(() => Program.Feed("frames 30")));
+    }
+
     // Driving is reported as a tip, at most once a minute.
     [Fact]
     public void DrivingInTheBattleIsTrackedOnceAMinute()
