@@ -68,6 +68,20 @@ public class AudioInputTests : IDisposable
         Assert.DoesNotContain("LARGE", printed);
     }
 
+    // The switch back to the garage (GameSettings.ApplySettings, which nothing in a battle calls
+    // yet) teleports the robot out; frames run without the host's swap to the garage.
+    [Fact]
+    public void SwitchBackFromTheBattleTeleportsTheWholeRobotWithItsSound()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        string printed = Printed(() =>
+        {
+            TaskRunner.Instance.Run(battle.Build<GameSettings>().ApplySettings());
+            Scenes.RunFrames(5);
+        });
+        Assert.Contains("PlaySound TRIGGER_MACHINE_TELEPORTATION_FULL_LAUNCH on " + StringDecoder.GetString(-62462127), printed);
+    }
+
     [Fact]
     public void SavedVolumesGoToTheGarageSoundGroups()
     {
@@ -348,6 +362,17 @@ public class AudioInputTests : IDisposable
         Transform robot = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<Rigidbody>().transform.parent;
         string printed = Printed(() => battle.Build<MachineEventDispatcher>().ChangeMachineGroup(true, 7, players.GetLocalPlayerId(), robot, new Svelto.DataStructures.FasterList<Cube>(), null));
         Assert.Contains("PlaySound " + StringDecoder.GetString(-62520940), printed);
+    }
+
+    // The local player's shot destroys the seat of a rival spawned as the server tells it, the
+    // only other player: the kill stinger for a lone kill.
+    [Fact]
+    public void DestroyingTheOnlyRivalsRobotPlaysTheLoneKillStinger()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        string printed = Printed(() => BattleRemoteTests.Shoot(battle, rival, new CubeTypeID(CubeTypeID.DrivingSeatCubeID)));
+        Assert.Contains("PlaySound " + StringDecoder.GetString(-62520915), printed);
     }
 
     // The robot falls from its spawn point onto the terrain.

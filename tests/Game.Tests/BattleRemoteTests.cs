@@ -177,7 +177,7 @@ public class BattleRemoteTests : IDisposable
     }
 
     // The local player's shot, as the client sends it, that destroys the target's cube of a type.
-    static void Shoot(IContainer battle, int target, CubeTypeID type)
+    internal static void Shoot(IContainer battle, int target, CubeTypeID type)
     {
         ChunkRepository players = battle.Build<ChunkRepository>();
         foreach (Cube cube in players.GetChunkStorage(target).GetCubeSet())
