@@ -2,8 +2,9 @@
  * Audio, input, cursor, camera, console, analytics and small visuals (JOBS area 10, 1.13): one
  * short test a job. Jobs of the garage run in the garage as host builds it (Scenes.Garage(), its
  * device views from GarageDeviceViews) and are driven by typed lines; so do the battle's driving
- * tip, pause cursor and HUD, pooled shot effects and the death stinger (BattleJobTests.Battle(),
- * BattleScene); the other sounds, nitro and the unreached parts go through their classes. The audio and analytics
+ * tip, pause cursor and HUD, pooled shot effects, the landing sound, the death and kill stingers and
+ * the teleport-out's sound (BattleJobTests.Battle(), BattleScene; a rival as BattleRemoteTests spawns
+ * it); the other sounds, nitro and the unreached parts go through their classes. The audio and analytics
  * stand-ins print what they are asked to send, so those tests read the printed lines.
  */
 using System;
