@@ -2,8 +2,9 @@
  * Audio, input, cursor, camera, console, analytics and small visuals (JOBS area 10, 1.13): one
  * short test a job. Jobs of the garage run in the garage as host builds it (Scenes.Garage(), its
  * device views from GarageDeviceViews) and are driven by typed lines; so do the battle's driving
- * tip, pause cursor and HUD, pooled shot effects and the death stinger (BattleJobTests.Battle(),
- * BattleScene); the other sounds, nitro and the unreached parts go through their classes. The audio and analytics
+ * tip, pause cursor and HUD, pooled shot effects, the landing sound, the death and kill stingers and
+ * the teleport-out's sound (BattleJobTests.Battle(), BattleScene; a rival as BattleRemoteTests spawns
+ * it); the other sounds, nitro and the unreached parts go through their classes. The audio and analytics
  * stand-ins print what they are asked to send, so those tests read the printed lines.
  */
 using System;
@@ -66,6 +67,20 @@ public class AudioInputTests : IDisposable
         printed = Printed(() => { for (int i = 0; i < 3; i++) Engine.RunFrame(); });
         Assert.Contains("PlaySound TRIGGER_MACHINE_TELEPORTATION_AUTO_LAUNCH_MEDIUM on robot", printed);
         Assert.DoesNotContain("LARGE", printed);
+    }
+
+    // The switch back to the garage (GameSettings.ApplySettings, which nothing in a battle calls
+    // yet) teleports the robot out; frames run without the host's swap to the garage.
+    [Fact]
+    public void SwitchBackFromTheBattleTeleportsTheWholeRobotWithItsSound()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        string printed = Printed(() =>
+        {
+            TaskRunner.Instance.Run(battle.Build<GameSettings>().ApplySettings());
+            Scenes.RunFrames(5);
+        });
+        Assert.Contains("PlaySound TRIGGER_MACHINE_TELEPORTATION_FULL_LAUNCH on " + StringDecoder.GetString(-62462127), printed);
     }
 
     [Fact]
@@ -348,6 +363,25 @@ public class AudioInputTests : IDisposable
         Transform robot = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<Rigidbody>().transform.parent;
         string printed = Printed(() => battle.Build<MachineEventDispatcher>().ChangeMachineGroup(true, 7, players.GetLocalPlayerId(), robot, new Svelto.DataStructures.FasterList<Cube>(), null));
         Assert.Contains("PlaySound " + StringDecoder.GetString(-62520940), printed);
+    }
+
+    // The local player's shot destroys the seat of a rival spawned as the server tells it, the
+    // only other player: the kill stinger for a lone kill.
+    [Fact]
+    public void DestroyingTheOnlyRivalsRobotPlaysTheLoneKillStinger()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        string printed = Printed(() => BattleRemoteTests.Shoot(battle, rival, new CubeTypeID(CubeTypeID.DrivingSeatCubeID)));
+        Assert.Contains("PlaySound " + StringDecoder.GetString(-62520915), printed);
+    }
+
+    // The robot falls from its spawn point onto the terrain.
+    [Fact]
+    public void RobotLandingOnTheBattleTerrainPlaysTheTerrainImpact()
+    {
+        BattleJobTests.Battle();
+        Assert.Contains("PlaySound Play_SFX_Gameplay_Lander_Terrain_", Printed(() => Program.Feed("frames 30")));
     }
 
     // Driving is reported as a tip, at most once a minute.
