@@ -109,7 +109,7 @@ public static class Program
         Engine.RunFrame();
         if (switchedToMenus == null || scene == null || scene.name == "garage" == switchedToMenus) return;
         bool toMenus = switchedToMenus.Value;
-        UnityEngine.Object.Destroy(scene);
+        Engine.LoadLevel(toMenus ? "garage" : "battle");
         scene = toMenus ? CreateScene("garage") : BattleScene();
     }
 

@@ -106,7 +106,7 @@ namespace UnityEngine
             QuitRequested = false;
         }
 
-        internal static void LoadLevel(string levelName)
+        public static void LoadLevel(string levelName)
         {
             foreach (GameObject go in sceneObjects.ToArray())
                 if (!go.destroyed && go.transform.parentField == null && !go.dontDestroyOnLoad) DestroyNow(go);
