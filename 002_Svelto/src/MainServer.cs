@@ -2,9 +2,9 @@
  * The battle server's composition root, as MainSimulation is the battle's: binds the server's
  * classes, routes the events the clients send to the server's commands, ticks the start
  * countdown, the match timer, the base capture and the match-end check, and starts the server
- * once the framework is initialized; at its end it drops every client and stops the server. A
- * client connects to the port its connection uses (none is held anywhere, so 0). The team bases
- * of the scene are registered with the capture controller.
+ * once the framework is initialized, on the local port of the server's config (ServerConfig); at
+ * its end it drops every client and stops the server. The team bases of the scene are registered
+ * with the capture controller.
  */
 using Framework.ES;
 using Framework.Tick;
@@ -15,8 +15,6 @@ using UnityEngine;
 public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 {
 	private const int MaxConnections = 16;
-
-	private const int ServerPort = 0;
 
 	private IContainer _container;
 
@@ -112,7 +110,7 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 	{
 		base.OnFrameworkInitialized();
 		(this.container as ContextContainer).NotifyFrameworkInitialized();
-		this._server.StartServer(MaxConnections, ServerPort, false);
+		this._server.StartServer(MaxConnections, new ServerConfig().LocalPort, false);
 	}
 
 	public override void OnFrameworkDestroyed()

@@ -6,8 +6,9 @@
  * from the server are applied, the time to the match's start runs the lobby countdown and the
  * match's time the battle timer (the first one ends the countdown), a won match shows the
  * victory, the team bases' capture states and completed sections reach the base HUD and alarms;
- * and Start connects through Unity networking. No server address is held anywhere, so it
- * connects as the offline start does.
+ * and Start connects through Unity networking to the battle server that the battle room's start
+ * named (RoomSessionController keeps its address and port in MachineCatalog.DefaultName and
+ * DefaultIndex, as the connection logs print them).
  */
 using Svelto.Context;
 using Svelto.IoC;
@@ -43,6 +44,6 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
 
     public void Start()
     {
-        connectionClient.Connect(string.Empty, 0);
+        connectionClient.Connect(MachineCatalog.DefaultName, MachineCatalog.DefaultIndex);
     }
 }

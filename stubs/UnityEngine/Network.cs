@@ -9,6 +9,8 @@
  * OnDisconnectedFromServer. The peer type answers by side: the behaviours under the root object
  * that started the server (and code run between frames) are the server, those under any other
  * root the client, so a client scene beside the server's connects as in its own process.
+ * A server also listens on TCP loopback at its port, and a Connect to a port no server here has
+ * reaches one in another process of this machine (NetworkSocket).
  */
 using System;
 
@@ -142,12 +144,14 @@ namespace UnityEngine
             s_server = true;
             s_serverPort = listenPort;
             s_serverRoot = Engine.running != null ? Engine.running.transform.root.gameObject : null;
+            NetworkSocket.Listen(listenPort);
         }
 
         public static void Connect(string ip, int remotePort)
         {
             if (!s_server || remotePort != s_serverPort)
             {
+                if (NetworkSocket.Connect(ip, remotePort)) return;
                 Debug.Log("Network: no server at " + ip + ":" + remotePort);
                 return;
             }
@@ -161,18 +165,41 @@ namespace UnityEngine
         {
             s_server = false;
             s_client = false;
+            NetworkSocket.Close();
         }
 
         public static void CloseConnection(NetworkPlayer target, bool sendDisconnectionNotification)
         {
+            if (NetworkSocket.Close(target))
+                Engine.Post(() => Tell("OnPlayerDisconnected", target));
             if (!s_client || target != s_clientPlayer)
                 return;
             s_client = false;
             Engine.Post(() => { Tell("OnPlayerDisconnected", target); Tell("OnDisconnectedFromServer", null); });
         }
 
+        // A player number for a client that connects.
+        internal static NetworkPlayer NextPlayer()
+        {
+            return new NetworkPlayer(s_nextPlayer++);
+        }
+
+        // This process's client joined a server in another process as that player, or left it.
+        internal static void ConnectedAs(NetworkPlayer player)
+        {
+            s_client = true;
+            s_clientPlayer = player;
+            Tell("OnConnectedToServer", null);
+        }
+
+        internal static void DisconnectedFromServer()
+        {
+            s_client = false;
+            Tell("OnDisconnectedFromServer", null);
+        }
+
         // Sends a network message to the behaviours of the active objects.
-        static void Tell(string message, object value)
+        internal static void Tell(string message, object value)
         {
             foreach (MonoBehaviour mb in Engine.behaviours.ToArray())
                 if (!mb.destroyed && mb.gameObject.activeInHierarchy) Messages.Send(mb, message, value);
@@ -193,6 +220,7 @@ namespace UnityEngine
             s_serverRoot = null;
             s_nextPlayer = 1;
             s_nextViewID = 1;
+            NetworkSocket.Close();
         }
     }
 }

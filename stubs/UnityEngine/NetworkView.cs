@@ -3,7 +3,9 @@
  * peer through a shared NetworkViewID. Both ends live in this process, so the peer's copy is any
  * other view with the same id. An RPC is delivered at the start of the next frame: it calls the
  * [RPC] method of that name on the components of each target view's object, adding a
- * NetworkMessageInfo when the method takes one. State synchronisation sends nothing.
+ * NetworkMessageInfo when the method takes one. State synchronisation sends nothing. A peer in
+ * another process (NetworkSocket) gets the RPC over its connection: a client there sends every
+ * RPC to its server only, and a server sends to its players there what goes to others.
  */
 using System.Collections.Generic;
 using System.Reflection;
@@ -31,6 +33,7 @@ namespace UnityEngine
             bool includeSelf = mode == RPCMode.All || mode == RPCMode.AllBuffered;
             bool selfIfAlone = mode == RPCMode.Server;
             NetworkPlayer sender = mode == RPCMode.Server ? Network.clientPlayer : new NetworkPlayer(0);
+            if (NetworkSocket.Send(viewID, name, mode, args)) return;
             Send(name, args, sender, includeSelf, selfIfAlone);
         }
 
@@ -39,6 +42,7 @@ namespace UnityEngine
         /// </summary>
         public void RPC(string name, NetworkPlayer target, params object[] args)
         {
+            if (NetworkSocket.SendTo(target, viewID, name, args)) return;
             Send(name, args, new NetworkPlayer(0), false, true);
         }
 
@@ -57,9 +61,22 @@ namespace UnityEngine
                     targets.Add(this);
 
                 foreach (NetworkView view in targets)
-                    if (!view.Invoke(name, args, new NetworkMessageInfo(sender)))
-                        Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to '" + view.gameObject.name + "'");
+                    view.Call(name, args, sender);
             });
+        }
+
+        // An RPC from a peer in another process: to the views of this process with that id.
+        internal static void Deliver(NetworkViewID viewID, string name, object[] args, NetworkPlayer sender)
+        {
+            foreach (NetworkView view in FindObjectsOfType<NetworkView>())
+                if (view.viewID == viewID)
+                    view.Call(name, args, sender);
+        }
+
+        void Call(string name, object[] args, NetworkPlayer sender)
+        {
+            if (!Invoke(name, args, new NetworkMessageInfo(sender)))
+                Debug.LogError("RPC call failed because the function '" + name + "' does not exist in any script attached to '" + gameObject.name + "'");
         }
 
         bool Invoke(string name, object[] args, NetworkMessageInfo info)

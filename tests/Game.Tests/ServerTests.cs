@@ -3,6 +3,8 @@
  * battle's networking in the same process: the online dispatcher and connection the battle uses.
  */
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using NetworkEvents;
 using Svelto.IoC;
 using UnityEngine;
@@ -39,7 +41,7 @@ public class ServerTests
     {
         void Start()
         {
-            new UnityNetworkConnection(new EventRegistry()).Connect(string.Empty, 0);
+            new UnityNetworkConnection(new EventRegistry()).Connect(string.Empty, new ServerConfig().LocalPort);
         }
     }
 
@@ -239,7 +241,7 @@ public class ServerTests
         Network.CloseConnection(server.Build<IdPool>().GetObject<NetworkPlayer>(0), true);
         Scenes.RunFrames(2);
         Assert.Empty(server.Build<IdPool>().GetUsedIds());
-        Network.Connect(string.Empty, 0);
+        Network.Connect(string.Empty, new ServerConfig().LocalPort);
         Scenes.RunFrames(3);
 
         Assert.Empty(unregistered.payloads);
@@ -304,5 +306,32 @@ public class ServerTests
 
         Assert.Empty(server.Build<IdPool>().GetUsedIds());
         Assert.False(Network.isServer);
+    }
+
+    [Fact]
+    public void AnOnlineBattleConnectsToTheServerThatTheBattleRoomsStartNames()
+    {
+        IContainer server = Scenes.Server();
+        // The room is given, as SocialTests' battle start does (a room name's tier can't be read).
+        RoomJoiner.forcedRoomId = "battle";
+        try
+        {
+            Program.CreateScene("garage");
+            Program.Feed("frames 30");
+            object level = typeof(UnityContext<MainLevel>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameObject.Find("garage").GetComponent<EditorContext>());
+            IContainer garage = ((MainLevel)level).container;
+            // The battle room answers the join with the battle's start, naming this machine's server.
+            PlayerIOClient.Multiplayer.RoomFile = Path.Combine(System.AppContext.BaseDirectory, "PlayerIOClient", "battleroom.json");
+            garage.Build<RoomSessionController>().JoinRoom();
+            Program.Feed("frames 30");
+            Assert.NotNull(GameObject.Find("battle"));
+            Assert.Equal(new[] { 0 }, server.Build<IdPool>().GetUsedIds());
+        }
+        finally
+        {
+            PlayerIOClient.Multiplayer.RoomFile = null;
+            RoomJoiner.forcedRoomId = string.Empty;
+            MachineCatalog.DefaultName = string.Empty;
+        }
     }
 }
