@@ -240,6 +240,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 	{
 		this.container.Build<WorldSwitchHandler>();
 		this.container.Build<CaptureAudioHandler>();
+		this.container.Build<RetryScheduler>();
 		this.container.Build<IPlayerLevelAdvancementController>();
 		this.container.Build<MachineDamageVisualizer>();
 		this.container.Build<ShieldChargeRegistry>();

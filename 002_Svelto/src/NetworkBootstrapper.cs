@@ -47,5 +47,6 @@ internal sealed class NetworkBootstrapper : INetworkInitialisation {
     }
     private void RegisterLocalEvents(EventDispatcher dispatcher) {
         dispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
+        dispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<CubeDataCommand>());
     }
 }
