@@ -3,12 +3,15 @@
  * built when the game server puts the player in the room, the robots already there are spawned
  * (CreatePayloadCommand), the other players' controls, movement (NetworkMachineSyncUnityClient)
  * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
- * from the server are applied, the time to the match's start runs the lobby countdown and the
- * match's time the battle timer (the first one ends the countdown), a won match shows the
- * victory, the team bases' capture states and completed sections reach the base HUD and alarms;
- * and Start connects through Unity networking to the battle server that the battle room's start
- * named (RoomSessionController keeps its address and port in MachineCatalog.DefaultName and
- * DefaultIndex, as the connection logs print them).
+ * from the server are applied and their misses shown (ShotEffectsCommand), the time to the
+ * match's start runs the lobby countdown and the match's time the battle timer (the first one
+ * ends the countdown), a won match shows the victory, the team bases' capture states and completed
+ * sections reach the base HUD and alarms, as do a capture's start, stop and reset and its final
+ * section (TeamBaseEventCommand: capture start to the hub's pause handlers, stop to stop, reset to
+ * ready, the final section to start), an enemy a team mate spotted reaches the spotter
+ * (RemoteEnemySpottedCommand); and Start connects through Unity networking to the battle server
+ * that the battle room's start named (RoomSessionController keeps its address and port in
+ * MachineCatalog.DefaultName and DefaultIndex, as the connection logs print them).
  */
 using Svelto.Context;
 using Svelto.IoC;
@@ -26,6 +29,7 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         EventDispatcher2 dispatcher = container.Build<EventDispatcher2>();
         dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher));
         dispatcher.HandleOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
+        dispatcher.HandleOf<ShotSnapshot>(NetworkEvents.NetworkEvent.FireMiss, commandFactory.Create<ShotEffectsCommand>());
         dispatcher.HandleOf<ExistingMachineInfo>(NetworkEvents.NetworkEvent.RegisterExistingMachine, commandFactory.Create<CreatePayloadCommand>());
         dispatcher.HandleOf<OrientationStore>(NetworkEvents.NetworkEvent.OnServerReceivedInputChange, commandFactory.Create<JobCommand>());
         dispatcher.HandleOf<IntPayload>(NetworkEvents.NetworkEvent.ClientUnregistered, commandFactory.Create<RemoveCubeCommand>());
@@ -37,6 +41,12 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseState, commandFactory.Create<SendPayloadCommand>());
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseSectionComplete, commandFactory.Create<CubeCommand>());
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseInitialise, commandFactory.Create<RepeatCommand>());
+        KeyedEventHub teamBases = container.Build<KeyedEventHub>();
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseCaptureStart, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokePause)));
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseCaptureStop, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokeStop)));
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseCaptureReset, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokeReady)));
+        dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseFinalSectionComplete, commandFactory.CreateWithArgs<TeamBaseEventCommand>(new System.Action<int>(teamBases.InvokeStart)));
+        dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.RemoteEnemySpotted, commandFactory.Create<RemoteEnemySpottedCommand>());
         localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
         container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<NetworkMachineSyncUnityClient>());
         connectionClient = new UnityNetworkConnection(localEventDispatcher);

@@ -5,10 +5,15 @@
  * dispatcher, handled by the WeaponFireCommand2 that NetworkBootstrapper registers. The robot is
  * room.json's: a driving seat at (10,0,10) with a standard cube on it (health 4), a laser on that
  * and a wheel beside the seat. Another player's shot comes from a rival spawned as the server tells
- * of it (BattleRemoteTests.SpawnRival).
+ * of it (BattleRemoteTests.SpawnRival). The rail gun, plasma cannon, electroplate and radar are
+ * tried on that robot with the cube in its laser's place (BattleWith).
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Reflection;
+using PlayerIOClient;
 using Svelto.IoC;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -30,6 +35,27 @@ public class WeaponTests : IDisposable
         List<DamageEntry> items = new List<DamageEntry> { new DamageEntry { targetId = robot, gridLocation = cube, damage = damage } };
         battle.Build<EventDispatcher2>().HandlePayload(NetworkEvents.NetworkEvent.FireWeapon, new WeaponData(Vector3.zero, Vector3.forward, Vector3.zero, 7, default(Byte3), items, 1f));
         Program.Feed("frames 3");
+    }
+
+    // The battle with room.json's robot holding a cube of that type in its laser's place (the third
+    // cube of its deflated cube list: type, then x, y, z and rotation bytes after the count).
+    internal static IContainer BattleWith(uint cube)
+    {
+        const string robot = "Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=";
+        MemoryStream cubes = new MemoryStream();
+        using (DeflateStream inflate = new DeflateStream(new MemoryStream(Convert.FromBase64String(robot)), CompressionMode.Decompress))
+            inflate.CopyTo(cubes);
+        byte[] list = cubes.ToArray();
+        BitConverter.GetBytes(cube).CopyTo(list, 20);
+        MemoryStream packed = new MemoryStream();
+        using (DeflateStream deflate = new DeflateStream(packed, CompressionMode.Compress))
+            deflate.Write(list, 0, list.Length);
+        Multiplayer.RoomFile = null;
+        string room = Path.Combine(Path.GetTempPath(), "WeaponTests" + cube + ".json");
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace(robot, Convert.ToBase64String(packed.ToArray())));
+        Multiplayer.RoomFile = room;
+        BigDB.DataFile = null;
+        return Scenes.Battle();
     }
 
     [Fact]
@@ -141,6 +167,39 @@ public class WeaponTests : IDisposable
     }
 
     [Fact]
+    public void TheHitFlashFadesWhenNoFurtherShotHits()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        GameObject flash = GameObject.Find("battle").transform.Find("CrosshairCubeHit").gameObject;
+        Program.Feed("frames 60");
+        BattleRemoteTests.SpawnRival(battle, Object.FindObjectOfType<WeaponRaycast>().targetPoint);
+        Program.Feed("frames 2");
+
+        // One shot hits the rival: the flash shows, then fades out (0.36 s) with no further shot.
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 1");
+        Program.Feed("axis -62489119 0");
+        Assert.True(flash.activeSelf);
+        Program.Feed("frames 25");
+        Assert.False(flash.activeSelf);
+    }
+
+    [Fact]
+    public void ARivalsMissShowsItsProjectileAndTheMissImpact()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        Program.Feed("frames 1");
+
+        // The server tells of the rival's laser (above its standard cube) missing.
+        BattleRemoteTests.Server(battle).SendData(NetworkEvents.NetworkEvent.FireMiss, 0, new ShotSnapshot(rival, new Byte3(10, 2, 10), new Vector3(5f, 0f, 10f), true, false, 1f));
+        Program.Feed("frames 1");
+
+        Assert.True(GameObject.Find("LaserProjectile(Clone)").activeInHierarchy);
+        Assert.True(GameObject.Find("LaserImpactMiss(Clone)").activeInHierarchy);
+    }
+
+    [Fact]
     public void HoldingTheZoomScopesTheCameraAndCullsFarLayersAtItsFarPlaneUntilReleased()
     {
         IContainer battle = BattleJobTests.Battle();
@@ -173,5 +232,78 @@ public class WeaponTests : IDisposable
         Program.Feed("frames " + (int)(2f / Engine.FrameDelta));
         Program.Feed("axis -62489119 0");
         Assert.Equal(5, shots);
+    }
+
+    [Fact]
+    public void TheRailGunChargesThenFiresWhenFireIsHeld()
+    {
+        BattleWith(7);
+        WeaponBase rail = Object.FindObjectOfType<RailGun>().GetWeaponView();
+        int shots = 0;
+        rail.AddFireListener(delegate { shots++; });
+
+        // The scene's fire timing charges a lone rail gun in 20 s: held fire does nothing until then.
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 50");
+        Assert.Equal(0, shots);
+        Assert.Equal(ChargeState.Charging, ((IRailgun)rail).GetChargeState());
+
+        // Charged, the held fire shoots it once; it charges again.
+        Program.Feed("frames 960");
+        Program.Feed("axis -62489119 0");
+        Assert.Equal(1, shots);
+        Assert.Equal(ChargeState.Charging, ((IRailgun)rail).GetChargeState());
+    }
+
+    [Fact]
+    public void HoldingFireShootsTheLonePlasmaCannonOnceEveryTwoSeconds()
+    {
+        BattleWith(5);
+        int shots = 0;
+        Object.FindObjectOfType<PlasmaCannon>().GetWeaponView().AddFireListener(delegate { shots++; });
+
+        // The scene's fire timing gives one plasma cannon a 2 s volley: 5 s of frames, a shot at
+        // once and one every two seconds after.
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames " + (int)(5f / Engine.FrameDelta));
+        Program.Feed("axis -62489119 0");
+        Assert.Equal(3, shots);
+    }
+
+    [Fact]
+    public void AnElectroplateAbsorbsHitsWithItsShieldAndRechargesItLater()
+    {
+        IContainer battle = BattleWith(8);
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int robot = players.GetLocalPlayerId();
+        Byte3 plate = new Byte3(10, 2, 10);
+        Cube cube = players.GetChunkStorage(robot).GetBlockAtIndex(plate).GetCube();
+        int health = cube.Health;
+        Assert.Equal(3, cube.GetTag());
+
+        // Its shield (3) takes the hit: the cube keeps its health.
+        Hit(battle, robot, plate, 2);
+        Assert.Equal(health, cube.Health);
+        Assert.Equal(1, cube.GetTag());
+
+        // 10 s after the last hit it recharges, full 2 s later (the battle's clock is moved on).
+        FieldInfo clock = typeof(MachineCatalog).GetField("LastUpdateTime", BindingFlags.Static | BindingFlags.NonPublic);
+        clock.SetValue(null, ((DateTime)clock.GetValue(null)).AddSeconds(-13));
+        Program.Feed("frames 1");
+        Assert.Equal(3, cube.GetTag());
+    }
+
+    [Fact]
+    public void ARadarSpotsAnEnemyInItsRangeAndLightsUp()
+    {
+        IContainer battle = BattleWith(9);
+        CubeEnemyRadar radar = battle.Build<ChunkRepository>().GetMachineObject(battle.Build<ChunkRepository>().GetLocalPlayerId()).GetComponentInChildren<CubeEnemyRadar>();
+
+        // A rival 30 units away, within the radar's range (50): on its next sweep the radar holds
+        // it and lights its range lights.
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        Program.Feed("frames 40");
+        Assert.Contains(rival, radar.GetPlayersInRangeList());
+        Assert.True(radar.indicators[0].activeSelf);
     }
 }
