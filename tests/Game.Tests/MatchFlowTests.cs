@@ -36,6 +36,9 @@ public class MatchFlowTests : IDisposable
         byte[] robot = Convert.FromBase64String("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=");
         MachineCatalog.Clear();
         MachineCatalog.Register(new MachineDefinition("Mine", string.Empty, 1, 1, 1f) { payload = robot });
+        // The battle server the room's start names: the one of this process, if any.
+        MachineCatalog.DefaultName = string.Empty;
+        MachineCatalog.DefaultIndex = new ServerConfig().LocalPort;
         MachineCatalog.RegisterIfAbsent(new MachineDefinition("Foe", string.Empty, 1, 1, 1f) { slotIndex = 1, payload = robot }, "foe");
         garage.Build<CommandFactory>().CreateWithArgs<RunTaskCommand>(new object[] { garage.Build<GameSettings>(), string.Empty, false }).Execute();
         Program.Feed("frames 10");
