@@ -3,22 +3,15 @@
  * built when the game server puts the player in the room, the robots already there are spawned
  * (CreatePayloadCommand), the other players' controls, movement (NetworkMachineSyncUnityClient)
  * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
-<<<<<<< HEAD
  * from the server are applied and their misses shown (ShotEffectsCommand), the time to the
  * match's start runs the lobby countdown and the match's time the battle timer (the first one
  * ends the countdown), a won match shows the victory, the team bases' capture states and completed
- * sections reach the base HUD and alarms; and Start connects through Unity networking. No server
- * address is held anywhere, so it connects as the offline start does.
-=======
- * from the server are applied, the time to the match's start runs the lobby countdown and the
- * match's time the battle timer (the first one ends the countdown), a won match shows the
- * victory, the team bases' capture states and completed sections reach the base HUD and alarms,
- * as do a capture's start, stop and reset and its final section (TeamBaseEventCommand: capture
- * start to the hub's pause handlers, stop to stop, reset to ready, the final section to start), an
- * enemy a team mate spotted reaches the spotter (RemoteEnemySpottedCommand); and Start connects
- * through Unity networking. No server address is held anywhere, so it connects as the offline
- * start does.
->>>>>>> teambase
+ * sections reach the base HUD and alarms, as do a capture's start, stop and reset and its final
+ * section (TeamBaseEventCommand: capture start to the hub's pause handlers, stop to stop, reset to
+ * ready, the final section to start), an enemy a team mate spotted reaches the spotter
+ * (RemoteEnemySpottedCommand); and Start connects through Unity networking to the battle server
+ * that the battle room's start named (RoomSessionController keeps its address and port in
+ * MachineCatalog.DefaultName and DefaultIndex, as the connection logs print them).
  */
 using Svelto.Context;
 using Svelto.IoC;
@@ -61,6 +54,6 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
 
     public void Start()
     {
-        connectionClient.Connect(string.Empty, 0);
+        connectionClient.Connect(MachineCatalog.DefaultName, MachineCatalog.DefaultIndex);
     }
 }
