@@ -36,6 +36,9 @@ public class MatchFlowTests : IDisposable
         byte[] robot = Convert.FromBase64String("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=");
         MachineCatalog.Clear();
         MachineCatalog.Register(new MachineDefinition("Mine", string.Empty, 1, 1, 1f) { payload = robot });
+        // The battle server the room's start names: the one of this process, if any.
+        MachineCatalog.DefaultName = string.Empty;
+        MachineCatalog.DefaultIndex = new ServerConfig().LocalPort;
         MachineCatalog.RegisterIfAbsent(new MachineDefinition("Foe", string.Empty, 1, 1, 1f) { slotIndex = 1, payload = robot }, "foe");
         garage.Build<CommandFactory>().CreateWithArgs<RunTaskCommand>(new object[] { garage.Build<GameSettings>(), string.Empty, false }).Execute();
         Program.Feed("frames 10");
@@ -50,6 +53,10 @@ public class MatchFlowTests : IDisposable
         GameObject root = new GameObject("server");
         ServerScene.Add(root);
         object server = typeof(UnityContext<MainServer>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.AddComponent<ServerContext>());
+        // It shares this process's ticker and runners: all but the garage outlive the client's level
+        // load, as another process's would.
+        foreach (GameObject kept in UnityEngine.Object.FindObjectsOfType<GameObject>())
+            if (kept.transform.parent == null && kept.name != "garage") UnityEngine.Object.DontDestroyOnLoad(kept);
         return ((MainServer)server).container;
     }
 
