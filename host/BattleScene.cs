@@ -4,21 +4,13 @@
  * the layer the code's ground checks and landing sounds look for),
  * the pause menu, the hint data, the weapons' fire timing and zoom values (FireTimingData, with its
  * own defaults), the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
-<<<<<<< HEAD
- * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the
- * crosshair's cube-hit flash, the error dialog's prefab, the robot explosion; the cube debris
- * effects, set on the context once built; and what the weapon and special cubes' prefabs (blank in
- * this build, see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret
- * turning all round), its turret's transforms and effects; the electroplate's shield, the radar's
- * dish and lights, the jammer's top and the receiver's sphere and range.
-=======
  * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the spotted
  * marker, a multiplayer battle's team base, the crosshair's cube-hit flash, the error dialog's
  * prefab, the robot explosion; the cube debris effects, set on the context once built; and what
- * the weapon cubes' prefabs (blank in this build, see CubeCatalog) would hold: the weapon
- * behaviour with its inspector values (a turret turning all round), its turret's transforms and
- * effects.
->>>>>>> teambase
+ * the weapon and special cubes' prefabs (blank in this build, see CubeCatalog) would hold: the
+ * weapon behaviour with its inspector values (a turret turning all round), its turret's transforms
+ * and effects; the electroplate's shield, the radar's dish and lights, the jammer's top and the
+ * receiver's sphere and range.
  */
 using Svelto.IoC;
 using UnityEngine;

@@ -62,6 +62,24 @@ public static class Program
             Console.WriteLine("The garage did not launch the robot into a battle.");
             return null;
         }
+        if (mode == "online")
+        {
+            // An online battle starts from the battle room: the garage joins it (given, as the
+            // tier in a room's name can't be read), and the room's answer, the battle's start
+            // (PlayerIOClient/battleroom.json), names the battle server on this machine; the world
+            // switch brings the battle scene, whose online session connects to that server.
+            if (CreateScene("garage") == null) return null;
+            for (int i = 0; i < 30; i++) Frame();
+            PlayerIOClient.Multiplayer.RoomFile = System.IO.Path.Combine(AppContext.BaseDirectory, "PlayerIOClient", "battleroom.json");
+            RoomJoiner.forcedRoomId = "battle";
+            Garage().Build<RoomSessionController>().JoinRoom();
+            for (int i = 0; i < 600 && scene.name == "garage"; i++) Frame();
+            PlayerIOClient.Multiplayer.RoomFile = null;
+            RoomJoiner.forcedRoomId = string.Empty;
+            if (scene.name == "battle") return scene;
+            Console.WriteLine("The battle room did not start a battle.");
+            return null;
+        }
         GameObject root = new GameObject(mode);
         scene = root;
         Engine.LevelLoaded -= OnLevelLoaded;
@@ -87,7 +105,7 @@ public static class Program
                 root.AddComponent<ServerContext>();
                 return root;
             default:
-                Console.WriteLine("Unknown mode '" + mode + "': use garage, login, battle or server.");
+                Console.WriteLine("Unknown mode '" + mode + "': use garage, login, battle, online or server.");
                 return null;
         }
     }

@@ -53,10 +53,7 @@ public class MatchFlowTests : IDisposable
         GameObject root = new GameObject("server");
         ServerScene.Add(root);
         object server = typeof(UnityContext<MainServer>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.AddComponent<ServerContext>());
-        // It shares this process's ticker and runners: all but the garage outlive the client's level
-        // load, as another process's would.
-        foreach (GameObject kept in UnityEngine.Object.FindObjectsOfType<GameObject>())
-            if (kept.transform.parent == null && kept.name != "garage") UnityEngine.Object.DontDestroyOnLoad(kept);
+        Scenes.KeepServer();
         return ((MainServer)server).container;
     }
 

@@ -26,7 +26,17 @@ static class Scenes
     // The battle server as `host server` starts it, its server running.
     public static IContainer Server()
     {
-        return Build<MainServer>("server");
+        IContainer server = Build<MainServer>("server");
+        KeepServer();
+        return server;
+    }
+
+    // The server is another process in the game: here what it built, and the ticker and runners it
+    // shares, outlive a client's level load.
+    public static void KeepServer()
+    {
+        foreach (GameObject kept in Object.FindObjectsOfType<GameObject>())
+            if (kept.transform.parent == null && kept.name != "garage") Object.DontDestroyOnLoad(kept);
     }
 
     // The login scene after its first frame, its name and password typed; returns its Login.

@@ -312,25 +312,14 @@ public class ServerTests
     public void AnOnlineBattleConnectsToTheServerThatTheBattleRoomsStartNames()
     {
         IContainer server = Scenes.Server();
-        // The room is given, as SocialTests' battle start does (a room name's tier can't be read).
-        RoomJoiner.forcedRoomId = "battle";
         try
         {
-            Program.CreateScene("garage");
-            Program.Feed("frames 30");
-            object level = typeof(UnityContext<MainLevel>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(GameObject.Find("garage").GetComponent<EditorContext>());
-            IContainer garage = ((MainLevel)level).container;
-            // The battle room answers the join with the battle's start, naming this machine's server.
-            PlayerIOClient.Multiplayer.RoomFile = Path.Combine(System.AppContext.BaseDirectory, "PlayerIOClient", "battleroom.json");
-            garage.Build<RoomSessionController>().JoinRoom();
-            Program.Feed("frames 30");
-            Assert.NotNull(GameObject.Find("battle"));
+            Assert.NotNull(Program.CreateScene("online"));
+            Scenes.RunFrames(10);
             Assert.Equal(new[] { 0 }, server.Build<IdPool>().GetUsedIds());
         }
         finally
         {
-            PlayerIOClient.Multiplayer.RoomFile = null;
-            RoomJoiner.forcedRoomId = string.Empty;
             MachineCatalog.DefaultName = string.Empty;
         }
     }
