@@ -1,5 +1,5 @@
 /*
- * Builds the lobby and game service objects, as NetworkBootstrapper does: a SpawnPointHandler
+ * Builds the lobby and game service objects, as the online session does: an OperationRouter2
  * becomes the remote router of a network client component fetched or added on the network view
  * holder. A NetworkEventBroker gets the new NetworkEventDispatcher2 as its event dispatcher.
  */
@@ -17,7 +17,7 @@ public sealed class LobbyGameClient : MonoBehaviour
     private void setupLobbyAndGameService()
     {
         m_gameClientClient = new NetworkEventDispatcher2();
-        m_lobbyServerC = new SpawnPointHandler();
+        m_lobbyServerC = new OperationRouter2();
 
         UnityNetworkOperationRouterClient client = NetworkViewHolder.GetInstance().GetOrAddComponent<UnityNetworkOperationRouterClient>();
         client.RemoteRouter = m_lobbyServerC;

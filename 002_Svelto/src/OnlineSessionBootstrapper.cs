@@ -1,6 +1,8 @@
 /*
  * Starts an online battle session, as NetworkBootstrapper does offline: the player's spawn is
- * built when the game server puts the player in the room, the robots already there are spawned
+ * built when the game server puts the player in the room, at the spawn point the server answers
+ * (OperationRouter2 asks it through the operation client component), and told to the server
+ * (RegisterMachineCommand); the robots already there are spawned
  * (CreatePayloadCommand), the other players' controls, movement (NetworkMachineSyncUnityClient)
  * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
  * from the server are applied and their misses shown (ShotEffectsCommand), the time to the

@@ -1,7 +1,8 @@
 /*
- * Run with WeaponSpawnCommand2 when the player's robot is spawned: tells the server the robot is
- * in play, with the spawn's snapshot (its place, and the player's user id, under which the server
- * finds the robot), for the server to register it and tell the other players (MachineSpawnCommand).
+ * Run with WeaponSpawnCommand2 when the player's robot is spawned online: tells the server the
+ * robot is in play with the spawn's snapshot (its place, and the player's user id, under which the
+ * server finds the robot), the RegisterNewMachine the server's MachineSpawnCommand takes from a
+ * client to register it and tell the other players.
  */
 using Svelto.IoC;
 
