@@ -1,6 +1,6 @@
 /*
  * Reports a laser shot that damaged no cube: the shooter, the firing weapon's grid location, where
- * the shot ended relative to the muzzle, whether it hit something and whether it hit a player,
+ * the shot ended, whether it hit something and whether it hit a player,
  * sent as FireMiss with the time it was fired.
  */
 using Svelto.IoC;
@@ -28,7 +28,7 @@ internal sealed class FireMissCommand : ICommand
 
     public void Execute()
     {
-        ShotSnapshot shot = new ShotSnapshot(_playerId, _weapon.GetSavedPosition(), _destination - _weapon.GetMuzzlePosition(), _didHit, _playerHit, MachineCatalog.GetElapsedSeconds());
+        ShotSnapshot shot = new ShotSnapshot(_playerId, _weapon.GetSavedPosition(), _destination, _didHit, _playerHit, MachineCatalog.GetElapsedSeconds());
         EventDispatcher.HandlePayload(NetworkEvents.NetworkEvent.FireMiss, shot);
     }
 }

@@ -19,6 +19,6 @@ internal sealed class FireWeaponEffectCommand : CommandBase, ICommand {
         return this;
     }
     public void Execute() {
-        EventBus.SendData(NetworkEvents.NetworkEvent.FireWeaponEffect, packet.revision, packet);
+        EventBus.SendPayloadWithId(NetworkEvents.NetworkEvent.FireWeaponEffect, packet.revision, packet);
     }
 }

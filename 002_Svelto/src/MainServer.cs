@@ -90,6 +90,8 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 		networkEvents.SendCommandOf<SingleByteMessage>(NetworkEvents.NetworkEvent.EnemySpotted, commandFactory.Create<EnemySpottedCommand>());
 		networkEvents.SendCommandOf<PlayerSnapshot>(NetworkEvents.NetworkEvent.RegisterNewMachine, commandFactory.Create<MachineSpawnCommand>());
 		networkEvents.SendCommandOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<FireWeaponServerCommand>());
+		networkEvents.SendCommandOf<CubeStateData>(NetworkEvents.NetworkEvent.RailGunState, commandFactory.Create<RailGunStateCommand2>());
+		networkEvents.SendCommandOf<BasePositionPacket>(NetworkEvents.NetworkEvent.FireWeaponEffect, commandFactory.Create<FireWeaponEffectCommand>());
 		networkEvents.SendCommandOf<PackedPlayerState>(NetworkEvents.NetworkEvent.GetClientPings, commandFactory.Create<ClientPingsCommand>());
 		networkEvents.SendCommandOf<PackedPlayerState>(NetworkEvents.NetworkEvent.SetClientPing, commandFactory.Create<ClientPingSender>());
 		EventDispatcher localEvents = new EventRegistry();

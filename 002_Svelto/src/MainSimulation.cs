@@ -112,6 +112,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 		this.container.Bind<RailGunAudio>().AsSingle();
 		this.container.Bind<SimulationUpdateService>().AsSingle();
 		this.container.Bind<PlayerInventory>().AsSingle();
+		this.container.Bind<IActionDispatcher>().AsSingle<ActionDispatcher>();
 		this.container.Bind<BattleStateModel>().AsSingle();
 		this.container.Bind<RadarJammerTracker>().AsSingle();
 		this.container.Bind<RadarReceiverRegistry>().AsSingle();

@@ -44,6 +44,8 @@ internal sealed class NetworkBootstrapper : INetworkInitialisation {
         dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.GetClientPings, commandFactory.Create<SetClientPingCommand>());
         dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.SetClientPing, commandFactory.Create<MachinePingUpdater>());
         dispatcher.HandleOf<ShotSnapshot>(NetworkEvents.NetworkEvent.FireMiss, commandFactory.Create<ShotEffectsCommand>());
+        dispatcher.HandleOf<CubeStateData>(NetworkEvents.NetworkEvent.RailGunState, commandFactory.Create<SpawnCommand>());
+        dispatcher.HandleOf<BasePositionPacket>(NetworkEvents.NetworkEvent.FireWeaponEffect, commandFactory.Create<WeaponFireCommand>());
         networkEventDispatcher.SendCommandOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
     }
     private void RegisterLocalEvents(EventDispatcher dispatcher) {

@@ -18,6 +18,6 @@ sealed class RailGunStateCommand2 : CommandBase, ICommand
     {
         var syncState = new CubeStateData(m_state.Rank, m_state.Position, m_state.Kind);
 
-        NetworkDispatcher.SendData(NetworkEvents.NetworkEvent.RailGunState, m_state.revision, syncState);
+        NetworkDispatcher.SendPayloadWithId(NetworkEvents.NetworkEvent.RailGunState, m_state.revision, syncState);
     }
 }

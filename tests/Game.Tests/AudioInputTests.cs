@@ -366,7 +366,7 @@ public class AudioInputTests : IDisposable
         Assert.Single(printed.Split('\n'), line => line.TrimEnd() == "GA: design " + StringDecoder.GetString(-62492103));
     }
 
-    static string Printed(Action action)
+    internal static string Printed(Action action)
     {
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();

@@ -6,7 +6,8 @@
  * room.json's: a driving seat at (10,0,10) with a standard cube on it (health 4), a laser on that
  * and a wheel beside the seat. Another player's shot comes from a rival spawned as the server tells
  * of it (BattleRemoteTests.SpawnRival). The rail gun, plasma cannon, electroplate and radar are
- * tried on that robot with the cube in its laser's place (BattleWith).
+ * tried on that robot with the cube in its laser's place (BattleWith). A rival's rail-gun state and
+ * plasma shot come as the server relays them (RailGunState, FireWeaponEffect).
  */
 using System;
 using System.Collections.Generic;
@@ -38,8 +39,9 @@ public class WeaponTests : IDisposable
     }
 
     // The battle with room.json's robot holding a cube of that type in its laser's place (the third
-    // cube of its deflated cube list: type, then x, y, z and rotation bytes after the count).
-    internal static IContainer BattleWith(uint cube)
+    // cube of its deflated cube list: type, then x, y, z and rotation bytes after the count), and,
+    // onTop, a second one on it (a fifth cube, at (10,3,10)).
+    internal static IContainer BattleWith(uint cube, bool onTop = false)
     {
         const string robot = "Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=";
         MemoryStream cubes = new MemoryStream();
@@ -47,11 +49,18 @@ public class WeaponTests : IDisposable
             inflate.CopyTo(cubes);
         byte[] list = cubes.ToArray();
         BitConverter.GetBytes(cube).CopyTo(list, 20);
+        if (onTop)
+        {
+            list[0] = 5;
+            Array.Resize(ref list, 44);
+            Array.Copy(list, 20, list, 36, 8);
+            list[41] = 3;
+        }
         MemoryStream packed = new MemoryStream();
         using (DeflateStream deflate = new DeflateStream(packed, CompressionMode.Compress))
             deflate.Write(list, 0, list.Length);
         Multiplayer.RoomFile = null;
-        string room = Path.Combine(Path.GetTempPath(), "WeaponTests" + cube + ".json");
+        string room = Path.Combine(Path.GetTempPath(), "WeaponTests" + cube + onTop + ".json");
         File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace(robot, Convert.ToBase64String(packed.ToArray())));
         Multiplayer.RoomFile = room;
         BigDB.DataFile = null;
@@ -305,5 +314,95 @@ public class WeaponTests : IDisposable
         Program.Feed("frames 40");
         Assert.Contains(rival, radar.GetPlayersInRangeList());
         Assert.True(radar.indicators[0].activeSelf);
+    }
+
+    // The rival's (SpawnRival: a copy of the robot, id 1) gun in the laser's place.
+    static WeaponBase RivalsWeapon(IContainer battle)
+    {
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        Program.Feed("frames 1");
+        return battle.Build<ChunkRepository>().GetMachineObject(rival).GetComponentInChildren<BaseWeapon>().GetWeaponView();
+    }
+
+    [Fact]
+    public void ARivalsRailGunShowsTheChargeStateTheServerRelays()
+    {
+        IContainer battle = BattleWith(7);
+        IRailgun gun = (IRailgun)RivalsWeapon(battle);
+
+        // The rival's gun charges on its own charger; the server's states (the charge start also
+        // scheduled on the PlayerInventory) override it.
+        foreach (ChargeState state in new[] { ChargeState.Idle, ChargeState.Charging, ChargeState.Firing })
+        {
+            BattleRemoteTests.Server(battle).SendData(NetworkEvents.NetworkEvent.RailGunState, 0, new CubeStateData(1, new Byte3(10, 2, 10), state));
+            Program.Feed("frames 1");
+            Assert.Equal(state, gun.GetChargeState());
+        }
+    }
+
+    [Fact]
+    public void ARivalsPlasmaShotTheServerRelaysShowsItsMuzzleFlash()
+    {
+        IContainer battle = BattleWith(5);
+        WeaponBase cannon = RivalsWeapon(battle);
+
+        BattleRemoteTests.Server(battle).SendData(NetworkEvents.NetworkEvent.FireWeaponEffect, 0, new BasePositionPacket(Vector3.zero, Vector3.forward, 1, new Byte3(10, 2, 10)));
+        Program.Feed("frames 1");
+
+        GameObject flash = GameObject.Find("MuzzleFlash(Clone)");
+        Assert.True(flash.activeInHierarchy);
+        Assert.True(Vector3.Distance(cannon.GetMuzzlePosition(), flash.transform.position) < 0.5f);
+    }
+
+    [Fact]
+    public void TheServerRelaysAPlayersRailGunStateAndShotEffects()
+    {
+        OnlineEventDispatcher client;
+        ServerTests.Received room;
+        ServerTests.ServerWithClient(out client, out room);
+        ServerTests.Received states = ServerTests.Listen<CubeStateData>(client, NetworkEvents.NetworkEvent.RailGunState);
+        ServerTests.Received effects = ServerTests.Listen<BasePositionPacket>(client, NetworkEvents.NetworkEvent.FireWeaponEffect);
+
+        new RailGunStateCommand { Dispatcher = client }.Chain(new CubeStateData(0, new Byte3(1, 1, 1), ChargeState.Charging)).Execute();
+        new FireWeaponEffectCommand2 { NetworkService = client }.Chain(new BasePositionPacket(Vector3.zero, Vector3.forward, 0, new Byte3(1, 1, 1))).Execute();
+        Scenes.RunFrames(3);
+
+        Assert.Equal(ChargeState.Charging, ((CubeStateData)Assert.Single(states.payloads)).Kind);
+        Assert.Equal(1, ((BasePositionPacket)Assert.Single(effects.payloads)).Cell.y);
+    }
+
+    [Fact]
+    public void TwoRailGunsHeldOnFireRechargeFromTheReserveAndFireAgain()
+    {
+        BattleWith(7, true);
+        int shots = 0;
+        foreach (RailGun gun in Object.FindObjectsOfType<RailGun>())
+            gun.GetWeaponView().AddFireListener(delegate { shots++; });
+
+        // Both charge (in 20 s), one fires; the held fire then starts the reserve charge (8 s).
+        string printed = AudioInputTests.Printed(delegate
+        {
+            Program.Feed("axis -62489119 1");
+            Program.Feed("frames 1600");
+        });
+        Assert.Equal(2, shots);
+        Assert.DoesNotContain("Exception", printed);
+    }
+
+    [Fact]
+    public void TheLasersMissIsSentAsThePointWhereTheShotEnded()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        ServerTests.Received misses = new ServerTests.Received();
+        ((NetworkEventDispatcher2)BattleRemoteTests.Server(battle)).SendCommandOf<ShotSnapshot>(NetworkEvents.NetworkEvent.FireMiss, misses);
+        Program.Feed("frames 2");
+
+        // Fired at nothing: the shot ends at the laser's range (25) along the aim, and the miss sent
+        // is that point, as the miss's handler (ShotEffectsCommand) reads it.
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 1");
+        Program.Feed("axis -62489119 0");
+        Vector3 end = ((ShotSnapshot)Assert.Single(misses.payloads)).MissOffset;
+        Assert.Equal(25f, Vector3.Distance(Object.FindObjectOfType<InstantProjectileWeapon>().GetWeaponView().GetMuzzlePosition(), end), 1);
     }
 }
