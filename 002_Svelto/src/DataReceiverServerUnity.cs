@@ -1,6 +1,6 @@
 /*
  * On a client's "NetworkPredictionServer" object, observed by its network view: the state bytes
- * that client sends go to its ClientUpdateHandler.
+ * that client's DataSenderClientUnity synchronises go to its ClientUpdateHandler.
  */
 using UnityEngine;
 
@@ -19,9 +19,19 @@ internal sealed class DataReceiverServerUnity : MonoBehaviour
         _updateHandler = updateHandler;
     }
 
-    [RPC]
-    void ReceiveData(byte[] data)
+    void OnSerializeNetworkView(BitStream stream, NetworkMessageInfo info)
     {
+        if (!stream.isReading)
+            return;
+        int length = 0;
+        stream.Serialize(ref length);
+        byte[] data = new byte[length];
+        for (int i = 0; i < length; i++)
+        {
+            char c = '\0';
+            stream.Serialize(ref c);
+            data[i] = (byte)c;
+        }
         _updateHandler.ForwardCubeUpdate(data);
     }
 }

@@ -5,7 +5,7 @@
  * process, so the ids only name them. A command gets the payload chained before Execute; one
  * registered with a payload type gets that type, rebuilt from the payload's bytes when the sent
  * one differs; raw bytes are rebuilt the same way. A payload from a known client carries that
- * client's connection id in revision.
+ * client's connection id in revision, and a request the view id sent beside it.
  */
 using System;
 using System.Collections.Generic;
@@ -67,9 +67,9 @@ internal sealed class NetworkEventDispatcher2 : NetworkEventDispatcher
         fromClients.Deliver(networkEvent, data, bytes);
     }
 
-    internal void SendFromClient(NetworkEvent networkEvent, int clientId, byte[] bytes)
+    internal void SendFromClient(NetworkEvent networkEvent, int clientId, byte[] bytes, NetworkViewID viewId = default(NetworkViewID))
     {
-        fromClients.Deliver(networkEvent, null, bytes, clientId);
+        fromClients.Deliver(networkEvent, null, bytes, clientId, viewId);
     }
 
     private sealed class Registrations
@@ -87,7 +87,7 @@ internal sealed class NetworkEventDispatcher2 : NetworkEventDispatcher
             registered.Add(new KeyValuePair<ICommand, Type>(command, payloadType));
         }
 
-        public void Deliver(NetworkEvent networkEvent, ByteSerializable data, byte[] bytes, int clientId = 0)
+        public void Deliver(NetworkEvent networkEvent, ByteSerializable data, byte[] bytes, int clientId = 0, NetworkViewID viewId = default(NetworkViewID))
         {
             List<KeyValuePair<ICommand, Type>> registered;
             if (!commands.TryGetValue(networkEvent, out registered))
@@ -99,6 +99,8 @@ internal sealed class NetworkEventDispatcher2 : NetworkEventDispatcher
                     payload = (ByteSerializable)Activator.CreateInstance(registration.Value, new object[] { bytes ?? data.Serialize() });
                 if (payload != null && data == null)
                     payload.revision = clientId;
+                if (payload is NetworkViewPacket && data == null)
+                    (payload as NetworkViewPacket).ViewId = viewId;
                 if (payload != null && registration.Key is CommandBase)
                     (registration.Key as CommandBase).Chain(payload).Execute();
                 else

@@ -1,7 +1,7 @@
 /*
  * The online EventDispatcher2: network events go to the server through the engine's networking.
  * Payloads and bytes are sent as an RPC on the events view, which has the same id at every peer
- * (as a scene view would); the peer's copy hands the bytes to the commands registered for the
+ * (as a scene view would), a request's view id beside its bytes; the peer's copy hands the bytes to the commands registered for the
  * event there, each rebuilding the payload type it was registered with.
  */
 using NetworkEvents;
@@ -60,7 +60,7 @@ internal sealed class OnlineEventDispatcher : EventDispatcher2
 
     public void HandleBytesFromView<T>(NetworkEvent networkEvent, T target, byte[] data, NetworkViewID viewId)
     {
-        view.RPC("ReceiveNetworkEvent", RPCMode.Server, (int)networkEvent, data);
+        view.RPC("ReceiveNetworkEventFromView", RPCMode.Server, (int)networkEvent, data, viewId);
     }
 
     private sealed class Receiver : MonoBehaviour

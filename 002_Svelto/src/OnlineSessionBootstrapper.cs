@@ -2,7 +2,8 @@
  * Starts an online battle session, as NetworkBootstrapper does offline: the player's spawn is
  * built when the game server puts the player in the room, at the spawn point the server answers
  * (OperationRouter2 asks it through the operation client component), and told to the server
- * (RegisterMachineCommand); the robots already there are spawned
+ * (RegisterMachineCommand), which its state then reaches (PlayerNetViewSetup gives the state
+ * sender, DataSenderClientUnity, its view and tells the server its id); the robots already there are spawned
  * (CreatePayloadCommand), the other players' controls, movement (NetworkMachineSyncUnityClient)
  * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
  * from the server are applied and their misses shown (ShotEffectsCommand), the time to the
@@ -31,6 +32,8 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         CommandFactory commandFactory = container.Build<CommandFactory>();
         EventDispatcher2 dispatcher = container.Build<EventDispatcher2>();
         dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher));
+        DataSenderClientUnity dataSender = container.Inject(new UnityEngine.GameObject("DataSenderClientUnity").AddComponent<DataSenderClientUnity>());
+        dispatcher.Handle(NetworkEvents.NetworkEvent.OnConnectedToRoom, commandFactory.CreateWithArgs<PlayerNetViewSetup>(dataSender));
         dispatcher.HandleOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
         dispatcher.HandleOf<ShotSnapshot>(NetworkEvents.NetworkEvent.FireMiss, commandFactory.Create<ShotEffectsCommand>());
         dispatcher.HandleOf<CubeStateData>(NetworkEvents.NetworkEvent.RailGunState, commandFactory.Create<SpawnCommand>());

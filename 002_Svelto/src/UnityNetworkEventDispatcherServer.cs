@@ -2,7 +2,8 @@
  * The battle server's NetworkEventDispatcher over the engine's networking. Clients send their
  * events as an RPC on the events view (OnlineEventDispatcher); the server's copy of that view
  * hands the bytes to the commands registered here, each payload rebuilt as the type it was
- * registered with and carrying the sender's connection id (IdPool) in revision. What the server
+ * registered with and carrying the sender's connection id (IdPool) in revision (and a request's
+ * view id in ViewId). What the server
  * sends goes back on the same view, to one player or to all.
  */
 using NetworkEvents;
@@ -74,6 +75,12 @@ internal sealed class UnityNetworkEventDispatcherServer : NetworkEventDispatcher
         private void ReceiveNetworkEvent(int networkEvent, byte[] data, NetworkMessageInfo info)
         {
             dispatcher.registeredCommands.SendFromClient((NetworkEvent)networkEvent, dispatcher.Connections.GetId(info.sender), data);
+        }
+
+        [RPC]
+        private void ReceiveNetworkEventFromView(int networkEvent, byte[] data, NetworkViewID viewId, NetworkMessageInfo info)
+        {
+            dispatcher.registeredCommands.SendFromClient((NetworkEvent)networkEvent, dispatcher.Connections.GetId(info.sender), data, viewId);
         }
     }
 }

@@ -97,8 +97,44 @@ namespace UnityEngine
     {
     }
 
+    /// <summary>
+    /// A view's state for one network tick: written by the owner's observed behaviour, read by the
+    /// peer's (the types the game serializes: int and char).
+    /// </summary>
     public class BitStream
     {
+        readonly System.IO.MemoryStream buffer;
+        readonly System.IO.BinaryWriter writer;
+        readonly System.IO.BinaryReader reader;
+
+        // A stream to write, or to read that state.
+        internal BitStream(byte[] state)
+        {
+            buffer = state == null ? new System.IO.MemoryStream() : new System.IO.MemoryStream(state);
+            if (state == null) writer = new System.IO.BinaryWriter(buffer);
+            else reader = new System.IO.BinaryReader(buffer);
+        }
+
+        public bool isWriting { get { return writer != null; } }
+
+        public bool isReading { get { return reader != null; } }
+
+        public void Serialize(ref int value)
+        {
+            if (isWriting) writer.Write(value);
+            else value = reader.ReadInt32();
+        }
+
+        public void Serialize(ref char value)
+        {
+            if (isWriting) writer.Write(value);
+            else value = reader.ReadChar();
+        }
+
+        internal byte[] ToArray()
+        {
+            return buffer.ToArray();
+        }
     }
 
     public static class Network

@@ -3,8 +3,9 @@
  * of its own): a server started here also listens on TCP loopback at its port, and a Connect that
  * finds no server in this process reaches one there (only an address naming this machine:
  * localhost or a loopback address). The connection carries what the stand-in does in-process:
- * the player number the server gives the client, and RPCs (view id, method name, int and byte[]
- * arguments, the types the game sends); a closed connection is a disconnection. Reads run on
+ * the player number the server gives the client, RPCs (view id, method name, int, byte[] and
+ * NetworkViewID arguments, the types the game sends) and views' synchronised state (view id,
+ * bytes); a closed connection is a disconnection. Reads run on
  * background threads; what arrives is posted to the start of the next frame, as in-process.
  */
 using System;
@@ -20,6 +21,7 @@ namespace UnityEngine
     {
         const byte Welcome = 1;
         const byte Call = 2;
+        const byte State = 3;
 
         // A connection to a peer in another process.
         sealed class Peer
@@ -130,6 +132,20 @@ namespace UnityEngine
             return false;
         }
 
+        // Sends a view's state as Send does an RPC to the other peers.
+        internal static bool SendState(NetworkViewID view, byte[] state)
+        {
+            Action<BinaryWriter> write = w => { w.Write(State); w.Write(view.id); w.Write(state.Length); w.Write(state); };
+            if (server != null)
+            {
+                server.Write(write);
+                return true;
+            }
+            foreach (Peer peer in players.Values)
+                peer.Write(write);
+            return false;
+        }
+
         // Sends an RPC to that player if it is in another process.
         internal static bool SendTo(NetworkPlayer target, NetworkViewID view, string name, object[] args)
         {
@@ -177,6 +193,11 @@ namespace UnityEngine
                         w.Write('i');
                         w.Write((int)arg);
                     }
+                    else if (arg is NetworkViewID)
+                    {
+                        w.Write('v');
+                        w.Write(((NetworkViewID)arg).id);
+                    }
                     else
                     {
                         byte[] bytes = (byte[])arg;
@@ -198,21 +219,28 @@ namespace UnityEngine
                 {
                     while (true)
                     {
-                        if (reader.ReadByte() == Welcome)
+                        byte kind = reader.ReadByte();
+                        if (kind == Welcome)
                         {
                             NetworkPlayer player = new NetworkPlayer(reader.ReadInt32());
                             Engine.Post(delegate { if (server == peer) Network.ConnectedAs(player); });
                             continue;
                         }
+                        bool state = kind == State;
                         NetworkViewID view = new NetworkViewID(reader.ReadInt32());
-                        string name = reader.ReadString();
-                        object[] args = new object[reader.ReadInt32()];
+                        string name = state ? null : reader.ReadString();
+                        object[] args = new object[state ? 1 : reader.ReadInt32()];
                         for (int i = 0; i < args.Length; i++)
-                            args[i] = reader.ReadChar() == 'i' ? (object)reader.ReadInt32() : reader.ReadBytes(reader.ReadInt32());
+                        {
+                            char type = state ? 'b' : reader.ReadChar();
+                            args[i] = type == 'i' ? (object)reader.ReadInt32() : type == 'v' ? (object)new NetworkViewID(reader.ReadInt32()) : reader.ReadBytes(reader.ReadInt32());
+                        }
                         Engine.Post(delegate
                         {
-                            if (server == peer || players.ContainsValue(peer))
-                                NetworkView.Deliver(view, name, args, server == peer ? new NetworkPlayer(0) : peer.player);
+                            if (server != peer && !players.ContainsValue(peer)) return;
+                            NetworkPlayer sender = server == peer ? new NetworkPlayer(0) : peer.player;
+                            if (state) NetworkView.ReceiveState(null, view, (byte[])args[0], sender);
+                            else NetworkView.Deliver(view, name, args, sender);
                         });
                     }
                 }

@@ -3,9 +3,13 @@
  * peer through a shared NetworkViewID. Both ends live in this process, so the peer's copy is any
  * other view with the same id. An RPC is delivered at the start of the next frame: it calls the
  * [RPC] method of that name on the components of each target view's object, adding a
- * NetworkMessageInfo when the method takes one. State synchronisation sends nothing. A peer in
- * another process (NetworkSocket) gets the RPC over its connection: a client there sends every
- * RPC to its server only, and a server sends to its players there what goes to others.
+ * NetworkMessageInfo when the method takes one. State synchronisation: at each network tick (a
+ * frame's start here) the observed behaviour of each view with stateSynchronization on is asked
+ * to write (OnSerializeNetworkView); what it writes goes to the peer's copies, whose observed
+ * behaviours read it (Unity asks only the owner to write; here a reading end, such as a server's
+ * copy, writes nothing and so sends nothing). Scope is not kept. A peer in another process
+ * (NetworkSocket) gets the RPC and the state over its connection: a client there sends every RPC
+ * and state to its server only, and a server sends to its players there what goes to others.
  */
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,6 +18,11 @@ namespace UnityEngine
 {
     public class NetworkView : Behaviour
     {
+        static NetworkView()
+        {
+            Engine.FrameStarted += Synchronise;
+        }
+
         public NetworkViewID viewID { get; set; }
 
         public Component observed { get; set; }
@@ -21,7 +30,7 @@ namespace UnityEngine
         public NetworkStateSynchronization stateSynchronization { get; set; }
 
         /// <summary>
-        /// Scope only limits state synchronisation, which sends nothing here.
+        /// Scope only limits state synchronisation, which goes to every peer here.
         /// </summary>
         public bool SetScope(NetworkPlayer player, bool relevant)
         {
@@ -71,6 +80,43 @@ namespace UnityEngine
             foreach (NetworkView view in FindObjectsOfType<NetworkView>())
                 if (view.viewID == viewID)
                     view.Call(name, args, sender);
+        }
+
+        // The network tick: each synchronised view's state to the peer's copies.
+        static void Synchronise()
+        {
+            foreach (NetworkView view in FindObjectsOfType<NetworkView>())
+            {
+                if (view.stateSynchronization == NetworkStateSynchronization.Off || view.viewID.id == 0) continue;
+                BitStream stream = new BitStream(null);
+                view.Serialize(stream, new NetworkPlayer(0));
+                byte[] state = stream.ToArray();
+                if (state.Length > 0 && !NetworkSocket.SendState(view.viewID, state))
+                    ReceiveState(view, view.viewID, state, Network.clientPlayer);
+            }
+        }
+
+        // A view's state from a peer: read by the views of this process with that id.
+        internal static void ReceiveState(NetworkView from, NetworkViewID viewID, byte[] state, NetworkPlayer sender)
+        {
+            foreach (NetworkView view in FindObjectsOfType<NetworkView>())
+                if (view != from && view.viewID == viewID)
+                    view.Serialize(new BitStream(state), sender);
+        }
+
+        void Serialize(BitStream stream, NetworkPlayer sender)
+        {
+            MonoBehaviour behaviour = observed as MonoBehaviour;
+            MethodInfo method = behaviour == null ? null : behaviour.GetType().GetMethod("OnSerializeNetworkView", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (method == null) return;
+            try
+            {
+                method.Invoke(behaviour, new object[] { stream, new NetworkMessageInfo(sender) });
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException);
+            }
         }
 
         void Call(string name, object[] args, NetworkPlayer sender)

@@ -154,15 +154,18 @@ public class MatchFlowTests : IDisposable
     [Fact]
     public void ACaptureOnTheServerRunsTheClientsCaptureLoopAndFillsItsBaseHudUntilItStops()
     {
-        IContainer server = null;
+        IContainer server = null, battle = null;
         string printed = Printed(delegate
         {
-            OnlineBattle(delegate { server = Server(); });
-            // The player's robot (team 0), spawned, then 5 m from the base its team captures as
-            // its state tells the server, once the server's countdown has run out.
+            battle = OnlineBattle(delegate { server = Server(); });
+            // The player's robot (team 0), spawned, then with its centre of mass 4 m from the base
+            // its team captures as its state tells the server, once the server's countdown has run out.
             RequestSpawnPoint();
-            server.Build<ChunkRepository>().SetPosition(0, new Vector3(0f, 0f, -95f));
-            ServerTests.RunSeconds(35f);
+            battle.Build<ChunkRepository>().GetParts(0)[0].rigidbody.position = new Vector3(0f, 0f, -98f);
+            // An input on the way, so the server doesn't kick it as idle.
+            ServerTests.RunSeconds(20f);
+            battle.Build<EventDispatcher2>().HandlePayload(NetworkEvent.OnPlayerInputChanged, new InputStatePacket(0, new CubeOptions(0f, 0f, false, false, false), new FlagHolder(false)));
+            ServerTests.RunSeconds(15f);
         });
         Assert.Contains("PlaySound -62469884", printed);
         Assert.InRange(GameObject.Find("TeamBaseHud(Clone)").GetComponent<TeamBaseStatsView>()._myTeamValue, 3f, 6f);
@@ -170,7 +173,7 @@ public class MatchFlowTests : IDisposable
         // Off the base the capture stops, and so does the loop; the final section has its sound.
         printed = Printed(delegate
         {
-            server.Build<ChunkRepository>().SetPosition(0, Vector3.zero);
+            battle.Build<ChunkRepository>().GetParts(0)[0].rigidbody.position = Vector3.zero;
             ServerTests.RunSeconds(2f);
             Receive(NetworkEvent.TeamBaseFinalSectionComplete, new ItemData(0, 100f, 100f));
         });
@@ -186,11 +189,11 @@ public class MatchFlowTests : IDisposable
         RequestSpawnPoint();
 
         // At the server's spawn point (the battle scene's own is at the origin), and in play on
-        // the server.
+        // the server (there at its centre of mass, as its state tells it).
         ChunkRepository players = battle.Build<ChunkRepository>();
         int player = players.GetLocalPlayerId();
         Assert.Equal(-80f, players.GetParts(player)[0].rigidbody.position.z, 1);
-        Assert.Equal(-80f, server.Build<ChunkRepository>().GetPosition(player).z, 1);
+        Assert.InRange(server.Build<ChunkRepository>().GetPosition(player).z, -80f, -77f);
 
         // After the server's start countdown, the driving input goes to the server, which relays
         // it to the players.
@@ -201,6 +204,22 @@ public class MatchFlowTests : IDisposable
         Program.Feed("frames 5");
         Program.Feed("axis -62489303 0");
         Assert.True(((OrientationStore)Assert.Single(inputs.payloads)).Orientations.ContainsKey(player));
+    }
+
+    [Fact]
+    public void ThePlayersRobotsMovementReachesTheServer()
+    {
+        IContainer server = null;
+        IContainer battle = OnlineBattle(delegate { server = Server(); });
+        RequestSpawnPoint();
+
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int player = players.GetLocalPlayerId();
+        players.GetParts(player)[0].rigidbody.position = new Vector3(0f, 0f, -60f);
+        Program.Feed("frames 2");
+        // The server holds the robot's centre of mass, as its state tells it.
+        Rigidbody body = players.GetParts(player)[0].rigidbody;
+        Assert.Equal((body.rotation * body.centerOfMass + body.position).z, server.Build<ChunkRepository>().GetPosition(player).z, 0);
     }
 
     [Fact]
