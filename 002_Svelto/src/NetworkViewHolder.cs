@@ -13,7 +13,9 @@ internal sealed class NetworkViewHolder : MonoBehaviour
         if (_instance == null)
         {
             GameObject holder = new GameObject("NetworkViewHolder");
-            holder.AddComponent<NetworkView>();
+            // As a scene view's, its id is the same at the server and every client: the one each
+            // allocates after the events view's (OnlineEventDispatcher).
+            holder.AddComponent<NetworkView>().viewID = Network.AllocateViewID();
             _instance = holder.AddComponent<NetworkViewHolder>();
         }
         return _instance;

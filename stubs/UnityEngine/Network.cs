@@ -241,9 +241,12 @@ namespace UnityEngine
                 if (!mb.destroyed && mb.gameObject.activeInHierarchy) Messages.Send(mb, message, value);
         }
 
+        // Each peer's ids are its own, as Unity hands them out: a client's count on from its player
+        // number's thousands (those allocated before connecting stand for a scene's, the same at
+        // every peer).
         public static NetworkViewID AllocateViewID()
         {
-            return new NetworkViewID(s_nextViewID++);
+            return new NetworkViewID((s_client ? s_clientPlayer.index * 1000 : 0) + s_nextViewID++);
         }
 
         /// <summary>

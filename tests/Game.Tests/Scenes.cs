@@ -61,6 +61,7 @@ static class Scenes
         GameDataCache.blobsById = new Dictionary<uint, byte[]>();
         typeof(CubeSelection).GetField("_selectedCubeID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, new CubeTypeID(CubeTypeID.StandardCubeID));
         typeof(ConnectionManager).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        typeof(OnlineEventDispatcher).GetField("eventsViewID", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, default(NetworkViewID));
         GameObject root = Program.CreateScene(mode);
         object context = typeof(UnityContext<T>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.GetComponent<UnityContext<T>>());
         RunFrames(5);
