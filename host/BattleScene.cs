@@ -151,7 +151,11 @@ public static class BattleScene
         wheel.wheelCollider.radius = 0.1f;
         wheel.wheelCollider.suspensionDistance = 0.05f;
         wheel.wheelTransform = Child(wheel.gameObject, "Wheel").transform;
-        wheel.baseTransform = wheel.physics = wheel.transform;
+        wheel.baseTransform = wheel.transform;
+        // Facing back: AutomaticButtonAssignment reverses the steering of a wheel whose physics
+        // faces the seat's forward or right, and a wheel in its plain place steers as typed.
+        wheel.physics = Child(wheel.gameObject, "Physics").transform;
+        wheel.physics.localRotation = Quaternion.Euler(0f, 180f, 0f);
         wheel.wheelSettings = wheel.gameObject.AddComponent<CubeInput>();
         wheel.motorized = wheel.steerable = true;
         wheel.maxTorque = 200f;

@@ -11,8 +11,9 @@ using UnityEngine;
       public static float LowSpeedAssist;
       public static float HighSpeedAssist;
       public static float SteerSpeedReduction;
-      public static float SteerRate;
-      public static float MaxSteerAngle;
+      // Nothing in the source sets the steering: a turn of up to 30 degrees, 90 degrees a second.
+      public static float SteerRate = 90f;
+      public static float MaxSteerAngle = 30f;
       public static InterpollationCurve speedTorqueCurve = InterpollationCurve.InverseSquare;
       public static InterpollationCurve throttleCurve = InterpollationCurve.FastIncrease;
       public static float suspensionAlignment = 1f;

@@ -147,11 +147,11 @@ namespace UnityEngine
     /// suspension distance and radius against the colliders of other bodies. On the ground it holds
     /// the body up: the suspension spring and damper push it, and it is stopped where the wheel would
     /// sink into the ground; it pushes the body along its forward turned by the steer angle with
-    /// motorTorque / radius, and brakes with brakeTorque / radius against its rolling, at most to a
-    /// stop. Its pushes act at the body's centre of mass and do not turn it (there is no contact
-    /// solver to hold it upright, nor grip to keep it from spinning); a steered wheel pushes the body
-    /// its steered way. Its rpm is the body's speed along its forward at the wheel over the wheel's
-    /// circumference.
+    /// motorTorque / radius, brakes with brakeTorque / radius against its rolling, at most to a
+    /// stop, and grips: it does not slide sideways. It acts at its place level with the body's
+    /// centre of mass, so it turns the body about its up but does not tip it (there is no contact
+    /// solver to hold it upright); steered wheels ahead of or behind the centre turn the body. Its
+    /// rpm is the body's speed along its forward at the wheel over the wheel's circumference.
     /// </summary>
     public class WheelCollider : Collider
     {
@@ -235,10 +235,24 @@ namespace UnityEngine
                     body.velocity -= up * upSpeed;
             }
 
-            Vector3 push = forward * (motorTorque / radius);
-            float brake = Mathf.Min(brakeTorque / radius, Mathf.Abs(forwardSpeed) * body.mass / deltaTime);
-            push -= forward * (Mathf.Sign(forwardSpeed) * brake);
-            body.AddForce(push);
+            // The wheel acts at its place level with the centre of mass: it turns the body about
+            // its up, but does not tip it (there is no ground contact to hold its pitch and roll).
+            Vector3 at = transform.position - up * Vector3.Dot(transform.position - body.worldCenterOfMass, up);
+            body.AddForceAtPosition(forward * (motorTorque / radius), at);
+            Stop(body, at, forward, brakeTorque / radius * deltaTime);
+            Stop(body, at, Vector3.Cross(up, forward), float.MaxValue);
+        }
+
+        // Stops the body's motion at a point along a direction at once, by an impulse there of at
+        // most the given size: the brake, and the grip that keeps the wheel from sliding sideways.
+        static void Stop(Rigidbody body, Vector3 at, Vector3 direction, float most)
+        {
+            Vector3 arm = at - body.worldCenterOfMass;
+            float speed = Vector3.Dot(body.velocity + Vector3.Cross(body.angularVelocity, arm), direction);
+            Vector3 turn = body.ThroughInertia(Vector3.Cross(arm, direction));
+            float impulse = Mathf.Clamp(-speed / (1f / body.mass + Vector3.Dot(Vector3.Cross(turn, arm), direction)), -most, most);
+            body.velocity += direction * (impulse / body.mass);
+            body.angularVelocity += turn * impulse;
         }
     }
 

@@ -109,16 +109,22 @@ namespace UnityEngine
         {
             Vector3 change = torque;
             if (mode == ForceMode.Force || mode == ForceMode.Impulse)
-            {
-                Quaternion principal = transform.rotation * inertiaTensorRotation;
-                Vector3 local = Quaternion.Inverse(principal) * torque;
-                Vector3 tensor = inertiaTensor;
-                change = principal * new Vector3(tensor.x == 0f ? 0f : local.x / tensor.x, tensor.y == 0f ? 0f : local.y / tensor.y, tensor.z == 0f ? 0f : local.z / tensor.z);
-            }
+                change = ThroughInertia(torque);
             if (mode == ForceMode.Force || mode == ForceMode.Acceleration)
                 _angularAcceleration += change;
             else
                 _angularVelocityChange += change;
+        }
+
+        /// <summary>
+        /// The turn that a torque (or an angular impulse) gives this body.
+        /// </summary>
+        internal Vector3 ThroughInertia(Vector3 torque)
+        {
+            Quaternion principal = transform.rotation * inertiaTensorRotation;
+            Vector3 local = Quaternion.Inverse(principal) * torque;
+            Vector3 tensor = inertiaTensor;
+            return principal * new Vector3(tensor.x == 0f ? 0f : local.x / tensor.x, tensor.y == 0f ? 0f : local.y / tensor.y, tensor.z == 0f ? 0f : local.z / tensor.z);
         }
 
         public void MovePosition(Vector3 position)

@@ -2,7 +2,7 @@
  * The battle's jobs as `host battle` runs them: the garage launches a practice battle
  * (Scenes.Battle), the offline session spawns the robot, and typed input drives it. The server
  * answers from room.json: the garage's robot is a driving seat with a standard cube and a laser
- * on it and a wheel beside it.
+ * on it and a wheel beside it; the driving tests give it a car's four wheels (Car).
  */
 using System;
 using System.IO;
@@ -77,10 +77,21 @@ public class BattleJobTests : IDisposable
         Assert.InRange(laser.HorizontalTransform.localRotation.eulerAngles.y, 30f, 90f);
     }
 
+    // The battle with a car for the garage's robot: the seat with two standard cubes before and
+    // behind it, a wheel at each of their sides, the standard cube and laser on the seat.
+    static IContainer Car()
+    {
+        string room = Path.Combine(Path.GetTempPath(), "car-room.json");
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=", "42RgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYon4ETSnMzsAHFOYEQRHNDaU6oODcQAgA="));
+        Multiplayer.RoomFile = room;
+        BigDB.DataFile = null;
+        return Scenes.Battle();
+    }
+
     [Fact]
     public void ForwardAxisDrivesTheRobotAlongTheGroundAndItsWheelBrakesItWhenReleased()
     {
-        ChunkRepository players = Battle().Build<ChunkRepository>();
+        ChunkRepository players = Car().Build<ChunkRepository>();
         GameObject robot = players.GetMachineObject(players.GetLocalPlayerId());
         Rigidbody body = robot.GetComponentInChildren<Rigidbody>();
         WheelCollider wheel = robot.GetComponentInChildren<WheelCollider>();
@@ -101,6 +112,23 @@ public class BattleJobTests : IDisposable
         Program.Feed("frames 30");
         Assert.Equal(0f, wheel.motorTorque);
         Assert.Equal(0f, body.velocity.magnitude, 2);
+    }
+
+    [Fact]
+    public void SteeringAxisTurnsTheDrivingRobotTheWayTyped()
+    {
+        ChunkRepository players = Car().Build<ChunkRepository>();
+        Transform robot = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<Rigidbody>().transform;
+        Program.Feed("frames 30");
+
+        // Its front wheels steer right, its rear ones left: it turns right about its upright axis.
+        Program.Feed("axis -62489303 1");
+        Program.Feed("axis -62489288 1");
+        Program.Feed("frames 25");
+        Program.Feed("axis -62489303 0");
+        Program.Feed("axis -62489288 0");
+        Assert.InRange(robot.eulerAngles.y, 10f, 90f);
+        Assert.Equal(0f, Vector3.Angle(robot.up, Vector3.up), 1);
     }
 
     [Fact]
