@@ -1,16 +1,19 @@
 /*
- * Run once an error (or end-of-battle) dialogue is done with: closes the open screens through
- * the screen manager, which restores the top bar, shortcuts and cursor.
+ * Run once the battle is done with (the victory screen played, the local robot lost offline or
+ * teleported out, the connection's error dialog dismissed): switches back to the garage.
  */
 using Svelto.IoC;
 
 internal sealed class DismissErrorCommand : ICommand
 {
     [Inject]
-    public GuiScreenManager ScreenManager { private get; set; }
+    public CommandFactory CommandFactory { private get; set; }
+
+    [Inject]
+    public GameSettings Settings { private get; set; }
 
     public void Execute()
     {
-        ScreenManager.RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        CommandFactory.CreateWithArgs<RunTaskCommand2>(Settings).Execute();
     }
 }

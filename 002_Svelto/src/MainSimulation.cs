@@ -128,6 +128,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 		this.container.Bind<FloatEventBus>().AsSingle();
 		this.container.Bind<EnemySpotter>().AsSingle();
 		this.container.Bind<MachineStateModel>().AsSingle();
+		this.container.Bind<RequestDispatcher>().AsSingle();
 		if (GameSettings.NetworkPlayableWorldLoaded())
 		{
 			this.container.Bind<RadarDetectionController>().AsSingle();

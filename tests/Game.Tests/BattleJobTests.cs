@@ -247,6 +247,24 @@ public class BattleJobTests : IDisposable
     }
 
     [Fact]
+    public void TeleportOutExplodesTheRobotAndSwitchesBackToTheGarage()
+    {
+        IContainer battle = Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        GameObject robot = players.GetMachineObject(players.GetLocalPlayerId()).transform.root.gameObject;
+
+        // As the exit dialog's teleport button would (the dialog's view is not in the source).
+        battle.Build<RequestDispatcher>().RequestStartup();
+        Program.Feed("frames 2");
+
+        // The robot is blown up, and the host builds the garage in the battle's place.
+        Assert.True(robot == null);
+        Assert.True(GameSettings.inMenus);
+        Assert.Null(GameObject.Find("battle"));
+        Assert.NotNull(GameObject.Find("garage"));
+    }
+
+    [Fact]
     public void PauseButtonOpensTheSinglePlayerPauseMenuWhoseConfirmedQuitEndsTheProgram()
     {
         IContainer battle = Battle();

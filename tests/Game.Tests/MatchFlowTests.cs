@@ -263,11 +263,13 @@ public class MatchFlowTests : IDisposable
         Assert.True(minimap._mainPlayerRegistered);
         battle.Build<MachineEventDispatcher>().ChangeMachineGroup(true, -1, robot, players.GetMachineObject(robot).transform, new FasterList<Cube>(), null);
 
-        // It is out of play, off the minimap (which hides), and the match's end closes the open
-        // screens.
+        // It is out of play, off the minimap (which hides), and the match's end switches back to
+        // the garage.
         Assert.True(players.IsLocalPlayerDead());
         Assert.False(minimap._mainPlayerRegistered || minimap.gameObject.activeSelf);
-        Assert.Equal(GuiScreens.None, battle.Build<GuiScreenManager>().GetOpenScreen());
+        Program.Feed("frames 2");
+        Assert.True(GameSettings.inMenus);
+        Assert.NotNull(GameObject.Find("garage"));
     }
 
     [Fact]
