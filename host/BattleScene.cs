@@ -9,8 +9,8 @@
  * prefab, the robot explosion; the cube debris effects, set on the context once built; and what
  * the weapon and special cubes' prefabs (blank in this build, see CubeCatalog) would hold: the
  * weapon behaviour with its inspector values (a turret turning all round), its turret's transforms
- * and effects; the electroplate's shield, the radar's dish and lights, the jammer's top and the
- * receiver's sphere and range.
+ * and effects; the wheel's values; the electroplate's shield, the radar's dish and lights, the
+ * jammer's top and the receiver's sphere and range; the HAR booster's values.
  */
 using Svelto.IoC;
 using UnityEngine;
@@ -100,6 +100,12 @@ public static class BattleScene
         CubeRadarReceiver receiver = Prefab<CubeRadarReceiver>("RadarReceiver");
         if (receiver.innerSphere == null) receiver.innerSphere = Child(receiver.gameObject, "Sphere").transform;
         receiver.range = 50f;
+        CubeHAR har = Prefab<CubeHAR>("HAR");
+        har.maxMass = 100f;
+        har.accel = 5f;
+        har.torqueNoWings = har.torqueWithWings = 1f;
+        har.loopSFX = new ParticleSystem[0];
+        har.fireSFX = Effect("HARFire");
     }
 
     // A radar's turning dish, its tilting arm and three range lights.

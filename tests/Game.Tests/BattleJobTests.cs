@@ -78,11 +78,12 @@ public class BattleJobTests : IDisposable
     }
 
     // The battle with a car for the garage's robot: the seat with two standard cubes before and
-    // behind it, a wheel at each of their sides, the standard cube and laser on the seat.
+    // behind it, a wheel at each of their sides, the standard cube and laser on the seat, a HAR
+    // booster at the back.
     static IContainer Car()
     {
         string room = Path.Combine(Path.GetTempPath(), "car-room.json");
-        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=", "42RgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYon4ETSnMzsAHFOYEQRHNDaU6oODcQAgA="));
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=", "42JgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYon4ETSnMzsAHFOYEQRHNDaU6oODcQ8oD0MXAwAAA="));
         Multiplayer.RoomFile = room;
         BigDB.DataFile = null;
         return Scenes.Battle();
@@ -129,6 +130,24 @@ public class BattleJobTests : IDisposable
         Program.Feed("axis -62489288 0");
         Assert.InRange(robot.eulerAngles.y, 10f, 90f);
         Assert.Equal(0f, Vector3.Angle(robot.up, Vector3.up), 1);
+    }
+
+    [Fact]
+    public void HarButtonLetGoBoostsTheRobotUpAndBack()
+    {
+        ChunkRepository players = Car().Build<ChunkRepository>();
+        Rigidbody body = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<Rigidbody>();
+        Program.Feed("frames 30");
+        Vector3 start = body.position;
+
+        // Pressed, it charges; let go, its impulse throws the robot up and backward.
+        Program.Feed("button -62489152 down");
+        Program.Feed("frames 5");
+        Assert.Equal(start, body.position);
+        Program.Feed("button -62489152 up");
+        Program.Feed("frames 5");
+        Assert.True(body.position.y > start.y + 0.2f);
+        Assert.True(body.position.z < start.z - 0.1f);
     }
 
     [Fact]
