@@ -6,7 +6,7 @@
  * own defaults), the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
  * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the spotted
  * marker, a multiplayer battle's team base, the crosshair's cube-hit flash, the error dialog's
- * prefab, the robot explosion; the cube debris effects, set on the context once built; and what
+ * prefab, the robot explosion, the world switch's length; the cube debris effects, set on the context once built; and what
  * the weapon and special cubes' prefabs (blank in this build, see CubeCatalog) would hold: the
  * weapon behaviour with its inspector values (a turret turning all round), its turret's transforms
  * and effects; the wheel's values; the electroplate's shield, the radar's dish and lights, the
@@ -78,6 +78,8 @@ public static class BattleScene
         error.SetActive(false);
         Child(root, "Prefabs").AddComponent<LoadingScreenSelector>().loadingScreens = new GameObject[] { error };
         Add<MachineTeleportData>(root, "MachineTeleportData").ExplosionPrefab = Effect("RobotExplosion");
+        // The world switch out of the battle lasts 2 s.
+        Add<WorldSwitchData>(root, "WorldSwitchData").worldSwitchTime = 2f;
         InstantProjectileWeapon laser = Prefab<InstantProjectileWeapon>("Laser");
         if (Weapon(laser))
         {

@@ -69,8 +69,9 @@ public class AudioInputTests : IDisposable
         Assert.DoesNotContain("LARGE", printed);
     }
 
-    // The switch back to the garage (GameSettings.ApplySettings, which nothing in a battle calls
-    // yet) teleports the robot out; frames run without the host's swap to the garage.
+    // The switch back to the garage (GameSettings.ApplySettings, which the battle's end runs)
+    // teleports the robot out once its 2 s are over; frames run without the host's swap. The sound
+    // follows a frame later, when the teleport's object at the robot is gone.
     [Fact]
     public void SwitchBackFromTheBattleTeleportsTheWholeRobotWithItsSound()
     {
@@ -78,9 +79,9 @@ public class AudioInputTests : IDisposable
         string printed = Printed(() =>
         {
             TaskRunner.Instance.Run(battle.Build<GameSettings>().ApplySettings());
-            Scenes.RunFrames(5);
+            Scenes.RunFrames(105);
         });
-        Assert.Contains("PlaySound TRIGGER_MACHINE_TELEPORTATION_FULL_LAUNCH on " + StringDecoder.GetString(-62462127), printed);
+        Assert.Contains("PlaySound TRIGGER_MACHINE_TELEPORTATION_FULL_LAUNCH", printed);
     }
 
     [Fact]

@@ -276,8 +276,11 @@ public class BattleJobTests : IDisposable
         battle.Build<RequestDispatcher>().RequestStartup();
         Program.Feed("frames 2");
 
-        // The robot is blown up, and the host builds the garage in the battle's place.
+        // The robot is blown up, and once the world switch's 2 s are over the host builds the
+        // garage in the battle's place.
         Assert.True(robot == null);
+        Assert.False(GameSettings.inMenus);
+        Program.Feed("frames 100");
         Assert.True(GameSettings.inMenus);
         Assert.Null(GameObject.Find("battle"));
         Assert.NotNull(GameObject.Find("garage"));

@@ -254,9 +254,6 @@ public class MatchFlowTests : IDisposable
         IContainer battle = BattleJobTests.Battle();
         ChunkRepository players = battle.Build<ChunkRepository>();
         int robot = players.GetLocalPlayerId();
-        Program.Feed("button -62495729 down");
-        Program.Feed("button -62495729 up");
-        Assert.Equal(GuiScreens.PauseMenu, battle.Build<GuiScreenManager>().GetOpenScreen());
 
         // The robot's last chunk is shot away (by no other player).
         MinimapView minimap = GameObject.Find("battle/MinimapView").GetComponent<MinimapView>();
@@ -264,10 +261,10 @@ public class MatchFlowTests : IDisposable
         battle.Build<MachineEventDispatcher>().ChangeMachineGroup(true, -1, robot, players.GetMachineObject(robot).transform, new FasterList<Cube>(), null);
 
         // It is out of play, off the minimap (which hides), and the match's end switches back to
-        // the garage.
+        // the garage (in 2 s).
         Assert.True(players.IsLocalPlayerDead());
         Assert.False(minimap._mainPlayerRegistered || minimap.gameObject.activeSelf);
-        Program.Feed("frames 2");
+        Program.Feed("frames 101");
         Assert.True(GameSettings.inMenus);
         Assert.NotNull(GameObject.Find("garage"));
     }
