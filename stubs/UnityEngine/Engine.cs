@@ -110,6 +110,8 @@ namespace UnityEngine
         {
             foreach (GameObject go in sceneObjects.ToArray())
                 if (!go.destroyed && go.transform.parentField == null && !go.dontDestroyOnLoad) DestroyNow(go);
+            // The assets no scene uses any more are unloaded: the blank prefabs, with what a scene gave them.
+            Resources.Reset();
             Application.loadedLevelName = levelName;
             Action<string> loaded = LevelLoaded;
             if (loaded != null) Guard(() => loaded(levelName));
