@@ -87,7 +87,7 @@ internal sealed class FireWeaponServerCommand : CommandBase, ICommand
 		}
 		else
 		{
-			SendFireMiss(_weaponData.playerId, _weaponData.Orientation, _weaponData.Position, _weaponData.GetServerTime());
+			SendFireMiss(_weaponData.playerId, _weaponData.Orientation, _weaponData.direction, _weaponData.GetServerTime());
 		}
 	}
 

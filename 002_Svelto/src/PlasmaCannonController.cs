@@ -3,7 +3,8 @@
  * ComboDecayTracker has armed it, it asks the tracker whether its turn in the volley has come;
  * then it fires: a shot resolved at once along the aim (WeaponBase.FireShot; the code holds no
  * plasma projectile), with its recoil, camera shake on the player's own robot, muzzle flash and
- * sounds. Another player's shot shows as its effects at the cannon.
+ * sounds; the player's own shot goes to the other players (FireWeaponEffectCommand2). Another
+ * player's shot shows as its effects at the cannon.
  */
 using UnityEngine;
 
@@ -30,10 +31,13 @@ internal sealed class PlasmaCannonController : DamageableTarget
 
     internal override void Prepare()
     {
+        Vector3 origin = GetMuzzlePosition();
         Vector3 destination;
         bool didHit, isSelf;
         Cube hitCube = FireShot(_commandFactory, _damageSelector, out destination, out didHit, out isSelf);
         PlayShotEffects(hitCube != null, didHit, isSelf, hitCube, true, IsEquipped);
+        if (IsEquipped)
+            _commandFactory.Create<FireWeaponEffectCommand2>().Chain(new BasePositionPacket(origin, destination, SlotIndex, GetSavedPosition())).Execute();
     }
 
     internal override void SpawnImpactEffects(Vector3 hitPoint, Vector3 localHit, Vector3 normal, bool isHit, bool isCritical, Cube hitCube)

@@ -25,6 +25,7 @@ internal sealed class RailGunController : IRailgun
         if (IsArmed)
         {
             IsArmed = false;
+            SendState(ChargeState.Firing);
             _commandFactory.CreateWithArgs<InvokeActionCommand>(new object[] { this }).Execute();
         }
     }
@@ -51,6 +52,15 @@ internal sealed class RailGunController : IRailgun
     internal override void BeginCharge()
     {
         _state = ChargeState.Charging;
+        SendState(ChargeState.Charging);
+    }
+
+    // The player's own gun tells the other players when it starts to charge and when it fires
+    // (RailGunStateCommand), as their copies of it show (SpawnCommand).
+    void SendState(ChargeState state)
+    {
+        if (IsEquipped)
+            _commandFactory.Create<RailGunStateCommand>().Chain(new CubeStateData(SlotIndex, GetSavedPosition(), state)).Execute();
     }
 
     internal override void EndCharge()

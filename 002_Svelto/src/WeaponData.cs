@@ -1,8 +1,9 @@
 /*
- * A shot sent to the server: where it was fired from, its direction, the hit point, the
- * shooter's id, the grid location of the firing weapon, the cubes it damaged and the time it was
- * fired. Bytes: the three vectors (floats), the id, the location, the entry count and each entry
- * (robot id, location, damage dealt, destroyed), then the time.
+ * A shot sent to the server: where it was fired from, where it ended (`direction`), the hit
+ * point's offset from the cube it hit (`Position`), the shooter's id, the grid location of the
+ * firing weapon, the cubes it damaged and the time it was fired. Bytes: the three vectors
+ * (floats), the id, the location, the entry count and each entry (robot id, location, damage
+ * dealt, destroyed), then the time.
  */
 using System.Collections.Generic;
 using System.IO;

@@ -69,7 +69,7 @@ public class ServerTests
     }
 
     // The room's robot of the signed-in player, a laser at (1,1,1), as the game server hands it over.
-    static string Robot()
+    internal static string Robot()
     {
         MachineModel model = new MachineModel();
         model.GetCubeMap().Add(new CubeOrientationState { Id = 4, Position = new Byte3(1, 1, 1) });

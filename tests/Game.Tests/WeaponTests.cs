@@ -43,9 +43,20 @@ public class WeaponTests : IDisposable
     // onTop, a second one on it (a fifth cube, at (10,3,10)).
     internal static IContainer BattleWith(uint cube, bool onTop = false)
     {
-        const string robot = "Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=";
+        Multiplayer.RoomFile = null;
+        string room = Path.Combine(Path.GetTempPath(), "WeaponTests" + cube + onTop + ".json");
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace(Robot, Convert.ToBase64String(RobotWith(cube, onTop))));
+        Multiplayer.RoomFile = room;
+        BigDB.DataFile = null;
+        return Scenes.Battle();
+    }
+
+    const string Robot = "Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=";
+
+    static byte[] RobotWith(uint cube, bool onTop = false)
+    {
         MemoryStream cubes = new MemoryStream();
-        using (DeflateStream inflate = new DeflateStream(new MemoryStream(Convert.FromBase64String(robot)), CompressionMode.Decompress))
+        using (DeflateStream inflate = new DeflateStream(new MemoryStream(Convert.FromBase64String(Robot)), CompressionMode.Decompress))
             inflate.CopyTo(cubes);
         byte[] list = cubes.ToArray();
         BitConverter.GetBytes(cube).CopyTo(list, 20);
@@ -59,12 +70,7 @@ public class WeaponTests : IDisposable
         MemoryStream packed = new MemoryStream();
         using (DeflateStream deflate = new DeflateStream(packed, CompressionMode.Compress))
             deflate.Write(list, 0, list.Length);
-        Multiplayer.RoomFile = null;
-        string room = Path.Combine(Path.GetTempPath(), "WeaponTests" + cube + onTop + ".json");
-        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace(robot, Convert.ToBase64String(packed.ToArray())));
-        Multiplayer.RoomFile = room;
-        BigDB.DataFile = null;
-        return Scenes.Battle();
+        return packed.ToArray();
     }
 
     [Fact]
@@ -369,6 +375,62 @@ public class WeaponTests : IDisposable
 
         Assert.Equal(ChargeState.Charging, ((CubeStateData)Assert.Single(states.payloads)).Kind);
         Assert.Equal(1, ((BasePositionPacket)Assert.Single(effects.payloads)).Cell.y);
+    }
+
+    [Fact]
+    public void ThePlayersRailGunSendsItsChargeAndItsShot()
+    {
+        IContainer battle = BattleWith(7);
+        ServerTests.Received states = new ServerTests.Received();
+        ((NetworkEventDispatcher2)BattleRemoteTests.Server(battle)).SendCommandOf<CubeStateData>(NetworkEvents.NetworkEvent.RailGunState, states);
+
+        // Its charge started as the battle did: charged in 20 s, it fires and charges again. A
+        // rival's gun charging beside it sends nothing.
+        BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 1050");
+
+        Assert.Equal(new[] { ChargeState.Firing, ChargeState.Charging }, states.payloads.ConvertAll(s => ((CubeStateData)s).Kind));
+        CubeStateData state = (CubeStateData)states.payloads[1];
+        Assert.Equal(battle.Build<ChunkRepository>().GetLocalPlayerId(), state.Rank);
+        Assert.Equal(new Byte3(10, 2, 10), state.Position);
+    }
+
+    [Fact]
+    public void ThePlayersPlasmaShotIsSentAsItsEffect()
+    {
+        IContainer battle = BattleWith(5);
+        ServerTests.Received effects = new ServerTests.Received();
+        ((NetworkEventDispatcher2)BattleRemoteTests.Server(battle)).SendCommandOf<BasePositionPacket>(NetworkEvents.NetworkEvent.FireWeaponEffect, effects);
+
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 1");
+        Program.Feed("axis -62489119 0");
+
+        BasePositionPacket shot = (BasePositionPacket)Assert.Single(effects.payloads);
+        Assert.Equal(battle.Build<ChunkRepository>().GetLocalPlayerId(), shot.Index);
+        Assert.Equal(new Byte3(10, 2, 10), shot.Cell);
+    }
+
+    [Fact]
+    public void TheServerTellsARefusedShotAsAMissWhereTheShotEnded()
+    {
+        OnlineEventDispatcher client;
+        ServerTests.Received room;
+        IContainer server = ServerTests.ServerWithClient(out client, out room);
+        ServerTests.Received missed = ServerTests.Listen<ShotSnapshot>(client, NetworkEvents.NetworkEvent.FireMiss);
+        client.HandlePayload(NetworkEvents.NetworkEvent.RegisterNewMachine, new PlayerSnapshot(0, 0, Vector3.zero, Quaternion.identity, ServerTests.Robot(), 0, Vector3.zero));
+        Scenes.RunFrames(3);
+        ServerTests.Spawn(server, 1, 1, new Vector3(0f, 0f, 10f));
+
+        // Too much damage for the laser (1): refused, and told as a miss at the shot's end (0,0,10),
+        // as ShotEffectsCommand shows it, not at the hit's offset from the cube.
+        List<DamageEntry> damage = new List<DamageEntry> { new DamageEntry { targetId = 1, gridLocation = new Byte3(2, 2, 2), damage = 5 } };
+        new FireWeaponCommand { EventDispatcher = client }.Chain(new WeaponData(Vector3.zero, new Vector3(0f, 0f, 10f), new Vector3(0.5f, 0f, 0f), 0, new Byte3(1, 1, 1), damage, 1f)).Execute();
+        Scenes.RunFrames(3);
+
+        Vector3 end = ((ShotSnapshot)Assert.Single(missed.payloads)).MissOffset;
+        Assert.Equal(0f, Vector3.Distance(new Vector3(0f, 0f, 10f), end), 1);
     }
 
     [Fact]
