@@ -5,8 +5,9 @@
  * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
  * from the server are applied, the time to the match's start runs the lobby countdown and the
  * match's time the battle timer (the first one ends the countdown), a won match shows the
- * victory, the team bases' capture states and completed sections reach the base HUD and alarms;
- * and Start connects through Unity networking. No server address is held anywhere, so it
+ * victory, the team bases' capture states and completed sections reach the base HUD and alarms,
+ * a connection to the server closed or lost shows the disconnection dialog; and Start connects
+ * through Unity networking. No server address is held anywhere, so it
  * connects as the offline start does.
  */
 using Svelto.Context;
@@ -38,6 +39,10 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseInitialise, commandFactory.Create<RepeatCommand>());
         localEventDispatcher.Route<NetworkEvents.NetworkLocalEvent>(NetworkEvents.NetworkLocalEvent.OnMachineSpawned, commandFactory.Create<WeaponSpawnCommand2>());
         container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<NetworkMachineSyncUnityClient>());
+        DisconnectionDialoguePresenter disconnectionDialogue = commandFactory.CreateWithArgs<DisconnectionDialoguePresenter>(container.Build<GameObjectFactory>());
+        localEventDispatcher.Route<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnDisconnectedFromServer, disconnectionDialogue);
+        localEventDispatcher.Route<NetworkEvents.NetworkEvent>(NetworkEvents.NetworkEvent.OnConnectionLost, disconnectionDialogue);
+        NetworkViewHolder.GetInstance().GetOrAddComponent<ConnectionStatusClientUnity>().SetHandler(new ConnectionStatusHandler(localEventDispatcher));
         connectionClient = new UnityNetworkConnection(localEventDispatcher);
     }
 

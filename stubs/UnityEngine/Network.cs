@@ -9,6 +9,7 @@
  * OnDisconnectedFromServer. The peer type answers by side: the behaviours under the root object
  * that started the server (and code run between frames) are the server, those under any other
  * root the client, so a client scene beside the server's connects as in its own process.
+ * A Connect that finds no server sends OnFailedToConnect to the active behaviours.
  */
 using System;
 
@@ -36,6 +37,17 @@ namespace UnityEngine
         OthersBuffered = 5,
         All = 2,
         AllBuffered = 6,
+    }
+
+    public enum NetworkConnectionError
+    {
+        ConnectionFailed = 15,
+    }
+
+    public enum NetworkDisconnection
+    {
+        LostConnection = 20,
+        Disconnected = 21,
     }
 
     [AttributeUsage(AttributeTargets.Method)]
@@ -149,6 +161,7 @@ namespace UnityEngine
             if (!s_server || remotePort != s_serverPort)
             {
                 Debug.Log("Network: no server at " + ip + ":" + remotePort);
+                Engine.Post(() => Tell("OnFailedToConnect", NetworkConnectionError.ConnectionFailed));
                 return;
             }
             s_client = true;
@@ -168,7 +181,7 @@ namespace UnityEngine
             if (!s_client || target != s_clientPlayer)
                 return;
             s_client = false;
-            Engine.Post(() => { Tell("OnPlayerDisconnected", target); Tell("OnDisconnectedFromServer", null); });
+            Engine.Post(() => { Tell("OnPlayerDisconnected", target); Tell("OnDisconnectedFromServer", NetworkDisconnection.Disconnected); });
         }
 
         // Sends a network message to the behaviours of the active objects.

@@ -1,8 +1,9 @@
 /*
  * The match's course and HUD: the practice battle as `host battle` starts it (Scenes.Battle), and a
  * multiplayer battle as the lobby launches it (RunTaskCommand from the garage: the world switch
- * brings the battle scene in online). One process holds no game server, so the server's messages
- * are handed to the online battle's own dispatcher as its network view receives them.
+ * brings the battle scene in online). The server's messages are handed to the online battle's own
+ * dispatcher as its network view receives them; the disconnection test starts the battle server
+ * beside the battle.
  */
 using System;
 using System.IO;
@@ -27,9 +28,10 @@ public class MatchFlowTests : IDisposable
     // The multiplayer battle the garage's lobby launches, after its first frames. The lobby's
     // robots (MachineCatalog, as RoomSessionController loads them): the player's in team 0, an
     // enemy's in team 1, both the garage's robot of room.json.
-    static IContainer OnlineBattle()
+    static IContainer OnlineBattle(Action beforeLaunch = null)
     {
         IContainer garage = Scenes.Garage();
+        if (beforeLaunch != null) beforeLaunch();
         byte[] robot = Convert.FromBase64String("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=");
         MachineCatalog.Clear();
         MachineCatalog.Register(new MachineDefinition("Mine", string.Empty, 1, 1, 1f) { payload = robot });
@@ -212,5 +214,28 @@ public class MatchFlowTests : IDisposable
         Scenes.RunFrames(1);
 
         Assert.Equal("foe", lobby._players[1]);
+    }
+
+    [Fact]
+    public void TheServerClosingTheConnectionShowsTheDisconnectionDialog()
+    {
+        // The battle server as `host server` builds it, in this process, before the lobby launches
+        // the battle, which connects to it.
+        GameObject server = null;
+        OnlineBattle(delegate
+        {
+            server = new GameObject("server");
+            ServerScene.Add(server);
+            server.AddComponent<ServerContext>();
+            Scenes.RunFrames(2);
+        });
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), d => d.shownData != null);
+
+        // The server ends: it drops every client.
+        UnityEngine.Object.Destroy(server);
+        Scenes.RunFrames(3);
+
+        GenericErrorDialogue dialogue = Assert.Single(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), d => d.shownData != null);
+        Assert.Equal(StringTable.Instance.GetBody(ServiceCodes.MULTIPLAYER_GAME_DISCONNECTION), dialogue.shownData.body);
     }
 }
