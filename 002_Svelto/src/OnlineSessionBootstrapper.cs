@@ -5,7 +5,8 @@
  * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
  * from the server are applied, the time to the match's start runs the lobby countdown and the
  * match's time the battle timer (the first one ends the countdown), a won match shows the
- * victory, the team bases' capture states and completed sections reach the base HUD and alarms,
+ * victory, the server's word that the player threatens a base turns the defend-the-base count on
+ * or off, the team bases' capture states and completed sections reach the base HUD and alarms,
  * a connection to the server closed or lost shows the disconnection dialog; and Start connects
  * through Unity networking. No server address is held anywhere, so it
  * connects as the offline start does.
@@ -34,6 +35,7 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         dispatcher.HandleOf<FloatPayload>(NetworkEvents.NetworkEvent.TimeToGameStart, commandFactory.Create<MachineStateCommand>());
         dispatcher.HandleOf<FloatPayload>(NetworkEvents.NetworkEvent.CurrentGameTime, commandFactory.Create<SaveMachineCommand>());
         dispatcher.Handle(NetworkEvents.NetworkEvent.GameWon, commandFactory.Create<VictoryScreenCommand>());
+        dispatcher.HandleOf<BoolMessage>(NetworkEvents.NetworkEvent.PlayerThreateningBase, commandFactory.Create<BaseThreatCommand>());
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseState, commandFactory.Create<SendPayloadCommand>());
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseSectionComplete, commandFactory.Create<CubeCommand>());
         dispatcher.HandleOf<ItemData>(NetworkEvents.NetworkEvent.TeamBaseInitialise, commandFactory.Create<RepeatCommand>());

@@ -22,7 +22,7 @@ public class BattleRemoteTests : IDisposable
     }
 
     // Whether the battle shows the error window (a refused request).
-    static bool ErrorShown()
+    internal static bool ErrorShown()
     {
         return Array.Exists(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), dialogue => dialogue.gameObject.activeInHierarchy);
     }

@@ -23,6 +23,7 @@ public class MatchFlowTests : IDisposable
         MachineCatalog.Clear();
         typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
         typeof(GameSettings).GetField("_multiplayer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        PlayerIOClient.Multiplayer.RoomFile = null;
     }
 
     // The multiplayer battle the garage's lobby launches, after its first frames. The lobby's
@@ -237,5 +238,69 @@ public class MatchFlowTests : IDisposable
 
         GenericErrorDialogue dialogue = Assert.Single(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), d => d.shownData != null);
         Assert.Equal(StringTable.Instance.GetBody(ServiceCodes.MULTIPLAYER_GAME_DISCONNECTION), dialogue.shownData.body);
+    }
+
+    // The online battle with a room that refuses the request type (its answer shows the error
+    // window): the player's robot spawned (id 0), as the server's spawn does, and two enemies in the
+    // room, "foe" (1) and "foe2" (2).
+    static ChunkRepository OnlineBattleRefusing(string requestType)
+    {
+        string room = Path.Combine(Path.GetTempPath(), "refused" + requestType + "-room.json");
+        File.WriteAllText(room, File.ReadAllText(PlayerIOClient.Multiplayer.RoomFile).Replace("\"" + requestType + "\": {", "\"refused\": {"));
+        PlayerIOClient.Multiplayer.RoomFile = room;
+        IContainer battle = OnlineBattle();
+        battle.Build<CommandFactory>().Create<WeaponSpawnCommand2>().Chain(new PlayerSnapshot(0, 0, Vector3.zero, Quaternion.identity, "", 0, Vector3.zero)).Execute();
+        MachineCatalog.RegisterIfAbsent(new MachineDefinition("Foe2", string.Empty, 1, 1, 1f) { slotIndex = 1, payload = MachineCatalog.GetAll()[1].payload }, "foe2");
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 1, 1, new Vector3(0f, 0f, 30f), Quaternion.identity, "foe", 2));
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 2, 1, new Vector3(0f, 0f, 60f), Quaternion.identity, "foe2", 3));
+        Scenes.RunFrames(1);
+        return battle.Build<ChunkRepository>();
+    }
+
+    // The server's word of a shot of the shooter that destroys the target's cube of a type.
+    static void Hit(ChunkRepository players, int shooter, int target, uint cubeType)
+    {
+        foreach (Cube cube in players.GetChunkStorage(target).GetCubeSet())
+            if (cube.GetData().cubeType.cubeID == cubeType)
+            {
+                System.Collections.Generic.List<DamageEntry> hits = new System.Collections.Generic.List<DamageEntry> { new DamageEntry { targetId = target, gridLocation = cube.Position, damage = 100000 } };
+                Receive(NetworkEvent.FireWeapon, new WeaponData(Vector3.zero, Vector3.forward, Vector3.zero, shooter, cube.Position, hits, 0f));
+                Scenes.RunFrames(3);
+                return;
+            }
+    }
+
+    [Fact]
+    public void CubesLostWhileThreateningABaseAreReportedForTheDefendersBonus()
+    {
+        ChunkRepository players = OnlineBattleRefusing("-62466742");
+        // Not threatening a base: the cube lost is not counted.
+        Hit(players, 1, 0, 4);
+        Assert.False(BattleRemoteTests.ErrorShown());
+        // Threatening one (the server's word), the robot is destroyed: the count is sent at once.
+        Receive(NetworkEvent.PlayerThreateningBase, new BoolMessage(true));
+        Hit(players, 1, 0, CubeTypeID.DrivingSeatCubeID);
+        Assert.True(BattleRemoteTests.ErrorShown());
+    }
+
+    [Fact]
+    public void CubesLostToAnotherThanTheEnemyThePlayerHitAreReportedForItsProtectBonus()
+    {
+        ChunkRepository players = OnlineBattleRefusing("-62466762");
+        // The player hits foe, then foe2 (protecting its team mate) hits the player.
+        Hit(players, 0, 1, 4);
+        Assert.False(BattleRemoteTests.ErrorShown());
+        Hit(players, 2, 0, 4);
+        Assert.True(BattleRemoteTests.ErrorShown());
+    }
+
+    [Fact]
+    public void ThoseWhoHitTheRobotBeforeItsKillerAreReportedForTheAssist()
+    {
+        ChunkRepository players = OnlineBattleRefusing("-62466380");
+        Hit(players, 2, 0, 4);
+        Assert.False(BattleRemoteTests.ErrorShown());
+        Hit(players, 1, 0, CubeTypeID.DrivingSeatCubeID);
+        Assert.True(BattleRemoteTests.ErrorShown());
     }
 }
