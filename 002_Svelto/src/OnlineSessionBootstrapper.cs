@@ -1,8 +1,9 @@
 /*
  * Starts an online battle session, as NetworkBootstrapper does offline: the player's spawn is
  * built when the game server puts the player in the room, the robots already there are spawned
- * (CreatePayloadCommand), the other players' controls, movement (NetworkMachineSyncUnityClient)
- * and pings reach their robots, a player who leaves is taken out (RemoveCubeCommand), shots
+ * (CreatePayloadCommand) and so are those of players who join later (RegisterNewMachineCommand),
+ * the other players' controls, movement (NetworkMachineSyncUnityClient) and pings reach their
+ * robots, a player who leaves is taken out (RemoveCubeCommand), shots
  * from the server are applied, the time to the match's start runs the lobby countdown and the
  * match's time the battle timer (the first one ends the countdown), a won match shows the
  * victory, the server's word that the player threatens a base turns the defend-the-base count on
@@ -28,6 +29,7 @@ internal sealed class OnlineSessionBootstrapper : INetworkInitialisation
         dispatcher.HandleOf<SingleByteMessage>(NetworkEvents.NetworkEvent.OnConnectedToRoom, commandFactory.CreateWithArgs<ConstructEntityCommand>(localEventDispatcher));
         dispatcher.HandleOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<WeaponFireCommand2>());
         dispatcher.HandleOf<ExistingMachineInfo>(NetworkEvents.NetworkEvent.RegisterExistingMachine, commandFactory.Create<CreatePayloadCommand>());
+        dispatcher.HandleOf<PlayerSnapshot>(NetworkEvents.NetworkEvent.RegisterNewMachine, commandFactory.Create<RegisterNewMachineCommand>());
         dispatcher.HandleOf<OrientationStore>(NetworkEvents.NetworkEvent.OnServerReceivedInputChange, commandFactory.Create<JobCommand>());
         dispatcher.HandleOf<IntPayload>(NetworkEvents.NetworkEvent.ClientUnregistered, commandFactory.Create<RemoveCubeCommand>());
         dispatcher.HandleOf<PackedPlayerState>(NetworkEvents.NetworkEvent.GetClientPings, commandFactory.Create<SetClientPingCommand>());

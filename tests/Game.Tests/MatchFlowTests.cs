@@ -218,6 +218,23 @@ public class MatchFlowTests : IDisposable
     }
 
     [Fact]
+    public void TheRobotOfAPlayerWhoJoinsLaterIsSpawnedAsAnEnemy()
+    {
+        ChunkRepository players = OnlineBattle().Build<ChunkRepository>();
+
+        // The server tells the players in the room of foe's new robot (MachineSpawnCommand).
+        Receive(NetworkEvent.RegisterNewMachine, new PlayerSnapshot(1, 0, new Vector3(0f, 0f, 30f), Quaternion.identity, "foe", 2, Vector3.zero));
+        Scenes.RunFrames(1);
+
+        Assert.True(players.HasMachine(1));
+        Assert.Equal("foe", players.GetPlayerName(1));
+        Assert.True(players.IsEnemy(1));
+        Assert.True(players.GetMachineObject(1).activeInHierarchy);
+        // Where the server put it (sent compressed).
+        Assert.InRange(players.GetParts(1)[0].rigidbody.transform.localPosition.z, 29.9f, 30.1f);
+    }
+
+    [Fact]
     public void TheServerClosingTheConnectionShowsTheDisconnectionDialog()
     {
         // The battle server as `host server` builds it, in this process, before the lobby launches
