@@ -1,13 +1,16 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
- * before the battle context: the main camera, a spawn point, the terrain (a flat ground under it),
+ * before the battle context: the main camera, a spawn point, the terrain (a flat ground under it, on
+ * the layer the code's ground checks and landing sounds look for),
  * the pause menu, the hint data, the weapons' fire timing and zoom values (FireTimingData, with its
  * own defaults), the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
- * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the
- * crosshair's cube-hit flash, the error dialog's prefab, the robot explosion; the cube debris
- * effects, set on the context once built; and what the weapon cubes' prefabs (blank in this build,
- * see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret turning all
- * round), its turret's transforms and effects.
+ * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the spotted
+ * marker, a multiplayer battle's team base, the crosshair's cube-hit flash, the error dialog's
+ * prefab, the robot explosion, the world switch's length; the cube debris effects, set on the context once built; and what
+ * the weapon and special cubes' prefabs (blank in this build, see CubeCatalog) would hold: the
+ * weapon behaviour with its inspector values (a turret turning all round), its turret's transforms
+ * and effects; the wheel's values; the electroplate's shield, the radar's dish and lights, the
+ * jammer's top and the receiver's sphere and range; the HAR booster's values.
  */
 using Svelto.IoC;
 using UnityEngine;
@@ -25,6 +28,7 @@ public static class BattleScene
         TerrainCollider terrain = Child(root, "Terrain").AddComponent<TerrainCollider>();
         terrain.terrainData = new TerrainData { size = new Vector3(1000f, 0f, 1000f) };
         terrain.transform.position = new Vector3(-500f, -0.5f, -500f);
+        terrain.gameObject.layer = PhysicsLayers.LayerIndexFourteen;
         Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
         Child(root, "FireTimingData").AddComponent<FireTimingData>();
@@ -54,6 +58,17 @@ public static class BattleScene
         if (row.GetComponent<HUDPlayerIDWidget>() == null) row.AddComponent<HUDPlayerIDWidget>();
         Add<HUDPlayerIDDisplay>(root, "HUDPlayerIDDisplay").playerIDHUDPrefab = row;
         if (GameSettings.IsMultiplayer()) Add<LobbyPlayerListViewSimulation>(root, "LobbyPlayerList");
+        // The marker telling the player its robot was spotted; in a multiplayer battle, the capture
+        // zone (10 m each way) of the base the player's team captures, where the server has it
+        // (ServerScene): while the player's robot is in it, the base's sections earn the award.
+        Add<Simulation.SpottedMarkerView>(root, "SpottedMarker");
+        if (GameSettings.IsMultiplayer())
+        {
+            BoxCollider zone = Add<TeamBaseBehaviourClient>(root, "TeamBase").gameObject.AddComponent<BoxCollider>();
+            zone.isTrigger = true;
+            zone.size = new Vector3(20f, 20f, 20f);
+            zone.transform.position = new Vector3(0f, 0f, MachineCatalog.GetCurrentIndex() == 0 ? -100f : 100f);
+        }
         HUDCrosshairCubeHit cubeHit = Add<HUDCrosshairCubeHit>(root, "CrosshairCubeHit");
         cubeHit._damagePanel = cubeHit.gameObject.AddComponent<UIPanel>();
         cubeHit.defaultHitCrosshairSpritesParent = Child(cubeHit.gameObject, "Hit");
@@ -63,6 +78,8 @@ public static class BattleScene
         error.SetActive(false);
         Child(root, "Prefabs").AddComponent<LoadingScreenSelector>().loadingScreens = new GameObject[] { error };
         Add<MachineTeleportData>(root, "MachineTeleportData").ExplosionPrefab = Effect("RobotExplosion");
+        // The world switch out of the battle lasts 2 s.
+        Add<WorldSwitchData>(root, "WorldSwitchData").worldSwitchTime = 2f;
         InstantProjectileWeapon laser = Prefab<InstantProjectileWeapon>("Laser");
         if (Weapon(laser))
         {
@@ -76,7 +93,30 @@ public static class BattleScene
             laser.ImpactPrefab = laser.ImpactSelfPrefab = Effect("LaserImpactMiss");
         }
         Weapon(Prefab<PlasmaCannon>("Plasma"));
+        Weapon(Prefab<RailGun>("RailGun"));
         Wheel(Prefab<CubeWheel>("Wheel"));
+        Prefab<ElectroplateCube>("Electroplate");
+        Radar(Prefab<CubeEnemyRadar>("Radar"));
+        CubeRadarJammer jammer = Prefab<CubeRadarJammer>("RadarJammer");
+        if (jammer.top == null) jammer.top = Child(jammer.gameObject, "Top").transform;
+        CubeRadarReceiver receiver = Prefab<CubeRadarReceiver>("RadarReceiver");
+        if (receiver.innerSphere == null) receiver.innerSphere = Child(receiver.gameObject, "Sphere").transform;
+        receiver.range = 50f;
+        CubeHAR har = Prefab<CubeHAR>("HAR");
+        har.maxMass = 100f;
+        har.accel = 5f;
+        har.torqueNoWings = har.torqueWithWings = 1f;
+        har.loopSFX = new ParticleSystem[0];
+        har.fireSFX = Effect("HARFire");
+    }
+
+    // A radar's turning dish, its tilting arm and three range lights.
+    static void Radar(CubeEnemyRadar radar)
+    {
+        if (radar.horizTrans != null) return;
+        radar.horizTrans = Child(radar.gameObject, "Dish").transform;
+        radar.vertTrans = Child(radar.horizTrans.gameObject, "Arm").transform;
+        radar.indicators = new GameObject[] { Child(radar.gameObject, "Light1"), Child(radar.gameObject, "Light2"), Child(radar.gameObject, "Light3") };
     }
 
     // What the scene would give the battle context's cube destruction: its debris effects.
@@ -97,7 +137,7 @@ public static class BattleScene
     // Fills a weapon prefab's inspector values once; false when they were already there.
     static bool Weapon(BaseWeapon weapon)
     {
-        if (weapon.WeaponStats != null) return false;
+        if (weapon.HorizontalTransform != null) return false;
         weapon.HorizontalTransform = Child(weapon.gameObject, "Turret").transform;
         weapon.VerticalTransform = Child(weapon.HorizontalTransform.gameObject, "Barrel").transform;
         weapon.MountingMode = MountMode.Mount360;
@@ -119,7 +159,11 @@ public static class BattleScene
         wheel.wheelCollider.radius = 0.1f;
         wheel.wheelCollider.suspensionDistance = 0.05f;
         wheel.wheelTransform = Child(wheel.gameObject, "Wheel").transform;
-        wheel.baseTransform = wheel.physics = wheel.transform;
+        wheel.baseTransform = wheel.transform;
+        // Facing back: AutomaticButtonAssignment reverses the steering of a wheel whose physics
+        // faces the seat's forward or right, and a wheel in its plain place steers as typed.
+        wheel.physics = Child(wheel.gameObject, "Physics").transform;
+        wheel.physics.localRotation = Quaternion.Euler(0f, 180f, 0f);
         wheel.wheelSettings = wheel.gameObject.AddComponent<CubeInput>();
         wheel.motorized = wheel.steerable = true;
         wheel.maxTorque = 200f;

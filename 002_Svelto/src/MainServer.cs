@@ -2,9 +2,9 @@
  * The battle server's composition root, as MainSimulation is the battle's: binds the server's
  * classes, routes the events the clients send to the server's commands, ticks the start
  * countdown, the match timer, the base capture and the match-end check, and starts the server
- * once the framework is initialized; at its end it drops every client and stops the server. A
- * client connects to the port its connection uses (none is held anywhere, so 0). The team bases
- * of the scene are registered with the capture controller.
+ * once the framework is initialized, on the local port of the server's config (ServerConfig); at
+ * its end it drops every client and stops the server. The team bases of the scene are registered
+ * with the capture controller.
  */
 using Framework.ES;
 using Framework.Tick;
@@ -15,8 +15,6 @@ using UnityEngine;
 public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 {
 	private const int MaxConnections = 16;
-
-	private const int ServerPort = 0;
 
 	private IContainer _container;
 
@@ -64,6 +62,8 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 		this.container.Bind<ICubeCatalog>().AsSingle<CubeCatalog>();
 		this.container.Bind<ISpawnLocator>().AsSingle<SpawnLocator>();
 		this.container.Bind<KeyedEventHub>().AsSingle();
+		this.container.Bind<SpawnPointRegistry>().AsSingle();
+		this.container.Bind<OperationRouter>().AsSingle();
 	}
 
 	// The tree holds no source of the server's tuning: a 30 s start countdown and idle limit, base
@@ -90,6 +90,8 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 		networkEvents.SendCommandOf<SingleByteMessage>(NetworkEvents.NetworkEvent.EnemySpotted, commandFactory.Create<EnemySpottedCommand>());
 		networkEvents.SendCommandOf<PlayerSnapshot>(NetworkEvents.NetworkEvent.RegisterNewMachine, commandFactory.Create<MachineSpawnCommand>());
 		networkEvents.SendCommandOf<WeaponData>(NetworkEvents.NetworkEvent.FireWeapon, commandFactory.Create<FireWeaponServerCommand>());
+		networkEvents.SendCommandOf<CubeStateData>(NetworkEvents.NetworkEvent.RailGunState, commandFactory.Create<RailGunStateCommand2>());
+		networkEvents.SendCommandOf<BasePositionPacket>(NetworkEvents.NetworkEvent.FireWeaponEffect, commandFactory.Create<FireWeaponEffectCommand>());
 		networkEvents.SendCommandOf<PackedPlayerState>(NetworkEvents.NetworkEvent.GetClientPings, commandFactory.Create<ClientPingsCommand>());
 		networkEvents.SendCommandOf<PackedPlayerState>(NetworkEvents.NetworkEvent.SetClientPing, commandFactory.Create<ClientPingSender>());
 		EventDispatcher localEvents = new EventRegistry();
@@ -98,6 +100,7 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 		ConnectionStatusServerUnity connectionStatus = NetworkViewHolder.GetInstance().GetOrAddComponent<ConnectionStatusServerUnity>();
 		connectionStatus.SetConnections(this.container.Build<IdPool>());
 		connectionStatus.SetHandler(this._server);
+		this.container.Inject(NetworkViewHolder.GetInstance().GetOrAddComponent<UnityNetworkOperationRouterServer>());
 	}
 
 	private void Setup()
@@ -112,7 +115,7 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 	{
 		base.OnFrameworkInitialized();
 		(this.container as ContextContainer).NotifyFrameworkInitialized();
-		this._server.StartServer(MaxConnections, ServerPort, false);
+		this._server.StartServer(MaxConnections, new ServerConfig().LocalPort, false);
 	}
 
 	public override void OnFrameworkDestroyed()

@@ -112,8 +112,10 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 		this.container.Bind<RailGunAudio>().AsSingle();
 		this.container.Bind<SimulationUpdateService>().AsSingle();
 		this.container.Bind<PlayerInventory>().AsSingle();
+		this.container.Bind<IActionDispatcher>().AsSingle<ActionDispatcher>();
 		this.container.Bind<BattleStateModel>().AsSingle();
 		this.container.Bind<RadarJammerTracker>().AsSingle();
+		this.container.Bind<RadarReceiverRegistry>().AsSingle();
 		this.container.Bind<HealthStateModel>().AsSingle();
 		this.container.Bind<RetryScheduler>().AsSingle();
 		this.container.Bind<DamageStateModel>().AsSingle();
@@ -126,6 +128,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 		this.container.Bind<FloatEventBus>().AsSingle();
 		this.container.Bind<EnemySpotter>().AsSingle();
 		this.container.Bind<MachineStateModel>().AsSingle();
+		this.container.Bind<RequestDispatcher>().AsSingle();
 		if (GameSettings.NetworkPlayableWorldLoaded())
 		{
 			this.container.Bind<RadarDetectionController>().AsSingle();
@@ -240,6 +243,7 @@ public sealed class MainSimulation : SystemRoot, IEntitySystemContext, IUnityCon
 	{
 		this.container.Build<WorldSwitchHandler>();
 		this.container.Build<CaptureAudioHandler>();
+		this.container.Build<RetryScheduler>();
 		this.container.Build<IPlayerLevelAdvancementController>();
 		this.container.Build<MachineDamageVisualizer>();
 		this.container.Build<ShieldChargeRegistry>();

@@ -106,10 +106,12 @@ namespace UnityEngine
             QuitRequested = false;
         }
 
-        internal static void LoadLevel(string levelName)
+        public static void LoadLevel(string levelName)
         {
             foreach (GameObject go in sceneObjects.ToArray())
                 if (!go.destroyed && go.transform.parentField == null && !go.dontDestroyOnLoad) DestroyNow(go);
+            // The assets no scene uses any more are unloaded: the blank prefabs, with what a scene gave them.
+            Resources.Reset();
             Application.loadedLevelName = levelName;
             Action<string> loaded = LevelLoaded;
             if (loaded != null) Guard(() => loaded(levelName));

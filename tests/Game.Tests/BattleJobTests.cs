@@ -2,7 +2,7 @@
  * The battle's jobs as `host battle` runs them: the garage launches a practice battle
  * (Scenes.Battle), the offline session spawns the robot, and typed input drives it. The server
  * answers from room.json: the garage's robot is a driving seat with a standard cube and a laser
- * on it and a wheel beside it.
+ * on it and a wheel beside it; the driving tests give it a car's four wheels (Car).
  */
 using System;
 using System.IO;
@@ -77,10 +77,22 @@ public class BattleJobTests : IDisposable
         Assert.InRange(laser.HorizontalTransform.localRotation.eulerAngles.y, 30f, 90f);
     }
 
+    // The battle with a car for the garage's robot: the seat with two standard cubes before and
+    // behind it, a wheel at each of their sides, the standard cube and laser on the seat, a HAR
+    // booster at the back.
+    static IContainer Car()
+    {
+        string room = Path.Combine(Path.GetTempPath(), "car-room.json");
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=", "42JgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYon4ETSnMzsAHFOYEQRHNDaU6oODcQ8oD0MXAwAAA="));
+        Multiplayer.RoomFile = room;
+        BigDB.DataFile = null;
+        return Scenes.Battle();
+    }
+
     [Fact]
     public void ForwardAxisDrivesTheRobotAlongTheGroundAndItsWheelBrakesItWhenReleased()
     {
-        ChunkRepository players = Battle().Build<ChunkRepository>();
+        ChunkRepository players = Car().Build<ChunkRepository>();
         GameObject robot = players.GetMachineObject(players.GetLocalPlayerId());
         Rigidbody body = robot.GetComponentInChildren<Rigidbody>();
         WheelCollider wheel = robot.GetComponentInChildren<WheelCollider>();
@@ -101,6 +113,41 @@ public class BattleJobTests : IDisposable
         Program.Feed("frames 30");
         Assert.Equal(0f, wheel.motorTorque);
         Assert.Equal(0f, body.velocity.magnitude, 2);
+    }
+
+    [Fact]
+    public void SteeringAxisTurnsTheDrivingRobotTheWayTyped()
+    {
+        ChunkRepository players = Car().Build<ChunkRepository>();
+        Transform robot = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<Rigidbody>().transform;
+        Program.Feed("frames 30");
+
+        // Its front wheels steer right, its rear ones left: it turns right about its upright axis.
+        Program.Feed("axis -62489303 1");
+        Program.Feed("axis -62489288 1");
+        Program.Feed("frames 25");
+        Program.Feed("axis -62489303 0");
+        Program.Feed("axis -62489288 0");
+        Assert.InRange(robot.eulerAngles.y, 10f, 90f);
+        Assert.Equal(0f, Vector3.Angle(robot.up, Vector3.up), 1);
+    }
+
+    [Fact]
+    public void HarButtonLetGoBoostsTheRobotUpAndBack()
+    {
+        ChunkRepository players = Car().Build<ChunkRepository>();
+        Rigidbody body = players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<Rigidbody>();
+        Program.Feed("frames 30");
+        Vector3 start = body.position;
+
+        // Pressed, it charges; let go, its impulse throws the robot up and backward.
+        Program.Feed("button -62489152 down");
+        Program.Feed("frames 5");
+        Assert.Equal(start, body.position);
+        Program.Feed("button -62489152 up");
+        Program.Feed("frames 5");
+        Assert.True(body.position.y > start.y + 0.2f);
+        Assert.True(body.position.z < start.z - 0.1f);
     }
 
     [Fact]
@@ -216,6 +263,27 @@ public class BattleJobTests : IDisposable
         Program.Feed("button Nitro up");
 
         Assert.NotNull(GameObject.Find("ExitPlanetDialog(Clone)"));
+    }
+
+    [Fact]
+    public void TeleportOutExplodesTheRobotAndSwitchesBackToTheGarage()
+    {
+        IContainer battle = Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        GameObject robot = players.GetMachineObject(players.GetLocalPlayerId()).transform.root.gameObject;
+
+        // As the exit dialog's teleport button would (the dialog's view is not in the source).
+        battle.Build<RequestDispatcher>().RequestStartup();
+        Program.Feed("frames 2");
+
+        // The robot is blown up, and once the world switch's 2 s are over the host builds the
+        // garage in the battle's place.
+        Assert.True(robot == null);
+        Assert.False(GameSettings.inMenus);
+        Program.Feed("frames 100");
+        Assert.True(GameSettings.inMenus);
+        Assert.Null(GameObject.Find("battle"));
+        Assert.NotNull(GameObject.Find("garage"));
     }
 
     [Fact]

@@ -1,9 +1,10 @@
 /*
  * The match's course and HUD: the practice battle as `host battle` starts it (Scenes.Battle), and a
  * multiplayer battle as the lobby launches it (RunTaskCommand from the garage: the world switch
- * brings the battle scene in online). The server's messages are handed to the online battle's own
- * dispatcher as its network view receives them; the disconnection test starts the battle server
- * beside the battle.
+ * brings the battle scene in online). Most tests hold no game server: the server's messages are
+ * handed to the online battle's own dispatcher as its network view receives them. A base's capture
+ * and the disconnection run on the battle server built beside the garage (as `host server` builds
+ * it), which the battle connects to.
  */
 using System;
 using System.IO;
@@ -28,7 +29,7 @@ public class MatchFlowTests : IDisposable
 
     // The multiplayer battle the garage's lobby launches, after its first frames. The lobby's
     // robots (MachineCatalog, as RoomSessionController loads them): the player's in team 0, an
-    // enemy's in team 1, both the garage's robot of room.json.
+    // enemy's in team 1, both the garage's robot of room.json. What is given runs before the launch.
     static IContainer OnlineBattle(Action beforeLaunch = null)
     {
         IContainer garage = Scenes.Garage();
@@ -36,12 +37,34 @@ public class MatchFlowTests : IDisposable
         byte[] robot = Convert.FromBase64String("Y2FgYLBpereXi4GL4cGC6x1cjFwMLEAxLiYuBjYgzQ0UBwA=");
         MachineCatalog.Clear();
         MachineCatalog.Register(new MachineDefinition("Mine", string.Empty, 1, 1, 1f) { payload = robot });
+        // The battle server the room's start names: the one of this process, if any.
+        MachineCatalog.DefaultName = string.Empty;
+        MachineCatalog.DefaultIndex = new ServerConfig().LocalPort;
         MachineCatalog.RegisterIfAbsent(new MachineDefinition("Foe", string.Empty, 1, 1, 1f) { slotIndex = 1, payload = robot }, "foe");
         garage.Build<CommandFactory>().CreateWithArgs<RunTaskCommand>(new object[] { garage.Build<GameSettings>(), string.Empty, false }).Execute();
         Program.Feed("frames 10");
         SimulationContext context = GameObject.Find("battle").GetComponent<SimulationContext>();
         object root = typeof(UnityContext<MainSimulation>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(context);
         return ((MainSimulation)root).container;
+    }
+
+    // The battle server as `host server` builds it, beside the garage: the battle connects to it.
+    static IContainer Server()
+    {
+        GameObject root = new GameObject("server");
+        ServerScene.Add(root);
+        object server = typeof(UnityContext<MainServer>).GetField("context", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(root.AddComponent<ServerContext>());
+        Scenes.KeepServer();
+        return ((MainServer)server).container;
+    }
+
+    // The battle's spawn point request reaching the server it is connected to, then its answer:
+    // the request goes out under the RPC name of a hidden string, which no method here has, so it
+    // is sent again under the name of the server's receiving method.
+    static void RequestSpawnPoint()
+    {
+        NetworkViewHolder.GetInstance().GetComponent<NetworkView>().RPC("ProcessRemoteOperation", RPCMode.Server, (int)GameNetworkOperation.RequestSpawnPoint, new byte[0]);
+        Program.Feed("frames 5");
     }
 
     // A message from the server, as the battle's events view receives it.
@@ -130,25 +153,121 @@ public class MatchFlowTests : IDisposable
     }
 
     [Fact]
+    public void ACaptureOnTheServerRunsTheClientsCaptureLoopAndFillsItsBaseHudUntilItStops()
+    {
+        IContainer server = null;
+        string printed = Printed(delegate
+        {
+            OnlineBattle(delegate { server = Server(); });
+            // The player's robot (team 0), spawned, then 5 m from the base its team captures as
+            // its state tells the server, once the server's countdown has run out.
+            RequestSpawnPoint();
+            server.Build<ChunkRepository>().SetPosition(0, new Vector3(0f, 0f, -95f));
+            ServerTests.RunSeconds(35f);
+        });
+        Assert.Contains("PlaySound -62469884", printed);
+        Assert.InRange(GameObject.Find("TeamBaseHud(Clone)").GetComponent<TeamBaseStatsView>()._myTeamValue, 3f, 6f);
+
+        // Off the base the capture stops, and so does the loop; the final section has its sound.
+        printed = Printed(delegate
+        {
+            server.Build<ChunkRepository>().SetPosition(0, Vector3.zero);
+            ServerTests.RunSeconds(2f);
+            Receive(NetworkEvent.TeamBaseFinalSectionComplete, new ItemData(0, 100f, 100f));
+        });
+        Assert.Contains("StopSound -62469884", printed);
+        Assert.Contains("PlaySound -62469501", printed);
+    }
+
+    [Fact]
+    public void ThePlayersRobotSpawnsWhereTheServerSaysAndItsDrivingReachesTheServer()
+    {
+        IContainer server = null;
+        IContainer battle = OnlineBattle(delegate { server = Server(); });
+        RequestSpawnPoint();
+
+        // At the server's spawn point (the battle scene's own is at the origin), and in play on
+        // the server.
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int player = players.GetLocalPlayerId();
+        Assert.Equal(-80f, players.GetParts(player)[0].rigidbody.position.z, 1);
+        Assert.Equal(-80f, server.Build<ChunkRepository>().GetPosition(player).z, 1);
+
+        // After the server's start countdown, the driving input goes to the server, which relays
+        // it to the players.
+        ServerTests.Received inputs = new ServerTests.Received();
+        battle.Build<EventDispatcher2>().HandleOf<OrientationStore>(NetworkEvent.OnServerReceivedInputChange, inputs);
+        ServerTests.RunSeconds(31f);
+        Program.Feed("axis -62489303 1");
+        Program.Feed("frames 5");
+        Program.Feed("axis -62489303 0");
+        Assert.True(((OrientationStore)Assert.Single(inputs.payloads)).Orientations.ContainsKey(player));
+    }
+
+    [Fact]
+    public void ASectionOfItsTeamsCaptureEarnsThePlayerTheAwardOnlyWhileItsRobotIsOnTheBase()
+    {
+        IContainer battle = OnlineBattle(delegate { Server(); });
+        RequestSpawnPoint();
+        RoomReportingController room = battle.Build<RoomReportingController>();
+        FieldInfo reporting = typeof(RoomReportingController).GetField("mBonusScreenActive", BindingFlags.Instance | BindingFlags.NonPublic);
+        Program.Feed("frames 3");
+        Receive(NetworkEvent.TeamBaseSectionComplete, new ItemData(0, 10f, 100f));
+        Assert.False((bool)reporting.GetValue(room));
+
+        // In the capture zone (10 m round the base at z -100) the section is reported, until the
+        // answer comes.
+        battle.Build<ChunkRepository>().GetParts(0)[0].rigidbody.position = new Vector3(0f, 0f, -95f);
+        Program.Feed("frames 3");
+        Receive(NetworkEvent.TeamBaseSectionComplete, new ItemData(0, 11f, 100f));
+        Assert.True((bool)reporting.GetValue(room));
+        Program.Feed("frames 2");
+        Assert.False((bool)reporting.GetValue(room));
+    }
+
+    // The player's robot (player 0, team 0) put in play at a place, as the server's spawn reply
+    // has the battle's local spawn event run it (no server here).
+    static void SpawnPlayer(IContainer battle, Vector3 position)
+    {
+        battle.Build<CommandFactory>().Create<WeaponSpawnCommand2>().Chain(new PlayerSnapshot(0, 0, position, Quaternion.identity, "Mine", 0, Vector3.zero)).Execute();
+    }
+
+    [Fact]
+    public void AnEnemySpottedByATeamMateShowsOnTheMinimapAndThePlayerSpottedSeesTheMarker()
+    {
+        IContainer battle = OnlineBattle();
+        SpawnPlayer(battle, Vector3.zero);
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 1, 1, new Vector3(0f, 0f, 30f), Quaternion.identity, "foe", 2));
+        Program.Feed("frames 12");
+        MinimapController minimap = battle.Build<MinimapController>();
+        Assert.False(minimap.IsPlayerVisible(1));
+
+        Receive(NetworkEvent.RemoteEnemySpotted, new SingleByteMessage(1));
+        Receive(NetworkEvent.RemoteEnemySpotted, new SingleByteMessage(0));
+        Program.Feed("frames 12");
+        Assert.True(minimap.IsPlayerVisible(1));
+        Assert.Equal(15f, GameObject.Find("battle/SpottedMarker").GetComponent<Simulation.SpottedMarkerView>()._shownFor);
+    }
+
+    [Fact]
     public void PracticeEndsAndTheMinimapDropsThePlayersRobotWhenItIsDestroyed()
     {
         IContainer battle = BattleJobTests.Battle();
         ChunkRepository players = battle.Build<ChunkRepository>();
         int robot = players.GetLocalPlayerId();
-        Program.Feed("button -62495729 down");
-        Program.Feed("button -62495729 up");
-        Assert.Equal(GuiScreens.PauseMenu, battle.Build<GuiScreenManager>().GetOpenScreen());
 
         // The robot's last chunk is shot away (by no other player).
         MinimapView minimap = GameObject.Find("battle/MinimapView").GetComponent<MinimapView>();
         Assert.True(minimap._mainPlayerRegistered);
         battle.Build<MachineEventDispatcher>().ChangeMachineGroup(true, -1, robot, players.GetMachineObject(robot).transform, new FasterList<Cube>(), null);
 
-        // It is out of play, off the minimap (which hides), and the match's end closes the open
-        // screens.
+        // It is out of play, off the minimap (which hides), and the match's end switches back to
+        // the garage (in 2 s).
         Assert.True(players.IsLocalPlayerDead());
         Assert.False(minimap._mainPlayerRegistered || minimap.gameObject.activeSelf);
-        Assert.Equal(GuiScreens.None, battle.Build<GuiScreenManager>().GetOpenScreen());
+        Program.Feed("frames 101");
+        Assert.True(GameSettings.inMenus);
+        Assert.NotNull(GameObject.Find("garage"));
     }
 
     [Fact]
@@ -237,20 +356,12 @@ public class MatchFlowTests : IDisposable
     [Fact]
     public void TheServerClosingTheConnectionShowsTheDisconnectionDialog()
     {
-        // The battle server as `host server` builds it, in this process, before the lobby launches
-        // the battle, which connects to it.
-        GameObject server = null;
-        OnlineBattle(delegate
-        {
-            server = new GameObject("server");
-            ServerScene.Add(server);
-            server.AddComponent<ServerContext>();
-            Scenes.RunFrames(2);
-        });
+        IContainer server = null;
+        OnlineBattle(delegate { server = Server(); });
         Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), d => d.shownData != null);
 
-        // The server ends: it drops every client.
-        UnityEngine.Object.Destroy(server);
+        // The server drops every client, as it does at its end.
+        server.Build<CommandFactory>().Create<DisconnectAllClientsServerCommand>().Execute();
         Scenes.RunFrames(3);
 
         GenericErrorDialogue dialogue = Assert.Single(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), d => d.shownData != null);
@@ -266,7 +377,7 @@ public class MatchFlowTests : IDisposable
         File.WriteAllText(room, File.ReadAllText(PlayerIOClient.Multiplayer.RoomFile).Replace("\"" + requestType + "\": {", "\"refused\": {"));
         PlayerIOClient.Multiplayer.RoomFile = room;
         IContainer battle = OnlineBattle();
-        battle.Build<CommandFactory>().Create<WeaponSpawnCommand2>().Chain(new PlayerSnapshot(0, 0, Vector3.zero, Quaternion.identity, "", 0, Vector3.zero)).Execute();
+        SpawnPlayer(battle, Vector3.zero);
         MachineCatalog.RegisterIfAbsent(new MachineDefinition("Foe2", string.Empty, 1, 1, 1f) { slotIndex = 1, payload = MachineCatalog.GetAll()[1].payload }, "foe2");
         Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 1, 1, new Vector3(0f, 0f, 30f), Quaternion.identity, "foe", 2));
         Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 2, 1, new Vector3(0f, 0f, 60f), Quaternion.identity, "foe2", 3));

@@ -3,6 +3,8 @@
  * battle's networking in the same process: the online dispatcher and connection the battle uses.
  */
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using NetworkEvents;
 using Svelto.IoC;
 using UnityEngine;
@@ -39,7 +41,7 @@ public class ServerTests
     {
         void Start()
         {
-            new UnityNetworkConnection(new EventRegistry()).Connect(string.Empty, 0);
+            new UnityNetworkConnection(new EventRegistry()).Connect(string.Empty, new ServerConfig().LocalPort);
         }
     }
 
@@ -55,7 +57,7 @@ public class ServerTests
     }
 
     // What the server keeps of a player's robot once it is spawned (MachineSpawnCommand).
-    static void Spawn(IContainer server, int id, int team, Vector3 position)
+    internal static void Spawn(IContainer server, int id, int team, Vector3 position)
     {
         ChunkRepository players = server.Build<ChunkRepository>();
         players.SetTeam(id, team);
@@ -78,7 +80,7 @@ public class ServerTests
         return robot.GetId();
     }
 
-    static void RunSeconds(float seconds)
+    internal static void RunSeconds(float seconds)
     {
         Engine.FrameDelta = 1f;
         Scenes.RunFrames((int)seconds);
@@ -239,7 +241,7 @@ public class ServerTests
         Network.CloseConnection(server.Build<IdPool>().GetObject<NetworkPlayer>(0), true);
         Scenes.RunFrames(2);
         Assert.Empty(server.Build<IdPool>().GetUsedIds());
-        Network.Connect(string.Empty, 0);
+        Network.Connect(string.Empty, new ServerConfig().LocalPort);
         Scenes.RunFrames(3);
 
         Assert.Empty(unregistered.payloads);
@@ -304,5 +306,21 @@ public class ServerTests
 
         Assert.Empty(server.Build<IdPool>().GetUsedIds());
         Assert.False(Network.isServer);
+    }
+
+    [Fact]
+    public void AnOnlineBattleConnectsToTheServerThatTheBattleRoomsStartNames()
+    {
+        IContainer server = Scenes.Server();
+        try
+        {
+            Assert.NotNull(Program.CreateScene("online"));
+            Scenes.RunFrames(10);
+            Assert.Equal(new[] { 0 }, server.Build<IdPool>().GetUsedIds());
+        }
+        finally
+        {
+            MachineCatalog.DefaultName = string.Empty;
+        }
     }
 }
