@@ -10,7 +10,8 @@
  * that started the server (and code run between frames) are the server, those under any other
  * root the client, so a client scene beside the server's connects as in its own process.
  * A server also listens on TCP loopback at its port, and a Connect to a port no server here has
- * reaches one in another process of this machine (NetworkSocket).
+ * reaches one in another process of this machine (NetworkSocket); one that finds no server sends
+ * OnFailedToConnect to the active behaviours.
  */
 using System;
 
@@ -38,6 +39,17 @@ namespace UnityEngine
         OthersBuffered = 5,
         All = 2,
         AllBuffered = 6,
+    }
+
+    public enum NetworkConnectionError
+    {
+        ConnectionFailed = 15,
+    }
+
+    public enum NetworkDisconnection
+    {
+        LostConnection = 20,
+        Disconnected = 21,
     }
 
     [AttributeUsage(AttributeTargets.Method)]
@@ -153,6 +165,7 @@ namespace UnityEngine
             {
                 if (NetworkSocket.Connect(ip, remotePort)) return;
                 Debug.Log("Network: no server at " + ip + ":" + remotePort);
+                Engine.Post(() => Tell("OnFailedToConnect", NetworkConnectionError.ConnectionFailed));
                 return;
             }
             s_client = true;
@@ -175,7 +188,7 @@ namespace UnityEngine
             if (!s_client || target != s_clientPlayer)
                 return;
             s_client = false;
-            Engine.Post(() => { Tell("OnPlayerDisconnected", target); Tell("OnDisconnectedFromServer", null); });
+            Engine.Post(() => { Tell("OnPlayerDisconnected", target); Tell("OnDisconnectedFromServer", NetworkDisconnection.Disconnected); });
         }
 
         // A player number for a client that connects.
