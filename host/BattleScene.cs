@@ -6,11 +6,11 @@
  * own defaults), the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
  * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the spotted
  * marker, a multiplayer battle's team base, the crosshair's cube-hit flash, the error dialog's
- * prefab, the robot explosion; the cube debris effects, set on the context once built; and what
+ * prefab, the robot explosion, the world switch's length; the cube debris effects, set on the context once built; and what
  * the weapon and special cubes' prefabs (blank in this build, see CubeCatalog) would hold: the
  * weapon behaviour with its inspector values (a turret turning all round), its turret's transforms
- * and effects; the electroplate's shield, the radar's dish and lights, the jammer's top and the
- * receiver's sphere and range.
+ * and effects; the wheel's values; the electroplate's shield, the radar's dish and lights, the
+ * jammer's top and the receiver's sphere and range; the HAR booster's values.
  */
 using Svelto.IoC;
 using UnityEngine;
@@ -78,6 +78,8 @@ public static class BattleScene
         error.SetActive(false);
         Child(root, "Prefabs").AddComponent<LoadingScreenSelector>().loadingScreens = new GameObject[] { error };
         Add<MachineTeleportData>(root, "MachineTeleportData").ExplosionPrefab = Effect("RobotExplosion");
+        // The world switch out of the battle lasts 2 s.
+        Add<WorldSwitchData>(root, "WorldSwitchData").worldSwitchTime = 2f;
         InstantProjectileWeapon laser = Prefab<InstantProjectileWeapon>("Laser");
         if (Weapon(laser))
         {
@@ -100,6 +102,12 @@ public static class BattleScene
         CubeRadarReceiver receiver = Prefab<CubeRadarReceiver>("RadarReceiver");
         if (receiver.innerSphere == null) receiver.innerSphere = Child(receiver.gameObject, "Sphere").transform;
         receiver.range = 50f;
+        CubeHAR har = Prefab<CubeHAR>("HAR");
+        har.maxMass = 100f;
+        har.accel = 5f;
+        har.torqueNoWings = har.torqueWithWings = 1f;
+        har.loopSFX = new ParticleSystem[0];
+        har.fireSFX = Effect("HARFire");
     }
 
     // A radar's turning dish, its tilting arm and three range lights.
@@ -151,7 +159,11 @@ public static class BattleScene
         wheel.wheelCollider.radius = 0.1f;
         wheel.wheelCollider.suspensionDistance = 0.05f;
         wheel.wheelTransform = Child(wheel.gameObject, "Wheel").transform;
-        wheel.baseTransform = wheel.physics = wheel.transform;
+        wheel.baseTransform = wheel.transform;
+        // Facing back: AutomaticButtonAssignment reverses the steering of a wheel whose physics
+        // faces the seat's forward or right, and a wheel in its plain place steers as typed.
+        wheel.physics = Child(wheel.gameObject, "Physics").transform;
+        wheel.physics.localRotation = Quaternion.Euler(0f, 180f, 0f);
         wheel.wheelSettings = wheel.gameObject.AddComponent<CubeInput>();
         wheel.motorized = wheel.steerable = true;
         wheel.maxTorque = 200f;

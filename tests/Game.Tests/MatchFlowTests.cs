@@ -3,8 +3,8 @@
  * multiplayer battle as the lobby launches it (RunTaskCommand from the garage: the world switch
  * brings the battle scene in online). Most tests hold no game server: the server's messages are
  * handed to the online battle's own dispatcher as its network view receives them. A base's capture
- * runs on the battle server built beside the garage (as `host server` builds it), which the battle
- * connects to.
+ * and the disconnection run on the battle server built beside the garage (as `host server` builds
+ * it), which the battle connects to.
  */
 using System;
 using System.IO;
@@ -24,6 +24,7 @@ public class MatchFlowTests : IDisposable
         MachineCatalog.Clear();
         typeof(GameSettings).GetField("_inMenus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
         typeof(GameSettings).GetField("_multiplayer", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        PlayerIOClient.Multiplayer.RoomFile = null;
     }
 
     // The multiplayer battle the garage's lobby launches, after its first frames. The lobby's
@@ -273,20 +274,19 @@ public class MatchFlowTests : IDisposable
         IContainer battle = BattleJobTests.Battle();
         ChunkRepository players = battle.Build<ChunkRepository>();
         int robot = players.GetLocalPlayerId();
-        Program.Feed("button -62495729 down");
-        Program.Feed("button -62495729 up");
-        Assert.Equal(GuiScreens.PauseMenu, battle.Build<GuiScreenManager>().GetOpenScreen());
 
         // The robot's last chunk is shot away (by no other player).
         MinimapView minimap = GameObject.Find("battle/MinimapView").GetComponent<MinimapView>();
         Assert.True(minimap._mainPlayerRegistered);
         battle.Build<MachineEventDispatcher>().ChangeMachineGroup(true, -1, robot, players.GetMachineObject(robot).transform, new FasterList<Cube>(), null);
 
-        // It is out of play, off the minimap (which hides), and the match's end closes the open
-        // screens.
+        // It is out of play, off the minimap (which hides), and the match's end switches back to
+        // the garage (in 2 s).
         Assert.True(players.IsLocalPlayerDead());
         Assert.False(minimap._mainPlayerRegistered || minimap.gameObject.activeSelf);
-        Assert.Equal(GuiScreens.None, battle.Build<GuiScreenManager>().GetOpenScreen());
+        Program.Feed("frames 101");
+        Assert.True(GameSettings.inMenus);
+        Assert.NotNull(GameObject.Find("garage"));
     }
 
     [Fact]
@@ -353,5 +353,101 @@ public class MatchFlowTests : IDisposable
         Scenes.RunFrames(1);
 
         Assert.Equal("foe", lobby._players[1]);
+    }
+
+    [Fact]
+    public void TheRobotOfAPlayerWhoJoinsLaterIsSpawnedAsAnEnemy()
+    {
+        ChunkRepository players = OnlineBattle().Build<ChunkRepository>();
+
+        // The server tells the players in the room of foe's new robot (MachineSpawnCommand).
+        Receive(NetworkEvent.RegisterNewMachine, new PlayerSnapshot(1, 0, new Vector3(0f, 0f, 30f), Quaternion.identity, "foe", 2, Vector3.zero));
+        Scenes.RunFrames(1);
+
+        Assert.True(players.HasMachine(1));
+        Assert.Equal("foe", players.GetPlayerName(1));
+        Assert.True(players.IsEnemy(1));
+        Assert.True(players.GetMachineObject(1).activeInHierarchy);
+        // Where the server put it (sent compressed).
+        Assert.InRange(players.GetParts(1)[0].rigidbody.transform.localPosition.z, 29.9f, 30.1f);
+    }
+
+    [Fact]
+    public void TheServerClosingTheConnectionShowsTheDisconnectionDialog()
+    {
+        IContainer server = null;
+        OnlineBattle(delegate { server = Server(); });
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), d => d.shownData != null);
+
+        // The server drops every client, as it does at its end.
+        server.Build<CommandFactory>().Create<DisconnectAllClientsServerCommand>().Execute();
+        Scenes.RunFrames(3);
+
+        GenericErrorDialogue dialogue = Assert.Single(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), d => d.shownData != null);
+        Assert.Equal(StringTable.Instance.GetBody(ServiceCodes.MULTIPLAYER_GAME_DISCONNECTION), dialogue.shownData.body);
+    }
+
+    // The online battle with a room that refuses the request type (its answer shows the error
+    // window): the player's robot spawned (id 0), as the server's spawn does, and two enemies in the
+    // room, "foe" (1) and "foe2" (2).
+    static ChunkRepository OnlineBattleRefusing(string requestType)
+    {
+        string room = Path.Combine(Path.GetTempPath(), "refused" + requestType + "-room.json");
+        File.WriteAllText(room, File.ReadAllText(PlayerIOClient.Multiplayer.RoomFile).Replace("\"" + requestType + "\": {", "\"refused\": {"));
+        PlayerIOClient.Multiplayer.RoomFile = room;
+        IContainer battle = OnlineBattle();
+        SpawnPlayer(battle, Vector3.zero);
+        MachineCatalog.RegisterIfAbsent(new MachineDefinition("Foe2", string.Empty, 1, 1, 1f) { slotIndex = 1, payload = MachineCatalog.GetAll()[1].payload }, "foe2");
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 1, 1, new Vector3(0f, 0f, 30f), Quaternion.identity, "foe", 2));
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 2, 1, new Vector3(0f, 0f, 60f), Quaternion.identity, "foe2", 3));
+        Scenes.RunFrames(1);
+        return battle.Build<ChunkRepository>();
+    }
+
+    // The server's word of a shot of the shooter that destroys the target's cube of a type.
+    static void Hit(ChunkRepository players, int shooter, int target, uint cubeType)
+    {
+        foreach (Cube cube in players.GetChunkStorage(target).GetCubeSet())
+            if (cube.GetData().cubeType.cubeID == cubeType)
+            {
+                System.Collections.Generic.List<DamageEntry> hits = new System.Collections.Generic.List<DamageEntry> { new DamageEntry { targetId = target, gridLocation = cube.Position, damage = 100000 } };
+                Receive(NetworkEvent.FireWeapon, new WeaponData(Vector3.zero, Vector3.forward, Vector3.zero, shooter, cube.Position, hits, 0f));
+                Scenes.RunFrames(3);
+                return;
+            }
+    }
+
+    [Fact]
+    public void CubesLostWhileThreateningABaseAreReportedForTheDefendersBonus()
+    {
+        ChunkRepository players = OnlineBattleRefusing("-62466742");
+        // Not threatening a base: the cube lost is not counted.
+        Hit(players, 1, 0, 4);
+        Assert.False(BattleRemoteTests.ErrorShown());
+        // Threatening one (the server's word), the robot is destroyed: the count is sent at once.
+        Receive(NetworkEvent.PlayerThreateningBase, new BoolMessage(true));
+        Hit(players, 1, 0, CubeTypeID.DrivingSeatCubeID);
+        Assert.True(BattleRemoteTests.ErrorShown());
+    }
+
+    [Fact]
+    public void CubesLostToAnotherThanTheEnemyThePlayerHitAreReportedForItsProtectBonus()
+    {
+        ChunkRepository players = OnlineBattleRefusing("-62466762");
+        // The player hits foe, then foe2 (protecting its team mate) hits the player.
+        Hit(players, 0, 1, 4);
+        Assert.False(BattleRemoteTests.ErrorShown());
+        Hit(players, 2, 0, 4);
+        Assert.True(BattleRemoteTests.ErrorShown());
+    }
+
+    [Fact]
+    public void ThoseWhoHitTheRobotBeforeItsKillerAreReportedForTheAssist()
+    {
+        ChunkRepository players = OnlineBattleRefusing("-62466380");
+        Hit(players, 2, 0, 4);
+        Assert.False(BattleRemoteTests.ErrorShown());
+        Hit(players, 1, 0, CubeTypeID.DrivingSeatCubeID);
+        Assert.True(BattleRemoteTests.ErrorShown());
     }
 }
