@@ -1,8 +1,9 @@
 /*
  * The online EventDispatcher2: network events go to the server through the engine's networking.
  * Payloads and bytes are sent as an RPC on the events view, which has the same id at every peer
- * (as a scene view would), a request's view id beside its bytes; the peer's copy hands the bytes to the commands registered for the
- * event there, each rebuilding the payload type it was registered with.
+ * (as a scene view would), a request's view id beside its bytes; the peer's copy hands the bytes
+ * to the commands registered for the event there, each rebuilding the payload type it was
+ * registered with.
  */
 using NetworkEvents;
 using UnityEngine;

@@ -3,8 +3,7 @@
  * events as an RPC on the events view (OnlineEventDispatcher); the server's copy of that view
  * hands the bytes to the commands registered here, each payload rebuilt as the type it was
  * registered with and carrying the sender's connection id (IdPool) in revision (and a request's
- * view id in ViewId). What the server
- * sends goes back on the same view, to one player or to all.
+ * view id in ViewId). What the server sends goes back on the same view, to one player or to all.
  */
 using NetworkEvents;
 using Svelto.IoC;

@@ -5,8 +5,8 @@
  * localhost or a loopback address). The connection carries what the stand-in does in-process:
  * the player number the server gives the client, RPCs (view id, method name, int, byte[] and
  * NetworkViewID arguments, the types the game sends) and views' synchronised state (view id,
- * bytes); a closed connection is a disconnection. Reads run on
- * background threads; what arrives is posted to the start of the next frame, as in-process.
+ * bytes); a closed connection is a disconnection. Reads run on background threads; what arrives
+ * is posted to the start of the next frame, as in-process.
  */
 using System;
 using System.Collections.Generic;
