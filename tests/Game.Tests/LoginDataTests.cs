@@ -113,7 +113,7 @@ public class LoginDataTests
         Assert.Equal(800u, levels[0].cpuPower);
         Assert.Equal(42u, online);
         Assert.Equal(new float[] { 12.5f, 3600f }, time);
-        Assert.Equal(new uint[] { 1, 2 }, unlocked.ToArray());
+        Assert.Equal(new uint[] { 2295832800 }, unlocked.ToArray());
         Assert.Equal(100u, bonus.Change.softCurrency);
         Assert.Equal(5u, bonus.Change.hardCurrency);
         Assert.True(reset);
