@@ -254,26 +254,23 @@ public class BattleJobTests : IDisposable
     }
 
     [Fact]
-    public void NitroPressAndReleaseOpensTheExitPlanetDialog()
-    {
-        Battle();
-
-        Program.Feed("button Nitro down");
-        Assert.Null(GameObject.Find("ExitPlanetDialog(Clone)"));
-        Program.Feed("button Nitro up");
-
-        Assert.NotNull(GameObject.Find("ExitPlanetDialog(Clone)"));
-    }
-
-    [Fact]
-    public void TeleportOutExplodesTheRobotAndSwitchesBackToTheGarage()
+    public void NitroOpensTheExitPlanetDialogWhoseTeleportExplodesTheRobotAndSwitchesBackToTheGarage()
     {
         IContainer battle = Battle();
         ChunkRepository players = battle.Build<ChunkRepository>();
         GameObject robot = players.GetMachineObject(players.GetLocalPlayerId()).transform.root.gameObject;
 
-        // As the exit dialog's teleport button would (the dialog's view is not in the source).
-        battle.Build<RequestDispatcher>().RequestStartup();
+        // The dialog opens on the release; cancel closes it.
+        Program.Feed("button Nitro down");
+        Assert.Null(GameObject.Find("ExitPlanetDialog(Clone)"));
+        Program.Feed("button Nitro up");
+        Program.Feed("click ExitPlanetDialog(Clone)/Cancel");
+        Assert.Null(GameObject.Find("ExitPlanetDialog(Clone)"));
+        Assert.True(robot != null);
+
+        Program.Feed("button Nitro down");
+        Program.Feed("button Nitro up");
+        Program.Feed("click ExitPlanetDialog(Clone)/Teleport");
         Program.Feed("frames 2");
 
         // The robot is blown up, and once the world switch's 2 s are over the host builds the
