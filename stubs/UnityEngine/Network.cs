@@ -244,7 +244,7 @@ namespace UnityEngine
         internal static void DisconnectedFromServer()
         {
             s_client = false;
-            Tell("OnDisconnectedFromServer", null);
+            Tell("OnDisconnectedFromServer", NetworkDisconnection.Disconnected);
         }
 
         // Sends a network message to the behaviours of the active objects.
