@@ -77,11 +77,17 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
         }
 
-        // Sends OnApplicationQuit to the behaviours of the active objects, as Unity does before it ends.
+        // Ends the program as Unity does: OnApplicationQuit to the behaviours of the active objects,
+        // PlayerPrefs written to disk, then every object of the scene disabled and destroyed.
         public static void Shutdown()
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (!mb.destroyed && mb.gameObject.activeInHierarchy) Messages.Call(mb, "OnApplicationQuit");
+            PlayerPrefs.Save();
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (!mb.destroyed && mb.isOn) { mb.isOn = false; Messages.Call(mb, "OnDisable"); }
+            foreach (GameObject go in sceneObjects.ToArray())
+                if (!go.destroyed && go.transform.parentField == null) DestroyNow(go);
         }
 
         // Destroys every object and clears the queues, the input and the time (a fresh start).

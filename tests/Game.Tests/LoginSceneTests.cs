@@ -3,7 +3,7 @@
  * name or password, then signs in, loads the game's data and the garage's level; the register button opens the
  * sign-up page; the forgot-password button sends the reset mail and shows the dialogue; a
  * maintenance notice from the server during login shows in the login error; a client older than
- * the version file names is not signed in.
+ * the version file names is not signed in. Quitting saves what remember-me kept for the next run.
  */
 using System;
 using System.IO;
@@ -43,6 +43,13 @@ public class LoginSceneTests
         Assert.Equal(4u, GameDataCache.idLookup[1]);
         Assert.Null(GameObject.Find("login"));
         Assert.NotNull(GameObject.Find("garage").GetComponent<EditorContext>());
+
+        // Quitting writes what remember-me kept to disk, where the next run's login reads it.
+        Scenes.Quit();
+        Engine.Reset();
+        Assert.Equal("pilot", StringUtil.Decrypt(PlayerPrefs.GetString("previousUser")));
+        Assert.Equal("secret", StringUtil.Decrypt(PlayerPrefs.GetString("previousPassword")));
+        File.Delete(PlayerPrefs.FilePath);
     }
 
     [Fact]

@@ -39,6 +39,14 @@ static class Scenes
             if (kept.transform.parent == null && kept.name != "garage") Object.DontDestroyOnLoad(kept);
     }
 
+    // Ends the program as the host does on quit; the tests' next scene is a new run, so the
+    // quitting flag that the game's task runner keeps is cleared.
+    public static void Quit()
+    {
+        Engine.Shutdown();
+        typeof(MonoTaskBehaviour).GetProperty("isQuitting").SetValue(null, false);
+    }
+
     // The login scene after its first frame, its name and password typed; returns its Login.
     public static Login Login()
     {
