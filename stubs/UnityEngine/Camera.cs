@@ -1,7 +1,7 @@
 /*
  * Stands in for UnityEngine.Camera, DepthTextureMode and RenderingPath: a view into the scene. It
  * renders nothing, but keeps its settings and maps between screen and world for real, as a
- * perspective camera filling the screen.
+ * perspective camera filling the screen, which tells what its view holds.
  */
 using System.Collections.Generic;
 
@@ -95,6 +95,17 @@ namespace UnityEngine
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             return transform.position + transform.rotation * (ViewDirection(position) * position.z);
+        }
+
+        /// <summary>
+        /// Whether the point lies in the camera's view: between its near and far planes, within the
+        /// screen's edges at its depth.
+        /// </summary>
+        internal bool InView(Vector3 point)
+        {
+            Vector3 local = Quaternion.Inverse(transform.rotation) * (point - transform.position);
+            Vector3 corner = ViewDirection(new Vector3(Screen.width, Screen.height, 0f));
+            return local.z >= NearClipPlane && local.z <= farClipPlane && Mathf.Abs(local.x) <= corner.x * local.z && Mathf.Abs(local.y) <= corner.y * local.z;
         }
 
         /// <summary>

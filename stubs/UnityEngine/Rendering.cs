@@ -1,6 +1,8 @@
 /*
  * Stands in for UnityEngine.Renderer, MeshRenderer, Material, Shader, Texture, Light and Projector:
- * drawing. Nothing is drawn, so no renderer is visible; materials keep the properties set on them.
+ * drawing. Nothing is drawn; a renderer is visible while an enabled camera's view holds its bounds
+ * (no mesh here: the point at its transform, as the engine's bounds of a renderer without one);
+ * materials keep the properties set on them.
  */
 using System.Collections.Generic;
 
@@ -89,7 +91,18 @@ namespace UnityEngine
 
         public bool enabled { get; set; }
 
-        public bool isVisible { get { return false; } }
+        public bool isVisible
+        {
+            get
+            {
+                if (!enabled || !gameObject.activeInHierarchy)
+                    return false;
+                foreach (Camera camera in Camera.allCameras)
+                    if (camera.InView(transform.position))
+                        return true;
+                return false;
+            }
+        }
 
         public Material[] sharedMaterials
         {

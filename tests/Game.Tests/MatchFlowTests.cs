@@ -309,18 +309,32 @@ public class MatchFlowTests : IDisposable
         Assert.Equal(Color.blue, bar.color);
     }
 
-    [Fact]
-    public void SpotButtonWithNoEnemyInViewIsDenied()
+    static void PressSpot()
     {
-        string printed = Printed(delegate
-        {
-            BattleJobTests.Battle();
-            Program.Feed("button -62489169 down");
-            Program.Feed("frames 2");
-            Program.Feed("button -62489169 up");
-        });
-        // The announcer denies it (no robot but the player's in practice).
-        Assert.Contains("PlaySound -62471238", printed);
+        Program.Feed("button -62489169 down");
+        Program.Feed("frames 2");
+        Program.Feed("button -62489169 up");
+        Program.Feed("frames 12");
+    }
+
+    [Fact]
+    public void SpotButtonSpotsARivalInViewAndIsDeniedWithNoneInView()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        MinimapController minimap = battle.Build<MinimapController>();
+        Program.Feed("frames 12");
+        Assert.False(minimap.IsPlayerVisible(1));
+
+        // The rival 30 m ahead, in the camera's view and line of sight: pinged on the minimap, and
+        // the announcer names its robot's class.
+        string printed = Printed(PressSpot);
+        Assert.True(minimap.IsPlayerVisible(1));
+        Assert.Contains("PlaySound -62471601", printed);
+
+        // The camera turned away: no enemy in view, and the announcer denies it.
+        Camera.main.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+        Assert.Contains("PlaySound -62471238", Printed(PressSpot));
     }
 
     [Fact]
