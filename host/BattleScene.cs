@@ -4,7 +4,8 @@
  * the layer the code's ground checks and landing sounds look for), the pause menu, the hint data,
  * the weapons' fire timing and zoom values (FireTimingData, with its own defaults), the cursor
  * re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel hidden
- * while a menu is open, the HUD's match views and readouts, the spotted marker, a multiplayer
+ * while a menu is open, the HUD's match views and readouts, the robots' name labels, the level-up
+ * popup, the spotted marker, a multiplayer
  * battle's team base, the exit planet dialog and its buttons, the crosshair's cube-hit flash, the
  * error dialog's prefab, the robot explosion, the world switch's length; the cube debris effects,
  * set on the context once built; and what the weapon and special cubes' prefabs (blank in this
@@ -67,6 +68,14 @@ public static class BattleScene
         if (row.GetComponent<HUDPlayerIDWidget>() == null) row.AddComponent<HUDPlayerIDWidget>();
         Add<HUDPlayerIDDisplay>(root, "HUDPlayerIDDisplay").playerIDHUDPrefab = row;
         if (GameSettings.IsMultiplayer()) Add<LobbyPlayerListViewSimulation>(root, "LobbyPlayerList");
+        // The other players' robots' name labels; the level-up popup, its panel's opening and
+        // closing clips empty (no art).
+        Add<MachineLabelView>(root, "MachineLabelView");
+        LevelUpWidget levelUp = Add<LevelUpWidget>(root, "LevelUpWidget");
+        levelUp.levelLabel = Add<UILabel>(levelUp.gameObject, "Level");
+        Animation panel = Add<Animation>(levelUp.gameObject, "Panel");
+        panel.AddClip(new AnimationClip(), levelUp.levelUpAnimName);
+        panel.AddClip(new AnimationClip(), levelUp.closeAnimName);
         // The marker telling the player its robot was spotted; in a multiplayer battle, the capture
         // zone (10 m each way) of the base the player's team captures, where the server has it
         // (ServerScene): while the player's robot is in it, the base's sections earn the award.

@@ -2,7 +2,7 @@
  * The garage scene's other view behaviours under the context, one child each, that the garage's
  * screens and presenters look up: the host adds them to the garage root before EditorContext, as
  * the scene would hold them. The rewards and level-up widgets get their panel animation (the
- * rewards panel its opening and closing clips, empty as no art is here), and each view a child for
+ * panels their opening and closing clips, empty as no art is here), and each view a child for
  * each of its widgets and panels; the auto-repair dialog gets its RP, GC and cancel buttons, the
  * info dialog its OK (Confirm) button; the hint data holds one hint, shown after an edit of a
  * damaged robot (the one hint event the garage raises), its text the event's name. The social
@@ -39,6 +39,9 @@ public static class GarageViews
         LevelRewardsWidget rewards = root.transform.Find("LevelRewardsWidget").GetComponent<LevelRewardsWidget>();
         rewards.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), rewards.openingAnimationName);
         rewards.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), rewards.closingAnimationName);
+        LevelUpWidget levelUp = root.transform.Find("LevelUpWidget").GetComponent<LevelUpWidget>();
+        levelUp.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), levelUp.levelUpAnimName);
+        levelUp.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), levelUp.closeAnimName);
         root.transform.Find("HintSystemData").GetComponent<HintSystemData>().AllHints.Add(new Hint { DisplayAfterEvent = HintType.AttemptEditDamagedMachine, DisplayText = HintType.AttemptEditDamagedMachine.ToString() });
         Buttons(root.transform.Find("GenericInfoDialogue"), ButtonType.Confirm);
     }

@@ -33,8 +33,9 @@ public class BattleRemoteTests : IDisposable
         return (NetworkEventDispatcher)typeof(NetworkEventBroker).GetProperty("EventDispatcher").GetValue(battle.Build<EventDispatcher2>());
     }
 
-    // A second player, "rival" (id 1), in the room with the local player's robot on the other team
-    // (1), told to the client as the server tells a player who joins of a robot already there.
+    // A second player, "rival" (id 1), in the room with the local player's robot, named "Rover", on
+    // the other team (1), told to the client as the server tells a player who joins of a robot
+    // already there.
     internal static int SpawnRival(IContainer battle, Vector3 position)
     {
         using (BinaryReader local = new BinaryReader(new MemoryStream(MachineCatalog.GetAll()[0].Serialize())))
@@ -42,7 +43,9 @@ public class BattleRemoteTests : IDisposable
         using (BinaryWriter rival = new BinaryWriter(bytes))
         {
             local.ReadString();
+            local.ReadString();
             rival.Write("rival");
+            rival.Write("Rover");
             rival.Write(local.ReadBytes((int)local.BaseStream.Length));
             MachineCatalog.Register(new MachineDefinition(bytes.ToArray()));
         }
@@ -72,6 +75,9 @@ public class BattleRemoteTests : IDisposable
         Assert.NotNull(robot.GetComponentInChildren<IndependentWheelGraphics>());
         Assert.NotNull(robot.GetComponentInChildren<RemoteMachineTicker>());
         Assert.NotEqual(players.GetMachineObject(players.GetLocalPlayerId()), robot);
+        // Its body carries its name label; the local robot has none.
+        Assert.Equal("Rover", players.GetParts(rival)[0].rigidbody.GetComponentInChildren<UILabel>().text);
+        Assert.Null(players.GetMachineObject(players.GetLocalPlayerId()).GetComponentInChildren<UILabel>());
     }
 
     // The state the server relays of a remote robot (RPC ReceiveData on the network view holder):
@@ -190,12 +196,19 @@ public class BattleRemoteTests : IDisposable
     }
 
     [Fact]
-    public void EnemyCubesTheLocalPlayerDestroysAreUploadedTenSecondsLater()
+    public void EnemyCubesTheLocalPlayerDestroysAreUploadedTenSecondsLaterAndALevelGainedShowsThePopup()
     {
-        IContainer battle = BattleJobTests.Battle();
+        // A player at level 3 whose RP earned in all (450) has reached level 4's 400.
+        string room = Path.Combine(Path.GetTempPath(), "level-up-room.json");
+        BattleJobTests.Battle();
+        File.WriteAllText(room, File.ReadAllText(Multiplayer.RoomFile).Replace("\"values\": [ 350 ]", "\"values\": [ 450 ]"));
+        Multiplayer.RoomFile = room;
+        IContainer battle = Scenes.Battle();
         int rival = SpawnRival(battle, new Vector3(0f, 0f, 30f));
         List<uint> earned = new List<uint>();
         battle.Build<BatchedCubeUploader>().AddUploadedListener(earned.Add);
+        GameObject popup = GameObject.Find("battle/LevelUpWidget").transform.Find("Panel").gameObject;
+        Assert.False(popup.activeSelf);
 
         Shoot(battle, rival, new CubeTypeID(4));
 
@@ -204,6 +217,12 @@ public class BattleRemoteTests : IDisposable
         Assert.Empty(earned);
         Scenes.RunFrames(60);
         Assert.Equal(new uint[] { 0 }, earned);
+
+        // With it the level goes up: the popup opens with the new level, and closes a second later.
+        Assert.True(popup.activeSelf);
+        Assert.Equal("4", GameObject.Find("battle/LevelUpWidget/Level").GetComponent<UILabel>().text);
+        Scenes.RunFrames(60);
+        Assert.False(popup.activeSelf);
     }
 
     [Fact]

@@ -266,14 +266,14 @@ public class GarageScreensTests : IDisposable
     }
 
     [Fact]
-    public void LevelUpPopupWritesTheNewLevel()
+    public void LevelUpPopupOpensWithTheNewLevel()
     {
         IContainer container = Garage();
 
         container.Build<IPlayerLevel>().SetPlayerLevelAfterLoad(4u);
         Assert.Equal("4", GameObject.Find("garage/LevelUpWidget/levelLabel").GetComponent<UILabel>().text);
-        // The engine's Animation holds no clips, so the popup itself stays hidden.
-        Assert.False(GameObject.Find("garage/LevelUpWidget").transform.Find("Panel").gameObject.activeSelf);
+        // Its panel opens by its opening clip.
+        Assert.True(GameObject.Find("garage/LevelUpWidget").transform.Find("Panel").gameObject.activeSelf);
     }
 
     [Fact]
