@@ -30,7 +30,7 @@ internal sealed class MachineLabelView : MonoBehaviour
     {
         if (Players.IsLocalPlayer(machineId))
             return;
-        GameObject label = new GameObject(name);
+        GameObject label = new GameObject("NameLabel");
         label.transform.parent = context.Slots[0].rigidbody.transform;
         label.transform.localPosition = Vector3.zero;
         StartCoroutine(LabelUpdater.UpdateLabel(context.Root, label.AddComponent<UILabel>()));
