@@ -2,7 +2,7 @@
  * Garage screens I (JOBS area 3): the cube depot and its cart, the tech tree, tech points, the
  * wallet and the top bar, each driven through the garage as the host builds it (Scenes.Garage),
  * typed input and clicks. The server answers from GarageShopRoom.json (GarageShopRefusals.json
- * where it refuses).
+ * where it refuses; the default room.json for the checkout and an unlock).
  */
 using System;
 using System.IO;
@@ -68,7 +68,8 @@ public class GarageShopTests : IDisposable
     [Fact]
     public void CheckoutSendsTheCartAndTakesTheServersWalletAndCounts()
     {
-        BuildGarage();
+        // The README's shop lines on the default data (room.json): one standard cube for 100 RP.
+        BuildGarage(null);
         Press(DepotButton);
         Program.Feed("click garage/Depot/Layout/Panel/Standard/RP");
 
@@ -77,16 +78,16 @@ public class GarageShopTests : IDisposable
         Program.Feed("click garage/Depot/Cart/Purchase");
         RunFrames(10);
         Assert.True(OpenError().isOpen);
-        Assert.Equal(5u, container.Build<IGarageSlotStore>().GetCubeCount(2295832800));
+        Assert.Equal(20u, container.Build<IGarageSlotStore>().GetCubeCount(2295832800));
 
-        Multiplayer.RoomFile = DataPath("GarageShopRoom.json");
+        Multiplayer.RoomFile = null;
         Program.Feed("click garage/Depot/Cart/Purchase");
         RunFrames(10);
-        Assert.Equal(7u, container.Build<IGarageSlotStore>().GetCubeCount(2295832800));
-        Assert.Equal("7", Widget("Standard").numberOwnesLabel.text);
+        Assert.Equal(21u, container.Build<IGarageSlotStore>().GetCubeCount(2295832800));
+        Assert.Equal("21", Widget("Standard").numberOwnesLabel.text);
         Assert.Empty(container.Build<CubeSaleInventory>().GetBuyCubeTypes());
         Assert.Equal("0", GameObject.Find("garage/Depot/Cart/TotalRP").GetComponent<UILabel>().text);
-        Assert.Equal("800", GameObject.Find("garage/Wallet/RP").GetComponent<UILabel>().text);
+        Assert.Equal("900", GameObject.Find("garage/Wallet/RP").GetComponent<UILabel>().text);
     }
 
     [Fact]
@@ -131,14 +132,17 @@ public class GarageShopTests : IDisposable
         Assert.Equal(StringTable.Instance.GetTitle(ServiceCodes.UNLOCK_CUBE_ERROR_NOT_PREMIUM), OpenError().shownData.header);
         Assert.Equal("Unlockable(Clone)", State("Laser").name);
 
-        Multiplayer.RoomFile = DataPath("GarageShopRoom.json");
+        // Unlocked, as the default room.json answers: the standard cube stays unlocked, the node
+        // that requires the laser's becomes unlockable, the tech points are the server's.
+        Multiplayer.RoomFile = null;
         Program.Feed("click garage/TechTree/Layout/Laser/Unlockable(Clone)");
         Program.Feed("click garage/UnlockDialog/Tier");
         RunFrames(10);
         Assert.Null(GameObject.Find("garage/UnlockDialog"));
         Assert.Equal("Purchased(Clone)", State("Laser").name);
+        Assert.Equal("Purchased(Clone)", State("Standard").name);
         Assert.Equal("Unlockable(Clone)", State("Plasma").name);
-        Assert.Equal(3u, container.Build<TechPointsStore>().GetTierPoints(1));
+        Assert.Equal(2u, container.Build<TechPointsStore>().GetUberPoints());
     }
 
     [Fact]
@@ -210,10 +214,11 @@ public class GarageShopTests : IDisposable
 
     // ---------------------------------------------------------------- the garage as the host builds it
 
-    static void BuildGarage()
+    // The garage on the given room file (null: the default room.json).
+    static void BuildGarage(string room = "GarageShopRoom.json")
     {
         GarageScreensTests.ClearLoadedData();
-        Multiplayer.RoomFile = DataPath("GarageShopRoom.json");
+        Multiplayer.RoomFile = room != null ? DataPath(room) : null;
         container = Scenes.Garage();
         RunFrames(30);
     }
