@@ -5,8 +5,11 @@
  * rewards panel its opening and closing clips, empty as no art is here), and each view a child for
  * each of its widgets and panels; the auto-repair dialog gets its RP, GC and cancel buttons, the
  * info dialog its OK (Confirm) button; the hint data holds one hint, shown after an edit of a
- * damaged robot (the one hint event the garage raises), its text the event's name. The social
- * views are in SocialViews.
+ * damaged robot (the one hint event the garage raises), its text the event's name. The pause
+ * menu gets its quit, confirm and cancel buttons; the robot shop its buy, confirm, cancel and close
+ * buttons; the garage panel its rename (Confirm) and buy (Purchase) buttons; the premium dialogs
+ * their Confirm (the views add a button for each robot, slot, offer and Galaxy Cash price point
+ * they list). The social views are in SocialViews.
  */
 using System;
 using System.Reflection;
@@ -22,7 +25,7 @@ public static class GarageViews
         typeof(GaragePropActivator), typeof(CameraPreviewView), typeof(MothershipHealthBarView),
         typeof(RepairTimerDisplay), typeof(SellRobotDialog), typeof(SellRobotListener), typeof(FirstVictoryBonusView),
         typeof(HintSystemData), typeof(LevelUpWidget), typeof(HUDPlayerLevelUpdater), typeof(HUDPlayerLevelProgress),
-        typeof(HUDCPUPowerGauge)
+        typeof(HUDCPUPowerGauge), typeof(GalaxyCashATMView)
     };
 
     public static void Add(GameObject root)
@@ -41,6 +44,10 @@ public static class GarageViews
         rewards.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), rewards.closingAnimationName);
         root.transform.Find("HintSystemData").GetComponent<HintSystemData>().AllHints.Add(new Hint { DisplayAfterEvent = HintType.AttemptEditDamagedMachine, DisplayText = HintType.AttemptEditDamagedMachine.ToString() });
         Buttons(root.transform.Find("GenericInfoDialogue"), ButtonType.Confirm);
+        Buttons(root.transform.Find("PauseMenuWidget"), ButtonType.QuitGame, ButtonType.Confirm, ButtonType.Cancel);
+        Buttons(root.transform.Find("RobotShopView"), ButtonType.BeginBuyRobot, ButtonType.ConfirmBuyRobot, ButtonType.Cancel, ButtonType.Close);
+        Buttons(root.transform.Find("GarageView"), ButtonType.Confirm, ButtonType.Purchase);
+        Buttons(root.transform.Find("BuyPremiumView"), ButtonType.Confirm);
     }
 
     // A child button for each button type, sending it to the view on a click.
@@ -54,7 +61,7 @@ public static class GarageViews
         }
     }
 
-    static readonly Type[] Widgets = { typeof(UILabel), typeof(UISlider), typeof(UISprite), typeof(UIToggle), typeof(UIButton) };
+    static readonly Type[] Widgets = { typeof(UILabel), typeof(UISlider), typeof(UISprite), typeof(UIToggle), typeof(UIButton), typeof(UIInput) };
 
     // A child, named as the field, for each widget and panel field of the view.
     static void Parts(Component view)

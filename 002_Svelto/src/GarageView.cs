@@ -1,13 +1,17 @@
 /*
  * The garage panel of the scene: it registers itself with the GarageController on Start and
  * starts hidden. It keeps the slots it was given, the selected slot, the new-slot price and the
- * presenter its buttons talk to; the robot name field is robotNameInput.
+ * presenter its buttons talk to; the robot name field is robotNameInput. Each slot gets a button,
+ * Bay0, Bay1..., that switches to it; Confirm renames the selected slot to the name field's text,
+ * Purchase buys the selected slot.
  */
+using System;
 using System.Collections.Generic;
+using Svelto.Communication.SignalChain;
 using Svelto.IoC;
 using UnityEngine;
 
-public sealed class GarageView : MonoBehaviour
+public sealed class GarageView : MonoBehaviour, IChainRoot, IChainListener
 {
     public UIInput robotNameInput;
 
@@ -37,6 +41,18 @@ public sealed class GarageView : MonoBehaviour
         slots = garageSlots;
         selectedSlot = selected;
         newSlotPrice = newGarageSlotPrice;
+        for (int i = 0; i < slots.Count; i++)
+            DispatchUIMessageOnClick.AddTo(transform, "Bay" + i, i.ToString());
+    }
+
+    public void Listen<T>(T message)
+    {
+        if (message is string)
+            _presenter.RequestUpgrade(uint.Parse((string)(object)message));
+        else if (message is ButtonType && (ButtonType)Convert.ToInt32(message) == ButtonType.Confirm)
+            _presenter.RequestRename(robotNameInput.value);
+        else if (message is ButtonType && (ButtonType)Convert.ToInt32(message) == ButtonType.Purchase)
+            Garage.BuySlot();
     }
 
     internal void SetCurrentGarageData(uint slot, GarageSlotDependency garageSlot)

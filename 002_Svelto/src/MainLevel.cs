@@ -112,6 +112,7 @@ public sealed class MainLevel : SystemRoot, IEntitySystemContext, IUnityContext,
 		this.container.Bind<CubeSelectorScreen>().AsSingle();
 		this.container.Bind<SelectionNotifier>().AsSingle();
 		this.container.Bind<GarageOverlayScreen>().AsSingle();
+		this.container.Bind<IShopController>().AsSingle<GarageOverlayScreen>();
 		this.container.Bind<TechTreeScreen>().AsSingle();
 		this.container.Bind<TopBarScreen>().AsSingle();
 		this.container.Bind<SettingsScreenComponent>().AsSingle();

@@ -1,11 +1,14 @@
 /*
  * The pause menu of the scene: it registers itself with the pause menu controller on Start and
- * starts hidden. It shows the menu of the given type and the quit confirmation when asked.
+ * starts hidden. It shows the menu of the given type and the quit confirmation when asked, and
+ * tells the controller which of its buttons was clicked.
  */
+using System;
+using Svelto.Communication.SignalChain;
 using Svelto.IoC;
 using UnityEngine;
 
-public sealed class PauseMenuWidget : MonoBehaviour
+public sealed class PauseMenuWidget : MonoBehaviour, IChainListener
 {
     internal MenuType menuType;
     internal bool confirmQuitShown;
@@ -17,6 +20,12 @@ public sealed class PauseMenuWidget : MonoBehaviour
     {
         Controller.pauseMenu = this;
         Hide();
+    }
+
+    public void Listen<T>(T message)
+    {
+        if (message is ButtonType)
+            Controller.Clicked((ButtonType)Convert.ToInt32(message));
     }
 
     public void Show(MenuType type)

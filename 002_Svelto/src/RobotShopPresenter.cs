@@ -186,9 +186,9 @@ sealed class RobotShopPresenter
         PlayerWallet.RemoveWalletChangedListener(OnWalletChanged);
 
         ItemInfo item = _robotItems[(int)_selectedRobotIndex];
-        if (item.GetLevel() <= currentBalance)
+        if (item.GetCost() <= currentBalance)
         {
-            GetShopView().ShowConfirmationDialog(item.GetLevel());
+            GetShopView().ShowConfirmationDialog(item.GetCost());
         }
         else
         {
@@ -225,7 +225,7 @@ sealed class RobotShopPresenter
 
         GarageSlotDependency slot = new GarageSlotDependency(response._newGarageSlotIndex);
         slot.name = item.GetTitle();
-        slot.robotTier = item.GetCost();
+        slot.robotTier = item.GetLevel();
         slot.canBeRewarded = true;
         slot.sunkCubes = response._addedCubes;
 

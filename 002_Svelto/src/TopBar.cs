@@ -1,7 +1,8 @@
 /*
- * The top bar of the scene: it registers itself with the TopBarScreen on Start and shows the
- * display style it is given. As a screen it is the expanded bar, so it begins hidden until the
- * screen manager shows it; while it is shown, it is the only screen open.
+ * The top bar of the scene: it registers itself with the TopBarScreen on Start and takes the
+ * display style it is given, which the screen manager sets from each screen it opens (Default when
+ * none is open): it is shown in every style but OffScreen. As a screen it is the expanded bar,
+ * open while its style is Expanded.
  */
 using Svelto.IoC;
 using UnityEngine;
@@ -16,26 +17,26 @@ public sealed class TopBar : MonoBehaviour
     void Start()
     {
         Screen.TopBarWidget = this;
-        Hide();
     }
 
     public void SetDisplayStyle(TopBarStyle style)
     {
         displayStyle = style;
+        gameObject.SetActive(style != TopBarStyle.OffScreen);
     }
 
     public void Show()
     {
-        gameObject.SetActive(true);
+        SetDisplayStyle(TopBarStyle.Expanded);
     }
 
     public void Hide()
     {
-        gameObject.SetActive(false);
+        SetDisplayStyle(TopBarStyle.Default);
     }
 
     public bool IsActive()
     {
-        return gameObject.activeSelf;
+        return displayStyle == TopBarStyle.Expanded;
     }
 }

@@ -6,7 +6,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using Mothership;
 using PlayerIOClient;
 using Svelto.IoC;
@@ -105,10 +104,13 @@ public class GarageScreensTests : IDisposable
         Assert.Equal(GuiScreens.None, screens.GetOpenScreen());
 
         Press(PauseButton);
-        PauseMenuPresenter presenter = (PauseMenuPresenter)container.Build<IPauseMenuController>();
-        presenter.Clicked(ButtonType.QuitGame);
+        Program.Feed("click garage/PauseMenuWidget/QuitGame");
         Assert.True(widget.confirmQuitShown);
-        presenter.Clicked(ButtonType.Confirm);
+        Program.Feed("click garage/PauseMenuWidget/Cancel");
+        Assert.False(widget.confirmQuitShown);
+        Assert.False(Engine.QuitRequested);
+        Program.Feed("click garage/PauseMenuWidget/QuitGame");
+        Program.Feed("click garage/PauseMenuWidget/Confirm");
         Assert.True(Engine.QuitRequested);
     }
 
@@ -124,6 +126,9 @@ public class GarageScreensTests : IDisposable
         Assert.Equal(GuiScreens.RobotShop, container.Build<GuiScreenManager>().GetOpenScreen());
         Assert.Equal(new[] { "Scout", "Tank" }, shop.items.ConvertAll(item => item.GetTitle()));
         Assert.Equal("Scout", shop.shownItem.GetTitle());
+        Program.Feed("click garage/RobotShopView/Tank");
+        Scenes.RunFrames(3);
+        Assert.Equal("Tank", shop.shownItem.GetTitle());
     }
 
     [Fact]
@@ -133,29 +138,27 @@ public class GarageScreensTests : IDisposable
         container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
         Press(RobotShopButton);
         Scenes.RunFrames(3);
-        RobotShopPresenter shop = container.Build<RobotShopPresenter>();
         RobotShopView view = GameObject.Find("garage/RobotShopView").GetComponent<RobotShopView>();
-
-        // 900 GC for the tank is more than the wallet's 500.
-        shop.SelectRobot(1);
-        Scenes.RunFrames(3);
-        shop.WatchWalletChanges();
-        container.Build<IWallet>().RefreshBalance();
-        Scenes.RunFrames(3);
-        Assert.Equal("Tank", view.shownItem.GetTitle());
-        Assert.True(view.notEnoughMoneyShown);
-
-        shop.SelectRobot(0);
-        Scenes.RunFrames(3);
-        shop.WatchWalletChanges();
-        container.Build<IWallet>().RefreshBalance();
-        Scenes.RunFrames(3);
-        Assert.Equal(300u, view.confirmationPrice);
-        shop.PurchaseRobot();
-        Scenes.RunFrames(3);
-
         GarageView garage = GameObject.Find("garage").transform.Find("GarageView").GetComponent<GarageView>();
+
+        // 900 GC for the tank is more than the wallet's 500: no confirmation to buy it with.
+        Program.Feed("click garage/RobotShopView/Tank");
+        Scenes.RunFrames(3);
+        Program.Feed("click garage/RobotShopView/BeginBuyRobot");
+        Program.Feed("click garage/RobotShopView/ConfirmBuyRobot");
+        Scenes.RunFrames(3);
+        Assert.True(view.notEnoughMoneyShown);
+        Assert.Equal(2, garage.slots.Count);
+
+        Program.Feed("click garage/RobotShopView/Scout");
+        Scenes.RunFrames(3);
+        Program.Feed("click garage/RobotShopView/BeginBuyRobot");
+        Assert.Equal(300u, view.confirmationPrice);
+        Program.Feed("click garage/RobotShopView/ConfirmBuyRobot");
+        Scenes.RunFrames(3);
+
         Assert.Equal("Scout", garage.slots[2].name);
+        Assert.Equal(1u, garage.slots[2].robotTier);
         // The robot's CPU bonus (20) replaces the loaded one (10).
         Assert.EndsWith("/1420 CPU", GameObject.Find("garage/HUDCPUPowerGauge/cpuPowerLabel").GetComponent<UILabel>().text);
         Assert.Equal(GuiScreens.None, container.Build<GuiScreenManager>().GetOpenScreen());
@@ -182,15 +185,15 @@ public class GarageScreensTests : IDisposable
         Press(GarageButton);
         GarageController garage = container.Build<GarageController>();
         GarageView view = GameObject.Find("garage/GarageView").GetComponent<GarageView>();
-        GaragePresenter presenter = (GaragePresenter)typeof(GarageView).GetField("_presenter", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
 
-        presenter.RequestUpgrade(1);
+        Program.Feed("click garage/GarageView/Bay1");
         Scenes.RunFrames(5);
         Assert.Equal(1u, garage.SelectedSlot);
         Assert.False(garage.IsInteractionLocked());
         Assert.Equal("Beta", GameObject.Find("garage/GaragePropActivator").GetComponent<GaragePropActivator>().robotName);
 
-        presenter.RequestRename("Gamma");
+        Program.Feed("type garage/GarageView/robotNameInput Gamma");
+        Program.Feed("click garage/GarageView/Confirm");
         Scenes.RunFrames(2);
         Assert.Equal("Gamma", view.slots[1].name);
     }
@@ -203,9 +206,9 @@ public class GarageScreensTests : IDisposable
         Press(GarageButton);
         GarageController garage = container.Build<GarageController>();
 
-        garage.SelectSlot(1);
-        garage.BuySlot();
-        Assert.True(garage.IsInteractionLocked());
+        Program.Feed("click garage/GarageView/Bay1");
+        Scenes.RunFrames(5);
+        Program.Feed("click garage/GarageView/Purchase");
         Scenes.RunFrames(3);
 
         Assert.Equal(new uint[] { 1 }, GameDataCache.pendingIds);
@@ -241,15 +244,15 @@ public class GarageScreensTests : IDisposable
         BuyPremiumView view = GameObject.Find("garage/BuyPremiumView").GetComponent<BuyPremiumView>();
         Assert.Equal("Pack2", premium.PremiumTiers[1].playerName);
 
-        // The offer is checked against the wallet's next change: 500 GC pays for 200.
-        premium.SelectTier(1);
-        container.Build<IWallet>().RefreshBalance();
-        Scenes.RunFrames(2);
+        // The offer is checked against the wallet's next change: 500 GC pays for 200, not 600.
+        Program.Feed("click garage/BuyPremiumView/Pack6");
+        Assert.True(view.notEnoughMoneyShown);
+        Program.Feed("click garage/BuyPremiumView/Pack2");
         Assert.True(view.confirmationShown);
         Assert.Equal(200u, view.confirmationPrice);
 
         // The server takes no payment: an error, and no premium time.
-        premium.RequestPurchase();
+        Program.Feed("click garage/BuyPremiumView/Confirm");
         Scenes.RunFrames(2);
         Assert.False(premium.IsCountingDown());
         Assert.Equal(TimeSpan.Zero, premium.GetRemainingTime());

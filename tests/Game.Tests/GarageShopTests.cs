@@ -1,8 +1,8 @@
 /*
  * Garage screens I (JOBS area 3): the cube depot and its cart, the tech tree, tech points, the
- * wallet and the top bar, each driven through the garage as the host builds it (Scenes.Garage),
- * typed input and clicks. The server answers from GarageShopRoom.json (GarageShopRefusals.json
- * where it refuses).
+ * wallet, the top bar and Galaxy Cash, each driven through the garage as the host builds it
+ * (Scenes.Garage), typed input and clicks. The server answers from GarageShopRoom.json
+ * (GarageShopRefusals.json where it refuses).
  */
 using System;
 using System.IO;
@@ -19,6 +19,8 @@ public class GarageShopTests : IDisposable
 {
     const string DepotButton = "-62512343";
     const string TechTreeButton = "-62512169";
+    const string PauseButton = "-62495729";
+    const string GalaxyCashButton = "-62512132";
 
     static IContainer container;
 
@@ -185,21 +187,44 @@ public class GarageShopTests : IDisposable
     }
 
     [Fact]
-    public void TopBarTakesTheOpenScreensStyleAndShowsAsAScreen()
+    public void TopBarTakesTheOpenScreensStyleHidesOffScreenAndExpandsAsAScreen()
     {
         BuildGarage();
-        TopBar bar = GameObject.Find("garage").transform.Find("TopBar").GetComponent<TopBar>();
+        GuiScreenManager screens = container.Build<GuiScreenManager>();
+        TopBar bar = GameObject.Find("garage/TopBar").GetComponent<TopBar>();
         Press(DepotButton);
         Assert.Equal(TopBarStyle.FullScreenInterface, bar.displayStyle);
         Press(DepotButton);
         Assert.Equal(TopBarStyle.Default, bar.displayStyle);
 
+        // The pause menu puts it off screen.
+        Press(PauseButton);
         Assert.False(bar.gameObject.activeSelf);
-        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.TopBar, GuiInputType.Show);
+        Press(PauseButton);
         Assert.True(bar.gameObject.activeSelf);
-        Assert.Equal(TopBarStyle.Expanded, bar.displayStyle);
-        container.Build<TopBarScreen>().HideScreen();
-        Assert.False(bar.gameObject.activeSelf);
+
+        // As a screen it is the expanded bar, which the pause key folds back first.
+        Program.Feed("screen TopBar");
+        Assert.Equal(GuiScreens.TopBar, screens.GetOpenScreen());
+        Press(PauseButton);
+        Assert.Equal(TopBarStyle.Default, bar.displayStyle);
+        Assert.Equal(GuiScreens.None, screens.GetOpenScreen());
+    }
+
+    // Steam is not running: the ATM buys through PayVault's page, which takes no payment.
+    [Fact]
+    public void GalaxyCashKeyListsThePricePointsAndAPurchaseEndsUnpaid()
+    {
+        BuildGarage();
+        Press(GalaxyCashButton);
+
+        GalaxyCashATMView atm = GameObject.Find("garage/GalaxyCashATMView").GetComponent<GalaxyCashATMView>();
+        Assert.Equal(GuiScreens.GalaxyCash, container.Build<GuiScreenManager>().GetOpenScreen());
+        Assert.Equal("4.99", atm.entryPoints.table["1"][StringDecoder.GetString(-62506538)]);
+        Assert.False(atm.onSteam);
+        Program.Feed("click garage/GalaxyCashATMView/1");
+        RunFrames(5);
+        Assert.NotNull(OpenError());
     }
 
     public void Dispose()
