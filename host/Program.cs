@@ -70,7 +70,7 @@ public static class Program
             // switch brings the battle scene, whose online session connects to that server.
             if (CreateScene("garage") == null) return null;
             for (int i = 0; i < 30; i++) Frame();
-            PlayerIOClient.Multiplayer.RoomFile = System.IO.Path.Combine(AppContext.BaseDirectory, "PlayerIOClient", "battleroom.json");
+            PlayerIOClient.Multiplayer.RoomFile = BattleRoom;
             RoomJoiner.forcedRoomId = "battle";
             Garage().Build<RoomSessionController>().JoinRoom();
             for (int i = 0; i < 600 && scene.name == "garage"; i++) Frame();
@@ -99,8 +99,9 @@ public static class Program
                 Login(root);
                 return root;
             case "server":
-                // It signs in as the garage does, for the error log of its kicks.
-                if (!SignIn()) return null;
+                // It signs in as the garage does, for the error log of its kicks, and takes the
+                // robots of the battle room's players, from which it builds each one who joins.
+                if (!SignIn() || !LoadBattleRobots()) return null;
                 ServerScene.Add(root);
                 root.AddComponent<ServerContext>();
                 return root;
@@ -163,6 +164,29 @@ public static class Program
         while (!done) Engine.RunFrame();
         if (error != null) Console.WriteLine("Sign-in refused: " + error);
         return error == null;
+    }
+
+    // The battle room of an online battle on this machine.
+    static readonly string BattleRoom = System.IO.Path.Combine(AppContext.BaseDirectory, "PlayerIOClient", "battleroom.json");
+
+    // The robots of the battle room's players, as the battle server is given them: the room's
+    // answer to a join, the battle's start, read as an online client's room join reads it
+    // (RoomSessionController); false, with the answer, when the room starts no battle.
+    static bool LoadBattleRobots()
+    {
+        PlayerIOClient.Multiplayer.RoomFile = BattleRoom;
+        PlayerIOClient.Message start = null;
+        ConnectionManager.GetInstance().GetClient().Multiplayer.CreateJoinRoom("battle", null, false, null, null, delegate (PlayerIOClient.Connection room)
+        {
+            room.AddOnMessage(delegate (object sender, PlayerIOClient.Message answer) { start = answer; room.Disconnect(); });
+            room.Send(StringDecoder.GetString(-62518837));
+        }, null);
+        while (start == null) Engine.RunFrame();
+        PlayerIOClient.Multiplayer.RoomFile = null;
+        bool started = start.Type == StringDecoder.GetString(-62518321);
+        if (started) RoomSessionController.LoadMachines(start, start.GetInt(3));
+        else Console.WriteLine("The battle room started no battle: " + start.Type);
+        return started;
     }
 
     // The login scene: its inputs start as an earlier login remembered them, and 'type' lines fill

@@ -94,7 +94,7 @@ public sealed class DisconnectClientOnTimeoutServerUnity : MonoBehaviour, IDisco
 		{
 			_timeout += Time.deltaTime;
 
-			// The limit is CombatBalance.ReloadTime: with a value of 30, about 30 seconds of
+			// The limit is CombatBalance.ReloadTime: with a value of 60, about 60 seconds of
 			// frames without a notify trigger the kick. Resetting the timer first keeps the kick
 			// from firing again on the next frame.
 			if (_timeout > GetTimeoutConfig().ReloadTime)

@@ -182,7 +182,7 @@ sealed class MachineSpawnCommand : CommandBase, ICommand
 
         MachineRegistry.SetBoardNumber(_playerID, _boardNumber);
 
-        MachineRegistry.SetScore(_playerID, _score);
+        MachineRegistry.SetTeam(_playerID, _score);
 
         MachineRegistry.SetFlags(_playerID, new MachineFlags(18));
 
@@ -217,7 +217,7 @@ sealed class MachineSpawnCommand : CommandBase, ICommand
                     Quaternion rotation = MachineRegistry.GetRotation(playerID);
                     string machineString = MachineRegistry.GetMachineString(playerID);
                     int boardNumber = MachineRegistry.GetBoardNumber(playerID);
-                    int score = MachineRegistry.GetScore(playerID);
+                    int score = MachineRegistry.GetTeamOf(playerID);
         
                     Dictionary<uint, int> predictionIds = MachineRegistry.GetPredictionIds(playerID);
                     ExistingMachineInfo constructionInfo =

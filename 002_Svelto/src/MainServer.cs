@@ -66,13 +66,14 @@ public sealed class MainServer : SystemRoot, IUnityContext, ICompositionRoot
 		this.container.Bind<OperationRouter>().AsSingle();
 	}
 
-	// The tree holds no source of the server's tuning: a 30 s start countdown and idle limit, base
-	// detection every second, capture at 1% a second and decay at half that.
+	// The tree holds no source of the server's tuning: a 30 s start countdown, a 60 s idle limit
+	// (counted from the spawn, while a client sends its first input once the countdown has ended),
+	// base detection every second, capture at 1% a second and decay at half that.
 	private static CombatBalance CreateCombatBalance()
 	{
 		CombatBalance balance = new CombatBalance();
 		balance.MaxTargets = 30;
-		balance.ReloadTime = 30f;
+		balance.ReloadTime = 60f;
 		balance.MissChance = 1f;
 		balance.BurstRatio = 1f;
 		balance.MagazineRatio = 0.5f;

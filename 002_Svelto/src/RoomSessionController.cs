@@ -320,7 +320,7 @@ internal sealed class RoomSessionController : ControllerBase, IWaitForFrameworkD
         _timeSyncRoutine.Start();
     }
 
-    static void LoadMachines(Message m, int machineCount)
+    internal static void LoadMachines(Message m, int machineCount)
     {
         MachineCatalog.Clear();
 

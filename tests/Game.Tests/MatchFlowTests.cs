@@ -67,13 +67,6 @@ public class MatchFlowTests : IDisposable
         Program.Feed("frames 5");
     }
 
-    // An input of the player's robot on the way: the server kicks a player idle for 30 s, as long
-    // as its start countdown.
-    static void KeepActive(IContainer battle)
-    {
-        battle.Build<EventDispatcher2>().HandlePayload(NetworkEvent.OnPlayerInputChanged, new InputStatePacket(0, new CubeOptions(0f, 0f, false, false, false), new FlagHolder(false)));
-    }
-
     // A message from the server, as the battle's events view receives it.
     static void Receive(NetworkEvent networkEvent, ByteSerializable payload)
     {
@@ -170,9 +163,7 @@ public class MatchFlowTests : IDisposable
             // its team captures as its state tells the server, once the server's countdown has run out.
             RequestSpawnPoint();
             battle.Build<ChunkRepository>().GetParts(0)[0].rigidbody.position = new Vector3(0f, 0f, -98f);
-            ServerTests.RunSeconds(20f);
-            KeepActive(battle);
-            ServerTests.RunSeconds(15f);
+            ServerTests.RunSeconds(35f);
         });
         Assert.Contains("PlaySound -62469884", printed);
         Assert.InRange(GameObject.Find("TeamBaseHud(Clone)").GetComponent<TeamBaseStatsView>()._myTeamValue, 3f, 6f);
@@ -204,11 +195,9 @@ public class MatchFlowTests : IDisposable
 
         // After the server's start countdown, the driving input goes to the server, which relays
         // it to the players.
-        ServerTests.RunSeconds(20f);
-        KeepActive(battle);
-        ServerTests.RunSeconds(11f);
         ServerTests.Received inputs = new ServerTests.Received();
         battle.Build<EventDispatcher2>().HandleOf<OrientationStore>(NetworkEvent.OnServerReceivedInputChange, inputs);
+        ServerTests.RunSeconds(31f);
         Program.Feed("axis -62489303 1");
         Program.Feed("frames 5");
         Program.Feed("axis -62489303 0");

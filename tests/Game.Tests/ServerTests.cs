@@ -1,10 +1,15 @@
 /*
  * The battle server as `host server` starts it (Scenes.Server), reached by a client's end of the
- * battle's networking in the same process: the online dispatcher and connection the battle uses.
+ * battle's networking in the same process: the online dispatcher and connection the battle uses;
+ * or by online clients that are programs of their own (OnlineClient), over TCP loopback.
  */
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.Loader;
+using System.Threading;
 using NetworkEvents;
 using Svelto.IoC;
 using UnityEngine;
@@ -80,6 +85,95 @@ public class ServerTests
         return robot.GetId();
     }
 
+    // `host online` as another program of this machine, signed in as that player: the host's, the
+    // game's and the stand-ins' assemblies loaded again, with statics of their own (its engine,
+    // networking and robots), reaching the server over TCP loopback.
+    sealed class OnlineClient : AssemblyLoadContext
+    {
+        readonly Type program;
+
+        public OnlineClient(string user)
+        {
+            string hostUser = Environment.GetEnvironmentVariable("HOST_USER");
+            Environment.SetEnvironmentVariable("HOST_USER", user);
+            program = LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, "Host.dll")).GetType("Program");
+            RuntimeHelpers.RunClassConstructor(program.TypeHandle);
+            Environment.SetEnvironmentVariable("HOST_USER", hostUser);
+            Assert.NotNull(program.GetMethod("CreateScene").Invoke(null, new object[] { "online" }));
+        }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            return name.Name == "Game" || name.Name == "Stubs" ? LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll")) : null;
+        }
+
+        public void Feed(string line)
+        {
+            program.GetMethod("Feed").Invoke(null, new object[] { line });
+        }
+
+        // Its spawn point request, which goes out under the RPC name of a hidden string, sent
+        // again under the name of the server's receiving method.
+        public void RequestSpawnPoint()
+        {
+            Type viewType = Type("Stubs", "UnityEngine.NetworkView"), mode = Type("Stubs", "UnityEngine.RPCMode");
+            object holder = Type("Game", "NetworkViewHolder").GetMethod("GetInstance").Invoke(null, null);
+            object view = holder.GetType().GetMethod("GetComponent", new[] { typeof(Type) }).Invoke(holder, new object[] { viewType });
+            viewType.GetMethod("RPC", new[] { typeof(string), mode, typeof(object[]) }).Invoke(view, new object[] { "ProcessRemoteOperation", Enum.ToObject(mode, 0), new object[] { (int)GameNetworkOperation.RequestSpawnPoint, new byte[0] } });
+        }
+
+        // The program ends: its connection closes.
+        public void End()
+        {
+            Type("Stubs", "UnityEngine.Engine").GetMethod("Reset").Invoke(null, null);
+        }
+
+        Type Type(string assembly, string name)
+        {
+            foreach (Assembly loaded in Assemblies)
+                if (loaded.GetName().Name == assembly) return loaded.GetType(name);
+            return null;
+        }
+    }
+
+    // Frames of the server and of each client program, with time for what goes between them.
+    static void RunFrames(int frames, params OnlineClient[] clients)
+    {
+        for (int i = 0; i < frames; i++)
+        {
+            Engine.RunFrame();
+            foreach (OnlineClient client in clients)
+                client.Feed("frames 1");
+            Thread.Sleep(5);
+        }
+    }
+
+    static void RunUntil(Func<bool> done, params OnlineClient[] clients)
+    {
+        for (int i = 0; i < 500 && !done(); i++)
+            RunFrames(1, clients);
+        Assert.True(done());
+    }
+
+    // A player of the battle room joins from its own program: connects, then spawns its robot.
+    static OnlineClient Join(IContainer server, string user, int id, params OnlineClient[] others)
+    {
+        OnlineClient client = new OnlineClient(user);
+        List<OnlineClient> clients = new List<OnlineClient>(others) { client };
+        RunUntil(() => server.Build<IdPool>().GetUsedIds().Contains(id), clients.ToArray());
+        RunFrames(10, clients.ToArray());
+        client.RequestSpawnPoint();
+        RunUntil(() => server.Build<ChunkRepository>().HasMachine(id), clients.ToArray());
+        return client;
+    }
+
+    // Whether the server listens on TCP loopback at its port (another test run on this machine may
+    // hold the port for a while).
+    static bool Listening()
+    {
+        return typeof(Engine).Assembly.GetType("UnityEngine.NetworkSocket").GetField("listener", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null) != null;
+    }
+
     internal static void RunSeconds(float seconds)
     {
         Engine.FrameDelta = 1f;
@@ -118,7 +212,7 @@ public class ServerTests
         Scenes.RunFrames(2);
         Spawn(server, 0, 0, Vector3.zero);
 
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < 35; i++)
         {
             client.HandlePayload(NetworkEvent.OnPlayerInputChanged, new InputStatePacket(0, new CubeOptions(1f, 0.5f, false, false, true), new FlagHolder(false)));
             RunSeconds(2f);
@@ -126,7 +220,7 @@ public class ServerTests
         Assert.Empty(warnings.payloads);
         Assert.True(((OrientationStore)inputs.payloads[inputs.payloads.Count - 1]).Orientations.ContainsKey(0));
 
-        RunSeconds(33f);
+        RunSeconds(63f);
 
         Assert.Single(warnings.payloads);
         Assert.Equal(NetworkPeerType.Server, Network.peerType);
@@ -301,11 +395,56 @@ public class ServerTests
         Received room;
         IContainer server = ServerWithClient(out client, out room);
 
-        Object.Destroy(GameObject.Find("server"));
+        UnityEngine.Object.Destroy(GameObject.Find("server"));
         Scenes.RunFrames(3);
 
         Assert.Empty(server.Build<IdPool>().GetUsedIds());
         Assert.False(Network.isServer);
+    }
+
+    [Fact]
+    public void PlayersInProgramsOfTheirOwnSpawnInTheirTeamsAndOnlyOneWhoStaysIdleIsKicked()
+    {
+        MachineCatalog.Clear();
+        IContainer server = Scenes.Server();
+        for (int i = 0; i < 60 && !Listening(); i++)
+        {
+            Thread.Sleep(1000);
+            server = Scenes.Server();
+        }
+        Assert.True(Listening());
+        OnlineClient pilot = null, rival = null;
+        try
+        {
+            // The battle room's players, pilot (team 0) then rival (team 1): the server builds
+            // each one's robot from the robots its own start read.
+            pilot = Join(server, "pilot", 0);
+            rival = Join(server, "rival", 1, pilot);
+            ChunkRepository players = server.Build<ChunkRepository>();
+            Assert.Equal(0, players.GetTeamOf(0));
+            Assert.Equal(1, players.GetTeamOf(1));
+
+            // The start countdown runs out with both players in, each client sending its first
+            // input as it ends; 20 s on pilot drives, rival stays idle until it is kicked.
+            Engine.FrameDelta = 1f;
+            RunFrames(51, pilot, rival);
+            Engine.FrameDelta = 0.02f;
+            Assert.Equal(new[] { 0, 1 }, server.Build<IdPool>().GetUsedIds());
+            pilot.Feed("axis -62489303 1");
+            RunFrames(25, pilot, rival);
+            pilot.Feed("axis -62489303 0");
+            RunFrames(25, pilot, rival);
+            Engine.FrameDelta = 1f;
+            RunFrames(45, pilot, rival);
+            Assert.Equal(new[] { 0 }, server.Build<IdPool>().GetUsedIds());
+            Assert.False(players.HasMachine(1));
+        }
+        finally
+        {
+            Engine.FrameDelta = 0.02f;
+            if (pilot != null) pilot.End();
+            if (rival != null) rival.End();
+        }
     }
 
     [Fact]
