@@ -37,6 +37,7 @@ internal class RelationRegistry : IServiceRequestFactory
 		this.AddRelation<IExecutable, FetchStatusRequest, bool>();
 		this.AddRelation<IFinaliseSteamTransactionRequest, FinaliseSteamTransactionRequest, ulong>();
 		this.AddRelation<IGarageSlotInjectable, GarageSlotResetRequest, uint>();
+		this.AddRelation<IIdMapRequest, ZeroCostRequest, IdMap>();
 		this.AddRelation<ILevelDataRequest, LoadPlayerLevelDataTask>();
 		this.AddRelation<ILoadChatSettingsRequest, LoadChatSettingsTask>();
 		this.AddRelation<IOnlinePlayerCountRequest, OnlinePlayerCountService>();

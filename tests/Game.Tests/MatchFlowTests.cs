@@ -367,9 +367,10 @@ public class MatchFlowTests : IDisposable
     }
 
     [Fact]
-    public void TheRobotOfAPlayerWhoJoinsLaterIsSpawnedAsAnEnemy()
+    public void TheRobotOfAPlayerWhoJoinsLaterIsSpawnedAsAnEnemyAndThePlayersKillUploadsItsCubes()
     {
-        ChunkRepository players = OnlineBattle().Build<ChunkRepository>();
+        IContainer battle = OnlineBattle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
 
         // The server tells the players in the room of foe's new robot (MachineSpawnCommand).
         Receive(NetworkEvent.RegisterNewMachine, new PlayerSnapshot(1, 0, new Vector3(0f, 0f, 30f), Quaternion.identity, "foe", 2, Vector3.zero));
@@ -381,6 +382,13 @@ public class MatchFlowTests : IDisposable
         Assert.True(players.GetMachineObject(1).activeInHierarchy);
         // Where the server put it (sent compressed).
         Assert.InRange(players.GetParts(1)[0].rigidbody.transform.localPosition.z, 29.9f, 30.1f);
+
+        // The player's kill uploads the enemy cubes it destroyed.
+        System.Collections.Generic.List<uint> earned = new System.Collections.Generic.List<uint>();
+        battle.Build<BatchedCubeUploader>().AddUploadedListener(earned.Add);
+        SpawnPlayer(battle, Vector3.zero);
+        Hit(players, 0, 1, CubeTypeID.DrivingSeatCubeID);
+        Assert.Equal(new uint[] { 0 }, earned);
     }
 
     [Fact]
