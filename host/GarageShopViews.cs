@@ -3,7 +3,7 @@
  * add to the garage root before EditorContext: the loading-icon, loading-dialog and error prefabs, the top bar,
  * the wallet totals, the cube depot with its category tabs, widget template and cart, the tech
  * tree with its node template, state prefabs and tech-point trade panel, the unlock dialog, the
- * hint popup and the insufficient-funds dialog.
+ * hint popup and the insufficient-funds dialog. The error prefab has its OK button.
  */
 using UnityEngine;
 using static SceneObjects;
@@ -33,6 +33,7 @@ public static class GarageShopViews
         dialog.AddComponent<GenericLoadingScreen>();
         GameObject error = new GameObject(global::Prefabs.GenericError);
         error.AddComponent<GenericErrorDialogue>();
+        Add<UIGenericButtonBroadcaster>(error, "Confirm").buttonType = ButtonType.Confirm;
         loading.SetActive(false);
         dialog.SetActive(false);
         error.SetActive(false);

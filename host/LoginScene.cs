@@ -1,6 +1,6 @@
 /*
  * The login scene's objects that the login jobs look up: Login on the root with its name, password
- * and promo inputs, remember-me toggle, error dialogue, loading screen (with its slider), Steam logo
+ * and promo inputs, remember-me toggle, error dialogue (with its OK button), loading screen (with its slider), Steam logo
  * and analytics objects (the dialogue, loading screen and slider hidden until shown), and the login,
  * forgot-password and register buttons under it; a click on the toggle tells Login its new value.
  * The host adds them before the first frame, as the scene would hold them.
@@ -18,6 +18,7 @@ public static class LoginScene
         login.promo = Child(root, "Promo").AddComponent<UIInput>();
         login.rememberMe = Child(root, "RememberMe").AddComponent<UIToggle>();
         login.errorDialog = Child(root, "ErrorDialog").AddComponent<GenericErrorDialogue>();
+        Add<UIGenericButtonBroadcaster>(login.errorDialog.gameObject, "Confirm").buttonType = ButtonType.Confirm;
         login.loadingScreen = Child(root, "LoadingScreen").AddComponent<GenericLoadingScreen>();
         login.loadingScreen.slider = Child(login.loadingScreen.gameObject, "Slider").AddComponent<UISlider>();
         login.steamLogo = Child(root, "SteamLogo");

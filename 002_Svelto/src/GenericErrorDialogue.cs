@@ -1,10 +1,13 @@
 /*
  * An error dialogue of the scene: Open shows the texts of the error data it is given until Close
- * hides it.
+ * hides it. Its OK button (a UIGenericButtonBroadcaster sending Confirm) runs the data's OK action,
+ * which closes it.
  */
+using System;
+using Svelto.Communication.SignalChain;
 using UnityEngine;
 
-public sealed class GenericErrorDialogue : MonoBehaviour
+public sealed class GenericErrorDialogue : MonoBehaviour, IChainListener
 {
     internal GenericErrorData shownData;
 
@@ -17,6 +20,12 @@ public sealed class GenericErrorDialogue : MonoBehaviour
     {
         shownData = data;
         gameObject.SetActive(true);
+    }
+
+    public void Listen<T>(T message)
+    {
+        if (message is ButtonType && (ButtonType)Convert.ToInt32(message) == ButtonType.Confirm)
+            shownData.onOkClicked();
     }
 
     public void Close()

@@ -1,7 +1,8 @@
 /*
  * Area 4 on the login scene as the host's login mode builds it: the login button refuses an empty
  * name or password, then signs in, loads the game's data and the garage's level; the register button opens the
- * sign-up page; the forgot-password button sends the reset mail and shows the dialogue; a
+ * sign-up page; the forgot-password button sends the reset mail and shows the dialogue; a game
+ * data request the server refuses shows the login error, which its OK button closes; a
  * maintenance notice from the server during login shows in the login error; a client older than
  * the version file names is not signed in.
  */
@@ -43,6 +44,31 @@ public class LoginSceneTests
         Assert.Equal(4u, GameDataCache.idLookup[1]);
         Assert.Null(GameObject.Find("login"));
         Assert.NotNull(GameObject.Find("garage").GetComponent<EditorContext>());
+    }
+
+    [Fact]
+    public void AGameDataRequestTheServerRefusesShowsTheLoginErrorWhoseOkClosesIt()
+    {
+        Login login = Scenes.Login();
+        // The server answers the player info and refuses the game data requests.
+        string room = Path.Combine(Path.GetTempPath(), "login-room-" + Guid.NewGuid() + ".json");
+        File.WriteAllText(room, "{ \"replies\": { \"playerInfo\": { \"type\": \"playerInfo\", \"values\": [ true ] } } }");
+        PlayerIOClient.Multiplayer.RoomFile = room;
+        try
+        {
+            Program.Feed("click login/LoginButton");
+            Program.Feed("frames 30");
+        }
+        finally
+        {
+            PlayerIOClient.Multiplayer.RoomFile = null;
+            File.Delete(room);
+        }
+
+        Assert.True(login.errorDialog.isOpen);
+        Assert.Equal("", Application.loadedLevelName);
+        Program.Feed("click login/ErrorDialog/Confirm");
+        Assert.False(login.errorDialog.isOpen);
     }
 
     [Fact]

@@ -179,7 +179,7 @@ public class SocialTests
         // Screens are locked behind it.
         Program.Feed("screen Social");
         Assert.False(garage.Build<SocialScreen>().IsScreenActive());
-        open[0].shownData.onOkClicked();
+        Program.Feed("click garage/Prefabs/GenericError(Clone)/Confirm");
         Assert.True(Engine.QuitRequested);
         // The game has quit; the next sign-in here clears the flag as the login screen does.
         ConnectionErrorHandler.Instance().ConfigureHandler(false, null);
