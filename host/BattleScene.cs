@@ -62,11 +62,21 @@ public static class BattleScene
         tiers.tierMarkerSprite = Add<UISprite>(tiers.gameObject, "Tier");
         tiers.tierValueLabel = Add<UILabel>(tiers.gameObject, "TierNumber");
         // The enemy list, a row from its prefab for each other player; a multiplayer battle's lobby
-        // player list.
+        // player list, with its two team lists and colours (the player white, team mates blue,
+        // enemies red; gray while absent).
         GameObject row = (GameObject)Resources.Load("HUDPlayerIDWidget");
         if (row.GetComponent<HUDPlayerIDWidget>() == null) row.AddComponent<HUDPlayerIDWidget>();
         Add<HUDPlayerIDDisplay>(root, "HUDPlayerIDDisplay").playerIDHUDPrefab = row;
-        if (GameSettings.IsMultiplayer()) Add<LobbyPlayerListViewSimulation>(root, "LobbyPlayerList");
+        if (GameSettings.IsMultiplayer())
+        {
+            LobbyPlayerListViewSimulation lobby = Add<LobbyPlayerListViewSimulation>(root, "LobbyPlayerList");
+            lobby.myTeam = Add<LobbyTeamList>(lobby.gameObject, "MyTeam");
+            lobby.enemyTeam = Add<LobbyTeamList>(lobby.gameObject, "EnemyTeam");
+            lobby.mePresentColour = Color.white;
+            lobby.teamPresentColour = Color.blue;
+            lobby.enemyPresentColour = Color.red;
+            lobby.meAbsentColour = lobby.teamAbsentColour = lobby.enemyAbsentColour = Color.gray;
+        }
         // The marker telling the player its robot was spotted; in a multiplayer battle, the capture
         // zone (10 m each way) of the base the player's team captures, where the server has it
         // (ServerScene): while the player's robot is in it, the base's sections earn the award.

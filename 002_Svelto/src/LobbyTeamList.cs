@@ -7,7 +7,7 @@ using UnityEngine;
 
 internal sealed class LobbyTeamList : MonoBehaviour
 {
-    readonly Dictionary<string, Row> _rows = new Dictionary<string, Row>();
+    internal readonly Dictionary<string, Row> _rows = new Dictionary<string, Row>();
 
     public void AddPlayer(uint level, string name, string robotName, uint tier, int platoonId)
     {
@@ -26,7 +26,7 @@ internal sealed class LobbyTeamList : MonoBehaviour
             row.colour = colour;
     }
 
-    sealed class Row
+    internal sealed class Row
     {
         public uint level;
         public string robotName;

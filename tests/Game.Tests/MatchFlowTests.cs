@@ -352,15 +352,24 @@ public class MatchFlowTests : IDisposable
     }
 
     [Fact]
-    public void LobbyPlayerListTakesAPlayerWhoseRobotIsInTheRoom()
+    public void LobbyPlayerListShowsEachPlayerInItsTeamsListInItsColour()
     {
-        OnlineBattle();
+        IContainer battle = OnlineBattle();
+        SpawnPlayer(battle, Vector3.zero);
         LobbyPlayerListView lobby = GameObject.Find("battle/LobbyPlayerList").GetComponent<LobbyPlayerListView>();
 
-        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 1, 1, Vector3.zero, Quaternion.identity, "foe", 2));
+        // An enemy (team 1) and a team mate (team 0, the player's) in the room.
+        MachineCatalog.RegisterIfAbsent(new MachineDefinition("Mate", string.Empty, 1, 1, 1f) { payload = MachineCatalog.GetAll()[1].payload }, "mate");
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 1, 1, new Vector3(0f, 0f, 30f), Quaternion.identity, "foe", 2));
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 2, 0, new Vector3(0f, 0f, 60f), Quaternion.identity, "mate", 3));
         Scenes.RunFrames(1);
 
+        // The player and its mate in its team's list, the enemy in the other, each in its colour.
         Assert.Equal("foe", lobby._players[1]);
+        Assert.Equal(2, lobby.myTeam._rows.Count);
+        Assert.Equal(Color.white, lobby.myTeam._rows["pilot"].colour);
+        Assert.Equal(Color.blue, lobby.myTeam._rows["mate"].colour);
+        Assert.Equal(Color.red, Assert.Single(lobby.enemyTeam._rows, row => row.Key == "foe").Value.colour);
     }
 
     [Fact]
