@@ -3,7 +3,7 @@
  * garage root before EditorContext: the social panel (the social screen shows it), the friends
  * panel and the platoon panel, each with a name input and its buttons (InviteUser; the platoon's
  * LeavePlatoon, and Confirm and Cancel answering an invite), the platoon player list and the
- * friends leaderboard; and the HUD chat: its panel, edit box, tab text and backgrounds, and the
+ * friends leaderboard with its paging buttons; and the HUD chat: its panel, edit box, tab text and backgrounds, and the
  * five channel tabs (global, platoon, three friends).
  */
 using UnityEngine;
@@ -24,7 +24,9 @@ public static class SocialViews
         Button(platoon.gameObject, "Accept", ButtonType.Confirm);
         Button(platoon.gameObject, "Decline", ButtonType.Cancel);
         Add<PlatoonPlayerList>(root, "PlatoonPlayerList");
-        Add<FriendsLeaderboardView>(root, "FriendsLeaderboardView");
+        FriendsLeaderboardView leaderboard = Add<FriendsLeaderboardView>(root, "FriendsLeaderboardView");
+        Button(leaderboard.gameObject, "Previous", ButtonType.PreviousPage);
+        Button(leaderboard.gameObject, "Next", ButtonType.NextPage);
         // Filled while inactive: the widget's OnEnable reads its parts.
         GameObject chatObject = Child(root, "HUDChatWidget");
         chatObject.SetActive(false);

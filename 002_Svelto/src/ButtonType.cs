@@ -1,6 +1,6 @@
 /// <summary>
 /// Button actions passed as values, for example to IPauseMenuController.Clicked. Members take
-/// implicit values from Close at 0 to ConfirmBuyRobot at 32, so inserting a member mid-list shifts
+/// implicit values from Close at 0 to NextPage at 34, so inserting a member mid-list shifts
 /// every later value.
 /// </summary>
 public enum ButtonType
@@ -37,5 +37,7 @@ public enum ButtonType
     TechPointExchange,
     BuyGCSteam,
     BeginBuyRobot,
-    ConfirmBuyRobot
+    ConfirmBuyRobot,
+    PreviousPage,
+    NextPage
 }

@@ -91,19 +91,31 @@ public class SocialTests
     }
 
     [Fact]
-    public void FriendsLeaderboardFollowsTheRobotTierAndLoadsAPageByTier()
+    public void FriendsLeaderboardFollowsTheRobotTierAndPagesThroughTheTiers()
     {
         IContainer garage = GarageWithRobotLoaded();
-        ArrayDataModel page = null;
+        FriendsLeaderboardView view = View<FriendsLeaderboardView>("garage/FriendsLeaderboardView");
 
         // The robot is tier 1: the leaderboard starts at tier 2, so it is shown locked.
         Assert.Equal(1u, garage.Build<IRobotTier>().currentTier);
-        Assert.True(View<FriendsLeaderboardView>("garage/FriendsLeaderboardView").IsLocked());
-        garage.Build<ArrayDataLoader>().FetchById(3, data => page = data, delegate { });
-        Frames(3);
+        Assert.True(view.IsLocked());
 
-        Assert.Equal(3u, page.tier);
-        Assert.Equal(new[] { "pal", "mate" }, page.names);
+        // The next page is tier 2's, the first: its friends shown, none of them accepted (online).
+        Program.Feed("click garage/FriendsLeaderboardView/Next");
+        Frames(3);
+        Assert.False(view.IsLocked());
+        Assert.False(view.loading);
+        Assert.Equal(2u, view.page.tier);
+        Assert.Equal(new[] { "pal", "mate" }, view.page.names);
+        Assert.False(view.onlineStatus["pal"]);
+        Assert.True(view.pastFirstPage);
+
+        Program.Feed("click garage/FriendsLeaderboardView/Next");
+        Frames(3);
+        Assert.Equal(3u, view.page.tier);
+        Program.Feed("click garage/FriendsLeaderboardView/Previous");
+        Frames(3);
+        Assert.Equal(2u, view.page.tier);
     }
 
     [Fact]
