@@ -36,11 +36,16 @@ public static class BattleScene
         Add<ForceCursorLock>(root, "CursorLock");
         Add<LookAtCamera>(Add<DisableOnGUIOpen>(root, "Hud").gameObject, "Marker");
         Add<HUDCursorModeHider>(root, "HudPanel");
-        // The HUD's match views: the lobby's start countdown, the battle timer, the minimap, the
+        // The HUD's match views: the lobby's start countdown, the battle timer, the minimap (over the
+        // terrain, the team bases where the server has them (ServerScene), a blank map), the
         // robots' loading bar; the victory screen's animation; the team bases' HUD.
         Add<LobbyGameStartView>(root, "LobbyGameStartView");
         Add<GameTimer>(root, "GameTimer");
-        Add<MinimapView>(root, "MinimapView");
+        MinimapView minimap = Add<MinimapView>(root, "MinimapView");
+        minimap.world = terrain;
+        minimap.myBase = new Vector3(0f, 0f, MachineCatalog.GetCurrentIndex() == 0 ? -100f : 100f);
+        minimap.enemyBase = -minimap.myBase;
+        minimap.mapTexture = new Texture();
         LobbyProgressBar loading = Add<LobbyProgressBar>(root, "LobbyProgressBar");
         loading.progressBar = Add<UISprite>(loading.gameObject, "Bar");
         GameObject victory = (GameObject)Resources.Load(global::Prefabs.Teams.VictoryScreen);

@@ -1,7 +1,9 @@
 /*
  * The minimap on the HUD: its texture, the local player's and the other players' markers (ally
- * or enemy, shown or not, pinged when spotted) and the two team bases. It hands itself to the
- * minimap's controller when the scene starts, and shows once the battle's first GUI is gone.
+ * or enemy, shown or not, pinged when spotted) and the two team bases. When the scene starts it
+ * hands the minimap's controller itself and the scene's map: the world the map covers (the bounds
+ * of its ground), the player's and the enemy's base and the map texture, which it then shows. It
+ * shows once the battle's first GUI is gone.
  */
 using System.Collections.Generic;
 using Svelto.IoC;
@@ -24,9 +26,14 @@ internal sealed class MinimapView : MonoBehaviour
     Vector2 _mainPlayerPosition;
     Quaternion _mainPlayerRotation;
     Quaternion _cameraRotation;
-    Vector2 _myBasePosition;
-    Vector2 _enemyBasePosition;
+    internal Vector2 _myBasePosition;
+    internal Vector2 _enemyBasePosition;
     int _lastPingedPlayer = -1;
+
+    public Collider world;
+    public Vector3 myBase;
+    public Vector3 enemyBase;
+    public Texture mapTexture;
 
     [Inject]
     internal MinimapController Controller { private get; set; }
@@ -34,6 +41,11 @@ internal sealed class MinimapView : MonoBehaviour
     void Start()
     {
         Controller.SetMinimapView(this);
+        Controller.SetWorldBounds(world.bounds.min, world.bounds.max);
+        Controller.SetBasePosition(myBase, true);
+        Controller.SetBasePosition(enemyBase, false);
+        Controller.SetMapTexture(mapTexture);
+        Controller.ApplyMapTexture();
     }
 
     public void SetTexture(Texture texture)

@@ -274,6 +274,13 @@ public class MatchFlowTests : IDisposable
         Program.Feed("frames 12");
         Assert.True(minimap.IsPlayerVisible(1));
         Assert.Equal(15f, GameObject.Find("battle/SpottedMarker").GetComponent<Simulation.SpottedMarkerView>()._shownFor);
+        // On the map of the terrain (1000 m square about the origin): the enemy 30 m ahead of the
+        // centre, the player's base (team 0's) 100 m behind it and the enemy's 100 m ahead.
+        MinimapView view = GameObject.Find("battle/MinimapView").GetComponent<MinimapView>();
+        Assert.InRange(view._players[1].position.x, 0.49f, 0.51f);
+        Assert.InRange(view._players[1].position.y, 0.52f, 0.54f);
+        Assert.Equal(new Vector2(0.5f, 0.4f), view._myBasePosition);
+        Assert.Equal(new Vector2(0.5f, 0.6f), view._enemyBasePosition);
     }
 
     [Fact]
