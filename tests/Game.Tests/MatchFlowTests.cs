@@ -409,6 +409,13 @@ public class MatchFlowTests : IDisposable
 
         GenericErrorDialogue dialogue = Assert.Single(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), d => d.shownData != null);
         Assert.Equal(StringTable.Instance.GetBody(ServiceCodes.MULTIPLAYER_GAME_DISCONNECTION), dialogue.shownData.body);
+
+        // Its OK closes it and switches back to the garage (in 2 s).
+        Program.Feed("click battle/Prefabs/GenericError(Clone)/Confirm");
+        Assert.False(dialogue.isOpen);
+        Program.Feed("frames 101");
+        Assert.True(GameSettings.inMenus);
+        Assert.NotNull(GameObject.Find("garage"));
     }
 
     // The online battle with a room that refuses the request type (its answer shows the error
