@@ -6,7 +6,8 @@
  * re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel hidden
  * while a menu is open, the HUD's match views and readouts, the spotted marker, a multiplayer
  * battle's team base, the exit planet dialog and its buttons, the crosshair's cube-hit flash, the
- * error dialog's prefab with its OK button, the robot explosion, the world switch's length; the cube debris effects,
+ * error dialog's prefab with its OK button, the robot explosion, the world switch's length; the
+ * cube debris effects,
  * set on the context once built; and what the weapon and special cubes' prefabs (blank in this
  * build, see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret
  * turning all round), its turret's transforms and effects; the wheel's values; the electroplate's

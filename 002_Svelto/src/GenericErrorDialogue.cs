@@ -1,7 +1,7 @@
 /*
  * An error dialogue of the scene: Open shows the texts of the error data it is given until Close
  * hides it. Its OK button (a UIGenericButtonBroadcaster sending Confirm) runs the data's OK action,
- * which closes it.
+ * which its opener gave: it closes the dialogue (the maintenance notice's quits the game).
  */
 using System;
 using Svelto.Communication.SignalChain;
