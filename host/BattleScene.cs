@@ -5,11 +5,10 @@
  * the weapons' fire timing and zoom values (FireTimingData, with its own defaults), the cursor
  * re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel hidden
  * while a menu is open, the HUD's match views and readouts, the robots' name labels, the level-up
- * popup, the spotted marker, a multiplayer
- * battle's team base, the exit planet dialog and its buttons, the crosshair's cube-hit flash, the
- * error dialog's prefab, the robot explosion, the world switch's length; the cube debris effects,
- * set on the context once built; and what the weapon and special cubes' prefabs (blank in this
- * build, see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret
+ * popup, the spotted marker, a multiplayer battle's team base, the exit planet dialog and its
+ * buttons, the crosshair's cube-hit flash, the error dialog's prefab with its OK button, the robot
+ * explosion, the world switch's length; the cube debris effects, set on the context once built;
+ * and what the weapon and special cubes' prefabs (blank in this build, see CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret
  * turning all round), its turret's transforms and effects; the wheel's values; the electroplate's
  * shield, the radar's dish and lights, the jammer's top and the receiver's sphere and range; the
  * HAR booster's values.
@@ -37,11 +36,16 @@ public static class BattleScene
         Add<ForceCursorLock>(root, "CursorLock");
         Add<LookAtCamera>(Add<DisableOnGUIOpen>(root, "Hud").gameObject, "Marker");
         Add<HUDCursorModeHider>(root, "HudPanel");
-        // The HUD's match views: the lobby's start countdown, the battle timer, the minimap, the
+        // The HUD's match views: the lobby's start countdown, the battle timer, the minimap (over the
+        // terrain, the team bases where the server has them (ServerScene), a blank map), the
         // robots' loading bar; the victory screen's animation; the team bases' HUD.
         Add<LobbyGameStartView>(root, "LobbyGameStartView");
         Add<GameTimer>(root, "GameTimer");
-        Add<MinimapView>(root, "MinimapView");
+        MinimapView minimap = Add<MinimapView>(root, "MinimapView");
+        minimap.world = terrain;
+        minimap.myBase = new Vector3(0f, 0f, MachineCatalog.GetCurrentIndex() == 0 ? -100f : 100f);
+        minimap.enemyBase = -minimap.myBase;
+        minimap.mapTexture = new Texture();
         LobbyProgressBar loading = Add<LobbyProgressBar>(root, "LobbyProgressBar");
         loading.progressBar = Add<UISprite>(loading.gameObject, "Bar");
         GameObject victory = (GameObject)Resources.Load(global::Prefabs.Teams.VictoryScreen);
@@ -63,11 +67,21 @@ public static class BattleScene
         tiers.tierMarkerSprite = Add<UISprite>(tiers.gameObject, "Tier");
         tiers.tierValueLabel = Add<UILabel>(tiers.gameObject, "TierNumber");
         // The enemy list, a row from its prefab for each other player; a multiplayer battle's lobby
-        // player list.
+        // player list, with its two team lists and colours (the player white, team mates blue,
+        // enemies red; gray while absent).
         GameObject row = (GameObject)Resources.Load("HUDPlayerIDWidget");
         if (row.GetComponent<HUDPlayerIDWidget>() == null) row.AddComponent<HUDPlayerIDWidget>();
         Add<HUDPlayerIDDisplay>(root, "HUDPlayerIDDisplay").playerIDHUDPrefab = row;
-        if (GameSettings.IsMultiplayer()) Add<LobbyPlayerListViewSimulation>(root, "LobbyPlayerList");
+        if (GameSettings.IsMultiplayer())
+        {
+            LobbyPlayerListViewSimulation lobby = Add<LobbyPlayerListViewSimulation>(root, "LobbyPlayerList");
+            lobby.myTeam = Add<LobbyTeamList>(lobby.gameObject, "MyTeam");
+            lobby.enemyTeam = Add<LobbyTeamList>(lobby.gameObject, "EnemyTeam");
+            lobby.mePresentColour = Color.white;
+            lobby.teamPresentColour = Color.blue;
+            lobby.enemyPresentColour = Color.red;
+            lobby.meAbsentColour = lobby.teamAbsentColour = lobby.enemyAbsentColour = Color.gray;
+        }
         // The other players' robots' name labels; the level-up popup, its panel's opening and
         // closing clips empty (no art).
         Add<MachineLabelView>(root, "MachineLabelView");
@@ -93,6 +107,7 @@ public static class BattleScene
         cubeHit.shieldsHitCrosshairSpritesParent = Child(cubeHit.gameObject, "ShieldsHit");
         GameObject error = new GameObject(global::Prefabs.GenericError);
         error.AddComponent<GenericErrorDialogue>();
+        Add<UIGenericButtonBroadcaster>(error, "Confirm").buttonType = ButtonType.Confirm;
         error.SetActive(false);
         Child(root, "Prefabs").AddComponent<LoadingScreenSelector>().loadingScreens = new GameObject[] { error };
         Add<MachineTeleportData>(root, "MachineTeleportData").ExplosionPrefab = Effect("RobotExplosion");

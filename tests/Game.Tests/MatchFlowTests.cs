@@ -263,6 +263,13 @@ public class MatchFlowTests : IDisposable
         Program.Feed("frames 12");
         Assert.True(minimap.IsPlayerVisible(1));
         Assert.Equal(15f, GameObject.Find("battle/SpottedMarker").GetComponent<Simulation.SpottedMarkerView>()._shownFor);
+        // On the map of the terrain (1000 m square about the origin): the enemy 30 m ahead of the
+        // centre, the player's base (team 0's) 100 m behind it and the enemy's 100 m ahead.
+        MinimapView view = GameObject.Find("battle/MinimapView").GetComponent<MinimapView>();
+        Assert.InRange(view._players[1].position.x, 0.49f, 0.51f);
+        Assert.InRange(view._players[1].position.y, 0.52f, 0.54f);
+        Assert.Equal(new Vector2(0.5f, 0.4f), view._myBasePosition);
+        Assert.Equal(new Vector2(0.5f, 0.6f), view._enemyBasePosition);
     }
 
     [Fact]
@@ -355,15 +362,24 @@ public class MatchFlowTests : IDisposable
     }
 
     [Fact]
-    public void LobbyPlayerListTakesAPlayerWhoseRobotIsInTheRoom()
+    public void LobbyPlayerListShowsEachPlayerInItsTeamsListInItsColour()
     {
-        OnlineBattle();
+        IContainer battle = OnlineBattle();
+        SpawnPlayer(battle, Vector3.zero);
         LobbyPlayerListView lobby = GameObject.Find("battle/LobbyPlayerList").GetComponent<LobbyPlayerListView>();
 
-        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 1, 1, Vector3.zero, Quaternion.identity, "foe", 2));
+        // An enemy (team 1) and a team mate (team 0, the player's) in the room.
+        MachineCatalog.RegisterIfAbsent(new MachineDefinition("Mate", string.Empty, 1, 1, 1f) { payload = MachineCatalog.GetAll()[1].payload }, "mate");
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 1, 1, new Vector3(0f, 0f, 30f), Quaternion.identity, "foe", 2));
+        Receive(NetworkEvent.RegisterExistingMachine, new ExistingMachineInfo(new System.Collections.Generic.Dictionary<uint, int>(), 2, 0, new Vector3(0f, 0f, 60f), Quaternion.identity, "mate", 3));
         Scenes.RunFrames(1);
 
+        // The player and its mate in its team's list, the enemy in the other, each in its colour.
         Assert.Equal("foe", lobby._players[1]);
+        Assert.Equal(2, lobby.myTeam._rows.Count);
+        Assert.Equal(Color.white, lobby.myTeam._rows["pilot"].colour);
+        Assert.Equal(Color.blue, lobby.myTeam._rows["mate"].colour);
+        Assert.Equal(Color.red, Assert.Single(lobby.enemyTeam._rows, row => row.Key == "foe").Value.colour);
     }
 
     [Fact]
@@ -404,6 +420,13 @@ public class MatchFlowTests : IDisposable
 
         GenericErrorDialogue dialogue = Assert.Single(UnityEngine.Object.FindObjectsOfType<GenericErrorDialogue>(), d => d.shownData != null);
         Assert.Equal(StringTable.Instance.GetBody(ServiceCodes.MULTIPLAYER_GAME_DISCONNECTION), dialogue.shownData.body);
+
+        // Its OK closes it and switches back to the garage (in 2 s).
+        Program.Feed("click battle/Prefabs/GenericError(Clone)/Confirm");
+        Assert.False(dialogue.isOpen);
+        Program.Feed("frames 101");
+        Assert.True(GameSettings.inMenus);
+        Assert.NotNull(GameObject.Find("garage"));
     }
 
     // The online battle with a room that refuses the request type (its answer shows the error
