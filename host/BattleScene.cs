@@ -41,9 +41,11 @@ public static class BattleScene
         // robots' loading bar; the victory screen's animation; the team bases' HUD.
         Add<LobbyGameStartView>(root, "LobbyGameStartView");
         Add<GameTimer>(root, "GameTimer");
+        // The base on the player's team's side, as ServerScene places them (team 0's at z -100).
+        Vector3 playersBase = new Vector3(0f, 0f, MachineCatalog.GetCurrentIndex() == 0 ? -100f : 100f);
         MinimapView minimap = Add<MinimapView>(root, "MinimapView");
         minimap.world = terrain;
-        minimap.myBase = new Vector3(0f, 0f, MachineCatalog.GetCurrentIndex() == 0 ? -100f : 100f);
+        minimap.myBase = playersBase;
         minimap.enemyBase = -minimap.myBase;
         minimap.mapTexture = new Texture();
         LobbyProgressBar loading = Add<LobbyProgressBar>(root, "LobbyProgressBar");
@@ -99,7 +101,7 @@ public static class BattleScene
             BoxCollider zone = Add<TeamBaseBehaviourClient>(root, "TeamBase").gameObject.AddComponent<BoxCollider>();
             zone.isTrigger = true;
             zone.size = new Vector3(20f, 20f, 20f);
-            zone.transform.position = new Vector3(0f, 0f, MachineCatalog.GetCurrentIndex() == 0 ? -100f : 100f);
+            zone.transform.position = playersBase;
         }
         HUDCrosshairCubeHit cubeHit = Add<HUDCrosshairCubeHit>(root, "CrosshairCubeHit");
         cubeHit._damagePanel = cubeHit.gameObject.AddComponent<UIPanel>();

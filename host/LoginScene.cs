@@ -1,10 +1,10 @@
 /*
  * The login scene's objects that the login jobs look up: Login on the root with its name, password
  * and promo inputs, remember-me toggle, error dialogue (with its OK button), loading screen (with
- * its slider), Steam logo
- * and analytics objects (the dialogue, loading screen and slider hidden until shown), and the login,
- * forgot-password and register buttons under it; a click on the toggle tells Login its new value.
- * The host adds them before the first frame, as the scene would hold them.
+ * its slider), Steam logo and analytics objects (the dialogue, loading screen and slider hidden
+ * until shown), and the login, forgot-password and register buttons under it; a click on the toggle
+ * tells Login its new value. The host adds them before the first frame, as the scene would hold
+ * them.
  */
 using UnityEngine;
 using static SceneObjects;

@@ -1,11 +1,10 @@
 /*
- * The social views that the garage scene holds under the context, for the host to add to the
- * garage root before EditorContext: the social panel (the social screen shows it), the friends
- * panel and the platoon panel, each with a name input and its buttons (InviteUser; the platoon's
+ * The social views that the garage scene holds under the context, for the host to add to the garage
+ * root before EditorContext: the social panel (the social screen shows it), the friends panel and
+ * the platoon panel, each with a name input and its buttons (InviteUser; the platoon's
  * LeavePlatoon, and Confirm and Cancel answering an invite), the platoon player list and the
  * friends leaderboard with its paging buttons; and the HUD chat: its panel, edit box, tab text and
- * backgrounds, and the
- * five channel tabs (global, platoon, three friends).
+ * backgrounds, and the five channel tabs (global, platoon, three friends).
  */
 using UnityEngine;
 using static SceneObjects;

@@ -4,8 +4,9 @@
  * when it is respawned, and the path node it heads for next. Once started it registers with the
  * AIMindManager, takes a node of a free path of its size, and each frame steers along the path
  * (PathFollower, avoiding obstacles) or, with no path left, toward a wandering point (Wanderer);
- * toward the local player's robot while tracking it (TargetTracker), firing while it has it. It drives its robot as its
- * controls (IMachineControl): the steering's x turns, its z is the throttle.
+ * toward the local player's robot while tracking it (TargetTracker), firing while it has it. It
+ * drives its robot as its controls (IMachineControl): the steering's x turns, its z is the
+ * throttle.
  */
 using Svelto.DataStructures;
 using Svelto.IoC;

@@ -1,8 +1,8 @@
 /*
  * The Galaxy Cash screen (the currency shop over the garage) and its shop controller: the ATM view
- * of the scene registers itself on Start. Opening shows the view, switched to Steam's purchase
- * when the game runs on Steam, and lists the price points CashPointLoader loads in the currency
- * set (USD until one is set; its name stands for both its label and its code). The offer the player picks is
+ * of the scene registers itself on Start. Opening shows the view, switched to Steam's purchase when
+ * the game runs on Steam, and lists the price points CashPointLoader loads in the currency set (USD
+ * until one is set; its name stands for both its label and its code). The offer the player picks is
  * bought through BuyCoinsService: a Steam order it answers is finalised and the wallet reloaded; a
  * refusal shows the error window.
  */

@@ -5,7 +5,8 @@
  * (center, size) in its transform, a TerrainCollider the box of its terrain data's size from its
  * transform (heights are not kept: no height makes a flat ground), every other kind the point at
  * its transform. There is no contact solver: overlapping bounds make a Collision (see
- * Physics.SendCollisions) but push nothing apart; a WheelCollider finds its ground by a ray (see there).
+ * Physics.SendCollisions) but push nothing apart; a WheelCollider finds its ground by a ray (see
+ * there).
  */
 namespace UnityEngine
 {
