@@ -1,7 +1,8 @@
 /*
  * The player's balance: RP (soft currency) and GC (hard currency). Every change is told to the
- * listeners as (RP, GC). The balance loads from the server once the wallet is injected; a refresh
- * tells the listeners the balance the wallet holds.
+ * listeners as (RP, GC) and kept in GameDataCache.statIds, where the services with a balance in
+ * their reply cache it too. The balance loads from the server once the wallet is injected; a
+ * refresh takes the balance last cached and tells it to the listeners.
  */
 using System;
 using Mothership;
@@ -52,6 +53,8 @@ internal sealed class Wallet : IWallet, ControllerBase
 
     public void RefreshBalance(Action onSuccess)
     {
+        if (GameDataCache.statIds != null)
+            _balance = new Balance(GameDataCache.statIds[0], GameDataCache.statIds[1]);
         Changed();
         if (onSuccess != null)
             onSuccess();
@@ -64,6 +67,7 @@ internal sealed class Wallet : IWallet, ControllerBase
 
     void Changed()
     {
+        GameDataCache.statIds = new uint[] { _balance.softCurrency, _balance.hardCurrency };
         _onWalletChanged(_balance.softCurrency, _balance.hardCurrency);
     }
 }

@@ -135,6 +135,8 @@ public class GarageScreensTests : IDisposable
     public void RobotShopBuysTheSelectedRobotOnlyWhenTheWalletPays()
     {
         IContainer container = Garage();
+        uint? gc = null;
+        container.Build<IWallet>().AddWalletChangedListener(delegate (uint balanceRP, uint balanceGC) { gc = balanceGC; });
         container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
         Press(RobotShopButton);
         Scenes.RunFrames(3);
@@ -159,6 +161,8 @@ public class GarageScreensTests : IDisposable
 
         Assert.Equal("Scout", garage.slots[2].name);
         Assert.Equal(1u, garage.slots[2].robotTier);
+        // The purchase reply's 200 GC (the Scout's 300 taken from 500) reaches the wallet.
+        Assert.Equal(200u, gc);
         // The robot's CPU bonus (20) replaces the loaded one (10).
         Assert.EndsWith("/1420 CPU", GameObject.Find("garage/HUDCPUPowerGauge/cpuPowerLabel").GetComponent<UILabel>().text);
         Assert.Equal(GuiScreens.None, container.Build<GuiScreenManager>().GetOpenScreen());
