@@ -1,7 +1,8 @@
 /*
  * The battle scene's view behaviours under the context, for the host to add to the battle root
  * before the battle context: the main camera, a spawn point, the terrain (a flat ground under it,
- * on the layer the code's ground checks and landing sounds look for), the pause menu, the hint
+ * on the layer the code's ground checks and landing sounds look for), the pause menu with its quit
+ * question, the hint
  * data, the weapons' fire timing and zoom values (FireTimingData, with its own defaults), the
  * cursor re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel
  * hidden while a menu is open, the HUD's match views and readouts, the robots' name labels, the
@@ -30,7 +31,8 @@ public static class BattleScene
         terrain.terrainData = new TerrainData { size = new Vector3(1000f, 0f, 1000f) };
         terrain.transform.position = new Vector3(-500f, -0.5f, -500f);
         terrain.gameObject.layer = PhysicsLayers.LayerIndexFourteen;
-        Child(root, "PauseMenuWidget").AddComponent<PauseMenuWidget>();
+        PauseMenuWidget pauseMenu = Add<PauseMenuWidget>(root, "PauseMenuWidget");
+        pauseMenu.confirmQuitDialog = Child(pauseMenu.gameObject, "confirmQuitDialog");
         Child(root, "HintSystemData").AddComponent<HintSystemData>();
         Child(root, "FireTimingData").AddComponent<FireTimingData>();
         Add<ForceCursorLock>(root, "CursorLock");

@@ -6,7 +6,7 @@
  * each of its widgets and panels; the auto-repair dialog gets its RP, GC and cancel buttons, the
  * info dialog its OK (Confirm) button; the hint data holds one hint, shown after an edit of a
  * damaged robot (the one hint event the garage raises), its text the event's name. The pause
- * menu gets its quit, confirm and cancel buttons; the robot shop its buy, confirm, cancel and close
+ * menu gets its quit button, its quit question the confirm and cancel buttons; the robot shop its buy, confirm, cancel and close
  * buttons; the garage panel its rename (Confirm) and buy (Purchase) buttons; the premium dialogs
  * their Confirm (the views add a button for each robot, slot, offer and Galaxy Cash price point
  * they list). The social views are in SocialViews.
@@ -47,7 +47,8 @@ public static class GarageViews
         levelUp.GetComponentInChildren<Animation>().AddClip(new AnimationClip(), levelUp.closeAnimName);
         root.transform.Find("HintSystemData").GetComponent<HintSystemData>().AllHints.Add(new Hint { DisplayAfterEvent = HintType.AttemptEditDamagedMachine, DisplayText = HintType.AttemptEditDamagedMachine.ToString() });
         Buttons(root.transform.Find("GenericInfoDialogue"), ButtonType.Confirm);
-        Buttons(root.transform.Find("PauseMenuWidget"), ButtonType.QuitGame, ButtonType.Confirm, ButtonType.Cancel);
+        Buttons(root.transform.Find("PauseMenuWidget"), ButtonType.QuitGame);
+        Buttons(root.transform.Find("PauseMenuWidget/confirmQuitDialog"), ButtonType.Confirm, ButtonType.Cancel);
         Buttons(root.transform.Find("RobotShopView"), ButtonType.BeginBuyRobot, ButtonType.ConfirmBuyRobot, ButtonType.Cancel, ButtonType.Close);
         Buttons(root.transform.Find("GarageView"), ButtonType.Confirm, ButtonType.Purchase);
         Buttons(root.transform.Find("BuyPremiumView"), ButtonType.Confirm);

@@ -1,7 +1,8 @@
 /*
  * The pause menu of the scene: it registers itself with the pause menu controller on Start and
- * starts hidden. It shows the menu of the given type and the quit confirmation when asked, and
- * tells the controller which of its buttons was clicked.
+ * starts hidden. It shows the menu of the given type and, when asked, its quit question (the part
+ * that holds its Confirm and Cancel buttons), and tells the controller which of its buttons was
+ * clicked.
  */
 using System;
 using Svelto.Communication.SignalChain;
@@ -11,7 +12,7 @@ using UnityEngine;
 public sealed class PauseMenuWidget : MonoBehaviour, IChainListener
 {
     internal MenuType menuType;
-    internal bool confirmQuitShown;
+    public GameObject confirmQuitDialog;
 
     [Inject]
     internal IPauseMenuController Controller { private get; set; }
@@ -36,12 +37,12 @@ public sealed class PauseMenuWidget : MonoBehaviour, IChainListener
 
     public void ShowConfirmQuitDialog(bool show)
     {
-        confirmQuitShown = show;
+        confirmQuitDialog.SetActive(show);
     }
 
     public void Hide()
     {
-        confirmQuitShown = false;
+        confirmQuitDialog.SetActive(false);
         gameObject.SetActive(false);
     }
 

@@ -1,7 +1,8 @@
 /*
  * The sell-robot confirmation dialog of the garage: it registers itself with the
- * SellRobotController on Start and clears itself on destroy. It shows what the sale earns; a click
- * on it confirms the sale of the selected garage slot's robot.
+ * SellRobotController on Start, then hides until the sell button opens it, and clears itself on
+ * destroy. It shows what the sale earns; a click on it confirms the sale of the selected garage
+ * slot's robot.
  */
 using System;
 using Svelto.IoC;
@@ -19,6 +20,7 @@ internal sealed class SellRobotDialog : MonoBehaviour
     void Start()
     {
         Seller.SetSellDialog(this);
+        gameObject.SetActive(false);
     }
 
     void OnDestroy()

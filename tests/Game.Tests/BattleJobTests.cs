@@ -297,7 +297,7 @@ public class BattleJobTests : IDisposable
         Assert.Equal(GuiScreens.PauseMenu, battle.Build<GuiScreenManager>().GetOpenScreen());
         IPauseMenuController menu = battle.Build<IPauseMenuController>();
         menu.Clicked(ButtonType.QuitGame);
-        Assert.True(widget.confirmQuitShown);
+        Assert.True(widget.confirmQuitDialog.activeSelf);
         Assert.False(Engine.QuitRequested);
         menu.Clicked(ButtonType.Confirm);
         Assert.True(Engine.QuitRequested);

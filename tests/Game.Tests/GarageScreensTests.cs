@@ -105,12 +105,14 @@ public class GarageScreensTests : IDisposable
 
         Press(PauseButton);
         Program.Feed("click garage/PauseMenuWidget/QuitGame");
-        Assert.True(widget.confirmQuitShown);
-        Program.Feed("click garage/PauseMenuWidget/Cancel");
-        Assert.False(widget.confirmQuitShown);
+        Assert.True(widget.confirmQuitDialog.activeSelf);
+        Program.Feed("click garage/PauseMenuWidget/confirmQuitDialog/Cancel");
+        Assert.False(widget.confirmQuitDialog.activeSelf);
+        // The question taken back, its Confirm is not there to click.
+        Program.Feed("click garage/PauseMenuWidget/confirmQuitDialog/Confirm");
         Assert.False(Engine.QuitRequested);
         Program.Feed("click garage/PauseMenuWidget/QuitGame");
-        Program.Feed("click garage/PauseMenuWidget/Confirm");
+        Program.Feed("click garage/PauseMenuWidget/confirmQuitDialog/Confirm");
         Assert.True(Engine.QuitRequested);
     }
 
@@ -225,6 +227,8 @@ public class GarageScreensTests : IDisposable
     {
         IContainer container = Garage();
         GuiScreenManager screens = container.Build<GuiScreenManager>();
+        // Hidden until the sell button opens it: no sale without that step.
+        Assert.Null(GameObject.Find("garage/SellRobotDialog"));
         screens.RequestScreen(GuiScreens.None, GuiInputType.Hide);
         Press(GarageButton);
         Press(GarageButton);
