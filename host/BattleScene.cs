@@ -2,17 +2,17 @@
  * The battle scene's view behaviours under the context, for the host to add to the battle root
  * before the battle context: the main camera, a spawn point, the terrain (a flat ground under it,
  * on the layer the code's ground checks and landing sounds look for), the pause menu with its quit
- * question, the hint
- * data, the weapons' fire timing and zoom values (FireTimingData, with its own defaults), the
- * cursor re-lock on focus, a HUD part with a billboard (off while the cursor is free), a HUD panel
- * hidden while a menu is open, the HUD's match views and readouts, the robots' name labels, the
- * level-up popup, the spotted marker, a multiplayer battle's team base, the exit planet dialog and
- * its buttons, the crosshair's cube-hit flash, the error dialog's prefab with its OK button, the
- * robot explosion, the world switch's length; the cube debris effects, set on the context once
- * built; and what the weapon and special cubes' prefabs (blank in this build, see CubeCatalog)
- * would hold: the weapon behaviour with its inspector values (a turret turning all round), its
- * turret's transforms and effects; the wheel's values; the electroplate's shield, the radar's dish
- * and lights, the jammer's top and the receiver's sphere and range; the HAR booster's values.
+ * question, the hint data, the weapons' fire timing and zoom values (FireTimingData, with its own
+ * defaults), the cursor re-lock on focus, a HUD part with a billboard (off while the cursor is
+ * free), a HUD panel hidden while a menu is open, the HUD's match views and readouts, the robots'
+ * name labels, the level-up popup, the spotted marker, a multiplayer battle's team base, the exit
+ * planet dialog and its buttons, the crosshair's cube-hit flash, the error dialog's prefab with its
+ * OK button, the robot explosion, the world switch's length; the cube debris effects, set on the
+ * context once built; and what the weapon and special cubes' prefabs (blank in this build, see
+ * CubeCatalog) would hold: the weapon behaviour with its inspector values (a turret turning all
+ * round), its turret's transforms and effects; the wheel's values; the electroplate's shield, the
+ * radar's dish and lights, the jammer's top and the receiver's sphere and range; the HAR booster's
+ * values.
  */
 using Svelto.IoC;
 using UnityEngine;

@@ -1,15 +1,15 @@
 /*
  * The garage scene's other view behaviours under the context, one child each, that the garage's
  * screens and presenters look up: the host adds them to the garage root before EditorContext, as
- * the scene would hold them. The rewards and level-up widgets get their panel animation (the
- * panels their opening and closing clips, empty as no art is here), and each view a child for
- * each of its widgets and panels; the auto-repair dialog gets its RP, GC and cancel buttons, the
- * info dialog its OK (Confirm) button; the hint data holds one hint, shown after an edit of a
- * damaged robot (the one hint event the garage raises), its text the event's name. The pause
- * menu gets its quit button, its quit question the confirm and cancel buttons; the robot shop its buy, confirm, cancel and close
- * buttons; the garage panel its rename (Confirm) and buy (Purchase) buttons; the premium dialogs
- * their Confirm (the views add a button for each robot, slot, offer and Galaxy Cash price point
- * they list). The social views are in SocialViews.
+ * the scene would hold them. The rewards and level-up widgets get their panel animation (the panels
+ * their opening and closing clips, empty as no art is here), and each view a child for each of its
+ * widgets and panels; the auto-repair dialog gets its RP, GC and cancel buttons, the info dialog
+ * its OK (Confirm) button; the hint data holds one hint, shown after an edit of a damaged robot
+ * (the one hint event the garage raises), its text the event's name. The pause menu gets its quit
+ * button, its quit question the confirm and cancel buttons; the robot shop its buy, confirm, cancel
+ * and close buttons; the garage panel its rename (Confirm) and buy (Purchase) buttons; the premium
+ * dialogs their Confirm (the views add a button for each robot, slot, offer and Galaxy Cash price
+ * point they list). The social views are in SocialViews.
  */
 using System;
 using System.Reflection;
