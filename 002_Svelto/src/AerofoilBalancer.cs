@@ -96,7 +96,7 @@ internal sealed class AerofoilBalancer : ITickable
 
 		foreach (CubeAerofoil cubeAerofoil in mTrackingAerofoils)
 		{
-			cubeAerofoil.invCOMRatio *= invSumInvCOM;
+			cubeAerofoil.invCOMRatio = sumInvCOMRatio > 0 ? cubeAerofoil.invCOMRatio * invSumInvCOM : 1.0f / mTrackingAerofoils.Count;
 		}
 
 		if (mTrackingAerofoils.Count > 0)
