@@ -74,7 +74,7 @@ sealed class AutoCollectTrigger : ControllerBase, Framework.Tick.ITickable
             {
                 ICollection<int> allIds = CubeSource.GetAllIds();
 
-                if (allIds.Count > 0)
+                if (allIds.Count > 0 && _CountTeams(activeIds) > 0)
                 {
                     Print.Log(StringDecoder.GetString(-62456723));
 
