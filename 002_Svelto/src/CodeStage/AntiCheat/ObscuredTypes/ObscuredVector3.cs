@@ -211,9 +211,15 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public void SetEncrypted(RawEncryptedVector3 encrypted)
         {
             // Stores the raw value unchanged and leaves currentCryptoKey as it is, so it is
-            // decrypted with whatever key this instance last used; the plain copy is refreshed
-            // from it only while the detector runs.
+            // decrypted with whatever key this instance last used (an uninitialised instance
+            // takes the current static key); the plain copy is refreshed from it only while the
+            // detector runs.
             hiddenValue = encrypted;
+            if (!inited)
+            {
+                currentCryptoKey = ObscuredVector3.cryptoKey;
+                inited = true;
+            }
             if (ObscuredCheatingDetector.ExistsAndIsRunning)
                 fakeValue = this.InternalDecrypt();
         }
@@ -274,11 +280,15 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             return decrypted;
         }
 
-        // encrypts a single component with the current key
+        // encrypts a single component with the key this instance was last encrypted with
         private int EncryptComponent(float value)
         {
-            // Always uses the current static key, whereas reads use currentCryptoKey.
-            int encrypted = ObscuredFloat.Encrypt(value, ObscuredVector3.cryptoKey);
+            // Uses the same key as DecryptComponent, so the component reads back correctly.
+            int localCryptoKey = ObscuredVector3.cryptoKey;
+            if (currentCryptoKey != ObscuredVector3.cryptoKey)
+                localCryptoKey = currentCryptoKey;
+
+            int encrypted = ObscuredFloat.Encrypt(value, localCryptoKey);
             return encrypted;
         }
 
@@ -506,6 +516,11 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             // Uses the raw struct's explicit cast from Vector3, which truncates each float to an
             // int without decrypting.
             hiddenValue = (RawEncryptedVector3)encrypted;
+            if (!inited)
+            {
+                currentCryptoKey = ObscuredVector3.cryptoKey;
+                inited = true;
+            }
             if (ObscuredCheatingDetector.ExistsAndIsRunning)
                 fakeValue = this.InternalDecrypt();
         }
@@ -627,6 +642,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public override bool Equals(object other)
         {
+            if (other is ObscuredVector3)
+                return this.InternalDecrypt().Equals(((ObscuredVector3)other).InternalDecrypt());
             return this.InternalDecrypt().Equals(other);
         }
 
