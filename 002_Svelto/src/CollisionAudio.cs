@@ -125,7 +125,7 @@ public sealed partial class CollisionAudio : MonoBehaviour
 			}
 			loopCollisionEvent("Play_SFX_Lander_Metal_Slide_Loop",0, CollisionAudioMode.FromTime);
 		}
-		else
+		else if(collision.gameObject.tag != "Cube")
 		{
             if (velocity > 6)
 			{
