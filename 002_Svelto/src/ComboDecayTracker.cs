@@ -117,6 +117,10 @@ internal sealed class ComboDecayTracker : FireTiming
 	[System.Runtime.CompilerServices.SpecialName]
 	public float GetCharge()
 	{
+		if (this.JuiceValue == 0f && this.RechargePool == 0f)
+		{
+			return 1f;
+		}
 		return UnityEngine.Mathf.Clamp01(1f - this.RechargePool / this.JuiceValue);
 	}
 
