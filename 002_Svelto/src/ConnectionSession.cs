@@ -25,7 +25,7 @@ internal sealed class ConnectionSession
 
     public void OnMessage(object sender, Message m)
     {
-        if ((m.Type == StringDecoder.GetString(-62475194)) || (this.connectionId == m.GetString(m.Count - 1u)))
+        if ((m.Type == StringDecoder.GetString(-62475194)) || ((m.Count > 0u) && (this.connectionId == m.GetString(m.Count - 1u))))
         {
             this.connection.OnMessage -= new MessageReceivedEventHandler(this.OnMessage);
             this.connection.OnDisconnect -= new DisconnectEventHandler(this.OnDisconnect);
