@@ -72,7 +72,7 @@ public class CubeHAR : MonoBehaviour
             cacheRBT = RB.transform;
         }
 		
-        var aerofoils = transform.parent.GetComponentInChildren<CubeAerofoil>();
+        var aerofoils = transform.parent != null ? transform.parent.GetComponentInChildren<CubeAerofoil>() : null;
         if (aerofoils != null)
         {
             hasWings = true;
