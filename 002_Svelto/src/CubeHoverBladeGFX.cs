@@ -150,6 +150,12 @@ public sealed class CubeHoverBladeGFX : MonoBehaviour, IDisableOffScreen, IRemot
 			// own ground raycast.
 			Physics.Raycast(this.thrustPos, -Vector3.up, out hit, this.bladeRef.maxHoverHeight * 2f, this.bladeRef.raycastLayer);
 		}
+		if (hit.collider == null)
+		{
+			// Nothing below within range: place the dust at the end of the ray, where it is fully faded.
+			hit.point = this.thrustPos - Vector3.up * this.bladeRef.maxHoverHeight * 2f;
+			hit.normal = Vector3.up;
+		}
 			
 		this.dustT.position = hit.point;
 		this.dustT.LookAt(this.dustT.position - hit.normal);

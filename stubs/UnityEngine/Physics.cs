@@ -12,9 +12,9 @@ namespace UnityEngine
 {
     public struct RaycastHit
     {
-        public Vector3 point { get; internal set; }
+        public Vector3 point { get; set; }
 
-        public Vector3 normal { get; internal set; }
+        public Vector3 normal { get; set; }
 
         public float distance { get; internal set; }
 
