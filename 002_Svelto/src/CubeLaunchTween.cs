@@ -50,7 +50,7 @@ public sealed class CubeLaunchTween: MonoBehaviour
         // position out to the launch point.
         var wrongDirection = this.WorldStartPosition - this.WorldEndPosition;
         var direction = this.transform.parent.InverseTransformDirection (wrongDirection);
-        this.transform.localPosition = this.startLocalPosition + direction;
+        this.transform.localPosition = this.startLocalPosition + direction / oldLocalScaleX;
         this.transform.localScale = this.startLocalScale * .3f;
 
     }
@@ -77,7 +77,7 @@ public sealed class CubeLaunchTween: MonoBehaviour
             
             this.transform.localPosition = this.startLocalPosition + direction / oldLocalScaleX;
 			var angle = otherTransition * 270;
-			this.transform.localEulerAngles = new Vector3(angle,0,0);
+			this.transform.localRotation = this.startLocalRotation * Quaternion.Euler(angle,0,0);
             this.transform.localScale = startLocalScale * (0.3f + transition * 0.7f);
 		}
 	}
