@@ -58,8 +58,8 @@ public sealed class CubeRaycaster : MonoBehaviour{
 
 		 	if (IsHitPointMuchCloseToAnyEdge(raycastHit))
 			{
-				addStatus = this.CubeSelectionService.CanRemoveCube(raycastHit, this.CubeHolder.selectedCubeID);
-				remStatus = true;
+				addStatus = true;
+				remStatus = this.CubeSelectionService.CanRemoveCube(raycastHit, this.CubeHolder.selectedCubeID);
 			}
 		}
 		
