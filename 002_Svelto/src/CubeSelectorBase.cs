@@ -86,12 +86,16 @@ static class MachineFactory2
                         if (!originalMaterialsBlue.TryGetValue(child.sharedMaterials[i], out replacement))
                         {
                             replacement = new Material(child.sharedMaterials[i]);
-                            if (child.sharedMaterials[i].shader.name == "Reflective Glow")
+                            if (child.sharedMaterials[i].shader.name == "Reflective Glow" || child.sharedMaterials[i].shader.name == "VertexLit")
                             {
                                 replacement.SetColor("_RGBAColour", new Color(0, 0.431f, 1));
                                 replacement.SetColor("_RimColor", new Color(0, 0, 0));
                             }
-                            else if (child.sharedMaterials[i].shader.name != "Reflective Glow Pulse")
+                            else if (child.sharedMaterials[i].shader.name == "Reflective Glow Pulse")
+                            {
+                                replacement.SetColor("_ColourMultiplier", new Color(0, 0.431f, 1, 1));
+                            }
+                            else
                             {
                                 replacement.SetColor("_InnerCol", new Color(0, 0.376f, 1, 0.49f));
                                 replacement.SetColor("_OuterColor", new Color(0, 0.376f, 1, 0.49f));
