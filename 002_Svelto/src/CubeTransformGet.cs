@@ -11,10 +11,10 @@ public sealed class CubeTransformGet{
 		var cube2Position = cube2.position;
 		
 		if (cube1.GetComponent<Joint>() != null) {
-			GetClosestChild(cube1, cube2Position);
+			cube1 = GetClosestChild(cube1, cube2Position);
 		}
-		if (cube1.GetComponent<Joint>() != null) {
-			GetClosestChild(cube2, cube1Position);
+		if (cube2.GetComponent<Joint>() != null) {
+			cube2 = GetClosestChild(cube2, cube1Position);
 		}
 	}
 
