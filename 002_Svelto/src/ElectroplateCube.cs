@@ -163,13 +163,12 @@ public partial class ElectroplateCube : MonoBehaviour, ControllerBase
 		{
 			_glowMaterials[i].SetFloat("_Glow", shieldPercentage01 * glowMaxValue);
 			_glowMaterials[i].SetVector("_BlipSpeed", _blipSpeed);
+		}
 
-			// Outline materials are paired with glow materials by index, so any beyond the glow
-			// count are never updated.
-			if (i < _outlineGlowMaterials.Count)
-			{
-				_outlineGlowMaterials[i].SetFloat("_MyTime", shieldPercentage01 * outlineMaxGlow);
-			}
+		// Outline materials are updated in their own pass, independent of the glow count.
+		for (int i = 0; i < _outlineGlowMaterials.Count; i++)
+		{
+			_outlineGlowMaterials[i].SetFloat("_MyTime", shieldPercentage01 * outlineMaxGlow);
 		}
 	}
 }
