@@ -82,6 +82,7 @@ internal sealed class EnemySpotter : CharacterInputComponent, ControllerBase, IC
 				int entityId = GetIDOfBestTargetInView();
 				if (entityId != -1)
 				{
+					_lastTimeThisPlayerAskedToTarget = GetCurrentTime();
 					TargetEnemy(entityId);
 				}
 				else
