@@ -73,6 +73,21 @@ namespace Framework.ES
         {
             if(engine is ITickable)
             _tick.Remove(engine as ITickable);
+
+            if(engine is IWaitForFrameworkInitialization)
+            {
+                _framworkInitializationComponents.Remove(engine as IWaitForFrameworkInitialization);
+            }
+
+            if(engine is IWaitForFrameworkDestruction)
+            {
+                _framworkDestructionComponents.Remove(engine as IWaitForFrameworkDestruction);
+            }
+
+            foreach(List<IEngine> list in _registeredComponents.Values)
+            {
+                list.RemoveAll(registered => registered == engine);
+            }
         }
 
         public void AddComponent(IComponent component)
