@@ -423,6 +423,7 @@ sealed class FriendManager : ControllerBase, IWaitForFrameworkDestruction
 		Message requestMessage = MessageFactory.CreateMessage(requestType, senderPlayerID, recipientPlayerID);
 		RoomConnectionManager.GetInstance().SendOrFallback(requestMessage, delegate()
 		{
+			_isInvitingFriend = false;
 			Debug.LogError(StringDecoder.GetString(-62497526));
 		});
 	}
