@@ -73,6 +73,7 @@ internal sealed class GarageResetTrigger : ITickable
     void OnDataLoaded()
     {
         Print.Log("Data loaded");
+        DestroyLoadingScreen();
         GameDataCache.slotsById = new System.Collections.Generic.Dictionary<uint, GarageSlotData>();
         GameDataCache.pendingIds = null;
         GameDataCache.statIds = null;
@@ -101,6 +102,7 @@ internal sealed class GarageResetTrigger : ITickable
     /// </summary>
     void OnError(ServiceBehaviour behaviour)
     {
+        DestroyLoadingScreen();
         ErrorWindow.ShowStandardErrorWindow(behaviour);
     }
 
