@@ -51,6 +51,7 @@ public sealed class HintSystemWidget : MonoBehaviour {
 		HintLabel.text = hint.DisplayText;
 		currentHint = hint;
 		Fabric.EventManager.Instance.PostEvent( "UIHintAdvised", Fabric.EventAction.PlaySound );
+		StopAllCoroutines();
 		StartCoroutine( ShowHintRoutine() );
 	}
 	
