@@ -44,6 +44,8 @@ using UnityEngine;
         CubeAerofoil[] aerofoils = machine.GetComponentsInChildren<CubeAerofoil>();
         this.mAerofoils.AddRange(aerofoils);
         ticker.Add(this);
+        if (this.mRigidBody != null)
+          this.currentMass = this.mRigidBody.mass;
         this.RecalculateDerivedProperties();
       }
       public void Tick(float dt)
@@ -347,6 +349,7 @@ using UnityEngine;
         }
         if (totalWeight < 0.1f)
         {
+          totalWeight = 0.0f;
           for (int index = 0; index < this.mWheels.Count; ++index)
           {
             this.totalWeights[index] = 1f;
