@@ -68,6 +68,8 @@ using System.Collections.Generic;
         public void RemoveFloatHandler(int key, FloatHandler handler)
         {
             _callbacksWind[key] -= handler;
+            if (_callbacksWind[key] == null)
+                _callbacksWind.Remove(key);
         }
 
         public void AddPauseHandler(int key, PauseHandler handler)
