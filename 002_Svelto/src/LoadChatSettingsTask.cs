@@ -172,6 +172,7 @@ internal sealed class LoadChatSettingsTask : IAnswerOnComplete<ConnectionOptions
 		// Parse failures are marked DATA_CORRUPTED and, unlike load errors, are reported with
 		// autoRetry false.
 		_sBehaviour.reasonID = FailureReasons.DATA_CORRUPTED;
+		GameDataCache.configCache = null;
 		OnTryCatchFail (ex);
 	}
 }
