@@ -514,6 +514,7 @@ sealed partial class PlatoonSession : IWaitForFrameworkDestruction
 			}
 		}
 
+		readyPlayers.Clear();
 		int readyCount = m.GetInt(index++);
 		for (int i = 0; i < readyCount; ++i)
 		{
@@ -786,6 +787,8 @@ sealed partial class PlatoonSession : IWaitForFrameworkDestruction
 				else
 				{
 					ResetPlatoon();
+					inPlatoon = true;
+					leaderId = newLeader;
 				}
 			}
 			else
