@@ -65,7 +65,10 @@ internal sealed class RoomJoiner : ControllerBase
 		                        id = r.Id;
 		                    onSuccess(id);
 		                },
-		                delegate (PlayerIOError error) {}));
+		                delegate (PlayerIOError error)
+		                {
+		                    onSuccess(GetRandomUnusedRoomName(new RoomInfo[0], GetPublishedTier(robotTier.currentTier)));
+		                }));
     }
 
 	public void FindRoomForTier(Client client, uint levelPro, string levelId, Action<string> onSuccess)
@@ -86,7 +89,10 @@ internal sealed class RoomJoiner : ControllerBase
 		        		                id = r.Id;
 		        		            onSuccess(id);
 		        		        },
-		        		        delegate (PlayerIOError error) {})));
+		        		        delegate (PlayerIOError error)
+		        		        {
+		        		            onSuccess(GetRandomUnusedRoomName(new RoomInfo[0], GetPublishedTier(levelPro)));
+		        		        })));
 	}
 
 	public bool IsWrongTier(string roomId)
