@@ -129,6 +129,7 @@ internal sealed class RoomReportingController : ControllerBase
 
 	private void OnReportFailed(Svelto.ServiceLayer.ServiceBehaviour behaviour)
 	{
+		this.mBonusScreenActive = false;
 		ErrorWindow.ShowStandardErrorWindow(behaviour);
 	}
 }
