@@ -16,7 +16,7 @@ internal sealed class ScopeController : CharacterInputComponent, ControllerBase,
 	private List<UIWidget> _hideableWidgets;
 	private float defaultFOV = 60f;
 	private float _inJumpFOV = 60f;
-	private bool _emergencyJump = true;
+	private bool _emergencyJump = false;
 	private Camera[] _allCameras;
 	private FireTiming _hyperSpaceMachine;
 	private LayerCullDistanceOverride _layerCullOverride = new LayerCullDistanceOverride();
