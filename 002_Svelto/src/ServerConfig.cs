@@ -30,7 +30,7 @@ internal sealed class ServerConfig
                     this.serverHost = commandLineArgs[index];
                     break;
                 }
-                if (commandLineArgs[index].CompareTo(StringDecoder.GetString(-62457613)) == 0)
+                if (commandLineArgs[index].CompareTo(StringDecoder.GetString(-62457613)) == 0 && index + 1 < commandLineArgs.Length)
                     hostArgFound = true;
             }
             if (!hostArgFound)
