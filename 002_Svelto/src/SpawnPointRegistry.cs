@@ -79,7 +79,10 @@ sealed class SpawnPointRegistry
 
     public void ClearOccupancy()
     {
-        _occupiedSlots.Clear();
+        foreach (HashSet<uint> slots in _occupiedSlots.Values)
+        {
+            slots.Clear();
+        }
     }
 
     public bool IsSlotOccupied(uint slot, int team)
