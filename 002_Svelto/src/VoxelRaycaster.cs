@@ -64,7 +64,7 @@ sealed class VoxelRaycaster
 		var y_inc = dy >= 0 ? 1 : -1;
 		var z_inc = dz >= 0 ? 1 : -1;
 
-		if (l > m && l > n)
+		if (l >= m && l >= n)
 		{
 			var err1 = dy2 - l;
 			var err2 = dz2 - l;
@@ -72,7 +72,7 @@ sealed class VoxelRaycaster
 			// tested cells are (0,0), (1,0), (2,1) and (3,1). The end cell is not tested, because
 			// the loop runs l times. The grid size on this axis caps the step count, not the
 			// coordinates reached.
-			for (int i = 0; i < l && i < machineGrid.GetSize().x; i++)
+			for (int i = 0; i < Mathf.Max(l, 1) && i < machineGrid.GetSize().x; i++)
 			{
 				Cell cell = machineGrid.GetBlockAt(currentMachineGrid);
 				if (cell != null && cell.GetCube() != null)
@@ -98,7 +98,7 @@ sealed class VoxelRaycaster
 				currentMachineGrid.x += x_inc;
 			}
 		}
-		else if (m > l && m > n)
+		else if (m > l && m >= n)
 		{
 			var err1 = dx2 - m;
 			var err2 = dz2 - m;
@@ -194,7 +194,7 @@ sealed class VoxelRaycaster
 		var y_inc = dy >= 0 ? 1 : -1;
 		var z_inc = dz >= 0 ? 1 : -1;
 
-		if (l > m && l > n)
+		if (l >= m && l >= n)
 		{
 			var err1 = dy2 - l;
 			var err2 = dz2 - l;
@@ -229,7 +229,7 @@ sealed class VoxelRaycaster
 				currentMachineGrid.x += x_inc;
 			}
 		}
-		else if (m > l && m > n)
+		else if (m > l && m >= n)
 		{
 			var err1 = dx2 - m;
 			var err2 = dz2 - m;
