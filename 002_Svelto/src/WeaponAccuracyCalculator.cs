@@ -140,8 +140,7 @@ internal sealed class WeaponAccuracyCalculator
             }
             else
             {
-                increase = 1f;
-                increasing = true;
+                increasing = false;
             }
         }
 
