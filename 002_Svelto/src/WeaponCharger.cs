@@ -215,7 +215,7 @@ internal sealed partial class WeaponCharger : FireTiming
 			_state = ChargeState.Idle;
 		}
 		_activeSlots = Mathf.Min(MachineCount, _chargeTimes.Length);
-		if (_state == ChargeState.Charging && MachineCount >= _chargedIndex)
+		if (_state == ChargeState.Charging && _chargedIndex >= _activeSlots)
 		{
 			CompleteCharge();
 		}
