@@ -24,7 +24,7 @@ internal sealed class ConnectionManager
                 gameId = args[i];
                 break;
             }
-            if (args[i].CompareTo("-gameId") == 0)
+            if (args[i].CompareTo("-gameId") == 0 && i + 1 < args.Length)
             {
                 gameIdFromArgs = true;
             }
