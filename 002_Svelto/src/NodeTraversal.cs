@@ -20,8 +20,8 @@ internal sealed class NodeTraversal
 	
 	public static void ConnectBoth(TreeNode a, TreeNode b)
 	{
-		a.RemoveChild(b);
-		b.RemoveChild(a);
+		a.AddChild(b);
+		b.AddChild(a);
 	}
 	
 	public FasterList<Cube> Traverse()
