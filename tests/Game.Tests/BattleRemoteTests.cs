@@ -155,6 +155,23 @@ public class BattleRemoteTests : IDisposable
     }
 
     [Fact]
+    public void HoldingTheSpotButtonOnAnEnemyInViewSpotsItOnce()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        int rival = SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        List<int> spotted = new List<int>();
+        battle.Build<EnemySpotter>().AddSpottedListener(spotted.Add);
+
+        // The spot button held for ten frames with the rival ahead: spotted once, the next spot only
+        // after the 5 s cooldown.
+        Program.Feed("button -62489169 down");
+        Scenes.RunFrames(10);
+        Program.Feed("button -62489169 up");
+
+        Assert.Equal(new[] { rival }, spotted);
+    }
+
+    [Fact]
     public void ThePingOfARemoteRobotSetsHowLongItsSmoothingFades()
     {
         IContainer battle = BattleJobTests.Battle();
