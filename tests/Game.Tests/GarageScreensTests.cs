@@ -346,6 +346,24 @@ public class GarageScreensTests : IDisposable
     }
 
     [Fact]
+    public void AHintBroughtBackByItsEventWhileShowingStaysItsFullTime()
+    {
+        IContainer container = Garage();
+        HintController hints = container.Build<HintController>();
+        HintSystemWidget widget = GameObject.Find("garage/HintSystemWidget").GetComponent<HintSystemWidget>();
+        // The garage's hint, set to come up 1 s after its event.
+        hints.Hints[0].InitialWaitAfterBecomingAvailable = 1f;
+
+        // Shown at 1 s for 5 s; its event again at 3 s shows it anew at 4 s, so at 6.5 s it still shows.
+        hints.OnAttemptEditDamagedMachine();
+        Scenes.RunFrames(150);
+        Assert.True(widget.ShowingHint);
+        hints.OnAttemptEditDamagedMachine();
+        Scenes.RunFrames(175);
+        Assert.True(widget.ShowingHint);
+    }
+
+    [Fact]
     public void CpuGaugeShowsThePlacedCubesAgainstTheLevelsPowerAndTheBonus()
     {
         Garage();
