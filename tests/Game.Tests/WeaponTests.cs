@@ -182,6 +182,25 @@ public class WeaponTests : IDisposable
     }
 
     [Fact]
+    public void TheLaserHitsARivalsCubeNearTheEndOfItsRange()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        GameObject flash = GameObject.Find("battle").transform.Find("CrosshairCubeHit").gameObject;
+        Program.Feed("frames 60");
+
+        // The rival 1.85 units on along the shot past the aim's end: the shot meets its cube 24.75
+        // out, and what is left of its range (25) ends one cell over in both x and z from the cell
+        // struck. Still a hit: the crosshair flashes.
+        Vector3 aim = Object.FindObjectOfType<WeaponRaycast>().targetPoint;
+        Vector3 muzzle = Object.FindObjectOfType<InstantProjectileWeapon>().GetWeaponView().GetMuzzlePosition();
+        BattleRemoteTests.SpawnRival(battle, aim + (aim - muzzle).normalized * 1.85f);
+        Program.Feed("frames 2");
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 1");
+        Assert.True(flash.activeSelf);
+    }
+
+    [Fact]
     public void TheHitFlashFadesWhenNoFurtherShotHits()
     {
         IContainer battle = BattleJobTests.Battle();
