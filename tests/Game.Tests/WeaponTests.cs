@@ -471,6 +471,26 @@ public class WeaponTests : IDisposable
     }
 
     [Fact]
+    public void ARailGunShotOffWhileTwoChargeLeavesTheOtherToChargeItsFullTime()
+    {
+        IContainer battle = BattleWith(7, true);
+        int shots = 0;
+        foreach (RailGun gun in Object.FindObjectsOfType<RailGun>())
+            gun.GetWeaponView().AddFireListener(delegate { shots++; });
+
+        // 1 s into the charge (20 s) with fire held, the top gun is shot off: the other is not
+        // charged at once but keeps charging, and fires when its 20 s are up.
+        Program.Feed("axis -62489119 1");
+        Program.Feed("frames 50");
+        Hit(battle, battle.Build<ChunkRepository>().GetLocalPlayerId(), new Byte3(10, 3, 10), 2);
+        Program.Feed("frames 100");
+        Assert.Equal(0, shots);
+        Program.Feed("frames 900");
+        Program.Feed("axis -62489119 0");
+        Assert.Equal(1, shots);
+    }
+
+    [Fact]
     public void TheLasersMissIsSentAsThePointWhereTheShotEnded()
     {
         IContainer battle = BattleJobTests.Battle();
