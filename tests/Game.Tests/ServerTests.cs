@@ -259,6 +259,27 @@ public class ServerTests
     }
 
     [Fact]
+    public void ServerQuitsWhenEveryPlayerLeavesTheMatchAtOnce()
+    {
+        OnlineEventDispatcher client;
+        Received room;
+        IContainer server = ServerWithClient(out client, out room);
+        ChunkRepository players = server.Build<ChunkRepository>();
+        Spawn(server, 0, 0, Vector3.zero);
+        Spawn(server, 1, 1, Vector3.zero);
+        server.Build<GameStartCountdown>().OnPlayerJoined(0);
+        RunSeconds(31f);
+
+        // The connected player disconnects in the frame the other's robot is unregistered (as a kick
+        // does, a second before it closes that player's connection): no player is left in the match.
+        Network.CloseConnection(server.Build<IdPool>().GetObject<NetworkPlayer>(0), true);
+        players.UnregisterMachine(1);
+        RunSeconds(6f);
+
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
     public void MatchEndsWhenItsTimeRunsOut()
     {
         OnlineEventDispatcher client;
