@@ -241,6 +241,23 @@ public class MatchFlowTests : IDisposable
         Assert.False((bool)reporting.GetValue(room));
     }
 
+    [Fact]
+    public void AFailedAwardReportStillLetsThePlayerLeaveTheBattleWhenItEnds()
+    {
+        ChunkRepository players = OnlineBattleRefusing("-62466397");
+        players.GetParts(0)[0].rigidbody.position = new Vector3(0f, 0f, -95f);
+        Program.Feed("frames 3");
+        Receive(NetworkEvent.TeamBaseSectionComplete, new ItemData(0, 11f, 100f));
+        Program.Feed("frames 2");
+        Assert.True(BattleRemoteTests.ErrorShown());
+
+        // The match is won: the victory screen plays, then the battle switches back to the garage.
+        Receive(NetworkEvent.GameWon, new SingleByteMessage(-1));
+        Program.Feed("frames 300");
+        Assert.True(GameSettings.inMenus);
+        Assert.NotNull(GameObject.Find("garage"));
+    }
+
     // The player's robot (player 0, team 0) put in play at a place, as the server's spawn reply
     // has the battle's local spawn event run it (no server here).
     static void SpawnPlayer(IContainer battle, Vector3 position)
