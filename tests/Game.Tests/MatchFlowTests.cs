@@ -258,6 +258,18 @@ public class MatchFlowTests : IDisposable
         Assert.NotNull(GameObject.Find("garage"));
     }
 
+    [Fact]
+    public void HoldingTheScopeInputWhileTheOnlineBattleLoadsRaisesNoError()
+    {
+        // The scope (second fire) input held from the launch on, before any robot is in the battle.
+        string printed = Printed(delegate
+        {
+            OnlineBattle(delegate { Program.Feed("axis -62489195 1"); });
+            Program.Feed("axis -62489195 0");
+        });
+        Assert.DoesNotContain("Exception", printed);
+    }
+
     // The player's robot (player 0, team 0) put in play at a place, as the server's spawn reply
     // has the battle's local spawn event run it (no server here).
     static void SpawnPlayer(IContainer battle, Vector3 position)
