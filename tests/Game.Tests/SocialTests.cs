@@ -427,4 +427,46 @@ public class SocialTests
         RoomJoiner.forcedRoomId = string.Empty;
         Assert.Equal("Lobby_leader", forced);
     }
+
+    [Fact]
+    public void MemberStaysInThePlatoonWhenTheLeaderHandsItToAnotherMember()
+    {
+        Scenes.Garage();
+        PlatoonLayout platoon = View<PlatoonLayout>("garage/PlatoonLayout");
+        RoomConnectionManager rooms = RoomConnectionManager.GetInstance();
+        string me = rooms.GetUserId();
+        // The player is a member of leader's platoon with mate; leader leaves and hands it to mate.
+        rooms.SendToRoom(me, Message.Create("-62461955", 3, "-62489476leader", 1u, "-62489476mate", 1u, me, 1u, 0, 0, "-62489476leader"));
+        rooms.SendToRoom(me, Message.Create("-62462354", "-62489476mate", "-62489476leader"));
+        PlatoonLayout.LayoutMode mode = platoon.mode;
+        string leader = platoon.leader;
+        Program.Feed("click garage/PlatoonLayout/Leave");
+
+        Assert.Equal(PlatoonLayout.LayoutMode.Member, mode);
+        Assert.Equal("-62489476mate", leader);
+    }
+
+    [Fact]
+    public void LeaderWhoJoinsAnotherPlatoonCountsOnlyItsReadyPlayers()
+    {
+        IContainer garage = Scenes.Garage();
+        RoomConnectionManager rooms = RoomConnectionManager.GetInstance();
+        string me = rooms.GetUserId();
+        List<int> ready = new List<int>();
+        garage.Build<PlatoonSession>().AddReadyCountListener((count, size) => ready.Add(count));
+        // The player is handed the lead of a platoon with mate, who gets ready.
+        rooms.SendToRoom(me, Message.Create("-62461955", 3, "-62489476leader", 1u, "-62489476mate", 1u, me, 1u, 0, 0, "-62489476leader"));
+        rooms.SendToRoom(me, Message.Create("-62462354", me, "-62489476leader"));
+        rooms.SendToRoom(me, Message.Create("-62462256", true, "-62489476mate"));
+        // They accept other's invite, join other's platoon with pal, and are handed its lead; pal gets ready.
+        rooms.SendToRoom(me, Message.Create("-62462053", "-62489476other"));
+        Program.Feed("click garage/PlatoonLayout/Accept");
+        rooms.SendToRoom(me, Message.Create("-62461955", 3, "-62489476other", 1u, "-62489476pal", 1u, me, 1u, 0, 0, "-62489476other"));
+        rooms.SendToRoom(me, Message.Create("-62462354", me, "-62489476other"));
+        rooms.SendToRoom(me, Message.Create("-62462256", true, "-62489476pal"));
+        int readyCount = ready[ready.Count - 1];
+        Program.Feed("click garage/PlatoonLayout/Leave");
+
+        Assert.Equal(1, readyCount);
+    }
 }
