@@ -202,6 +202,22 @@ public class AudioInputTests : IDisposable
     }
 
     [Fact]
+    public void CtrlShiftJReloadThatTheServerRefusesTakesTheReloadScreenAway()
+    {
+        Scenes.Garage();
+        // This room has no reloadData reply: the stand-in answers the request with an error.
+        PlayerIOClient.Multiplayer.RoomFile = Path.Combine(AppContext.BaseDirectory, "GarageShopRefusals.json");
+        Program.Feed("key LeftControl down");
+        Program.Feed("key LeftShift down");
+        Program.Feed("key J down");
+        Program.Feed("key J up");
+        Assert.NotNull(GameObject.Find("CheatLoadingBackground"));
+        Program.Feed("frames 3");
+        PlayerIOClient.Multiplayer.RoomFile = null;
+        Assert.Null(GameObject.Find("CheatLoadingBackground"));
+    }
+
+    [Fact]
     public void GarageObjectFollowsTheMouseAtItsDepth()
     {
         Scenes.Garage();
