@@ -22,11 +22,11 @@ internal static class CubeGeometry
 
     public static Int3 WorldToGrid(Vector3 position)
     {
-        Vector3 vector3 = position * CubeGeometry.GetInverseCellSize();
-        int num1 = Mathf.FloorToInt(vector3.x);
-        int num2 = Mathf.FloorToInt(vector3.y);
-        int num3 = Mathf.FloorToInt(vector3.z);
-        return new Int3(num1, num2, num3);
+        Vector3 scaled = position * CubeGeometry.GetInverseCellSize();
+        int cellX = Mathf.FloorToInt(scaled.x);
+        int cellY = Mathf.FloorToInt(scaled.y);
+        int cellZ = Mathf.FloorToInt(scaled.z);
+        return new Int3(cellX, cellY, cellZ);
     }
 
     public static Vector3 ByteGridToWorld(Byte3 grid)
@@ -46,14 +46,12 @@ internal static class CubeGeometry
 
     public static Vector3 ByteToScaledVector(Byte3 grid)
     {
-        Vector3 vector3 = new Vector3((float)grid.x * CubeGeometry.GetCellSize(), (float)grid.y * CubeGeometry.GetCellSize(), (float)grid.z * CubeGeometry.GetCellSize());
-        return vector3;
+        return new Vector3((float)grid.x * CubeGeometry.GetCellSize(), (float)grid.y * CubeGeometry.GetCellSize(), (float)grid.z * CubeGeometry.GetCellSize());
     }
 
     public static Vector3 IntToScaledVector(Int3 grid)
     {
-        Vector3 vector3 = new Vector3((float)grid.x * CubeGeometry.GetCellSize(), (float)grid.y * CubeGeometry.GetCellSize(), (float)grid.z * CubeGeometry.GetCellSize());
-        return vector3;
+        return new Vector3((float)grid.x * CubeGeometry.GetCellSize(), (float)grid.y * CubeGeometry.GetCellSize(), (float)grid.z * CubeGeometry.GetCellSize());
     }
 
     public static float ScaleFloatToCell(float value)
@@ -94,21 +92,21 @@ internal static class CubeGeometry
 
     public static CubeFace DirectionToFace(Vector3 direction)
     {
-        Vector3 vector3 = direction.normalized;
-        float num1 = Vector3.Dot(vector3, Vector3.up);
-        if ((double)num1 > 0.949999988079071)
+        Vector3 normalized = direction.normalized;
+        float upDot = Vector3.Dot(normalized, Vector3.up);
+        if (upDot > 0.95f)
             return CubeFace.Up;
-        if ((double)num1 < -0.949999988079071)
+        if (upDot < -0.95f)
             return CubeFace.Down;
-        float num2 = Vector3.Dot(vector3, Vector3.forward);
-        if ((double)num2 > 0.949999988079071)
+        float forwardDot = Vector3.Dot(normalized, Vector3.forward);
+        if (forwardDot > 0.95f)
             return CubeFace.Front;
-        if ((double)num2 < -0.949999988079071)
+        if (forwardDot < -0.95f)
             return CubeFace.Back;
-        float num3 = Vector3.Dot(vector3, Vector3.right);
-        if ((double)num3 > 0.949999988079071)
+        float rightDot = Vector3.Dot(normalized, Vector3.right);
+        if (rightDot > 0.95f)
             return CubeFace.Right;
-        if ((double)num3 < -0.949999988079071)
+        if (rightDot < -0.95f)
             return CubeFace.Left;
         throw new Exception(StringDecoder.GetString(-62457577));
     }
@@ -133,8 +131,8 @@ internal static class CubeGeometry
     public static Vector3 AverageCenter(Byte3[] bounds)
     {
         Vector3 minCorner = CubeGeometry.ByteGridToWorld(bounds[0]);
-        Vector3 vector3 = CubeGeometry.ByteGridToWorld(bounds[1] + new Byte3((byte)1, (byte)1, (byte)1));
-        Vector3 center = (vector3 + minCorner) * 0.5f;
+        Vector3 maxCorner = CubeGeometry.ByteGridToWorld(bounds[1] + new Byte3(1, 1, 1));
+        Vector3 center = (maxCorner + minCorner) * 0.5f;
         return center;
     }
 
@@ -148,74 +146,74 @@ internal static class CubeGeometry
 
     public static Vector3[] TransformArrayBounds(Transform[] transforms)
     {
-        Vector3 zero1 = Vector3.zero;
-        Vector3 zero2 = Vector3.zero;
+        Vector3 min = Vector3.zero;
+        Vector3 max = Vector3.zero;
         if (transforms.Length > 0)
-            zero1 = zero2 = transforms[0].position;
+            min = max = transforms[0].position;
         foreach (Transform transform in transforms)
         {
-            for (int index1 = 0; index1 < 3; ++index1)
+            for (int axis = 0; axis < 3; ++axis)
             {
-                if ((double)transform.position[index1] < (double)zero1[index1])
-                    zero1[index1] = transform.position[index1];
-                if ((double)transform.position[index1] > (double)zero2[index1])
-                    zero2[index1] = transform.position[index1];
+                if (transform.position[axis] < min[axis])
+                    min[axis] = transform.position[axis];
+                if (transform.position[axis] > max[axis])
+                    max[axis] = transform.position[axis];
             }
         }
-        return new Vector3[2] { zero1, zero2 };
+        return new Vector3[2] { min, max };
     }
 
     public static Vector3[] TransformListBounds(FasterList<Transform> transforms)
     {
-        Vector3 zero1 = Vector3.zero;
-        Vector3 zero2 = Vector3.zero;
+        Vector3 min = Vector3.zero;
+        Vector3 max = Vector3.zero;
         if (transforms.Count > 0)
-            zero1 = zero2 = transforms[0].position;
+            min = max = transforms[0].position;
         foreach (Transform transform in transforms)
         {
-            for (int index1 = 0; index1 < 3; ++index1)
+            for (int axis = 0; axis < 3; ++axis)
             {
-                if ((double)transform.position[index1] < (double)zero1[index1])
-                    zero1[index1] = transform.position[index1];
-                if ((double)transform.position[index1] > (double)zero2[index1])
-                    zero2[index1] = transform.position[index1];
+                if (transform.position[axis] < min[axis])
+                    min[axis] = transform.position[axis];
+                if (transform.position[axis] > max[axis])
+                    max[axis] = transform.position[axis];
             }
         }
-        return new Vector3[] { zero1, zero2 };
+        return new Vector3[] { min, max };
     }
 
     public static Vector3[] CubeStateBounds(IEnumerable<Cube> cubes)
     {
-        Byte3 byte3_1 = new Byte3((byte)byte.MaxValue, (byte)byte.MaxValue, (byte)byte.MaxValue);
-        Byte3 byte3_2 = new Byte3((byte)0, (byte)0, (byte)0);
+        Byte3 min = new Byte3(byte.MaxValue, byte.MaxValue, byte.MaxValue);
+        Byte3 max = new Byte3(0, 0, 0);
         foreach (Cube cube in cubes)
         {
-            for (int index1 = 0; index1 < 3; ++index1)
+            for (int axis = 0; axis < 3; ++axis)
             {
-                if ((int)cube.Position[index1] < (int)byte3_1[index1])
-                    byte3_1[index1] = cube.Position[index1];
-                if ((int)cube.Position[index1] > (int)byte3_2[index1])
-                    byte3_2[index1] = cube.Position[index1];
+                if (cube.Position[axis] < min[axis])
+                    min[axis] = cube.Position[axis];
+                if (cube.Position[axis] > max[axis])
+                    max[axis] = cube.Position[axis];
             }
         }
-        return new Vector3[2] { CubeGeometry.ByteToScaledVector(byte3_1), CubeGeometry.ByteToScaledVector(byte3_2) };
+        return new Vector3[2] { CubeGeometry.ByteToScaledVector(min), CubeGeometry.ByteToScaledVector(max) };
     }
 
     public static Vector3[] CubeRecordBounds(IEnumerable<CubeOrientationState> states)
     {
-        Byte3 byte3_1 = new Byte3((byte)byte.MaxValue, (byte)byte.MaxValue, (byte)byte.MaxValue);
-        Byte3 byte3_2 = new Byte3((byte)0, (byte)0, (byte)0);
+        Byte3 min = new Byte3(byte.MaxValue, byte.MaxValue, byte.MaxValue);
+        Byte3 max = new Byte3(0, 0, 0);
         foreach (CubeOrientationState state in states)
         {
-            for (int index1 = 0; index1 < 3; ++index1)
+            for (int axis = 0; axis < 3; ++axis)
             {
-                if ((int)state.Position[index1] < (int)byte3_1[index1])
-                    byte3_1[index1] = state.Position[index1];
-                if ((int)state.Position[index1] > (int)byte3_2[index1])
-                    byte3_2[index1] = state.Position[index1];
+                if (state.Position[axis] < min[axis])
+                    min[axis] = state.Position[axis];
+                if (state.Position[axis] > max[axis])
+                    max[axis] = state.Position[axis];
             }
         }
-        return new Vector3[2] { CubeGeometry.ByteToScaledVector(byte3_1), CubeGeometry.ByteToScaledVector(byte3_2) };
+        return new Vector3[2] { CubeGeometry.ByteToScaledVector(min), CubeGeometry.ByteToScaledVector(max) };
     }
 
     public static int CompareTransformPositions(Transform first, Transform second)
@@ -224,9 +222,9 @@ internal static class CubeGeometry
         Vector3 position2 = second.position;
         for (int index = 0; index < 3; ++index)
         {
-            if ((double)position1[index] < (double)position2[index])
+            if (position1[index] < position2[index])
                 return -1;
-            if ((double)position1[index] > (double)position2[index])
+            if (position1[index] > position2[index])
                 return 1;
         }
         return 0;
@@ -238,9 +236,9 @@ internal static class CubeGeometry
         Vector3 position2 = second.transform.position;
         for (int index = 0; index < 3; ++index)
         {
-            if ((double)position1[index] < (double)position2[index])
+            if (position1[index] < position2[index])
                 return -1;
-            if ((double)position1[index] > (double)position2[index])
+            if (position1[index] > position2[index])
                 return 1;
         }
         return 0;
@@ -248,9 +246,9 @@ internal static class CubeGeometry
 
     public static int CompareRaycastDistance(RaycastHit first, RaycastHit second)
     {
-        if ((double)first.distance < (double)second.distance)
+        if (first.distance < second.distance)
             return -1;
-        return (double)first.distance > (double)second.distance ? 1 : 0;
+        return first.distance > second.distance ? 1 : 0;
     }
 
     internal static Cube FindCubeStateAt(Byte3 grid, int machineId, ChunkRepository repository)
@@ -262,7 +260,7 @@ internal static class CubeGeometry
     internal static Vector3 GetCubeWorldPosition(Byte3 grid, int machineId, ChunkRepository repository)
     {
         List<ChunkPart> parts = repository.GetParts(machineId);
-        Transform transform = ((Component)parts[0].rigidbody).transform;
+        Transform transform = parts[0].rigidbody.transform;
         return CubeGeometry.TransformGridPoint(transform, grid);
     }
 
