@@ -40,7 +40,7 @@ internal sealed class CubeGridBuilder
     {
         if (cubeSet.GetCubeCount() > 0)
             this.CreateCubes(cubeSet);
-        NodeTraversal traversal = (NodeTraversal)null;
+        NodeTraversal traversal = null;
         if (this.drivingSeat != null)
             traversal = this.BuildConnectivity(storage);
         return traversal;
@@ -50,18 +50,18 @@ internal sealed class CubeGridBuilder
     {
         foreach (KeyValuePair<int, GameObject> keyValuePair in CubeGridBuilder.cubeObjects)
         {
-            Byte3 byte3 = Byte3.KeyGrid((uint)keyValuePair.Key);
+            Byte3 grid = Byte3.KeyGrid((uint)keyValuePair.Key);
             GameObject gameObject = keyValuePair.Value;
             CubeGridLocation cubeGridLocation = gameObject.AddComponent<CubeGridLocation>();
-            cubeGridLocation.gridLocation = byte3;
-            this.ExpandCubeFootprint(byte3, traversal, storage);
+            cubeGridLocation.gridLocation = grid;
+            this.ExpandCubeFootprint(grid, traversal, storage);
         }
     }
 
     private void BuildJoints(NodeTraversal traversal)
     {
-        int num1 = this.drivingSeat.Position.GetHashCode();
-        GameObject seatObject = CubeGridBuilder.GetCubeObject(num1);
+        int seatHash = this.drivingSeat.Position.GetHashCode();
+        GameObject seatObject = CubeGridBuilder.GetCubeObject(seatHash);
         Dictionary<int, Collider[]> dictionary = new Dictionary<int, Collider[]>();
         foreach (KeyValuePair<int, GameObject> keyValuePair in CubeGridBuilder.cubeObjects)
         {
@@ -71,10 +71,10 @@ internal sealed class CubeGridBuilder
         this.jointGraph = new JointGraph(seatObject.transform);
         for (int index = CubeGridBuilder.connections.Count - 1; index >= 0; --index)
         {
-            ulong num2 = CubeGridBuilder.connections[index];
-            int num3 = (int)((long)num2 & (long)uint.MaxValue);
-            int num4 = (int)((long)num2 >> 32);
-            this.jointGraph.Connect(num3, dictionary[num3], num4, dictionary[num4]);
+            ulong connection = CubeGridBuilder.connections[index];
+            int firstHash = (int)((long)connection & (long)uint.MaxValue);
+            int secondHash = (int)((long)connection >> 32);
+            this.jointGraph.Connect(firstHash, dictionary[firstHash], secondHash, dictionary[secondHash]);
         }
         traversal.context = this.jointGraph.BuildColliderSpawner();
     }
@@ -104,15 +104,14 @@ internal sealed class CubeGridBuilder
         foreach (KeyValuePair<int, TreeNode> keyValuePair in CubeGridBuilder.nodesByHash)
         {
             CubeOrientationState state = CubeGridBuilder.statesByPosition[Byte3.KeyGrid(keyValuePair.Key)];
-            GameObject go = (GameObject)null;
-            go = this.cubeFactory.BuildCube((CubeTypeID)state.Id, CubeGeometry.ByteGridToWorld(state.Position), CubeOrientationState.GetOrientation(state.Facing));
+            GameObject go = this.cubeFactory.BuildCube((CubeTypeID)state.Id, CubeGeometry.ByteGridToWorld(state.Position), CubeOrientationState.GetOrientation(state.Facing));
             int hashCode = state.Position.GetHashCode();
             Cube cube = CubeGridBuilder.cubesByHash[hashCode];
             cube.LoadFrom(go.GetComponent<CubeInstance>());
             if (cube.GetData().category == CubeCategory.Chassis)
             {
                 this.ApplyChassisColor(go, cube);
-                if ((bool)go.GetComponent<CubeAntiGravity>())
+                if (go.GetComponent<CubeAntiGravity>())
                     cube.HasAntiGravity = true;
             }
             CubeGridBuilder.cubeObjects.Add(hashCode, go);
@@ -126,45 +125,45 @@ internal sealed class CubeGridBuilder
         CubeGridBuilder.nodesByHash.Clear();
         CubeGridBuilder.pendingNodes.Clear();
         NodeTraversal traversal = new NodeTraversal();
-        int hashCode1 = this.drivingSeat.Position.GetHashCode();
-        traversal.startNode = CubeGridBuilder.GetNode(hashCode1);
+        int seatHash = this.drivingSeat.Position.GetHashCode();
+        traversal.startNode = CubeGridBuilder.GetNode(seatHash);
         traversal.startNode.Data.IsConnected = true;
-        CubeGridBuilder.nodesByHash.Add(hashCode1, traversal.startNode);
+        CubeGridBuilder.nodesByHash.Add(seatHash, traversal.startNode);
         CubeGridBuilder.pendingNodes.Enqueue(traversal.startNode);
         while (CubeGridBuilder.pendingNodes.Count > 0)
         {
             TreeNode current = CubeGridBuilder.pendingNodes.Dequeue();
-            if (current == null || current.Data == (Cube)null)
+            if (current == null || current.Data == null)
                 ConnectionManager.GetInstance().GetClient().ErrorLog.WriteError(StringDecoder.GetString(-62459703));
-            int hashCode2 = current.Data.Position.GetHashCode();
-            int num = 0;
-            while (num < CubeFaceExtensions.GetFaceCount())
+            int currentHash = current.Data.Position.GetHashCode();
+            int faceIndex = 0;
+            while (faceIndex < CubeFaceExtensions.GetFaceCount())
             {
-                CubeOrientationState neighbourState = this.FindNeighbour(current, (CubeFace)num, storage);
+                CubeOrientationState neighbourState = this.FindNeighbour(current, (CubeFace)faceIndex, storage);
                 if (neighbourState != null && this.cubeTypeDatabase.HasCubeType((CubeTypeID)neighbourState.Id))
                 {
-                    int hashCode3 = neighbourState.Position.GetHashCode();
+                    int neighbourHash = neighbourState.Position.GetHashCode();
                     int slots = this.GetConnectionSlots(neighbourState);
                     if (slots > 0)
                     {
                         TreeNode neighbour;
-                        if (!CubeGridBuilder.nodesByHash.ContainsKey(hashCode3))
+                        if (!CubeGridBuilder.nodesByHash.ContainsKey(neighbourHash))
                         {
-                            neighbour = CubeGridBuilder.GetNode(hashCode3);
+                            neighbour = CubeGridBuilder.GetNode(neighbourHash);
                             neighbour.Data.IsConnected = true;
                             CubeGridBuilder.pendingNodes.Enqueue(neighbour);
                             neighbour.SetParent(current);
-                            CubeGridBuilder.nodesByHash.Add(hashCode3, neighbour);
+                            CubeGridBuilder.nodesByHash.Add(neighbourHash, neighbour);
                         }
                         else
-                            neighbour = CubeGridBuilder.nodesByHash[hashCode3];
+                            neighbour = CubeGridBuilder.nodesByHash[neighbourHash];
                         neighbour.Data.Health = slots;
                         neighbour.Data.MaxHealth = slots;
                         NodeTraversal.Connect(current, neighbour);
-                        CubeGridBuilder.connections.Add((ulong)hashCode2 | (ulong)hashCode3 << 32);
+                        CubeGridBuilder.connections.Add((ulong)currentHash | (ulong)neighbourHash << 32);
                     }
                 }
-                ++num;
+                ++faceIndex;
             }
         }
         return traversal;
@@ -177,9 +176,9 @@ internal sealed class CubeGridBuilder
         {
             if (nodes[index].Data.GetData().category == CubeCategory.Chassis)
             {
-                int num = Mathf.CeilToInt(3f * (float)nodes[index].Data.MaxHealth);
-                nodes[index].Data.MaxHealth = Mathf.Max(0, (int)nodes[index].Data.MaxHealth + num);
-                nodes[index].Data.Health = Mathf.Max(0, (int)nodes[index].Data.Health + num);
+                int bonusHealth = Mathf.CeilToInt(3f * (float)nodes[index].Data.MaxHealth);
+                nodes[index].Data.MaxHealth = Mathf.Max(0, nodes[index].Data.MaxHealth + bonusHealth);
+                nodes[index].Data.Health = Mathf.Max(0, nodes[index].Data.Health + bonusHealth);
                 int hashCode = nodes[index].Data.Position.GetHashCode();
                 CubeGridBuilder.cubesByHash[hashCode].MaxHealth = nodes[index].Data.MaxHealth;
                 CubeGridBuilder.cubesByHash[hashCode].Health = nodes[index].Data.Health;
@@ -194,56 +193,56 @@ internal sealed class CubeGridBuilder
 
     private void ExpandCubeFootprint(Byte3 grid, NodeTraversal traversal, ChunkStorage storage)
     {
-        List<Vector3> vector3List = new List<Vector3>();
-        vector3List.Add(Vector3.zero);
+        List<Vector3> offsets = new List<Vector3>();
+        offsets.Add(Vector3.zero);
         Cell cell = storage.GetBlockAtIndex(grid);
         Transform transform = cell.GetGameObject().transform;
         Collider[] componentsInChildren = cell.GetGameObject().GetComponentsInChildren<Collider>();
-        bool flag = false;
-        int index1 = 0;
-        while (index1 < vector3List.Count)
+        bool isOtherCell = false;
+        int next = 0;
+        while (next < offsets.Count)
         {
-            Vector3 vector3_1 = vector3List[index1++];
+            Vector3 offset = offsets[next++];
             foreach (Collider collider in componentsInChildren)
             {
-                Vector3 end = transform.position + CubeGeometry.ScaleToCell(vector3_1);
-                Vector3 vector3_2 = collider.ClosestPointOnBounds(end);
-                if ((vector3_2 - end).sqrMagnitude < 0.0001f)
+                Vector3 end = transform.position + CubeGeometry.ScaleToCell(offset);
+                Vector3 closest = collider.ClosestPointOnBounds(end);
+                if ((closest - end).sqrMagnitude < 0.0001f)
                 {
-                    for (float index2 = -1f; (double)index2 <= 1.0; ++index2)
+                    for (float dx = -1f; dx <= 1f; ++dx)
                     {
-                        for (float index3 = -1f; (double)index3 <= 1.0; ++index3)
+                        for (float dy = -1f; dy <= 1f; ++dy)
                         {
-                            for (float index4 = -1f; (double)index4 <= 1.0; ++index4)
+                            for (float dz = -1f; dz <= 1f; ++dz)
                             {
-                                Vector3 vector3_3 = new Vector3((float)index2, (float)index3, (float)index4);
-                                float sqrMagnitude = vector3_3.sqrMagnitude;
+                                Vector3 step = new Vector3(dx, dy, dz);
+                                float sqrMagnitude = step.sqrMagnitude;
                                 if ((double)sqrMagnitude > 0.899999976158142 && (double)sqrMagnitude < 1.10000002384186)
                                 {
-                                    Vector3 vector3_4 = vector3_3 + vector3_1;
-                                    if (!vector3List.Contains(vector3_4))
-                                        vector3List.Add(vector3_4);
+                                    Vector3 neighbourOffset = step + offset;
+                                    if (!offsets.Contains(neighbourOffset))
+                                        offsets.Add(neighbourOffset);
                                 }
                             }
                         }
                     }
-                    flag = vector3_1.sqrMagnitude > 0.01f;
-                    if (flag)
+                    isOtherCell = offset.sqrMagnitude > 0.01f;
+                    if (isOtherCell)
                     {
-                        Byte3 byte3 = grid + new Byte3(vector3_1);
-                        if (storage.IsInsideGrid(byte3))
+                        Byte3 neighbourGrid = grid + new Byte3(offset);
+                        if (storage.IsInsideGrid(neighbourGrid))
                         {
-                            Cell otherCell = storage.GetBlockAtIndex(byte3);
-                            if (otherCell != null && otherCell.GetPosition() != byte3)
+                            Cell otherCell = storage.GetBlockAtIndex(neighbourGrid);
+                            if (otherCell != null && otherCell.GetPosition() != neighbourGrid)
                             {
-                                otherCell.GetCube().Positions.Remove(byte3);
-                                storage.RemoveBlockAtIndex(byte3);
-                                otherCell = (Cell)null;
+                                otherCell.GetCube().Positions.Remove(neighbourGrid);
+                                storage.RemoveBlockAtIndex(neighbourGrid);
+                                otherCell = null;
                             }
                             if (otherCell == null)
                             {
-                                storage.PlaceBlock(byte3, cell.GetCube(), cell.GetGameObject());
-                                cell.GetCube().Positions.Add(byte3);
+                                storage.PlaceBlock(neighbourGrid, cell.GetCube(), cell.GetGameObject());
+                                cell.GetCube().Positions.Add(neighbourGrid);
                             }
                         }
                     }
@@ -289,21 +288,21 @@ internal sealed class CubeGridBuilder
 
     private bool IsCloserToMidtone(Color candidate, Color current)
     {
-        float num1 = 0.0f;
-        float num2 = 0.0f;
+        float candidateScore = 0.0f;
+        float currentScore = 0.0f;
         for (int index = 0; index < 3; ++index)
         {
-            num1 += Mathf.Min(candidate[index], 1f - candidate[index]);
-            num2 += Mathf.Min(current[index], 1f - current[index]);
+            candidateScore += Mathf.Min(candidate[index], 1f - candidate[index]);
+            currentScore += Mathf.Min(current[index], 1f - current[index]);
         }
-        return (double)num1 > (double)num2;
+        return candidateScore > currentScore;
     }
 
     private CubeOrientationState GetStateAt(Byte3 position)
     {
         if (CubeGridBuilder.statesByPosition.ContainsKey(position))
             return CubeGridBuilder.statesByPosition[position];
-        return (CubeOrientationState)null;
+        return null;
     }
 
     private CubeOrientationState FindNeighbour(TreeNode node, CubeFace face, ChunkStorage storage)
@@ -311,16 +310,16 @@ internal sealed class CubeGridBuilder
         Cube cube = node.Data;
         if (cube.IsFaceFree(face))
         {
-            Vector3 vector3_1 = CubeGeometry.FaceToDirection(face).ToVector3();
-            Vector3 vector3_2 = CubeOrientationState.GetOrientation(cube.Slot) * vector3_1;
-            Byte3 neighbourPosition = cube.Position + new Byte3(vector3_2);
+            Vector3 direction = CubeGeometry.FaceToDirection(face).ToVector3();
+            Vector3 rotatedDirection = CubeOrientationState.GetOrientation(cube.Slot) * direction;
+            Byte3 neighbourPosition = cube.Position + new Byte3(rotatedDirection);
             CubeOrientationState state = this.GetStateAt(neighbourPosition);
             if (state != null)
             {
                 try
                 {
                     PersistentCubeData cubeData = this.cubeCatalog.CubeTypeDataOf((CubeTypeID)state.Id).cubeData;
-                    if (CubeFaceExtensions2.IsSelectableNormal(cubeData, CubeOrientationState.GetOrientation(state.Facing), -vector3_2))
+                    if (CubeFaceExtensions2.IsSelectableNormal(cubeData, CubeOrientationState.GetOrientation(state.Facing), -rotatedDirection))
                         return state;
                 }
                 catch (Exception ex)
@@ -329,7 +328,7 @@ internal sealed class CubeGridBuilder
                 }
             }
         }
-        return (CubeOrientationState)null;
+        return null;
     }
 
     private void CollectSubtree(TreeNode root, ChunkStorage storage)
