@@ -66,30 +66,30 @@ internal sealed class CaptureCandidate : IComparable<CaptureCandidate>
     public static double ComputeScore(ISpatialSpace grid, double combinedVolume, double mergedVolume, BoundsNode firstZone, BoundsNode secondZone)
     {
         Bounds gridBounds = grid.Bounds;
-        Vector3 vector = gridBounds.max - gridBounds.min;
-        double num = vector.sqrMagnitude;
-        double num2 = 0.0;
-        float num3 = 1f;
+        Vector3 gridDiagonal = gridBounds.max - gridBounds.min;
+        double gridSqrDiagonal = gridDiagonal.sqrMagnitude;
+        double zoneDistance = 0.0;
+        float multiplier = 1f;
         if (firstZone != null && secondZone != null)
         {
             Vector3 center = firstZone.GetBounds().center;
             Vector3 center2 = secondZone.GetBounds().center;
-            Vector3 vector2 = center - center2;
-            num2 = vector2.sqrMagnitude;
-            num2 = Math.Sqrt(num2 / num);
+            Vector3 centerOffset = center - center2;
+            zoneDistance = centerOffset.sqrMagnitude;
+            zoneDistance = Math.Sqrt(zoneDistance / gridSqrDiagonal);
         }
         else
         {
-            num3 = 2f;
+            multiplier = 2f;
         }
         Vector3 size = gridBounds.size;
-        double num4 = size.x * gridBounds.size.y * gridBounds.size.z;
-        double num5 = (mergedVolume - combinedVolume) / num4;
-        if (num5 > double.Epsilon)
+        double gridVolume = size.x * gridBounds.size.y * gridBounds.size.z;
+        double wastedRatio = (mergedVolume - combinedVolume) / gridVolume;
+        if (wastedRatio > double.Epsilon)
         {
-            num5 = Math.Pow(num5, 0.3333333333333333);
+            wastedRatio = Math.Pow(wastedRatio, 0.3333333333333333);
         }
-        return (num2 * 1.5 + num5 * 3.5) * num3;
+        return (zoneDistance * 1.5 + wastedRatio * 3.5) * multiplier;
     }
 
     private void Recalculate()
@@ -98,7 +98,7 @@ internal sealed class CaptureCandidate : IComparable<CaptureCandidate>
         this._bounds.Encapsulate(this.GetSecondZone().GetBounds());
         if (this.GetFirstZone().IsSpecial() || this.GetSecondZone().IsSpecial())
         {
-            this.SetScore(3.4028234663852886E+38);
+            this.SetScore(float.MaxValue);
         }
         else
         {
