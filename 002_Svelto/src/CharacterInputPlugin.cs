@@ -110,14 +110,14 @@ internal sealed class CharacterInputPlugin : IComponent, IInputPlugin
 				inputCharacterData.Set(CharacterInputAxis.ZOOM_IN_OUT, axis7);
 			}
 			float axis8 = Input.GetAxis(StringDecoder.GetString(-62489206));
-			int num;
+			int zoomInSteps;
 			if (axis8 != 0f)
 			{
-				num = Mathf.FloorToInt(axis8 / 0.1f);
-				if (num > zoomCounter)
+				zoomInSteps = Mathf.FloorToInt(axis8 / 0.1f);
+				if (zoomInSteps > zoomCounter)
 				{
 					inputCharacterData.Set(CharacterInputAxis.ZOOM_IN_OUT, 1f);
-					zoomCounter = num;
+					zoomCounter = zoomInSteps;
 				}
 			}
 			else
@@ -125,14 +125,14 @@ internal sealed class CharacterInputPlugin : IComponent, IInputPlugin
 				zoomCounter = 0;
 			}
 			float axis9 = Input.GetAxis(StringDecoder.GetString(-62489160));
-			int num2;
+			int zoomOutSteps;
 			if (axis9 != 0f)
 			{
-				num2 = Mathf.FloorToInt(axis9 / 0.1f);
-				if (num2 > zoomCounterNeg)
+				zoomOutSteps = Mathf.FloorToInt(axis9 / 0.1f);
+				if (zoomOutSteps > zoomCounterNeg)
 				{
 					inputCharacterData.Set(CharacterInputAxis.ZOOM_IN_OUT, -1f);
-					zoomCounterNeg = num2;
+					zoomCounterNeg = zoomOutSteps;
 				}
 			}
 			else
