@@ -121,16 +121,16 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 		info.AddValue(StringDecoder.GetString(-62478394), this.fillFactor, typeof(float));
 		// The array is sized by count and filled from occupied slots only.
 		T[] array = new T[this.count];
-		int num = 0;
-		FasterHashSet<T>.Slot[] array2 = this.slots;
-		if (array2 != null)
+		int itemIndex = 0;
+		FasterHashSet<T>.Slot[] slotArray = this.slots;
+		if (slotArray != null)
 		{
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < slotArray.Length; i++)
 			{
-				FasterHashSet<T>.Slot slot = array2[i];
+				FasterHashSet<T>.Slot slot = slotArray[i];
 				if (!slot.isEmpty())
 				{
-					array[num++] = slot.item;
+					array[itemIndex++] = slot.item;
 				}
 			}
 		}
@@ -149,12 +149,11 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 		// Sizes the table once for all items, then inserts them with replace on, so of two equal
 		// items the later one is kept.
 		this.preAlloc(array.Length);
-		T[] array2 = array;
-		for (int i = 0; i < array2.Length; i++)
+		for (int i = 0; i < array.Length; i++)
 		{
-			T t = array2[i];
-			T t2;
-			this.add(t, true, out t2);
+			T item = array[i];
+			T oldItem;
+			this.add(item, true, out oldItem);
 		}
 		this.deserializationInfo = null;
 	}
@@ -179,21 +178,21 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 
 	private int getHashCode(T item)
 	{
-		uint num = (uint)Util.SafeHashCode<T>(item, this.eqComparer);
+		uint hash = (uint)Util.SafeHashCode<T>(item, this.eqComparer);
 		// Mixes the bits so similar hash codes spread over the table, then clears the top bit and
 		// maps a result of 0 to int.MaxValue, since 0 marks an empty slot.
-		num += ~(num << 15);
-		num ^= num >> 10;
-		num += num << 3;
-		num ^= num >> 6;
-		num += ~(num << 11);
-		num ^= num >> 16;
-		num &= 2147483647u;
-		if (num == 0u)
+		hash += ~(hash << 15);
+		hash ^= hash >> 10;
+		hash += hash << 3;
+		hash ^= hash >> 6;
+		hash += ~(hash << 11);
+		hash ^= hash >> 16;
+		hash &= 2147483647u;
+		if (hash == 0u)
 		{
-			num = 2147483647u;
+			hash = 2147483647u;
 		}
-		return (int)num;
+		return (int)hash;
 	}
 
 	private void getBuckets(int h, out int ssi, out int step)
@@ -208,9 +207,9 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 
 	private int getSlot(T item, out int ssi, out int step)
 	{
-		int num = this.getHashCode(item);
-		this.getBuckets(num, out ssi, out step);
-		return num;
+		int hash = this.getHashCode(item);
+		this.getBuckets(hash, out ssi, out step);
+		return hash;
 	}
 
 	private void preAlloc(int newItemsCount)
@@ -223,16 +222,16 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 			// Doubles from at least 16 until the fill limit covers the needed slots; with
 			// fillFactor 0.7, the first add picks 16, whose limit is 11. A doubling that overflows
 			// to zero or below throws.
-			int num = Math.Max(this.capacity, 16);
-			while ((int)(num * this.fillFactor) < this.used + newItemsCount)
+			int newCapacity = Math.Max(this.capacity, 16);
+			while ((int)(newCapacity * this.fillFactor) < this.used + newItemsCount)
 			{
-				num *= 2;
-				if (num <= 0)
+				newCapacity *= 2;
+				if (newCapacity <= 0)
 				{
 					throw new InvalidOperationException(LookupKeys.LookupKey18);
 				}
 			}
-			this.resize(num);
+			this.resize(newCapacity);
 		}
 	}
 
@@ -240,22 +239,22 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 	{
 		if (this.count < this.threshold)
 		{
-			int num;
+			int newCapacity;
 			if (this.count > 0)
 			{
 				// Picks the smallest doubling of 16 whose fill limit holds count; an empty set
 				// goes to capacity 0 and drops its array.
-				num = 16;
-				while ((int)(num * this.fillFactor) < this.count)
+				newCapacity = 16;
+				while ((int)(newCapacity * this.fillFactor) < this.count)
 				{
-					num <<= 1;
+					newCapacity <<= 1;
 				}
 			}
 			else
 			{
-				num = 0;
+				newCapacity = 0;
 			}
-			this.resize(num);
+			this.resize(newCapacity);
 		}
 	}
 
@@ -263,19 +262,19 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 	{
 		// Counts left shifts of val - 2 until bit 30 is set; for val 16 that is 14, binary 1110,
 		// which needs 27 shifts.
-		int num = val - 2;
-		int num2 = 0;
-		while ((num & 1073741824) == 0)
+		int shifted = val - 2;
+		int shifts = 0;
+		while ((shifted & 1073741824) == 0)
 		{
-			num <<= 1;
-			num2++;
+			shifted <<= 1;
+			shifts++;
 		}
-		return num2;
+		return shifts;
 	}
 
 	private void resize(int newSize)
 	{
-		FasterHashSet<T>.Slot[] array = this.slots;
+		FasterHashSet<T>.Slot[] oldSlots = this.slots;
 		this.capacity = newSize;
 		this.usedThreshold = (int)(this.capacity * this.fillFactor);
 		this.threshold = this.usedThreshold / 3;
@@ -295,22 +294,21 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 		{
 			this.slots = null;
 		}
-		if (array != null && this.slots != null)
+		if (oldSlots != null && this.slots != null)
 		{
-			FasterHashSet<T>.Slot[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			for (int i = 0; i < oldSlots.Length; i++)
 			{
-				FasterHashSet<T>.Slot slot = array2[i];
-				int num2;
-				int num3;
-				this.getBuckets(slot.getHashCode(), out num2, out num3);
-				while (!this.slots[num2].isEmpty())
+				FasterHashSet<T>.Slot slot = oldSlots[i];
+				int index;
+				int step;
+				this.getBuckets(slot.getHashCode(), out index, out step);
+				while (!this.slots[index].isEmpty())
 				{
-					this.slots[num2].setTombstone(true);
-					num2 = (num2 + num3 & this.sizeMask);
+					this.slots[index].setTombstone(true);
+					index = (index + step & this.sizeMask);
 				}
-				this.slots[num2].setHashCode(slot.getHashCode());
-				this.slots[num2].item = slot.item;
+				this.slots[index].setHashCode(slot.getHashCode());
+				this.slots[index].item = slot.item;
 			}
 		}
 		this.used = this.count;
@@ -340,7 +338,7 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 			throw new ArgumentOutOfRangeException(StringDecoder.GetString(-62478357), fillFactor, LookupKeys.LookupKey19);
 		}
 		this.OnMutation();
-		bool flag = fillFactor < this.fillFactor;
+		bool lowered = fillFactor < this.fillFactor;
 		this.fillFactor = fillFactor;
 		this.usedThreshold = (int)(this.capacity * this.fillFactor);
 		this.threshold = this.usedThreshold / 3;
@@ -348,7 +346,7 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 		{
 			this.threshold = 1;
 		}
-		if (flag)
+		if (lowered)
 		{
 			this.preAlloc(0);
 		}
@@ -360,24 +358,24 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 
 	public bool add(T item, bool replace, out T oldItem)
 	{
-		int num = -1;
-		bool flag = true;
+		int freeIndex = -1;
+		bool noneMarked = true;
 		this.preAlloc(1);
-		int num2;
+		int index;
 		int step;
-		int h = this.getSlot(item, out num2, out step);
+		int h = this.getSlot(item, out index, out step);
 		while (true)
 		{
 			// An empty slot is remembered as the insertion point. Probing continues past it only
 			// while it carries the marker and no slot has been newly marked, since the item may
 			// still sit further along the chain.
-			if (this.slots[num2].isEmpty())
+			if (this.slots[index].isEmpty())
 			{
-				if (num == -1)
+				if (freeIndex == -1)
 				{
-					num = num2;
+					freeIndex = index;
 				}
-				if (!flag || !this.slots[num2].isTombstone())
+				if (!noneMarked || !this.slots[index].isTombstone())
 				{
 					break;
 				}
@@ -386,36 +384,36 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 			{
 				// A matching item leaves the set unchanged apart from the optional replacement,
 				// and add returns false with the stored item in oldItem.
-				if (this.slots[num2].getHashCode() == h && this.eqComparer.Equals(this.slots[num2].item, item))
+				if (this.slots[index].getHashCode() == h && this.eqComparer.Equals(this.slots[index].item, item))
 				{
-					oldItem = this.slots[num2].item;
+					oldItem = this.slots[index].item;
 					if (replace)
 					{
-						this.slots[num2].item = item;
+						this.slots[index].item = item;
 					}
 					return false;
 				}
 				// Each unmarked occupied slot passed before a free slot is known gets the marker,
 				// so later lookups continue past it; once a free slot is known, reaching an
 				// unmarked slot ends the search.
-				if (!this.slots[num2].isTombstone())
+				if (!this.slots[index].isTombstone())
 				{
-					if (num >= 0)
+					if (freeIndex >= 0)
 					{
 						break;
 					}
-					this.slots[num2].setTombstone(true);
-					flag = false;
+					this.slots[index].setTombstone(true);
+					noneMarked = false;
 				}
 			}
-			num2 = (num2 + step & this.sizeMask);
+			index = (index + step & this.sizeMask);
 		}
-		this.slots[num].setHashCode(h);
-		this.slots[num].item = item;
+		this.slots[freeIndex].setHashCode(h);
+		this.slots[freeIndex].item = item;
 		this.count++;
 		// Reusing an emptied but marked slot does not raise used, since that slot was already
 		// counted.
-		if (!this.slots[num].isTombstone())
+		if (!this.slots[freeIndex].isTombstone())
 		{
 			this.used++;
 		}
@@ -432,25 +430,25 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 			return false;
 		}
 		int h = this.getHashCode(item);
-		int num;
-		int num2;
-		this.getBuckets(h, out num, out num2);
+		int index;
+		int step;
+		this.getBuckets(h, out index, out step);
 		// An unmarked slot that does not match ends the search, because an insert always marks the
 		// slots it probes past; an empty unmarked slot has code 0, which never equals a real hash.
-		while (this.slots[num].getHashCode() != h || !this.eqComparer.Equals(this.slots[num].item, item))
+		while (this.slots[index].getHashCode() != h || !this.eqComparer.Equals(this.slots[index].item, item))
 		{
-			if (!this.slots[num].isTombstone())
+			if (!this.slots[index].isTombstone())
 			{
 				oldItem = default(T);
 				return false;
 			}
-			num = (num + num2 & this.sizeMask);
+			index = (index + step & this.sizeMask);
 		}
-		oldItem = this.slots[num].item;
-		this.slots[num].clear();
+		oldItem = this.slots[index].item;
+		this.slots[index].clear();
 		this.count--;
 		// clear() keeps the marker bit, and a marked slot stays counted in used.
-		if (!this.slots[num].isTombstone())
+		if (!this.slots[index].isTombstone())
 		{
 			this.used--;
 		}
@@ -466,24 +464,24 @@ internal sealed class FasterHashSet<T> : IEnumerable<T>, IEnumerable, IDeseriali
 			return false;
 		}
 		int h = this.getHashCode(item);
-		int num;
-		int num2;
-		this.getBuckets(h, out num, out num2);
+		int index;
+		int step;
+		this.getBuckets(h, out index, out step);
 		// Same probe as remove, but it neither bumps version nor shrinks, even when it replaces
 		// the item.
-		while (this.slots[num].getHashCode() != h || !this.eqComparer.Equals(this.slots[num].item, item))
+		while (this.slots[index].getHashCode() != h || !this.eqComparer.Equals(this.slots[index].item, item))
 		{
-			if (!this.slots[num].isTombstone())
+			if (!this.slots[index].isTombstone())
 			{
 				oldItem = default(T);
 				return false;
 			}
-			num = (num + num2 & this.sizeMask);
+			index = (index + step & this.sizeMask);
 		}
-		oldItem = this.slots[num].item;
+		oldItem = this.slots[index].item;
 		if (replace)
 		{
-			this.slots[num].item = item;
+			this.slots[index].item = item;
 		}
 		return true;
 	}
