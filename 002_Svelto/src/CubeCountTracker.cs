@@ -160,11 +160,11 @@ internal sealed class CubeCountTracker : IGarageSlotStore, ControllerBase
 		this.countChanged(cubeTypeID, this.GetCubeCount(cubeTypeID));
 	}
 
-	private void ModifyCount(CubeTypeID cubeTypeID, int num)
+	private void ModifyCount(CubeTypeID cubeTypeID, int delta)
 	{
-		int num2 = (int)this.usedCounts[cubeTypeID.cubeID];
-		num2 += num;
-		this.usedCounts[cubeTypeID.cubeID] = (uint)Mathf.Clamp(num2, 0, num2);
+		int usedCount = (int)this.usedCounts[cubeTypeID.cubeID];
+		usedCount += delta;
+		this.usedCounts[cubeTypeID.cubeID] = (uint)Mathf.Clamp(usedCount, 0, usedCount);
 		this.countChanged(cubeTypeID, this.GetCubeCount(cubeTypeID));
 	}
 
