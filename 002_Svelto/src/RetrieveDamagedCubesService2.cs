@@ -48,13 +48,13 @@ internal sealed class RetrieveDamagedCubesService2 : BaseService, IAnswerOnCompl
 
 	private void ParseStatsData(Message message, DamagedCubesResponse data)
 	{
-		uint num = 0u;
-		data.playerBreadPiecesDestroyed = message.GetUInt(num++);
-		data.enemyBreadPiecesDestroyed = message.GetUInt(num++);
-		uint uInt = message.GetUInt(num++);
-		for (uint num2 = 0u; num2 < uInt; num2++)
+		uint index = 0u;
+		data.playerBreadPiecesDestroyed = message.GetUInt(index++);
+		data.enemyBreadPiecesDestroyed = message.GetUInt(index++);
+		uint entryCount = message.GetUInt(index++);
+		for (uint i = 0u; i < entryCount; i++)
 		{
-			data.enemyCubesDestroyed.Add(message.GetUInt(num++), message.GetUInt(num++));
+			data.enemyCubesDestroyed.Add(message.GetUInt(index++), message.GetUInt(index++));
 		}
 	}
 }
