@@ -158,40 +158,40 @@ internal sealed class TargetPicker : FireTiming
 		{
 			_currentSpread = _spreadTable[count - 1];
 		}
-		Vector3 a = Vector3.zero;
-		int count2 = _targets.Count;
-		for (int i = 0; i < count2; i++)
+		Vector3 positionSum = Vector3.zero;
+		int targetCount = _targets.Count;
+		for (int i = 0; i < targetCount; i++)
 		{
-			a += _targets[i].WeaponTransform.position;
+			positionSum += _targets[i].WeaponTransform.position;
 		}
-		Vector3 a2 = Vector3.zero;
+		Vector3 center = Vector3.zero;
 		
-		if (count2 > 0)
+		if (targetCount > 0)
 		{
-			a2 = a / count2;
+			center = positionSum / targetCount;
 		}
 		
 		_nextWeapon = null;
 		_rightTargets.Clear();
 		_leftTargets.Clear();
-		Vector3 vector;
-		float num;
+		Vector3 offset;
+		float rightDot;
 		Vector3 right = _owner.transform.right;
 		Vector3 forward = _owner.transform.forward;
-		for (int j = 0; j < count2; j++)
+		for (int j = 0; j < targetCount; j++)
 		{
-			vector = _targets[j].WeaponTransform.position - a2;
-			num = Vector3.Dot(vector, right);
-			float num2 = Vector3.Dot(vector, forward);
-			if (num > 0f)
+			offset = _targets[j].WeaponTransform.position - center;
+			rightDot = Vector3.Dot(offset, right);
+			float forwardDot = Vector3.Dot(offset, forward);
+			if (rightDot > 0f)
 			{
 				_rightTargets.Add(_targets[j]);
 			}
-			else if (num < 0f)
+			else if (rightDot < 0f)
 			{
 				_leftTargets.Add(_targets[j]);
 			}
-			else if (num2 > 0f)
+			else if (forwardDot > 0f)
 			{
 				_rightTargets.Add(_targets[j]);
 			}
