@@ -71,8 +71,8 @@ internal sealed class MachineDamageVisualizer : ControllerBase, IWaitForFramewor
 			if (cubes[i].GetData().category != CubeCategory.Chassis)
 			{
 				GameObject gameObject = this.machinesCreated[machineId].GetObjectAtIndex(cubes[i].Position);
-				float num = Math.Max((float)cubes[i].Health / (float)cubes[i].MaxHealth, 0.2f);
-				gameObject.GetComponent<MachinePartDarkener>().SetHealth(num);
+				float healthFraction = Math.Max((float)cubes[i].Health / (float)cubes[i].MaxHealth, 0.2f);
+				gameObject.GetComponent<MachinePartDarkener>().SetHealth(healthFraction);
 			}
 		}
 	}
@@ -84,8 +84,8 @@ internal sealed class MachineDamageVisualizer : ControllerBase, IWaitForFramewor
 			if (cubes[i].GetData().category != CubeCategory.Chassis)
 			{
 				GameObject gameObject = this.ViewFactory.GetObjectAtIndex(cubes[i].Position);
-				float num = Math.Max((float)cubes[i].Health / (float)cubes[i].MaxHealth, 0.2f);
-				gameObject.GetComponent<MachinePartDarkener>().SetHealth(num);
+				float healthFraction = Math.Max((float)cubes[i].Health / (float)cubes[i].MaxHealth, 0.2f);
+				gameObject.GetComponent<MachinePartDarkener>().SetHealth(healthFraction);
 			}
 		}
 	}
