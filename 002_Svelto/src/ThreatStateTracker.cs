@@ -18,9 +18,9 @@ internal sealed class ThreatStateTracker {
 
 	public void MarkThreatening (int playerId)
 	{
-		bool flag = false;
-		this.threatenedMap.TryGetValue (playerId, out flag);
-		if (!flag) {
+		bool isThreatening = false;
+		this.threatenedMap.TryGetValue (playerId, out isThreatening);
+		if (!isThreatening) {
 			this.threatenedMap [playerId] = true;
 			BoolMessage message = new BoolMessage (true);
 			this.EventBus.SendData (NetworkEvents.NetworkEvent.PlayerThreateningBase, playerId, message);
@@ -29,9 +29,9 @@ internal sealed class ThreatStateTracker {
 
 	public void ClearThreatening (int playerId)
 	{
-		bool flag = false;
-		this.threatenedMap.TryGetValue (playerId, out flag);
-		if (flag) {
+		bool isThreatening = false;
+		this.threatenedMap.TryGetValue (playerId, out isThreatening);
+		if (isThreatening) {
 			this.threatenedMap [playerId] = false;
 			BoolMessage message = new BoolMessage (false);
 			this.EventBus.SendData (NetworkEvents.NetworkEvent.PlayerThreateningBase, playerId, message);
