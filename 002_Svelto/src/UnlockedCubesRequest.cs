@@ -96,11 +96,11 @@ internal sealed class UnlockedCubesRequest : Services.Web.BaseService, Svelto.Se
 	protected override void ParseData(PlayerIOClient.Message message)
 	{
 		int count = message.GetInt(0u);
-		uint num = 1u;
+		uint firstIdIndex = 1u;
 		GameDataCache.uniqueIds = new System.Collections.Generic.List<uint>(count);
 		for (int i = 0; i < count; i++)
 		{
-			GameDataCache.uniqueIds.Add(message.GetUInt((uint)i + num));
+			GameDataCache.uniqueIds.Add(message.GetUInt((uint)i + firstIdIndex));
 		}
 		this._onSuccessCallback = this.OnParsed;
 	}

@@ -21,8 +21,8 @@ internal sealed class WeaponFireCommand : CommandBase, ICommand
 
     public void Execute()
     {
-        bool flag = this.HitTracker.IsLocalPlayer(this.request.Index);
-        if (!flag)
+        bool isLocalPlayer = this.HitTracker.IsLocalPlayer(this.request.Index);
+        if (!isLocalPlayer)
         {
             try
             {
