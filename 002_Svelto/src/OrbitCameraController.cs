@@ -57,24 +57,24 @@ internal sealed class OrbitCameraController
 
 	private void UpdatePosition()
 	{
-		Vector3 a = Vector3.forward;
-		a = Quaternion.AngleAxis(0f - pitch, Vector3.right) * a;
-		a = Quaternion.AngleAxis(rotation, Vector3.up) * a;
-		a.Normalize();
-		float num = cameraView.distanceMax;
+		Vector3 direction = Vector3.forward;
+		direction = Quaternion.AngleAxis(0f - pitch, Vector3.right) * direction;
+		direction = Quaternion.AngleAxis(rotation, Vector3.up) * direction;
+		direction.Normalize();
+		float maxDistance = cameraView.distanceMax;
 		RaycastHit hitInfo;
-		if (Physics.Raycast(focusPoint, a, out hitInfo, cameraView.distanceMax, 1))
+		if (Physics.Raycast(focusPoint, direction, out hitInfo, cameraView.distanceMax, 1))
 		{
-			num = Mathf.Min(num, hitInfo.distance);
+			maxDistance = Mathf.Min(maxDistance, hitInfo.distance);
 		}
-		float val = cameraView.distanceMin;
-		if (Physics.Raycast(focusPoint + cameraView.distanceMax * a, -a, out hitInfo, cameraView.distanceMax, 1024))
+		float minDistance = cameraView.distanceMin;
+		if (Physics.Raycast(focusPoint + cameraView.distanceMax * direction, -direction, out hitInfo, cameraView.distanceMax, 1024))
 		{
-			val = Mathf.Max(val, 0.5f + cameraView.distanceMax - hitInfo.distance);
+			minDistance = Mathf.Max(minDistance, 0.5f + cameraView.distanceMax - hitInfo.distance);
 		}
-		distance = Mathf.Max(val, distance);
-		distance = Mathf.Min(num, distance);
-		Camera.main.transform.position = distance * a + focusPoint;
+		distance = Mathf.Max(minDistance, distance);
+		distance = Mathf.Min(maxDistance, distance);
+		Camera.main.transform.position = distance * direction + focusPoint;
 		Camera.main.transform.LookAt(focusPoint);
 	}
 }
