@@ -248,7 +248,7 @@ internal sealed class TeamBaseController : ControllerBase, Framework.Tick.ITicka
         {
             return;
         }
-        float a = (float)((int)this._progress[teamId].GetProgress());
+        float previousProgress = (float)((int)this._progress[teamId].GetProgress());
         if (usersOnBase > 0)
         {
             this._progress[teamId].Increase(timeDelta * this.GetCaptureMultiplier(usersOnBase) * this._captureRate);
@@ -257,11 +257,11 @@ internal sealed class TeamBaseController : ControllerBase, Framework.Tick.ITicka
         {
             this._progress[teamId].Decrease(timeDelta * this._decayRate);
         }
-        float num = (float)((int)this._progress[teamId].GetProgress());
-        float b = (float)((int)this._progress[teamId].GetMaximum());
-        if (num > a)
+        float currentProgress = (float)((int)this._progress[teamId].GetProgress());
+        float maximum = (float)this._progress[teamId].GetMaximum();
+        if (currentProgress > previousProgress)
         {
-            if (num == b)
+            if (currentProgress == maximum)
             {
                 this.SendFinalSectionComplete(teamId);
             }
@@ -379,11 +379,11 @@ internal sealed class TeamBaseController : ControllerBase, Framework.Tick.ITicka
             {
                 KeyValuePair<int, CaptureProgress> current = enumerator.Current;
                 int key = current.Key;
-                float num = current.Value.GetProgress();
-                if (this._lastSentProgress[key] != num)
+                float progress = current.Value.GetProgress();
+                if (this._lastSentProgress[key] != progress)
                 {
                     this.SendState(key, current.Value);
-                    this._lastSentProgress[key] = num;
+                    this._lastSentProgress[key] = progress;
                 }
             }
         }
