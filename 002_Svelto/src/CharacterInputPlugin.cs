@@ -54,66 +54,66 @@ internal sealed class CharacterInputPlugin : IComponent, IInputPlugin
 		InputCharacterData inputCharacterData = new InputCharacterData();
 		if (inputEnabled || isKeyLocked)
 		{
-			float axis = Input.GetAxis(StringDecoder.GetString(-62489324));
-			if (axis != 0f)
+			float mouseX = Input.GetAxis(StringDecoder.GetString(-62489324));
+			if (mouseX != 0f)
 			{
-				inputCharacterData.Set(CharacterInputAxis.MOUSE_X, axis);
+				inputCharacterData.Set(CharacterInputAxis.MOUSE_X, mouseX);
 			}
-			float axis2 = Input.GetAxis(StringDecoder.GetString(-62489334));
-			if (axis2 != 0f)
+			float mouseY = Input.GetAxis(StringDecoder.GetString(-62489334));
+			if (mouseY != 0f)
 			{
-				inputCharacterData.Set(CharacterInputAxis.MOUSE_Y, axis2);
+				inputCharacterData.Set(CharacterInputAxis.MOUSE_Y, mouseY);
 			}
 		}
 		if (inputEnabled)
 		{
-			float axis3 = Input.GetAxis(StringDecoder.GetString(-62489288));
-			if (axis3 != 0f)
+			float horizontal = Input.GetAxis(StringDecoder.GetString(-62489288));
+			if (horizontal != 0f)
 			{
-				inputCharacterData.Set(CharacterInputAxis.HORIZONTAL, axis3);
+				inputCharacterData.Set(CharacterInputAxis.HORIZONTAL, horizontal);
 			}
-			float axis4 = Input.GetAxis(StringDecoder.GetString(-62489303));
-			if (axis4 != 0f)
+			float vertical = Input.GetAxis(StringDecoder.GetString(-62489303));
+			if (vertical != 0f)
 			{
-				inputCharacterData.Set(CharacterInputAxis.VERTICAL, axis4);
+				inputCharacterData.Set(CharacterInputAxis.VERTICAL, vertical);
 			}
-			bool button = Input.GetButton(StringDecoder.GetString(-62489128));
-			if (button)
+			bool jump = Input.GetButton(StringDecoder.GetString(-62489128));
+			if (jump)
 			{
 				inputCharacterData.Set(CharacterInputAxis.JUMP, 1f);
 			}
-			bool button2 = Input.GetButton(StringDecoder.GetString(-62489133));
-			if (button2)
+			bool crouch = Input.GetButton(StringDecoder.GetString(-62489133));
+			if (crouch)
 			{
 				inputCharacterData.Set(CharacterInputAxis.CROUCH, 1f);
 			}
-			bool button3 = Input.GetButton(StringDecoder.GetString(-62489152));
-			if (button3)
+			bool pulse = Input.GetButton(StringDecoder.GetString(-62489152));
+			if (pulse)
 			{
 				inputCharacterData.Set(CharacterInputAxis.PULSE_AR, 1f);
 			}
-			bool button4 = Input.GetButton(StringDecoder.GetString(-62489098));
-			if (button4)
+			bool toggleLight = Input.GetButton(StringDecoder.GetString(-62489098));
+			if (toggleLight)
 			{
 				inputCharacterData.Set(CharacterInputAxis.TOGGLE_LIGHT, 1f);
 			}
-			float axis5 = Input.GetAxis(StringDecoder.GetString(-62489119));
-			if (axis5 != 0f)
+			float fire1 = Input.GetAxis(StringDecoder.GetString(-62489119));
+			if (fire1 != 0f)
 			{
-				inputCharacterData.Set(CharacterInputAxis.FIRE_1, axis5);
+				inputCharacterData.Set(CharacterInputAxis.FIRE_1, fire1);
 			}
-			float axis6 = Input.GetAxis(StringDecoder.GetString(-62489195));
-			inputCharacterData.Set(CharacterInputAxis.FIRE_2, axis6);
-			float axis7 = Input.GetAxis(StringDecoder.GetString(-62489236));
-			if (axis7 != 0f)
+			float fire2 = Input.GetAxis(StringDecoder.GetString(-62489195));
+			inputCharacterData.Set(CharacterInputAxis.FIRE_2, fire2);
+			float zoom = Input.GetAxis(StringDecoder.GetString(-62489236));
+			if (zoom != 0f)
 			{
-				inputCharacterData.Set(CharacterInputAxis.ZOOM_IN_OUT, axis7);
+				inputCharacterData.Set(CharacterInputAxis.ZOOM_IN_OUT, zoom);
 			}
-			float axis8 = Input.GetAxis(StringDecoder.GetString(-62489206));
+			float zoomIn = Input.GetAxis(StringDecoder.GetString(-62489206));
 			int zoomInSteps;
-			if (axis8 != 0f)
+			if (zoomIn != 0f)
 			{
-				zoomInSteps = Mathf.FloorToInt(axis8 / 0.1f);
+				zoomInSteps = Mathf.FloorToInt(zoomIn / 0.1f);
 				if (zoomInSteps > zoomCounter)
 				{
 					inputCharacterData.Set(CharacterInputAxis.ZOOM_IN_OUT, 1f);
@@ -124,11 +124,11 @@ internal sealed class CharacterInputPlugin : IComponent, IInputPlugin
 			{
 				zoomCounter = 0;
 			}
-			float axis9 = Input.GetAxis(StringDecoder.GetString(-62489160));
+			float zoomOut = Input.GetAxis(StringDecoder.GetString(-62489160));
 			int zoomOutSteps;
-			if (axis9 != 0f)
+			if (zoomOut != 0f)
 			{
-				zoomOutSteps = Mathf.FloorToInt(axis9 / 0.1f);
+				zoomOutSteps = Mathf.FloorToInt(zoomOut / 0.1f);
 				if (zoomOutSteps > zoomCounterNeg)
 				{
 					inputCharacterData.Set(CharacterInputAxis.ZOOM_IN_OUT, -1f);
@@ -139,18 +139,18 @@ internal sealed class CharacterInputPlugin : IComponent, IInputPlugin
 			{
 				zoomCounterNeg = 0;
 			}
-			bool button5 = Input.GetButton(StringDecoder.GetString(-62489169));
-			if (button5)
+			bool spot = Input.GetButton(StringDecoder.GetString(-62489169));
+			if (spot)
 			{
 				inputCharacterData.Set(CharacterInputAxis.SPOT, 1f);
 			}
-			bool button6 = Input.GetButton(StringDecoder.GetString(-62489182));
-			if (button6)
+			bool reload = Input.GetButton(StringDecoder.GetString(-62489182));
+			if (reload)
 			{
 				inputCharacterData.Set(CharacterInputAxis.RELOAD, 1f);
 			}
-			bool button7 = Input.GetButton(StringDecoder.GetString(-62489513));
-			if (button7)
+			bool selectCube = Input.GetButton(StringDecoder.GetString(-62489513));
+			if (selectCube)
 			{
 				inputCharacterData.Set(CharacterInputAxis.SELECT_CUBE, 1f);
 			}
