@@ -3,7 +3,7 @@
  * orientation's grid key as a target filter and asks WeaponFireValidator to check the shot. A
  * valid hit applies each damage entry locally and sends a DestroyCube snapshot; otherwise a
  * FireMiss is sent. Chain must supply a WeaponData before Execute. The battle server runs it for the
- * FireWeapon a client's FireWeaponCommand (FireWeaponCommand.2.cs) sends.
+ * FireWeapon a client's FireWeaponCommand (FireWeaponCommand.cs) sends.
  */
 using System.Collections.Generic;
 using Svelto.IoC;
