@@ -2,9 +2,10 @@
  * Stores a Vector3 as three integers produced by ObscuredFloat.Encrypt under a static key, so the
  * plain value never sits in the struct's fields, and converts to and from Vector3 implicitly so
  * callers can use it like one. Every read goes through InternalDecrypt or DecryptComponent, which
- * use the key the instance was last encrypted with. Every write re-encrypts with the current
- * static key. While ObscuredCheatingDetector is running, a plain copy is kept in fakeValue next to
- * the encrypted one, and reads compare the two and report any mismatch to the detector.
+ * use the key the instance was last encrypted with. Every whole-value write encrypts with the
+ * current static key; a single component's write uses the instance's key, as its read does.
+ * While ObscuredCheatingDetector is running, a plain copy is kept in fakeValue next to the
+ * encrypted one, and reads compare the two and report any mismatch to the detector.
  * SetNewCryptoKey changes the key for new encryptions only; existing instances keep their old key
  * until ApplyNewCryptoKey or GetEncrypted re-encrypts them.
  */
