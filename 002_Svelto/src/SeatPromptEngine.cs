@@ -49,7 +49,7 @@ internal sealed class SeatPromptEngine : IEngine, ITickable, IWaitForFrameworkIn
             this.chairs.Remove(component as CubeChair);
         if (!(component is CubeLauncher))
             return;
-        this.launcher = (CubeLauncher)null;
+        this.launcher = null;
     }
 
     public void Tick(float deltaTime)
