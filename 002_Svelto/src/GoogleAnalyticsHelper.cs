@@ -78,17 +78,8 @@ public static class GoogleAnalyticsHelper {
         string url = "http://www.google-analytics.com/collect?"+String.Join("&", (string[])query.ToArray(typeof(string)));
 
         WWW www = new WWW(url);
-        if (runner == null) {
-            GameObject go = new GameObject("GoogleAnalyticsHelper");
-            UnityEngine.Object.DontDestroyOnLoad(go);
-            runner = go.AddComponent<RequestRunner>();
-        }
-        runner.StartCoroutine(WaitForRequest(www));
+        TaskRunner.Instance.Run(WaitForRequest(www));
     }
-
-    private class RequestRunner : MonoBehaviour {}
-
-    private static RequestRunner runner;
 
     private static IEnumerator WaitForRequest(WWW www) {
         yield return www;
