@@ -62,11 +62,11 @@ internal sealed class AutoRepairScreen : ScreenBase, IComponent {
     public ScreenResult ShowScreen() {
         if (!Model.ShouldShowAutoRepairPrompt()) return ScreenResult.NotShown;
         Dialog.ShowRepairDialog(Model.GetGoldCost(), Model.CanAffordGoldRepair(), Model.GetCreditCost(), Model.CanAffordCreditRepair(), RepairSettings.IsAutoRepairEnabled());
-        screenListeners.Invoke();
         return ScreenResult.Opened;
     }
     public bool HideScreen() {
         Dialog.Hide();
+        screenListeners.Invoke();
         return true;
     }
     public bool IsScreenActive() {

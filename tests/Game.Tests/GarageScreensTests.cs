@@ -305,6 +305,19 @@ public class GarageScreensTests : IDisposable
         Assert.True(container.Build<AutoRepairModel>().HasPartsToRepair());
     }
 
+    [Fact]
+    public void AutoRepairClosedListenersRunWhenTheDialogCloses()
+    {
+        IContainer container = Garage();
+        int closed = 0;
+        container.Build<AutoRepairScreen>().AddClosedListener(() => closed++);
+        container.Build<GuiScreenManager>().RequestScreen(GuiScreens.None, GuiInputType.Hide);
+        Press(AutoRepairButton);
+        Assert.Equal(0, closed);
+        Program.Feed("click garage/AutoRepairDialog/Cancel");
+        Assert.Equal(1, closed);
+    }
+
     // The confirmation answers from the balance the garage's wallet load cached.
     [Fact]
     public void PayingTheRepairWithRpRepairsTheRobotAndKeepsTheLoadedBalance()
