@@ -173,7 +173,7 @@ sealed class WeaponFireCommand2 : CommandBase, ICommand
             {
                 foreach (KeyValuePair<Cube, int> pair in bodyData.Counts)
                 {
-                    damagedPlayers[entry.targetId].Counts.Add(pair.Key, pair.Value);
+                    damagedPlayers[entry.targetId].Counts[pair.Key] = pair.Value;
                 }
             }
         }

@@ -96,6 +96,23 @@ public class WeaponTests : IDisposable
     }
 
     [Fact]
+    public void TwoEntriesOfOneShotOnTheSameCubeThatTogetherDestroyItCutItOff()
+    {
+        IContainer battle = BattleJobTests.Battle();
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int robot = players.GetLocalPlayerId();
+        ChunkStorage cubes = players.GetChunkStorage(robot);
+
+        // A direct hit and its splash on the standard cube (health 4): together its whole health.
+        List<DamageEntry> items = new List<DamageEntry> { new DamageEntry { targetId = robot, gridLocation = Chassis, damage = 1 }, new DamageEntry { targetId = robot, gridLocation = Chassis, damage = 3, isSplash = true } };
+        battle.Build<EventDispatcher2>().HandlePayload(NetworkEvents.NetworkEvent.FireWeapon, new WeaponData(Vector3.zero, Vector3.forward, Vector3.zero, 7, default(Byte3), items, 1f));
+        Program.Feed("frames 3");
+
+        Assert.Null(cubes.GetBlockAtIndex(Chassis));
+        Assert.Equal(2, cubes.GetBlockCount());
+    }
+
+    [Fact]
     public void DestroyingTheDrivingSeatExplodesTheRobot()
     {
         IContainer battle = BattleJobTests.Battle();
