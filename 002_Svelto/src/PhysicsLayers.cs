@@ -22,6 +22,8 @@ sealed class PhysicsLayers
     public static int LayerIndexTwelve = LayerMask.NameToLayer(StringDecoder.GetString(-62505198));
     public static int LayerIndexThirteen = LayerMask.NameToLayer(StringDecoder.GetString(-62505210));
     public static int LayerIndexFourteen = LayerMask.NameToLayer(StringDecoder.GetString(-62505158));
+    public static int LayerIndexFifteen = LayerMask.NameToLayer(StringDecoder.GetString(-62505176));
+    public static int LayerIndexSixteen = LayerMask.NameToLayer(StringDecoder.GetString(-62505002));
 
     /// <summary>
     /// NameToLayer returns -1 for a name with no layer. C# masks the shift count to five bits, so 1
@@ -33,8 +35,6 @@ sealed class PhysicsLayers
     public static int CollisionMask = 1 << LayerIndexEleven | 1 << LayerIndexTen | 1 << LayerIndexSixteen | 1 << LayerIndexEight | 1 << LayerIndexSix | 1 << LayerIndexFifteen | 1 << LayerIndexEleven;
     public static int RaycastMask = 1 << LayerIndexEleven | 1 << LayerIndexNine | 1 << LayerIndexEight | 1 << LayerIndexTwelve | 1 << LayerIndexFourteen;
 
-    public static int LayerIndexFifteen = LayerMask.NameToLayer(StringDecoder.GetString(-62505176));
-    public static int LayerIndexSixteen = LayerMask.NameToLayer(StringDecoder.GetString(-62505002));
     /// <summary>
     /// Unlike its neighbours, this index is a fixed number and not a name lookup.
     /// </summary>
