@@ -40,6 +40,8 @@ internal sealed class CubeGridBuilder
     {
         if (cubeSet.GetCubeCount() > 0)
             this.CreateCubes(cubeSet);
+        else
+            this.drivingSeat = null;
         NodeTraversal traversal = null;
         if (this.drivingSeat != null)
             traversal = this.BuildConnectivity(storage);
@@ -83,6 +85,7 @@ internal sealed class CubeGridBuilder
     {
         CubeGridBuilder.cubesByHash.Clear();
         CubeGridBuilder.statesByPosition.Clear();
+        this.drivingSeat = null;
         foreach (CubeOrientationState state in cubeSet.GetCubes())
         {
             CubeGridBuilder.statesByPosition.Add(state.Position, state);
