@@ -48,12 +48,22 @@ public sealed class HUDRobotTierGauge : MonoBehaviour
                 SpawnVisuals();
                 ResizeVisuals();
             }); 
-        robotTier.OnRobotTierChanged((f) =>
-            {
-                activeTier = f;  
-                UpdateColors();
-            });
+        robotTier.OnRobotTierChanged(OnRobotTierChanged);
 	}
+
+    void OnDestroy()
+    {
+        if (robotTier != null)
+        {
+            robotTier.UnregisterOnRobotTierChanged(OnRobotTierChanged);
+        }
+    }
+
+    void OnRobotTierChanged(uint f)
+    {
+        activeTier = f;  
+        UpdateColors();
+    }
 
     void Update()
     {
