@@ -77,7 +77,11 @@ internal sealed class CubeCountTracker : IGarageSlotStore, ControllerBase
 			this.cubeCounts = counts;
 			foreach (KeyValuePair<uint, uint> keyValuePair in this.cubeCounts)
 			{
-				this.countChanged(new CubeTypeID(keyValuePair.Key), keyValuePair.Value);
+				if (!this.usedCounts.ContainsKey(keyValuePair.Key))
+				{
+					this.usedCounts[keyValuePair.Key] = 0u;
+				}
+				this.countChanged(new CubeTypeID(keyValuePair.Key), this.GetCubeCount(new CubeTypeID(keyValuePair.Key)));
 			}
 		}, new Action<ServiceBehaviour>(this.OnRequestError)));
 		serviceRequest.Execute();
