@@ -1,5 +1,5 @@
 /// <summary>
-/// Input component on an entity told when the fire button is released.
+/// Input component on an entity told when the fire button is pressed.
 /// </summary>
 internal interface ActionInputComponent : Framework.ES.IComponent, IInputComponent {
     void OnFire();

@@ -50,9 +50,13 @@ sealed class InputRouter : Framework.ES.IComponent, IInputPlugin
         {
             _nitroed(false);
         }
-        else if (Input.GetButtonUp("Fire1"))
+        else if (Input.GetButtonDown("Fire1"))
         {
             _launchSetPiecePressed();
+        }
+        else if (Input.GetButtonUp("Fire1"))
+        {
+            _launchSetPieceReleased();
         }
         else if (Input.GetButtonUp("Fire3"))
         {

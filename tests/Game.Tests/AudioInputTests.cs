@@ -122,6 +122,26 @@ public class AudioInputTests : IDisposable
         Assert.False(nitro.enabled);
     }
 
+    // Fire1's press reaches the action receiver, its release the tertiary one.
+    [Fact]
+    public void PressingAndReleasingFireReachTheirInputComponents()
+    {
+        Engine.Reset();
+        InputEngine engine = new InputEngine(new ToggleOptions(), new KeyInputPlugin(), new InputRouter());
+        FireReceiver fire = new FireReceiver();
+        engine.Add(fire);
+
+        Input.SetButton("Fire1", true);
+        Engine.RunFrame();
+        engine.Tick(Time.deltaTime);
+        Assert.Equal("pressed", fire.last);
+
+        Input.SetButton("Fire1", false);
+        Engine.RunFrame();
+        engine.Tick(Time.deltaTime);
+        Assert.Equal("released", fire.last);
+    }
+
     // Platoon messages come from the other players' clients; here the own room gets them.
     [Fact]
     public void JoiningAndLeavingAPlatoonInTheGaragePlayItsConnectionSounds()
@@ -434,6 +454,21 @@ public class AudioInputTests : IDisposable
         public void UpdateKeyStates(Dictionary<KeyCode, bool> keyStates)
         {
             last = new Dictionary<KeyCode, bool>(keyStates);
+        }
+    }
+
+    sealed class FireReceiver : ActionInputComponent, TertiaryInputComponent
+    {
+        public string last;
+
+        void ActionInputComponent.OnFire()
+        {
+            last = "pressed";
+        }
+
+        void TertiaryInputComponent.OnFire()
+        {
+            last = "released";
         }
     }
 
