@@ -36,7 +36,7 @@ public class BattleRemoteTests : IDisposable
     // A second player, "rival" (id 1), in the room with the local player's robot, named "Rover", on
     // the other team (1), told to the client as the server tells a player who joins of a robot
     // already there.
-    internal static int SpawnRival(IContainer battle, Vector3 position)
+    internal static int SpawnRival(IContainer battle, Vector3 position, int team = 1)
     {
         using (BinaryReader local = new BinaryReader(new MemoryStream(MachineCatalog.GetAll()[0].Serialize())))
         using (MemoryStream bytes = new MemoryStream())
@@ -50,7 +50,7 @@ public class BattleRemoteTests : IDisposable
             MachineCatalog.Register(new MachineDefinition(bytes.ToArray()));
         }
         Server(battle).SendData(NetworkEvents.NetworkEvent.RegisterExistingMachine, 0,
-            new ExistingMachineInfo(new Dictionary<uint, int>(), 1, 1, position, Quaternion.identity, "rival", 2));
+            new ExistingMachineInfo(new Dictionary<uint, int>(), 1, team, position, Quaternion.identity, "rival", 2));
         return 1;
     }
 

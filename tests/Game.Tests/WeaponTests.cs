@@ -358,6 +358,27 @@ public class WeaponTests : IDisposable
         Assert.True(radar.indicators[0].activeSelf);
     }
 
+    [Fact]
+    public void ATeamMatesRobotWithAJammerIsTakenOutWhenItLeaves()
+    {
+        IContainer battle = BattleWith(10);
+        ChunkRepository players = battle.Build<ChunkRepository>();
+        int mate = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f), 0);
+        Program.Feed("frames 1");
+        GameObject robot = players.GetMachineObject(mate);
+        Assert.True(players.IsAlly(mate));
+        Assert.NotNull(robot.GetComponentInChildren<CubeRadarJammer>());
+
+        // Its jammer was never tracked (an ally's); it goes with its robot.
+        string printed = AudioInputTests.Printed(delegate
+        {
+            BattleRemoteTests.Server(battle).SendData(NetworkEvents.NetworkEvent.ClientUnregistered, 0, new IntPayload(mate));
+            Program.Feed("frames 1");
+        });
+        Assert.True(robot == null);
+        Assert.DoesNotContain("Exception", printed);
+    }
+
     // The rival's (SpawnRival: a copy of the robot, id 1) gun in the laser's place.
     static WeaponBase RivalsWeapon(IContainer battle)
     {
