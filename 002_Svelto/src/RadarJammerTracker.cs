@@ -99,6 +99,8 @@ internal sealed class RadarJammerTracker : ControllerBase, Svelto.Context.IWaitF
 
     private void OnObjectSpawned(GameObject spawnedObject)
     {
+        if (this.updateTask != null)
+            this.updateTask.Stop();
         this.updateTask = TaskRunner.Instance.CreateTask(this.UpdateState());
         this.updateTask.Start();
     }

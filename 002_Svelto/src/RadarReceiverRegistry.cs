@@ -89,6 +89,8 @@ internal sealed class RadarReceiverRegistry : ControllerBase
 
 	private void OnMachineSpawned(GameObject machine)
 	{
+		if (_updateTask != null)
+			_updateTask.Stop();
 		_updateTask = TaskRunner.Instance.CreateTask(UpdateRadarsInRange());
 		_updateTask.Start();
 	}
