@@ -280,7 +280,7 @@ internal sealed class RoomJoiner : ControllerBase
 		            else
 		            {
 		                onFail();
-		                TaskRunner.Instance.Run(FilterRoomsScheduled(0.0f, client, levelId, onSuccess, onFail));
+		                TaskRunner.Instance.Run(FilterRoomsScheduled(1.0f, client, levelId, onSuccess, onFail));
 		            }
 		        },
         		delegate (PlayerIOError error)

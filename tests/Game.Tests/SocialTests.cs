@@ -309,6 +309,19 @@ public class SocialTests
     }
 
     [Fact]
+    public void RoomListingThatFindsNoRoomRetriesAfterASecond()
+    {
+        IContainer garage = GarageWithRobotLoaded();
+        int fails = 0;
+
+        // No room of this type: each listing fails, and the next is a second later (50 frames).
+        garage.Build<RoomJoiner>().ListRoomsWithRetry(ConnectionManager.GetInstance().GetClient(), "none" + Guid.NewGuid().ToString("N"), delegate { }, () => fails++);
+        Frames(40);
+
+        Assert.Equal(1, fails);
+    }
+
+    [Fact]
     public void GarageLobbyJoinsTheRoomTheServerHoldsForThePublishedTier()
     {
         IContainer garage = GarageWithRobotLoaded();
