@@ -33,6 +33,7 @@ internal sealed class ShieldRechargeController {
             electroplate.StopRechargingSound();
         }
         electroplate.OnElectroPlateTick -= OnTick;
+        eventBroadcaster.RemoveCubeListener(OnCubeEvent);
         chargeRegistry.UnregisterShield(machineId, this);
         electroplate = null;
         SetShieldStorage(null);
