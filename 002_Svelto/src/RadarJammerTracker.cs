@@ -146,7 +146,7 @@ internal sealed class RadarJammerTracker : ControllerBase, Svelto.Context.IWaitF
 
     public void RemoveJammer(int id, bool checkGrid, CubeRadarJammer jammer)
     {
-        if ((!checkGrid || CubeGrid.IsLocalPlayer(id)) && jammers.ContainsKey(id))
+        if ((!checkGrid || !CubeGrid.IsAlly(id)) && jammers.ContainsKey(id))
         {
             RadarJammerTracker.JammerEntry entry = this.jammers[id];
             --entry.JammerCount;

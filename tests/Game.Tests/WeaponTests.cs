@@ -379,6 +379,20 @@ public class WeaponTests : IDisposable
         Assert.DoesNotContain("Exception", printed);
     }
 
+    [Fact]
+    public void AnEnemysJammerShotOffNoLongerHidesItFromTheRadar()
+    {
+        IContainer battle = BattleWith(10);
+        RadarJammerTracker jammers = battle.Build<RadarJammerTracker>();
+        int rival = BattleRemoteTests.SpawnRival(battle, new Vector3(0f, 0f, 30f));
+        for (int i = 0; i < 600 && !jammers.IsJammed(rival); i++)
+            Program.Feed("frames 1");
+        Assert.True(jammers.IsJammed(rival));
+
+        Hit(battle, rival, new Byte3(10, 2, 10), 100);
+        Assert.False(jammers.IsJammed(rival));
+    }
+
     // The rival's (SpawnRival: a copy of the robot, id 1) gun in the laser's place.
     static WeaponBase RivalsWeapon(IContainer battle)
     {
